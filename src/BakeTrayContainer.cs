@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Tray on the oven (put there and taken from the oven)
+/// </summary>
+public class BakeTrayContainer : Container {
+
+}

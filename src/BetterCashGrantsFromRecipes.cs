@@ -1,0 +1,10 @@
+public class BetterCashGrantsFromRecipes : BasicSkill
+{
+    /// <summary>
+    /// For example, a value of 0.2 gives 1.2.
+    /// </summary>
+    public float GetMultipler()
+    {
+        return 1 + MainValues[UpgradeLevel];
+    }
+}

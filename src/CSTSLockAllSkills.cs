@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CSTSLockAllSkills : MonoBehaviour, ICookSchoolTaskSetupElement
+{
+    public void Apply()
+    {
+        Player.Me.LockAllAbilitiesForSchool();
+    }
+}

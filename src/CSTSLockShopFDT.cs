@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CSTSLockShopFDT : MonoBehaviour, ICookSchoolTaskSetupElement
+{
+    [SerializeField] private bool shopLockOn;
+
+    public void Apply()
+    {
+        FirstPlayTutorial.BlockShop = shopLockOn;
+    }
+}

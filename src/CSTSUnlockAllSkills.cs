@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CSTSUnlockAllSkills : MonoBehaviour, ICookSchoolTaskSetupElement
+{
+    public void Apply()
+    {
+        Player.Me.UnlockAllAbilitiesForSchool();
+    }
+}

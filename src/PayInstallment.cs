@@ -1,0 +1,20 @@
+using CsimEventsImplementation;
+using UnityEngine;
+
+public class PayInstallment : MonoBehaviour
+{
+    public PayInstallment()
+    {
+        
+    }
+
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

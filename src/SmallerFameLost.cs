@@ -1,0 +1,14 @@
+public class SmallerFameLost : BasicSkill
+{
+    #region Public methods
+
+    /// <summary>
+    /// For example, a value of 0.1 gives 0.9.
+    /// </summary>
+    public float GetMultipler()
+    {
+        return 1f - MainValues[UpgradeLevel];
+    }
+
+    #endregion Public methods
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker perk with no extra data.
+/// </summary>
+public class ThermalVision : BasicPerk
+{
+}
