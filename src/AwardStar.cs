@@ -1,4 +1,3 @@
-using CsimEventsImplementation;
 using UnityEngine;
 
 public class AwardStar : BaseCsimEventAction

@@ -1,4 +1,3 @@
-using CsimEventsImplementation;
 
 /// <summary>
 /// Base for event actions. By default an action finishes on its first Update after Initialize.

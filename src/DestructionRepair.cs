@@ -1,4 +1,3 @@
-using RootMotion.Dynamics;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Experimental.Rendering;

@@ -1,4 +1,3 @@
-using CodeAnimo.SurfaceWaves;
 using UnityEngine;
 using System.Collections;
 

@@ -1,4 +1,3 @@
-using RootMotion.Dynamics;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;

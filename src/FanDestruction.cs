@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DarkTonic.MasterAudio;
-using RootMotion.Dynamics;
 
 /// <summary>
 /// A fan only shakes on each of its first two strong hits. The third strong hit breaks it, and

@@ -1,6 +1,5 @@
 using System;
 using DarkTonic.MasterAudio;
-using Obi;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using LanleTix;

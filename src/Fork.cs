@@ -1,13 +1,9 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using SimpleJSON;
 using DG.Tweening;
-using LANVILIN.Statistic;
 using System.Linq;
 using DarkTonic.MasterAudio;
-using LANVILIN;
-using Boomlagoon.JSON;
 
 /// <summary>
 /// A tool that grips one ProductPart by joining its move rigidbody to pickPoint with a FixedJoint,

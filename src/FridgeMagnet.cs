@@ -1,4 +1,3 @@
-using Anima2D;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using ZalraTia;
 using DG.Tweening;
 
 /// <summary>Обеспечивает отображение информации о выливаемых в контейнер продуктах.</summary>

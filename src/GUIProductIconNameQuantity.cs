@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ZalraTia;
 
 public class GUIProductIconNameQuantity : MonoBehaviour
 {

@@ -5,7 +5,6 @@ using DG.Tweening;
 using System.Collections.Generic;
 using System.Linq;
 using LanleTix;
-using AmplifyShaderEditor;
 
 /// <summary>
 /// Blender container: parts flagged to turn into fluid add to a target volume, and mixing spins the

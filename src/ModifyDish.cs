@@ -1,6 +1,4 @@
-using CsimEventsImplementation;
 using UnityEngine;
-using void_funcs;
 
 /// <summary>
 /// Attaches scaled multipliers to the assigned recipe once it arrives.

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using DarkTonic.MasterAudio;
 using UnityEngine;
 using LanleTix;
-using global::Messaging;
 using DG.Tweening;
 using Newtonsoft.Json;
-using FullSerializer;
 
 /// <summary>
 /// Base for tools that can be picked up, carried and placed on spawn points.

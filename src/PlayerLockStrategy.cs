@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Sample;
 
 /// <summary>
 /// Locks the player for a scaled time, eases the depth of field to 0 over the same time, then

@@ -2,7 +2,7 @@ using System;
 using Newtonsoft.Json;
 using UnityEngine;
 using WanzyeeStudio.Json;
-using LanleTix.Extensions;
+using static LanleTix.Extensions;
 
 // ReSharper disable CheckNamespace
 // ReSharper disable RedundantDefaultMemberInitializer

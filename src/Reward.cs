@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using LanleTix;
-using UISystem.WindowGame;
-using UISystem;
 using UnityEngine.UI;
 
 public class Reward : DummyMovable, IInstantiable<Reward>

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using WordlessInteraction;
 
 /// <summary>
 /// Turns the held item around Y from the keyboard axis or joystick scroll, keeping its X and Z

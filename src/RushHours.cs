@@ -1,5 +1,4 @@
 using System.Linq;
-using CsimEventsImplementation;
 using UnityEngine;
 
 /// <summary>

@@ -12,6 +12,11 @@ public class SessionInfoEvent : AnalyticsEvent, IAnalyticsEvent
 
     public SessionInfoEvent() { }
 
+    public void Initialize()
+    {
+        throw new NotSupportedException("SessionInfoEvent needs event data");
+    }
+
     public void Initialize(object value)
     {
         if (value == null)

@@ -1,4 +1,3 @@
-using DialogueSystem;
 using System;
 using System.Collections.Generic;
 using System.Linq;

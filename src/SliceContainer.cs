@@ -1,6 +1,5 @@
 using UnityEngine;
 using LanleTix;
-using LanleTix.Geom;
 using System.Collections.Generic;
 using System.Linq;
 

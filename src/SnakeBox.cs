@@ -1,6 +1,5 @@
 using System.Linq;
 using DG.Tweening;
-using DG.Tweening.Plugins.Core.PathCore;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using CNL.Utils;
 using DarkTonic.MasterAudio;
 using System;
 using System.Collections.Generic;

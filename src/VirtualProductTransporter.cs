@@ -1,5 +1,4 @@
 using UnityEngine;
-using uAudio;
 using LanleTix;
 using System;
 using System.Collections;

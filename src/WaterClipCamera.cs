@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UI;
 
 [RequireComponent(typeof(Camera))]
 public class WaterClipCamera : MonoBehaviour

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DarkTonic.MasterAudio;
 using DG.Tweening;
-using Managers;
-using UI;
-using UI.EffectsExtentions;
 using UnityEngine;
 using UnityEngine.Serialization;
 

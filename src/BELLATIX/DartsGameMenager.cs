@@ -1,15 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Runtime;
 using LanleTix;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Framework.Scripts.Player.Interactions;
-using ExternalPropertyAttributes;
-using Framework.CustomSceneMenager;
-using Framework.Scripts.Player.DevTools;
 
 namespace BELLATIX
 {

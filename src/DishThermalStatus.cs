@@ -1,0 +1,12 @@
+/// <summary>
+/// Thermal verdict of a dish component; the value indexes DishComponent.thermalGoodnessFuckups.
+/// </summary>
+public enum DishThermalStatus
+{
+    raw,
+    semiRaw,
+    perfectthermal,
+    toomuch,
+    overmuch,
+    normal
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Kinds of liquid with their own surface settings (FluidData).
+/// </summary>
+public enum FluidType
+{
+    Water,
+    Oil
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Gravity in the kitchen.
+/// </summary>
+public enum GravityState
+{
+    Normal,
+    NoGravity
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks movables that are meant to be held and worked with in the hand.
+/// </summary>
+public interface IHandable
+{
+}

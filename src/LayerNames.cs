@@ -1,0 +1,7 @@
+/// <summary>
+/// Layer numbers compared against GameObject.layer.
+/// </summary>
+public enum LayerNames : uint
+{
+    DEFAULT = 0
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Stage of an order a notification reports.
+/// </summary>
+public enum OrderNotificationType
+{
+    New,
+    NearEnd,
+    Overtime,
+    Cancelled
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Whether a highlighted path still fits its target.
+/// </summary>
+public enum PathActualStatus
+{
+    Actual,
+    NotActual,
+    Missing
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// How a switch reports changes: by value or by mode.
+/// </summary>
+public enum SwitchType
+{
+    VALUE,
+    MODE
+}

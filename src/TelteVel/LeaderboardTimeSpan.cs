@@ -1,0 +1,9 @@
+/// <summary>
+/// Time window of a leaderboard request.
+/// </summary>
+public enum LeaderboardTimeSpan
+{
+    Daily,
+    Weekly,
+    AllTime
+}

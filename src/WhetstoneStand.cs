@@ -1,0 +1,7 @@
+/// <summary>
+/// Stand that sharpens knives: a knife put on it is switched on by it, and a knife it switches
+/// off is used up (see KnifeBetter.Deactivate).
+/// </summary>
+public class WhetstoneStand : WorkStand
+{
+}

@@ -1,0 +1,18 @@
+// Stand-in for UnityEngine.AnimationClip (Unity engine): length (1 s unless given), frame rate and wrap mode held; no curves are played.
+namespace UnityEngine
+{
+    public sealed class AnimationClip : Motion
+    {
+        public AnimationClip() { }
+
+        public float length { get; set; } = 1f;
+        public float frameRate { get; set; } = 60f;
+        public WrapMode wrapMode { get; set; }
+        public bool legacy { get; set; }
+        public bool looping { get; set; }
+        public override bool isLooping { get { return looping || wrapMode == WrapMode.Loop; } }
+        public bool empty { get { return false; } }
+
+        public void SampleAnimation(GameObject go, float time) { }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine.WaitWhile (Unity engine): waits while the predicate is true.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+
+        public WaitWhile(Func<bool> predicate)
+        {
+            this.predicate = predicate;
+        }
+
+        public override bool keepWaiting => predicate();
+    }
+}

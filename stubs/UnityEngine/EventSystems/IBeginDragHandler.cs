@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.EventSystems.IBeginDragHandler (Unity engine).
+namespace UnityEngine.EventSystems
+{
+    public interface IBeginDragHandler : IEventSystemHandler
+    {
+        void OnBeginDrag(PointerEventData eventData);
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.EventSystems.ICancelHandler (Unity engine).
+namespace UnityEngine.EventSystems
+{
+    public interface ICancelHandler : IEventSystemHandler
+    {
+        void OnCancel(BaseEventData eventData);
+    }
+}

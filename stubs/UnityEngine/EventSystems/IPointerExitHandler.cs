@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.EventSystems.IPointerExitHandler (Unity engine).
+namespace UnityEngine.EventSystems
+{
+    public interface IPointerExitHandler : IEventSystemHandler
+    {
+        void OnPointerExit(PointerEventData eventData);
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.Display (Unity engine): one display.
+namespace UnityEngine
+{
+    public class Display
+    {
+        public static Display[] displays { get; } = { new Display() };
+    }
+}

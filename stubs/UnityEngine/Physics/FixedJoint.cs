@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.FixedJoint (Unity engine): a joint holder.
+namespace UnityEngine
+{
+    public class FixedJoint : Joint
+    {
+    }
+}

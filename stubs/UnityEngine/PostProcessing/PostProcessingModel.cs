@@ -1,0 +1,25 @@
+// Stand-in for UnityEngine.PostProcessing.PostProcessingModel (post-processing stack v1): an effect's on/off switch.
+using System;
+
+namespace UnityEngine.PostProcessing
+{
+    [Serializable]
+    public abstract class PostProcessingModel
+    {
+        [SerializeField] private bool m_Enabled;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set
+            {
+                m_Enabled = value;
+                if (value) OnValidate();
+            }
+        }
+
+        public abstract void Reset();
+
+        public virtual void OnValidate() { }
+    }
+}

@@ -1,0 +1,44 @@
+// Stand-in for UnityEngine.GL (Unity engine): immediate-mode drawing draws nothing; the matrix stack is kept.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class GL
+    {
+        public const int LINES = 1;
+        public const int TRIANGLES = 4;
+        public const int QUADS = 7;
+
+        private static readonly Stack<Matrix4x4> s_Stack = new Stack<Matrix4x4>();
+
+        public static Matrix4x4 modelview { get; set; } = Matrix4x4.identity;
+        public static bool sRGBWrite { get; set; }
+        public static bool invertCulling { get; set; }
+
+        public static void PushMatrix() { s_Stack.Push(modelview); }
+
+        public static void PopMatrix()
+        {
+            if (s_Stack.Count > 0) modelview = s_Stack.Pop();
+        }
+
+        public static void LoadIdentity() { modelview = Matrix4x4.identity; }
+        public static void LoadOrtho() { }
+        public static void LoadPixelMatrix() { }
+        public static void LoadPixelMatrix(float left, float right, float bottom, float top) { }
+        public static void LoadProjectionMatrix(Matrix4x4 mat) { }
+        public static void MultMatrix(Matrix4x4 m) { modelview = modelview * m; }
+        public static void Begin(int mode) { }
+        public static void End() { }
+        public static void Vertex3(float x, float y, float z) { }
+        public static void Vertex(Vector3 v) { }
+        public static void Color(Color c) { }
+        public static void TexCoord2(float x, float y) { }
+        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor)
+        {
+            if (clearColor && RenderTexture.active != null) RenderTexture.active.Fill(backgroundColor);
+        }
+        public static void Flush() { }
+        public static void IssuePluginEvent(int eventID) { }
+    }
+}

@@ -1,0 +1,192 @@
+// Stand-in for UnityEngine.Mesh (Unity engine): vertex data held as set (arrays are copied in and out, as in Unity).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class Mesh : Object
+    {
+        private Vector3[] m_Vertices = new Vector3[0];
+        private Vector3[] m_Normals = new Vector3[0];
+        private Vector4[] m_Tangents = new Vector4[0];
+        private Vector2[] m_Uv = new Vector2[0];
+        private Vector2[] m_Uv2 = new Vector2[0];
+        private Color[] m_Colors = new Color[0];
+        private List<int[]> m_SubMeshes = new List<int[]> { new int[0] };
+        private BoneWeight[] m_BoneWeights = new BoneWeight[0];
+        private Matrix4x4[] m_Bindposes = new Matrix4x4[0];
+        private readonly List<string> m_BlendShapes = new List<string>();
+
+        // The filter whose own copy this is (see MeshFilter.mesh); null for shared meshes.
+        [System.NonSerialized] internal object m_InstanceOwner;
+
+        public Mesh() { }
+
+        public Bounds bounds { get; set; }
+        public bool isReadable { get { return true; } }
+        public int vertexCount { get { return m_Vertices.Length; } }
+        public int blendShapeCount { get { return m_BlendShapes.Count; } }
+
+        public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = Copy(value); } }
+        public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = Copy(value); } }
+        public Vector4[] tangents { get { return (Vector4[])m_Tangents.Clone(); } set { m_Tangents = Copy(value); } }
+        public Vector2[] uv { get { return (Vector2[])m_Uv.Clone(); } set { m_Uv = Copy(value); } }
+        public Vector2[] uv2 { get { return (Vector2[])m_Uv2.Clone(); } set { m_Uv2 = Copy(value); } }
+        public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = Copy(value); } }
+        public BoneWeight[] boneWeights { get { return (BoneWeight[])m_BoneWeights.Clone(); } set { m_BoneWeights = Copy(value); } }
+        public Matrix4x4[] bindposes { get { return (Matrix4x4[])m_Bindposes.Clone(); } set { m_Bindposes = Copy(value); } }
+
+        public Color32[] colors32
+        {
+            get
+            {
+                var r = new Color32[m_Colors.Length];
+                for (int i = 0; i < r.Length; i++) r[i] = m_Colors[i];
+                return r;
+            }
+            set
+            {
+                m_Colors = new Color[value == null ? 0 : value.Length];
+                for (int i = 0; i < m_Colors.Length; i++) m_Colors[i] = value[i];
+            }
+        }
+
+        // All sub-meshes' triangles together.
+        public int[] triangles
+        {
+            get
+            {
+                var all = new List<int>();
+                foreach (var s in m_SubMeshes) all.AddRange(s);
+                return all.ToArray();
+            }
+            set
+            {
+                m_SubMeshes = new List<int[]> { Copy(value) };
+                RecalculateBounds();
+            }
+        }
+
+        public int subMeshCount
+        {
+            get { return m_SubMeshes.Count; }
+            set
+            {
+                while (m_SubMeshes.Count < value) m_SubMeshes.Add(new int[0]);
+                while (m_SubMeshes.Count > value && m_SubMeshes.Count > 0) m_SubMeshes.RemoveAt(m_SubMeshes.Count - 1);
+            }
+        }
+
+        public int[] GetTriangles(int submesh) { return (int[])m_SubMeshes[submesh].Clone(); }
+
+        public void SetTriangles(int[] triangles, int submesh)
+        {
+            if (submesh >= m_SubMeshes.Count) subMeshCount = submesh + 1;
+            m_SubMeshes[submesh] = Copy(triangles);
+            RecalculateBounds();
+        }
+
+        public void SetTriangles(List<int> triangles, int submesh) { SetTriangles(triangles.ToArray(), submesh); }
+        public int[] GetIndices(int submesh) { return GetTriangles(submesh); }
+
+        public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
+        public void SetNormals(List<Vector3> inNormals) { normals = inNormals.ToArray(); }
+        public void SetUVs(int channel, List<Vector2> uvs)
+        {
+            if (channel == 0) uv = uvs.ToArray();
+            else if (channel == 1) uv2 = uvs.ToArray();
+        }
+
+        public void SetColors(List<Color> inColors) { colors = inColors.ToArray(); }
+        public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(m_Vertices); }
+        public void GetNormals(List<Vector3> result) { result.Clear(); result.AddRange(m_Normals); }
+
+        public void Clear() { Clear(true); }
+
+        public void Clear(bool keepVertexLayout)
+        {
+            m_Vertices = new Vector3[0];
+            m_Normals = new Vector3[0];
+            m_Tangents = new Vector4[0];
+            m_Uv = new Vector2[0];
+            m_Uv2 = new Vector2[0];
+            m_Colors = new Color[0];
+            m_SubMeshes = new List<int[]> { new int[0] };
+            m_BoneWeights = new BoneWeight[0];
+            bounds = new Bounds(Vector3.zero, Vector3.zero);
+        }
+
+        public void RecalculateBounds()
+        {
+            if (m_Vertices.Length == 0)
+            {
+                bounds = new Bounds(Vector3.zero, Vector3.zero);
+                return;
+            }
+            Vector3 min = m_Vertices[0], max = m_Vertices[0];
+            foreach (var v in m_Vertices)
+            {
+                min = Vector3.Min(min, v);
+                max = Vector3.Max(max, v);
+            }
+            bounds = new Bounds((min + max) * 0.5f, max - min);
+        }
+
+        // Area-weighted face normals summed at each vertex.
+        public void RecalculateNormals()
+        {
+            var n = new Vector3[m_Vertices.Length];
+            foreach (var tris in m_SubMeshes)
+            {
+                for (int i = 0; i + 2 < tris.Length; i += 3)
+                {
+                    int a = tris[i], b = tris[i + 1], c = tris[i + 2];
+                    if (a >= n.Length || b >= n.Length || c >= n.Length) continue;
+                    Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
+                    n[a] += face;
+                    n[b] += face;
+                    n[c] += face;
+                }
+            }
+            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
+            m_Normals = n;
+        }
+
+        public void RecalculateTangents() { }
+        public void MarkDynamic() { }
+        public void UploadMeshData(bool markNoLongerReadable) { }
+        public void Optimize() { }
+
+        public void ClearBlendShapes() { m_BlendShapes.Clear(); }
+        public string GetBlendShapeName(int shapeIndex) { return m_BlendShapes[shapeIndex]; }
+        public int GetBlendShapeIndex(string blendShapeName) { return m_BlendShapes.IndexOf(blendShapeName); }
+
+        public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)
+        {
+            if (!m_BlendShapes.Contains(shapeName)) m_BlendShapes.Add(shapeName);
+        }
+
+        // A separate mesh with the same data (what a renderer's or filter's own copy starts from).
+        internal Mesh Clone()
+        {
+            var m = new Mesh();
+            m.name = name + " Instance";
+            m.m_Vertices = m_Vertices;
+            m.m_Normals = m_Normals;
+            m.m_Tangents = m_Tangents;
+            m.m_Uv = m_Uv;
+            m.m_Uv2 = m_Uv2;
+            m.m_Colors = m_Colors;
+            m.m_SubMeshes = new List<int[]>(m_SubMeshes);
+            m.m_BoneWeights = m_BoneWeights;
+            m.m_Bindposes = m_Bindposes;
+            m.m_BlendShapes.AddRange(m_BlendShapes);
+            m.bounds = bounds;
+            return m;
+        }
+
+        private static T[] Copy<T>(T[] source)
+        {
+            return source == null ? new T[0] : (T[])source.Clone();
+        }
+    }
+}

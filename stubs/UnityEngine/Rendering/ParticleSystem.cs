@@ -1,0 +1,520 @@
+// Stand-in for UnityEngine.ParticleSystem (Unity engine): modules held; particles are emitted, moved and expire with the player loop (no rendering, no collision).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class ParticleSystem : Component
+    {
+        private static readonly HashSet<ParticleSystem> s_Live = new HashSet<ParticleSystem>();
+
+        // Module settings (the module structs read and write these).
+        internal float m_Duration = 5f;
+        internal bool m_Loop = true;
+        internal bool m_PlayOnAwake = true;
+        internal bool m_Prewarm;
+        internal MinMaxCurve m_StartDelay;
+        internal MinMaxCurve m_StartLifetime = 5f;
+        internal MinMaxCurve m_StartSpeed = 5f;
+        internal MinMaxCurve m_StartSize = 1f;
+        internal MinMaxCurve m_StartRotation;
+        internal MinMaxGradient m_StartColor = Color.white;
+        internal MinMaxCurve m_GravityModifier;
+        internal float m_SimulationSpeed = 1f;
+        internal ParticleSystemSimulationSpace m_SimulationSpace;
+        internal ParticleSystemScalingMode m_ScalingMode = ParticleSystemScalingMode.Local;
+        internal int m_MaxParticles = 1000;
+        internal bool m_UseUnscaledTime;
+        internal bool m_EmissionEnabled = true;
+        internal MinMaxCurve m_RateOverTime = 10f;
+        internal MinMaxCurve m_RateOverDistance;
+        internal bool m_ShapeEnabled = true;
+        internal ParticleSystemShapeType m_ShapeType = ParticleSystemShapeType.Cone;
+        internal float m_Radius = 1f;
+        internal float m_Angle = 25f;
+        internal float m_Arc = 360f;
+        internal Vector3 m_ShapePosition;
+        internal Vector3 m_ShapeRotation;
+        internal Vector3 m_ShapeScale = Vector3.one;
+
+        [System.NonSerialized] private readonly List<Particle> m_Particles = new List<Particle>();
+        [System.NonSerialized] private bool m_Playing;
+        [System.NonSerialized] private bool m_Paused;
+        [System.NonSerialized] private bool m_Touched;
+        [System.NonSerialized] private float m_Time;
+        [System.NonSerialized] private float m_EmitDebt;
+        private uint m_Seed = 1;
+
+        static ParticleSystem()
+        {
+            Engine.Ticked += Tick;
+        }
+
+        public MainModule main { get { return new MainModule(this); } }
+        public EmissionModule emission { get { return new EmissionModule(this); } }
+        public ShapeModule shape { get { return new ShapeModule(this); } }
+
+        public bool isPlaying { get { Wake(); return m_Playing && !m_Paused; } }
+        public bool isEmitting { get { Wake(); return m_Playing && !m_Paused && m_EmissionEnabled; } }
+        public bool isPaused { get { Wake(); return m_Paused; } }
+        public bool isStopped { get { Wake(); return !m_Playing && !m_Paused && m_Particles.Count == 0; } }
+        public int particleCount { get { return m_Particles.Count; } }
+        public float duration { get { return m_Duration; } }
+        public bool loop { get { return m_Loop; } set { m_Loop = value; } }
+        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
+
+        public float time
+        {
+            get { return m_Time; }
+            set { m_Time = value; }
+        }
+
+        public uint randomSeed { get { return m_Seed; } set { m_Seed = value; } }
+        public bool useAutoRandomSeed { get; set; } = true;
+
+        // Unity starts a system that plays on awake when its object comes alive; here that happens
+        // the first time the system is looked at or ticked while active, unless it was already told what to do.
+        private void Wake()
+        {
+            if (m_Touched) return;
+            if (gameObject == null || gameObject.isAsset || !gameObject.activeInHierarchy) return;
+            m_Touched = true;
+            s_Live.Add(this);
+            if (m_PlayOnAwake) StartPlaying();
+        }
+
+        protected internal override void OnComponentAdded()
+        {
+            base.OnComponentAdded();
+            s_Live.Add(this);
+        }
+
+        protected internal override void OnComponentRemoved()
+        {
+            base.OnComponentRemoved();
+            s_Live.Remove(this);
+        }
+
+        private IEnumerable<ParticleSystem> Systems(bool withChildren)
+        {
+            if (!withChildren) return new[] { this };
+            return GetComponentsInChildren<ParticleSystem>(true);
+        }
+
+        private void StartPlaying()
+        {
+            if (!m_Playing || m_Paused)
+            {
+                if (!m_Paused) m_Time = 0f;
+                m_Playing = true;
+                m_Paused = false;
+            }
+        }
+
+        public void Play() { Play(true); }
+
+        public void Play(bool withChildren)
+        {
+            foreach (var ps in Systems(withChildren))
+            {
+                ps.m_Touched = true;
+                s_Live.Add(ps);
+                ps.StartPlaying();
+            }
+        }
+
+        public void Stop() { Stop(true, ParticleSystemStopBehavior.StopEmitting); }
+        public void Stop(bool withChildren) { Stop(withChildren, ParticleSystemStopBehavior.StopEmitting); }
+
+        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
+        {
+            foreach (var ps in Systems(withChildren))
+            {
+                ps.m_Touched = true;
+                ps.m_Playing = false;
+                ps.m_Paused = false;
+                ps.m_Time = 0f;
+                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) ps.m_Particles.Clear();
+            }
+        }
+
+        public void Pause() { Pause(true); }
+
+        public void Pause(bool withChildren)
+        {
+            foreach (var ps in Systems(withChildren))
+            {
+                ps.m_Touched = true;
+                if (ps.m_Playing) ps.m_Paused = true;
+            }
+        }
+
+        public void Clear() { Clear(true); }
+
+        public void Clear(bool withChildren)
+        {
+            foreach (var ps in Systems(withChildren)) ps.m_Particles.Clear();
+        }
+
+        public bool IsAlive() { return IsAlive(true); }
+
+        public bool IsAlive(bool withChildren)
+        {
+            foreach (var ps in Systems(withChildren))
+                if (ps.m_Playing || ps.m_Particles.Count > 0) return true;
+            return false;
+        }
+
+        // Runs the system on by t seconds and leaves it paused, as Unity does.
+        public void Simulate(float t) { Simulate(t, true, true, true); }
+        public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true, true); }
+        public void Simulate(float t, bool withChildren, bool restart) { Simulate(t, withChildren, restart, true); }
+
+        public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep)
+        {
+            foreach (var ps in Systems(withChildren))
+            {
+                ps.m_Touched = true;
+                s_Live.Add(ps);
+                if (restart)
+                {
+                    ps.m_Particles.Clear();
+                    ps.m_Time = 0f;
+                }
+                ps.m_Playing = true;
+                ps.m_Paused = false;
+                const float step = 0.02f;
+                for (float left = t; left > 0f; left -= step) ps.Advance(left < step ? left : step);
+                if (ps.m_Playing) ps.m_Paused = true;
+            }
+        }
+
+        public void Emit(int count)
+        {
+            for (int i = 0; i < count && m_Particles.Count < m_MaxParticles; i++) m_Particles.Add(NewParticle());
+        }
+
+        public void Emit(EmitParams emitParams, int count)
+        {
+            for (int i = 0; i < count && m_Particles.Count < m_MaxParticles; i++)
+            {
+                Particle p = NewParticle();
+                if (emitParams.applyShapeToPosition) p.position += emitParams.position;
+                else if (emitParams.position != Vector3.zero) p.position = emitParams.position;
+                if (emitParams.velocity != Vector3.zero) p.velocity = emitParams.velocity;
+                m_Particles.Add(p);
+            }
+        }
+
+        // EnableEmission(enable) switches emission on or off, on the children too unless told otherwise.
+        public void EnableEmission(bool enable) { EnableEmission(enable, true); }
+
+        public void EnableEmission(bool enable, bool withChildren)
+        {
+            foreach (var ps in Systems(withChildren)) ps.m_EmissionEnabled = enable;
+        }
+
+        public int GetParticles(Particle[] particles)
+        {
+            if (particles == null) return 0;
+            int n = System.Math.Min(particles.Length, m_Particles.Count);
+            m_Particles.CopyTo(0, particles, 0, n);
+            return n;
+        }
+
+        public int GetParticles(Particle[] particles, int size)
+        {
+            if (particles == null) return 0;
+            int n = System.Math.Min(System.Math.Min(size, particles.Length), m_Particles.Count);
+            m_Particles.CopyTo(0, particles, 0, n);
+            return n;
+        }
+
+        public void SetParticles(Particle[] particles)
+        {
+            SetParticles(particles, particles == null ? 0 : particles.Length);
+        }
+
+        public void SetParticles(Particle[] particles, int size)
+        {
+            m_Particles.Clear();
+            for (int i = 0; i < size && particles != null && i < particles.Length; i++)
+                if (particles[i].remainingLifetime > 0f) m_Particles.Add(particles[i]);
+        }
+
+        private float Random01()
+        {
+            m_Seed = m_Seed * 1664525u + 1013904223u;
+            return (m_Seed >> 8) / 16777216f;
+        }
+
+        private Particle NewParticle()
+        {
+            float life = m_StartLifetime.Sample(Random01());
+            Transform t = transform;
+            Vector3 dir = t != null ? t.forward : Vector3.forward;
+            return new Particle
+            {
+                position = m_SimulationSpace == ParticleSystemSimulationSpace.World && t != null ? t.position : Vector3.zero,
+                velocity = dir * m_StartSpeed.Sample(Random01()),
+                startLifetime = life,
+                remainingLifetime = life,
+                startSize = m_StartSize.Sample(Random01()),
+                startColor = m_StartColor.color,
+                randomSeed = m_Seed,
+            };
+        }
+
+        private void Advance(float dt)
+        {
+            dt *= m_SimulationSpeed;
+            if (dt <= 0f) return;
+            Vector3 gravity = Physics.gravity * m_GravityModifier.Sample(0.5f);
+            for (int i = m_Particles.Count - 1; i >= 0; i--)
+            {
+                Particle p = m_Particles[i];
+                p.remainingLifetime -= dt;
+                if (p.remainingLifetime <= 0f)
+                {
+                    m_Particles.RemoveAt(i);
+                    continue;
+                }
+                p.velocity += gravity * dt;
+                p.position += p.velocity * dt;
+                m_Particles[i] = p;
+            }
+            if (!m_Playing || m_Paused) return;
+            m_Time += dt;
+            if (!m_Loop && m_Time >= m_Duration)
+            {
+                m_Playing = false;
+                m_Time = m_Duration;
+                return;
+            }
+            if (m_Loop && m_Duration > 0f && m_Time >= m_Duration) m_Time %= m_Duration;
+            if (!m_EmissionEnabled) return;
+            m_EmitDebt += m_RateOverTime.Sample(Random01()) * dt;
+            int count = (int)m_EmitDebt;
+            m_EmitDebt -= count;
+            Emit(count);
+        }
+
+        private static void Tick(float deltaTime)
+        {
+            if (s_Live.Count == 0) return;
+            foreach (var ps in new List<ParticleSystem>(s_Live))
+            {
+                if (ps == null) { s_Live.Remove(ps); continue; }
+                ps.Wake();
+                if (ps.gameObject == null || ps.gameObject.isAsset || !ps.gameObject.activeInHierarchy) continue;
+                ps.Advance(ps.m_UseUnscaledTime ? Time.unscaledDeltaTime : deltaTime);
+            }
+        }
+
+        // ---- nested types ----
+
+        public struct Particle
+        {
+            public Vector3 position { get; set; }
+            public Vector3 velocity { get; set; }
+            public Vector3 animatedVelocity { get { return Vector3.zero; } }
+            public Vector3 totalVelocity { get { return velocity; } }
+            public float remainingLifetime { get; set; }
+            public float startLifetime { get; set; }
+            public float startSize { get; set; }
+            public Vector3 startSize3D { get { return new Vector3(startSize, startSize, startSize); } set { startSize = value.x; } }
+            public Color32 startColor { get; set; }
+            public float rotation { get; set; }
+            public Vector3 rotation3D { get; set; }
+            public float angularVelocity { get; set; }
+            public uint randomSeed { get; set; }
+            public float lifetime { get { return remainingLifetime; } set { remainingLifetime = value; } }
+            public Color32 GetCurrentColor(ParticleSystem system) { return startColor; }
+            public float GetCurrentSize(ParticleSystem system) { return startSize; }
+        }
+
+        public struct EmitParams
+        {
+            public Vector3 position { get; set; }
+            public Vector3 velocity { get; set; }
+            public bool applyShapeToPosition { get; set; }
+            public float startLifetime { get; set; }
+            public float startSize { get; set; }
+            public Color32 startColor { get; set; }
+        }
+
+        public struct MinMaxCurve
+        {
+            public MinMaxCurve(float constant)
+            {
+                mode = ParticleSystemCurveMode.Constant;
+                constantMin = constant;
+                constantMax = constant;
+                curveMultiplier = 1f;
+                curveMin = null;
+                curveMax = null;
+            }
+
+            public MinMaxCurve(float min, float max)
+            {
+                mode = ParticleSystemCurveMode.TwoConstants;
+                constantMin = min;
+                constantMax = max;
+                curveMultiplier = 1f;
+                curveMin = null;
+                curveMax = null;
+            }
+
+            public MinMaxCurve(float multiplier, AnimationCurve curve)
+            {
+                mode = ParticleSystemCurveMode.Curve;
+                constantMin = 0f;
+                constantMax = 0f;
+                curveMultiplier = multiplier;
+                curveMin = null;
+                curveMax = curve;
+            }
+
+            public ParticleSystemCurveMode mode { get; set; }
+            public float constantMin { get; set; }
+            public float constantMax { get; set; }
+            public float curveMultiplier { get; set; }
+            public AnimationCurve curveMin { get; set; }
+            public AnimationCurve curveMax { get; set; }
+            public AnimationCurve curve { get { return curveMax; } set { curveMax = value; } }
+
+            public float constant
+            {
+                get { return constantMax; }
+                set { constantMax = value; constantMin = value; }
+            }
+
+            // The multiplier a script sees: the constant (or the curve's scale).
+            internal float Multiplier
+            {
+                get { return mode == ParticleSystemCurveMode.Constant || mode == ParticleSystemCurveMode.TwoConstants ? constantMax : curveMultiplier; }
+            }
+
+            internal MinMaxCurve WithMultiplier(float value)
+            {
+                MinMaxCurve c = this;
+                if (mode == ParticleSystemCurveMode.Constant) { c.constantMin = value; c.constantMax = value; }
+                else if (mode == ParticleSystemCurveMode.TwoConstants)
+                {
+                    float ratio = constantMax != 0f ? constantMin / constantMax : 1f;
+                    c.constantMax = value;
+                    c.constantMin = value * ratio;
+                }
+                else c.curveMultiplier = value;
+                return c;
+            }
+
+            public float Evaluate(float time) { return Evaluate(time, 1f); }
+
+            public float Evaluate(float time, float lerpFactor)
+            {
+                switch (mode)
+                {
+                    case ParticleSystemCurveMode.TwoConstants:
+                        return Mathf.Lerp(constantMin, constantMax, lerpFactor);
+                    case ParticleSystemCurveMode.Curve:
+                        return curveMax != null ? curveMax.Evaluate(time) * curveMultiplier : curveMultiplier;
+                    case ParticleSystemCurveMode.TwoCurves:
+                        return Mathf.Lerp(curveMin != null ? curveMin.Evaluate(time) : 0f, curveMax != null ? curveMax.Evaluate(time) : 0f, lerpFactor) * curveMultiplier;
+                    default:
+                        return constantMax;
+                }
+            }
+
+            internal float Sample(float random) { return Evaluate(0f, random); }
+
+            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+        }
+
+        public struct MinMaxGradient
+        {
+            public MinMaxGradient(Color color)
+            {
+                mode = ParticleSystemGradientMode.Color;
+                colorMin = color;
+                colorMax = color;
+            }
+
+            public MinMaxGradient(Color min, Color max)
+            {
+                mode = ParticleSystemGradientMode.TwoColors;
+                colorMin = min;
+                colorMax = max;
+            }
+
+            public ParticleSystemGradientMode mode { get; set; }
+            public Color colorMin { get; set; }
+            public Color colorMax { get; set; }
+            public Color color { get { return colorMax; } set { colorMax = value; colorMin = value; } }
+
+            public Color Evaluate(float time) { return colorMax; }
+            public Color Evaluate(float time, float lerpFactor) { return Color.Lerp(colorMin, colorMax, lerpFactor); }
+
+            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
+        }
+
+        public struct MainModule
+        {
+            private readonly ParticleSystem m_System;
+
+            internal MainModule(ParticleSystem system) { m_System = system; }
+
+            public float duration { get { return m_System.m_Duration; } set { m_System.m_Duration = value; } }
+            public bool loop { get { return m_System.m_Loop; } set { m_System.m_Loop = value; } }
+            public bool prewarm { get { return m_System.m_Prewarm; } set { m_System.m_Prewarm = value; } }
+            public bool playOnAwake { get { return m_System.m_PlayOnAwake; } set { m_System.m_PlayOnAwake = value; } }
+            public MinMaxCurve startDelay { get { return m_System.m_StartDelay; } set { m_System.m_StartDelay = value; } }
+            public float startDelayMultiplier { get { return m_System.m_StartDelay.Multiplier; } set { m_System.m_StartDelay = m_System.m_StartDelay.WithMultiplier(value); } }
+            public MinMaxCurve startLifetime { get { return m_System.m_StartLifetime; } set { m_System.m_StartLifetime = value; } }
+            public float startLifetimeMultiplier { get { return m_System.m_StartLifetime.Multiplier; } set { m_System.m_StartLifetime = m_System.m_StartLifetime.WithMultiplier(value); } }
+            public MinMaxCurve startSpeed { get { return m_System.m_StartSpeed; } set { m_System.m_StartSpeed = value; } }
+            public float startSpeedMultiplier { get { return m_System.m_StartSpeed.Multiplier; } set { m_System.m_StartSpeed = m_System.m_StartSpeed.WithMultiplier(value); } }
+            public MinMaxCurve startSize { get { return m_System.m_StartSize; } set { m_System.m_StartSize = value; } }
+            public float startSizeMultiplier { get { return m_System.m_StartSize.Multiplier; } set { m_System.m_StartSize = m_System.m_StartSize.WithMultiplier(value); } }
+            public MinMaxCurve startRotation { get { return m_System.m_StartRotation; } set { m_System.m_StartRotation = value; } }
+            public MinMaxGradient startColor { get { return m_System.m_StartColor; } set { m_System.m_StartColor = value; } }
+            public MinMaxCurve gravityModifier { get { return m_System.m_GravityModifier; } set { m_System.m_GravityModifier = value; } }
+            public float gravityModifierMultiplier { get { return m_System.m_GravityModifier.Multiplier; } set { m_System.m_GravityModifier = m_System.m_GravityModifier.WithMultiplier(value); } }
+            public float simulationSpeed { get { return m_System.m_SimulationSpeed; } set { m_System.m_SimulationSpeed = value; } }
+            public ParticleSystemSimulationSpace simulationSpace { get { return m_System.m_SimulationSpace; } set { m_System.m_SimulationSpace = value; } }
+            public ParticleSystemScalingMode scalingMode { get { return m_System.m_ScalingMode; } set { m_System.m_ScalingMode = value; } }
+            public int maxParticles { get { return m_System.m_MaxParticles; } set { m_System.m_MaxParticles = value; } }
+            public bool useUnscaledTime { get { return m_System.m_UseUnscaledTime; } set { m_System.m_UseUnscaledTime = value; } }
+        }
+
+        public struct EmissionModule
+        {
+            private readonly ParticleSystem m_System;
+
+            internal EmissionModule(ParticleSystem system) { m_System = system; }
+
+            public bool enabled { get { return m_System.m_EmissionEnabled; } set { m_System.m_EmissionEnabled = value; } }
+            public MinMaxCurve rateOverTime { get { return m_System.m_RateOverTime; } set { m_System.m_RateOverTime = value; } }
+            public float rateOverTimeMultiplier { get { return m_System.m_RateOverTime.Multiplier; } set { m_System.m_RateOverTime = m_System.m_RateOverTime.WithMultiplier(value); } }
+            public MinMaxCurve rateOverDistance { get { return m_System.m_RateOverDistance; } set { m_System.m_RateOverDistance = value; } }
+            public float rateOverDistanceMultiplier { get { return m_System.m_RateOverDistance.Multiplier; } set { m_System.m_RateOverDistance = m_System.m_RateOverDistance.WithMultiplier(value); } }
+            public int burstCount { get { return 0; } }
+        }
+
+        public struct ShapeModule
+        {
+            private readonly ParticleSystem m_System;
+
+            internal ShapeModule(ParticleSystem system) { m_System = system; }
+
+            public bool enabled { get { return m_System.m_ShapeEnabled; } set { m_System.m_ShapeEnabled = value; } }
+            public ParticleSystemShapeType shapeType { get { return m_System.m_ShapeType; } set { m_System.m_ShapeType = value; } }
+            public float radius { get { return m_System.m_Radius; } set { m_System.m_Radius = value; } }
+            public float angle { get { return m_System.m_Angle; } set { m_System.m_Angle = value; } }
+            public float arc { get { return m_System.m_Arc; } set { m_System.m_Arc = value; } }
+            public Vector3 position { get { return m_System.m_ShapePosition; } set { m_System.m_ShapePosition = value; } }
+            public Vector3 rotation { get { return m_System.m_ShapeRotation; } set { m_System.m_ShapeRotation = value; } }
+            public Vector3 scale { get { return m_System.m_ShapeScale; } set { m_System.m_ShapeScale = value; } }
+            public Vector3 box { get { return m_System.m_ShapeScale; } set { m_System.m_ShapeScale = value; } }
+        }
+    }
+}

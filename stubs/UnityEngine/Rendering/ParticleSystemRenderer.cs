@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.ParticleSystemRenderer (Unity engine): render settings held.
+namespace UnityEngine
+{
+    public sealed class ParticleSystemRenderer : Renderer
+    {
+        public ParticleSystemRenderMode renderMode { get; set; }
+        public Mesh mesh { get; set; }
+        public Material trailMaterial { get; set; }
+        public float lengthScale { get; set; } = 2f;
+        public float velocityScale { get; set; }
+        public float cameraVelocityScale { get; set; }
+        public float minParticleSize { get; set; }
+        public float maxParticleSize { get; set; } = 0.5f;
+        public float sortingFudge { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for UnityEngine.CanvasGroup (Unity engine): group alpha, interactable and raycast blocking, held (Selectable honours interactable).
+namespace UnityEngine
+{
+    public sealed class CanvasGroup : Behaviour
+    {
+        private float m_Alpha = 1f;
+
+        public float alpha
+        {
+            get { return m_Alpha; }
+            set { m_Alpha = Mathf.Clamp01(value); }
+        }
+
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+        public bool ignoreParentGroups { get; set; }
+
+        public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) { return blocksRaycasts; }
+    }
+}
