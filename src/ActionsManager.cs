@@ -286,7 +286,7 @@ public class ActionsManager : Singleton<ActionsManager>
 		yield return StartCoroutine(WaitForMoveEnd(what));
 	}
 
-	public void Move(IMovable what, SpawnPoint where, OnMoveEndCallback moveSuccessful, OnMoveEndCallback moveUnsuccessful, float speedMod = -1)
+	public void Move(IMovable what, SpawnPoint where, OnMoveEndCallback moveSuccessful = null, OnMoveEndCallback moveUnsuccessful = null, float speedMod = -1)
 	{
 		// A non-positive speedMod means the default is used; -1 is the convention.
 		if (CheckMove(what, where))
@@ -931,7 +931,7 @@ public class ActionsManager : Singleton<ActionsManager>
 		}
 	}
 
-	public void Throw(IMovable movable, bool addForce)
+	public void Throw(IMovable movable, bool addForce = false)
 	{
 		if (movable.CanThrow && multiPickCoroutine == null && !StandardActionsAreLocked)
 		{

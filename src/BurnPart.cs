@@ -239,7 +239,7 @@ public class BurnPart : BlendablePart, IMovable, IOwnerable, IClickable
 			{
 				foreach (ThermalAreaChecker thermalAreaChecker in thermalAreaCheckers)
 				{
-					thermalAreaChecker.Init(stats.thermalGoodness.CreateArea(onlyHeat: false), this);
+					thermalAreaChecker.Init(stats.thermalGoodness.CreateArea(defaultArea: false), this);
 					// A non-negative fracturedID flags areas to be removed at the 200 mark, so
 					// pieces that can break apart drop them.
 					if (fracturedID >= 0)
@@ -250,7 +250,7 @@ public class BurnPart : BlendablePart, IMovable, IOwnerable, IClickable
 			}
 			else
 			{
-				singleThermalArea = stats.thermalGoodness.CreateArea(onlyHeat: false);
+				singleThermalArea = stats.thermalGoodness.CreateArea(defaultArea: false);
 				singleThermalArea.active = true;
 				blendAllMesh = true;
 			}
@@ -332,7 +332,7 @@ public class BurnPart : BlendablePart, IMovable, IOwnerable, IClickable
 			}
 			if (flag)
 			{
-				Singleton<ActionsManager>.Me.Throw(activeMovable, btnPressed: false);
+				Singleton<ActionsManager>.Me.Throw(activeMovable, addForce: false);
 			}
 		}
 		// Colliders and renderers go off at once so nothing is hit or drawn in the frame before

@@ -9,6 +9,6 @@ public class CSTSCreateContainer : MonoBehaviour, ICookSchoolTaskSetupElement
     public void Apply()
     {
         var cont = LanleTix.Singleton<StandsManager>.Me.CreateContainer(idToCreate, spawn.position, Quaternion.identity,false, false);
-        cont.OnCreate();
+        cont.OnCreate(null);
     }
 }

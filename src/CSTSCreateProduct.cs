@@ -7,6 +7,6 @@ public class CSTSCreateProduct : MonoBehaviour, ICookSchoolTaskSetupElement
     public void Apply()
     {
         var product = LanleTix.Singleton<ProductsManager>.Me.CreateProduct(assetId, transform.position, transform.rotation, false);
-        product.OnCreate();
+        product.OnCreate(null);
     }
 }

@@ -147,7 +147,7 @@ public class CheckoutStand : WorkStand, IInputLocking {
             StartCoroutine(ClosePhotoMode());
             return;
         }
-        else if (Tablet.GUI.CurrentMode != TabletPageMode.Mainboard) {
+        else if (Tablet.GUI.CurrentMode != TabletGUI.Mode.MainMenu) {
             Tablet.GUI.Back();
             return;
         }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using cakeslice;
+using LanleTix;
 using UnityEngine;
 
 public class Clickable : MonoBehaviour, IClickable
@@ -323,7 +324,7 @@ public class Clickable : MonoBehaviour, IClickable
     }
 
     // Mouse moved over or out
-    public virtual void OnHover(bool over, bool beforeClick, bool LookForRange = true)
+    public virtual void OnHover(bool over, bool beforeClick = false, bool LookForRange = true)
     {
         // A hand mode in the block list forces the outline off and clears the hovered state.
         if (OnWhichHandModeShouldBlockOutline != null)
@@ -341,7 +342,7 @@ public class Clickable : MonoBehaviour, IClickable
         ShowOutline(over, beforeClick);
     }
 
-    public void ShowOutline(bool over, bool beforeClick)
+    public void ShowOutline(bool over = true, bool beforeClick = false)
     {
         // Outlines change only on hover transitions, so repeated calls with the same state do
         // nothing.

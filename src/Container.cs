@@ -2153,7 +2153,7 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		{
 			_mbClonedColliders = _clonedColliders.AddComponent<MovableBackup>();
 		}
-		_mbClonedColliders.Init(force: true);
+		_mbClonedColliders.Init(reset: true);
 		ContainsTrigger.Parent = _clonedColliders.transform;
 		foreach (IMovable item in MovablesRecursive)
 		{
@@ -2163,7 +2163,7 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 			gameObject.SetParentWithBones(_clonedColliders.transform);
 			movableBackup.Attach(_clonedColliders.transform);
 		}
-		_mbCollidersToClone.Init(force: true);
+		_mbCollidersToClone.Init(reset: true);
 		_mbCollidersToClone.ChangeBackupLayer(LayerMask.NameToLayer("InContainer"), true);
 		_mbCollidersToClone.SetLayer(LayerMask.NameToLayer("InContainer"), new int[0], true);
 	}

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Linq;
+using LanleTix;
 using UnityEngine;
 
 /// <summary>
@@ -171,7 +172,7 @@ public class ContainsTrigger : MonoBehaviour
                 {
                     // Before joining this container, the movable is released from every other
                     // contains trigger so it belongs to one container at a time.
-                    movablePhysics.containsTriggers.ForEach(value => { if (value != this) value.Detach(movablePhysics, movableBackup); });
+                    movablePhysics.containsTriggers.ToList().ForEach(value => { if (value != this) value.Detach(movablePhysics, movableBackup); });
                 }
 
                 if (!movablePhysics.containsTriggers.Contains(this))

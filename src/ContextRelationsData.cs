@@ -201,11 +201,39 @@ public class ContextStrategies
 public class ContextTutorial
 {
     /// <summary>
-    /// The codes are stored as plain ints, so the mapping in this comment must match the code that
-    /// reads them.
+    /// Which hint label shows TutorialValue: the int of a Tutorials value, stored as a plain int.
     /// </summary>
-    public int TutorialType; //None = 0, Gesture = 1, Tutorial = 2, Animation = 3, Communicate = 4
+    public int TutorialType;
     public string TutorialValue;
+
+    public enum Tutorials
+    {
+        Primary,
+        Secondary,
+        Shift,
+        ScrollWheel,
+        Alternative,
+        OneNine,
+        ScrollWheelPress,
+        One,
+        Two,
+        Three,
+        KeyW,
+        KeyS,
+        KeyA,
+        KeyD,
+        KeyQ,
+        KeyE,
+        Taste,
+        HAxis,
+        PickRange,
+        PickType,
+        BlenderContextUp,
+        BlenderContextDown,
+        VAxis,
+        Left,
+        Right
+    }
 
     public ContextTutorial(int tutorialType, string tutorialValue)
     {

@@ -302,7 +302,7 @@ public class ContextStrategyController : Singleton<ContextStrategyController>
 
     private bool HasStrategyCorrectInputType(ContextStrategies strategy)
     {
-        return strategy.Input != InputType.LBM && strategy.Input != InputType.RBM && strategy.Input != InputType.RTM;
+        return strategy.Input != (int)InputType.LBM && strategy.Input != (int)InputType.RBM && strategy.Input != (int)InputType.RTM;
     }
 
     private bool IsCurrentStrategyDefault(List<StrategyData> strategies)

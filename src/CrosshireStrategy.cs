@@ -53,7 +53,7 @@ public class CrosshireStrategy : BaseContextStrategy
         // Expects a circle or square control to be queued; a missing one leaves _strategy null and
         // later accesses fail.
         _strategy = ContextStrategyController.Me.StrategiesToExecute.Find(x => x.Context is ControlCircleStrategy || x.Context is ControlSquareStrategy);
-        _index = _strategy.Strategy.Tutorials.FindIndex(value => value.TutorialType == TutorialType.tuto1_2);
+        _index = _strategy.Strategy.Tutorials.FindIndex(value => value.TutorialType == (int)ContextTutorial.Tutorials.Primary);
 
         // Without a SpatulaController Initialize is never called, so the strategy does not run.
         if (_tool == null)

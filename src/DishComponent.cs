@@ -735,7 +735,7 @@ public class DishComponent
                     TP.Add(new ComponentDetailedScore.WorstTemperature
                     {
                         Id = part.ID,
-                        Reason = part.Temperature > QualityRequirements.goodTemperature ? ComponentDetailedScore.TemperatureFaultReason.higher : ComponentDetailedScore.TemperatureFaultReason.lower,
+                        Reason = part.Temperature > QualityRequirements.goodTemperature ? ComponentDetailedScore.TemperatureFaultReason.TooHot : ComponentDetailedScore.TemperatureFaultReason.TooCold,
                         Score = score,
                         TemperatureWeight = QualityRequirements.temperatureWeight
                     });
@@ -767,7 +767,7 @@ public class DishComponent
                     TP.Add(new ComponentDetailedScore.WorstTemperature
                     {
                         Id = tmp.productID,
-                        Reason = recipe.finalContainer.FluidsTemperature > QualityRequirements.goodTemperature ? ComponentDetailedScore.TemperatureFaultReason.higher : ComponentDetailedScore.TemperatureFaultReason.lower,
+                        Reason = recipe.finalContainer.FluidsTemperature > QualityRequirements.goodTemperature ? ComponentDetailedScore.TemperatureFaultReason.TooHot : ComponentDetailedScore.TemperatureFaultReason.TooCold,
                         Score = score,
                         TemperatureWeight = QualityRequirements.temperatureWeight
                     });

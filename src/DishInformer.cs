@@ -44,7 +44,7 @@ public class DishInformer: BaseCsimEventAction
         if (this.assignedRecipe != null)
         {
            // Each message sends once because of its flag. Several can fire in the same frame.
-           if (this.assignedRecipe.started && this.assignedRecipe.recipe.timeStage == Recipe.RecipeTimeStage.ACTIVE && !this.orderShowed)
+           if (this.assignedRecipe.started && this.assignedRecipe.recipe.timeStage == Recipe.RecipeTimeStage.STARTED && !this.orderShowed)
            {
                EventsManager.Me.CreateIntercomCustomEvent(S_DishStart, Intercom.Speaker.Waiter,
                    Intercom.Attitude.Neutral);

@@ -130,7 +130,7 @@ public class Egg : ProductPart
 	/// </summary>
 	private void Crack()
 	{
-		Singleton<ActionsManager>.Me.Throw(Player.Me.ActiveMovable, btnPressed: false);
+		Singleton<ActionsManager>.Me.Throw(Player.Me.ActiveMovable, addForce: false);
 		EggState currentState = CurrentState;
 		if (currentState != EggState.Coagulated)
 		{
@@ -261,7 +261,7 @@ public class Egg : ProductPart
 	{
 		if (Player.Me.ActiveMovable == this)
 		{
-			Singleton<ActionsManager>.Me.Throw(Player.Me.ActiveMovable, btnPressed: false);
+			Singleton<ActionsManager>.Me.Throw(Player.Me.ActiveMovable, addForce: false);
 		}
 	}
 

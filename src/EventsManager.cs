@@ -169,7 +169,7 @@ public class EventsManager : LanleTix.Singleton<EventsManager>
         return null;
     }
 
-    public void CreateIntercomCustomEvent(string eventNotificationID, Intercom.Speaker speaker, Intercom.Attitude attitude, string[] objects = null)
+    public void CreateIntercomCustomEvent(string eventNotificationID, Intercom.Speaker speaker, Intercom.Attitude attitude, params string[] objects)
     {
         if (string.IsNullOrEmpty(eventNotificationID))
         {

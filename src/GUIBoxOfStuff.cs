@@ -330,7 +330,7 @@ public class GUIBoxOfStuff : GUIGenericWindow
             if(Player.Me.ActiveMovable == null)
             {
                 Product newObject;
-                if ((newObject = ProductsManager.Me.CreateProduct(productGroup.id, Player.Me.MainSpawnPoint)) != null)
+                if ((newObject = ProductsManager.Me.CreateProduct(productGroup.id, Player.Me.MainSpawnPoint, true)) != null)
                 {
                     MasterAudio.PlaySound("Purchasing");
 
@@ -367,7 +367,7 @@ public class GUIBoxOfStuff : GUIGenericWindow
             if(Player.Me.ActiveMovable == null)
             {
                 Tool newObject;
-                if ((newObject = ToolsManager.Me.CreateTool(tool.id, Player.Me.MainSpawnPoint)) != null)
+                if ((newObject = ToolsManager.Me.CreateTool(tool.id, Player.Me.MainSpawnPoint, false, true)) != null)
                 {
                     GamingPlatformManager.Achievements.UnlockAchievement("BUY_TOOL");
 

@@ -56,7 +56,7 @@ public class GUIHoverInfoStack : MonoBehaviour
 		{
 			headerIcon.enabled = false;
 		}
-		if (stack.type == EStackCreationType.PRODUCT)
+		if (stack.type == Stack.StackType.Product)
 		{
 			productBackground.SetActive(value: true);
 			ProductGroup productGroup = LanleTix.Singleton<ProductsManager>.Me.GetProductGroup(stack.idToCreate);

@@ -97,7 +97,7 @@ public class GUITrickNote : Page
         // overwritten.
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
-        OnHover(false, show: false, immediate: true);
+        OnHover(false, beforeClick: false, LookForRange: true);
     }
 
     public override void OnDropStart()

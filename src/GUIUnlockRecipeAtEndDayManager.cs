@@ -69,12 +69,12 @@ public class GUIUnlockRecipeAtEndDayManager : GUIGenericWindow
 			if (inputLibrary == InputLibrary.KEYBOARD)
 			{
 				virtualCursor.Hide();
-				Singleton<KitchenInput>.Me.SetCursor(cursor: false, uiCursor: true);
+				Singleton<KitchenInput>.Me.SetCursor(locked: false, visible: true);
 			}
 			else
 			{
 				virtualCursor.Show();
-				Singleton<KitchenInput>.Me.SetCursor(cursor: true, uiCursor: false);
+				Singleton<KitchenInput>.Me.SetCursor(locked: true, visible: false);
 			}
 		}
 	}
@@ -101,12 +101,12 @@ public class GUIUnlockRecipeAtEndDayManager : GUIGenericWindow
 		if (JoyfulInput.IsJoystickControl)
 		{
 			virtualCursor.ShowAtCenter();
-			Singleton<KitchenInput>.Me.SetCursor(cursor: true, uiCursor: false);
+			Singleton<KitchenInput>.Me.SetCursor(locked: true, visible: false);
 		}
 		else
 		{
 			virtualCursor.Hide();
-			Singleton<KitchenInput>.Me.SetCursor(cursor: false, uiCursor: true);
+			Singleton<KitchenInput>.Me.SetCursor(locked: false, visible: true);
 		}
 	}
 
@@ -153,7 +153,7 @@ public class GUIUnlockRecipeAtEndDayManager : GUIGenericWindow
 		{
 			EndUnlocking();
 		};
-		button.SetData(r, onMouseOver, onMouseClick);
+		button.SetData(r, onMouseOver, onMouseClick, onMouseClick);
 	}
 
 	/// <summary>
@@ -199,7 +199,7 @@ public class GUIUnlockRecipeAtEndDayManager : GUIGenericWindow
 		IsVirtualCursorLocked = true;
 		virtualCursor.Hide();
 		// The hardware cursor is turned on whatever device is active.
-		Singleton<KitchenInput>.Me.SetCursor(cursor: true, uiCursor: false);
+		Singleton<KitchenInput>.Me.SetCursor(locked: true, visible: false);
 		CloseWindow();
 	}
 
@@ -235,7 +235,7 @@ public class GUIUnlockRecipeAtEndDayManager : GUIGenericWindow
 		// Any key press while not on a gamepad moves back to the UI cursor.
 		if (Input.anyKeyDown && !JoyfulInput.IsJoystickControl)
 		{
-			Singleton<KitchenInput>.Me.SetCursor(cursor: false, uiCursor: true);
+			Singleton<KitchenInput>.Me.SetCursor(locked: false, visible: true);
 		}
 	}
 

@@ -754,7 +754,7 @@ public class GameManager : LanleTix.Singleton<GameManager>
         // Showing the player that his fame exam is will take place tomorrow
         if (PlayerStats.Me.jurorToAppear)
         {
-            EventsManager.Me.CreateIntercomCustomEvent("EVENT_FAME_EXAM_TOMORROW", Intercom.Speaker.Manager);
+            EventsManager.Me.CreateIntercomCustomEvent("EVENT_FAME_EXAM_TOMORROW", Intercom.Speaker.Manager, Intercom.Attitude.Neutral);
 
             yield return new WaitForSeconds(0.5f);
             // Waits for the intercom queue and its display both to finish before fading.

@@ -233,7 +233,7 @@ public class Grid : LanleTix.Singleton<Grid>
         return gridArray[x, y];
     }
 
-    public Node GetClosetNodeFromNode(Node startNode, Node endNode, int range)
+    public Node GetClosetNodeFromNode(Node startNode, Node endNode, int range = 1)
     {
         var nodes = GetNeighbours(endNode, range);
         if (nodes.Any(value => value.IsWalkable))

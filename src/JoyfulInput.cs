@@ -224,22 +224,22 @@ public static class JoyfulInput
         return GetBoolInput(Input.GetButton, buttonName, type);
     }
 
-    public static bool GetButtonDown(string buttonName, InputLibraryType type)
+    public static bool GetButtonDown(string buttonName, InputLibraryType type = InputLibraryType.BOTH)
     {
         return GetBoolInput(Input.GetButtonDown, buttonName, type);
     }
 
-    public static bool GetButtonUp(string buttonName, InputLibraryType type)
+    public static bool GetButtonUp(string buttonName, InputLibraryType type = InputLibraryType.BOTH)
     {
         return GetBoolInput(Input.GetButtonUp, buttonName, type);
     }
 
-    public static float GetAxis(string axisName, InputLibraryType type)
+    public static float GetAxis(string axisName, InputLibraryType type = InputLibraryType.BOTH)
     {
         return GetFloatInput(Input.GetAxis, axisName, type);
     }
 
-    public static float GetAxisRaw(string axisName, InputLibraryType type)
+    public static float GetAxisRaw(string axisName, InputLibraryType type = InputLibraryType.BOTH)
     {
         return GetFloatInput(Input.GetAxisRaw, axisName, type);
     }

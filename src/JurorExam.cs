@@ -84,7 +84,7 @@ public class JurorExam : BaseCsimEventAction
             }
             else
             {
-                if (this.assignedRecipe.started && this.assignedRecipe.recipe.timeStage == Recipe.RecipeTimeStage.ACTIVE && !this.orderShowed)
+                if (this.assignedRecipe.started && this.assignedRecipe.recipe.timeStage == Recipe.RecipeTimeStage.STARTED && !this.orderShowed)
                 {
                     // The minimum is shown halved, so F_MinStars is on a scale twice the displayed
                     // star count. For example, 8 shows as 4.
@@ -92,7 +92,7 @@ public class JurorExam : BaseCsimEventAction
                     this.orderShowed = true;
                 }
                 
-                if (this.assignedRecipe.started && this.assignedRecipe.recipe.timeStage == Recipe.RecipeTimeStage.ACTIVE && this.assignedRecipe.recipe.currentTime > 60 && !this.orderReminded)
+                if (this.assignedRecipe.started && this.assignedRecipe.recipe.timeStage == Recipe.RecipeTimeStage.STARTED && this.assignedRecipe.recipe.currentTime > 60 && !this.orderReminded)
                 {
                     EventsManager.Me.CreateIntercomCustomEvent(S_DishReminder, Intercom.Speaker.Waiter, Intercom.Attitude.Neutral);
                     this.orderReminded = true;

@@ -240,7 +240,7 @@ public class KitchenInput : Singleton<KitchenInput>
         clickEnabled = true;
     }
 
-    public void RestoreClick(bool value)
+    public void RestoreClick(bool value = true)
     {
         clickEnabled = value;
     }
@@ -260,7 +260,7 @@ public class KitchenInput : Singleton<KitchenInput>
     /// Under joystick control the arguments are ignored, and the cursor is always locked and
     /// hidden.
     /// </summary>
-    public void SetCursor(bool locked, bool visible)
+    public void SetCursor(bool locked, bool visible = false)
     {
         if (JoyfulInput.IsJoystickControl)
         {

@@ -303,7 +303,7 @@ public class MovableAnimationController : MonoBehaviour
 		}
 	}
 
-	public void CrossFade(MovableAnimationType type, int number)
+	public void CrossFade(MovableAnimationType type, int number = 0)
 	{
 		if (animations == null || animations.Length == 0 || animations.Length <= (int)type)
 		{

@@ -193,7 +193,7 @@ public class MovableBackup : MonoBehaviour
     /// Objects whose current layer is in notWhenThis keep their layer, but their children are still
     /// visited.
     /// </summary>
-    public void SetLayer(int layer, int[] notWhenThis, bool changeChildren = true)
+    public void SetLayer(int layer, int[] notWhenThis = null, bool changeChildren = true)
     {
         bool changeThis = true;
         if (notWhenThis != null)
@@ -334,7 +334,7 @@ public class MovableBackup : MonoBehaviour
         }
     }
 
-    public static void SetLayer(IMovable movable, int layer, int[] notWhenThis)
+    public static void SetLayer(IMovable movable, int layer, params int[] notWhenThis)
     {
         MovableBackup mv = movable.PhysicsController.MovableBackup;
         if (mv != null)

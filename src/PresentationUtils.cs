@@ -306,7 +306,7 @@ public static class PresentationUtils
 		return num * num;
 	}
 
-	public static float SinPow01WithMargins(float t, float pow, float marginLeft, float marginRight)
+	public static float SinPow01WithMargins(float t, float pow = 0.6f, float marginLeft = 0f, float marginRight = 0.2f)
 	{
 		float num = PresentationUtils.Sin01WithMargins(t, marginLeft, marginRight);
 		return Mathf.Pow(num, pow);

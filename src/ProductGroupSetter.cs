@@ -28,7 +28,7 @@ public class ProductGroupSetter : MonoBehaviour
                 if (product is InfiniteFluidProduct)
                 {
                     var infiniteFluidProduct = product as InfiniteFluidProduct;
-                    infiniteFluidProduct.OnCreate();
+                    infiniteFluidProduct.OnCreate(null);
                 }
             }
 

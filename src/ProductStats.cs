@@ -88,4 +88,13 @@ public class ProductStats
         return newPartStats;
     }
 
+    /// <summary>
+    /// For a template read by product id: the part takes the template's quantity and is fluid when
+    /// its product group is.
+    /// </summary>
+    public ProductPartStats CloneToPartStats(int id)
+    {
+        return CloneToPartStats(id, ProductsManager.Me.GetProductGroup(id).fluid, quantity);
+    }
+
 }

@@ -165,7 +165,7 @@ public class ProductsManager : Singleton<ProductsManager>
     {
 	    return CreateProduct(id, spawnPoint, spawnPoint.transform.position, pay);
     }
-    public Product CreateProduct(int id, SpawnPoint spawnPoint, Vector3 position, bool pay)
+    public Product CreateProduct(int id, SpawnPoint spawnPoint, Vector3 position, bool pay = false)
 	{
 		Product template = GetProductTemplate(id);
 		if (template != null)

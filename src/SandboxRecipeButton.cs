@@ -43,7 +43,7 @@ public class SandboxRecipeButton : MonoBehaviour
 
     public void StartRecipe()
     {
-        RecipesManager.Me.StartRecipe(displayedRecipe, forceStart: true);
+        RecipesManager.Me.StartRecipe(displayedRecipe, ShouldNotify: true);
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using DarkTonic.MasterAudio;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using LanleTix;
 using UnityEngine;
 
 /// <summary>
@@ -117,7 +118,7 @@ public class SpawnPoint : Tool {
     /// With copy true the item takes owner and slot but spawn, WorkStand registration, physics hook
     /// and sound are skipped; kinematic override and collider disable still apply.
     /// </summary>
-    public virtual void RegisterMovable(IMovable toRegister, bool copy, bool pay) {
+    public virtual void RegisterMovable(IMovable toRegister, bool copy = false, bool pay = false) {
         if (!copy) {
             spawn = toRegister;
         }

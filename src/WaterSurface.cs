@@ -339,7 +339,7 @@ public class WaterSurface : MonoBehaviour
     {
         if (leakInfo != null)
         {
-            this.ownerContainer.OnVirtualProductsHit(leakInfo, quantity);
+            this.ownerContainer.OnVirtualProductsHit(leakInfo, quantity, leakInfo.Keys.Any(k => k.fluid), otherContainer.FluidsTemperature);
         }
     }
 

@@ -252,7 +252,7 @@ namespace CS.Quests {
       onEnd?.Invoke();
       yield return nextRoutine;
     }
-    public IEnumerator ShowRoutine(IEnumerator nextRoutine, System.Action onEnd = null) {
+    public IEnumerator ShowRoutine(IEnumerator nextRoutine = null, System.Action onEnd = null) {
       var fade = 0f;
       while (fade < 1f) {
         yield return null;
