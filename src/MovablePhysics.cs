@@ -263,7 +263,7 @@ public class MovablePhysics : MonoBehaviour
             Transform meshTransform = current != null ? current.transform : transform;
             size = Vector3.Scale(mesh.bounds.size, meshTransform.lossyScale);
         }
-        else if (current != null)
+        else if (current != null && current.bounds.size.sqrMagnitude > 0f)
         {
             size = current.bounds.size;
         }

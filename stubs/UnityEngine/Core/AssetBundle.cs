@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.AssetBundle (Unity engine): a bundle file holds JSON descriptions of its assets.
-// Format: {"assets":{"assetName":<prefab description (see PrefabJson) or asset JSON as for Resources>, ...}}; assets are
-// built on first load. Art the bundle lacks is a blank placeholder.
+// Stand-in for UnityEngine.AssetBundle (Unity engine): a bundle holds JSON descriptions of its assets.
+// A bundle is a folder with one file per asset, "<assetName>.json" holding a prefab description (see PrefabJson) or
+// asset JSON as for Resources; or a file {"assets":{"assetName":<description>, ...}}. Assets are built on first load.
+// Art the bundle lacks is a blank placeholder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,13 +27,20 @@ namespace UnityEngine
                 Debug.LogError("The AssetBundle '" + path + "' can't be loaded because another AssetBundle with the same files is already loaded.");
                 return null;
             }
-            if (!File.Exists(full))
+            if (!File.Exists(full) && !Directory.Exists(full))
             {
                 Debug.LogError("Unable to open archive file: " + path);
                 return null;
             }
             var bundle = new AssetBundle { path = full, name = Path.GetFileName(full) };
-            bundle.assets = JObject.Parse(File.ReadAllText(full))["assets"] as JObject ?? new JObject();
+            if (Directory.Exists(full))
+            {
+                bundle.assets = new JObject();
+                foreach (var file in Directory.GetFiles(full, "*.json").OrderBy(f => f, StringComparer.Ordinal))
+                    bundle.assets[Path.GetFileNameWithoutExtension(file)] = JToken.Parse(File.ReadAllText(file));
+            }
+            else
+                bundle.assets = JObject.Parse(File.ReadAllText(full))["assets"] as JObject ?? new JObject();
             open.Add(bundle);
             return bundle;
         }

@@ -83,7 +83,7 @@ namespace UnityEngine
                 return transform as RectTransform ?? Transform.ReplaceWithRect(transform);
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var need in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (need != null && !need.IsAbstract && GetComponent(need) == null) AddComponent(need);
+                    if (need != null && !need.IsAbstract && !need.IsAssignableFrom(componentType) && GetComponent(need) == null) AddComponent(need);
             if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(componentType) != null)
             {
                 Debug.LogWarning("Can't add component '" + componentType.Name + "' to " + name + " because such a component is already added to the game object!");

@@ -1,0 +1,38 @@
+// Base of the tests that run the game: a fresh data folder and a clean engine for each test, then the
+// game booted through the same setup as the start (example/GameStart).
+using System;
+using System.IO;
+using Example;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    public abstract class GameTest : IDisposable
+    {
+        /// <summary>The test's own folder: persistent data (PlayerPrefs), documents (the game's saves) and
+        /// local application data.</summary>
+        protected readonly string Folder;
+
+        protected GameTest()
+        {
+            Folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            // The documents and local data folders must exist, or the system reports none.
+            Directory.CreateDirectory(Path.Combine(Folder, "Documents"));
+            Directory.CreateDirectory(Path.Combine(Folder, "LocalData"));
+            Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", Path.Combine(Folder, "PersistentData"));
+            Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Path.Combine(Folder, "Documents"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Folder, "LocalData"));
+            Engine.Reset();
+            // Windows a previous test left open (a static list of the game) would block this one.
+            GUIGenericWindow.activeWindows.Clear();
+            GameStart.Boot();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            try { Directory.Delete(Folder, true); }
+            catch (IOException) { }
+        }
+    }
+}
