@@ -62,6 +62,8 @@ namespace UnityEngine
                 Coroutines.Tick(Coroutine.Wait.EndOfFrame);
                 RunDestroys();
                 SceneManager.ProcessLoads();
+                // What a loading scene's objects destroyed in their Awake goes before they start.
+                RunDestroys();
                 Time.frameCountField++;
             }
             finally
