@@ -1895,22 +1895,21 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		foreach (int item in list)
 		{
 			float num = productPartStats.takenFlavours[item];
-			// Every flavour drops by the share the taste amount makes of the fluid total. The
-			// quantity and height reduction sits inside the loop, so it repeats once per flavour.
+			// Every flavour drops by the share the taste amount makes of the fluid total.
 			float num2 = num * (tasteContentValue / FluidsQuantity);
 			productPartStats.takenFlavours[item] -= num2;
 			if (productPartStats.takenFlavours[item] <= 0f)
 			{
 				productPartStats.takenFlavours.Remove(item);
 			}
-			productPartStats.quantity -= tasteContentValue;
-			water.ChangeHeight(0f - tasteContentValue, true);
-			if (productPartStats.quantity <= 0f)
-			{
-				virtualProductPartStats.Remove(productPartStats);
-				water.Active = false;
-				SetFluidsTemperature(0f);
-			}
+		}
+		productPartStats.quantity -= tasteContentValue;
+		water.ChangeHeight(0f - tasteContentValue, true);
+		if (productPartStats.quantity <= 0f)
+		{
+			virtualProductPartStats.Remove(productPartStats);
+			water.Active = false;
+			SetFluidsTemperature(0f);
 		}
 	}
 

@@ -13,5 +13,6 @@ public enum ContextObjectsTypes
     HotPlate,
     Grill,
     Fork,
-    Sink
+    Sink,
+    Sponge
 }

@@ -770,9 +770,9 @@ public class EventsManager : LanleTix.Singleton<EventsManager>
             reward.SetPrizeType(prizeLevel);
             if (tickConestPrize && id != Constants.Me.contestInfos.ratRewardID)
             {
-                // The reward id is used as an index into _contests, except for the rat reward id,
-                // which is not a contest.
-                _contests[id].acquiredPrize = (PrizeType)prizeLevel;
+                // The prize goes to the contest that just ran (contest IDs match positions in
+                // _contests); the rat reward is no contest prize.
+                _contests[LastContestID].acquiredPrize = (PrizeType)prizeLevel;
             }
             return reward;
         }

@@ -53,6 +53,12 @@ public class FameLevelAnimation : MonoBehaviour
             CoroutineManager.Me.StopCoroutine(running);
         }
         running = CoroutineManager.Me.StartCoroutine(Show(previousLevel, PlayerStats.Me.fameLevel, increased));
+        // A star shown for the first time brings its milestone, statue and experience; the last
+        // star wins the game.
+        if (increased)
+        {
+            PlayerStats.Me.CheckFameLevelMilestones();
+        }
     }
 
     private IEnumerator Show(int previousLevel, int currentLevel, bool increased)

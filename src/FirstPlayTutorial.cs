@@ -173,7 +173,7 @@ public class FirstPlayTutorial : MonoBehaviour {
         }), () => {
             // The save is written before Begin runs, so the saved state is the start of this
             // phase.
-            SaveLoadManager.Me.Save("FD_" + CurrentPlayCount + "_" + CurrentClass.ID, "\\FD");
+            SaveLoadManager.Me.Save("FD_" + CurrentPlayCount + "_" + CurrentClass.ID, "/FD");
             SaveLoadManager.Me.QuickSave();
             QuestsPanel.Me.ResetPanel(CurrentClass.PhaseDescriptionID);
 

@@ -4,5 +4,7 @@
 public enum FluidType
 {
     Water,
-    Oil
+    Oil,
+    Soup,
+    Cream
 }

@@ -46,7 +46,8 @@ public class GUIDishAnalyzer : GUIGenericWindow
             dishImage.enabled = dishImage.sprite != null;
 
             CheckoutStand.Me.PrepareDishToCheckout(r);
-            var list = RecipesManager.Me.EndRecipe(r, false, -1, false, true);
+            // A preview: the order stays running until the dish is served.
+            var list = RecipesManager.Me.EndRecipe(r, false, -1, false, true, false);
             // This local hides the recipeHistory field; the field is never set here.
             var recipeHistory = list.FirstOrDefault();
             // stars runs 0..10 and the overall bar shows stars * 0.1, so 10 is a full bar.

@@ -126,6 +126,7 @@ public class GUIKitchen : MonoBehaviour
         if (PhotoModeEffects.Me == null)
             Instantiate(photoModeEffectsPrefab);
         settings.InitSettings();
+        settings.LoadAndApplySettings();
     }
 
 

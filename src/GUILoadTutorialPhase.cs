@@ -14,7 +14,7 @@ public class GUILoadTutorialPhase : MonoBehaviour
     /// <summary>
     /// Folder, under the save folder, where the tutorial writes a save at each phase start.
     /// </summary>
-    public const string tutorialSavePath = "\\FD";
+    public const string tutorialSavePath = "/FD";
 
     [SerializeField]
     private GUISaveLoadElement elementTemplate;

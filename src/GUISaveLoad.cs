@@ -336,8 +336,8 @@ public class GUISaveLoad : MonoBehaviour
 			string[] tmp = path.Split('.');
 			string filePath = string.Join(".", tmp.Take(tmp.Length - 1).ToArray());
 			string screenshotFile = filePath + SaveLoadManager.Me.ScreenshotExtension;
-			File.Copy(path, SaveLoadManager.Me.SavePath + "\\" + selectedFilename + SaveLoadManager.Me.SaveFileExtension, true);
-			File.Copy(screenshotFile, SaveLoadManager.Me.SavePath + "\\" + selectedFilename + SaveLoadManager.Me.ScreenshotExtension, true);
+			File.Copy(path, SaveLoadManager.Me.SavePath + "/" + selectedFilename + SaveLoadManager.Me.SaveFileExtension, true);
+			File.Copy(screenshotFile, SaveLoadManager.Me.SavePath + "/" + selectedFilename + SaveLoadManager.Me.ScreenshotExtension, true);
 		}
 		else
 		{

@@ -720,8 +720,10 @@ public class GameManager : LanleTix.Singleton<GameManager>
         if (EventsManager.Me.ContestDay)
         {
             List<float> results = PlayerStats.Me.GetContestScore(dayHistory.dayNum, out place);
-            // Contest experience is added before any summary window reads dayHistory.
+            // Contest experience is added before any summary window reads dayHistory, and booked.
             dayHistory.dailyExp.Add(PlayerStats.ExperienceType.Contest, Constants.Me.GetContestExperince(place));
+            PlayerStats.Me.AddExperience(Constants.Me.GetContestExperince(place), PlayerStats.ExperienceType.Contest);
+            PlayerStats.Me.SumUpLeveling();
             GUIKitchen.Me.contestSummary.PrepareContestSummary(place, results, dayHistory, previousDayHistory);
             GUIKitchen.Me.contestSummary.OpenWindow();
 

@@ -94,7 +94,7 @@ public static class JoyfulInput
         if (isKeyboardButton && type != InputLibraryType.JOYSTICK)
         {
             result = isKeyboardButton;
-            if (DetectMode == DetectInputLibrary.MANUAL)
+            if (DetectMode != DetectInputLibrary.MANUAL)
             {
                 Library = InputLibrary.KEYBOARD;
                 LanleTix.Singleton<KitchenInput>.Me.InvokeJoystickChange();
@@ -140,7 +140,7 @@ public static class JoyfulInput
         if (!Mathf.Approximately(keyboard, 0) && type != InputLibraryType.JOYSTICK)
         {
             value = keyboard;
-            if (DetectMode == DetectInputLibrary.MANUAL)
+            if (DetectMode != DetectInputLibrary.MANUAL)
             {
                 Library = InputLibrary.KEYBOARD;
                 LanleTix.Singleton<KitchenInput>.Me.InvokeJoystickChange();
@@ -183,9 +183,8 @@ public static class JoyfulInput
 
     private static void DetectJoystick()
     {
-        // Only MANUAL mode changes the library here. In any other mode the library is left as it
-        // is and no change event is raised.
-        if (DetectMode == DetectInputLibrary.MANUAL)
+        // A library chosen by hand (MANUAL) is kept; otherwise the pad's name picks it.
+        if (DetectMode != DetectInputLibrary.MANUAL)
         {
             var lastConnectedDeviceName = LanleTix.Singleton<KitchenInput>.Me.LastConnectedControllerName;
             // A known last-connected controller name takes priority over scanning every connected
@@ -209,8 +208,8 @@ public static class JoyfulInput
                     }
             }
 
-            // This is raised on every call in MANUAL mode, even when no pattern matched and the
-            // library is unchanged.
+            // This is raised on every detection, even when no pattern matched and the library is
+            // unchanged.
             LanleTix.Singleton<KitchenInput>.Me.InvokeJoystickChange();
         }
     }

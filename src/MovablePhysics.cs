@@ -303,6 +303,11 @@ public class MovablePhysics : MonoBehaviour
         {
             CreateContainsTrigger();
         }
+        // Every movable shows where it would land before it is picked or put down.
+        if (CPController == null)
+        {
+            SetupPredictingCollisions();
+        }
     }
 
     /// <summary>
@@ -709,8 +714,9 @@ public class MovablePhysics : MonoBehaviour
         CollisionPredictionController prediction = CPController;
         if (prediction == null)
         {
+            // Under the renderer, so the copy has the size and place of what is drawn.
             GameObject holder = new GameObject("CollisionPrediction");
-            holder.transform.SetParent(transform, false);
+            holder.transform.SetParent(CurrentRenderer != null ? CurrentRenderer.transform : transform, false);
             int layer = LayerMask.NameToLayer("PredictCollision");
             if (layer >= 0)
             {

@@ -467,7 +467,7 @@ public class PaintManager : Singleton<PaintManager>
         var paintMaterial = brush.Type == BrushType.Draw ? _drawMaterial : _clearMaterial;
 
         if (paintMaterial.HasProperty("_Color"))
-            paintMaterial.SetColor("_Color", (brush.BrushColor * customColor) ?? Color.white);
+            paintMaterial.SetColor("_Color", (brush.BrushColor * customColor) ?? brush.BrushColor);
 
         var maskTexture = material.GetTexture("_StainMaskMap");
         var normalTexture = material.GetTexture("_StainMaskNormalMap");

@@ -416,7 +416,7 @@ public class PhotoModeEffects : LanleTix.Singleton<PhotoModeEffects>
         // The name includes hundredths of a second so quick shots do not overwrite each other.
         string name = "screen." + time.ToString("yyyy-MM-dd.HH-mm-ss-ff");
         LanleTix.Singleton<SaveLoadManager>.Me.CreateDirectoryIfNotExist(path);
-        string fullPath = path + "\\" + name + ".jpg";
+        string fullPath = path + "/" + name + ".jpg";
         Debug.Log("SCREENSHOT SAVED TO " + fullPath);
         File.WriteAllBytes(fullPath, bytes);
 

@@ -299,11 +299,11 @@ public class Product : Clickable, IInstantiable<Product>, SoundGenerator
 
                         if (CustomSpawnPoint == null)
                         {
-                            newProduct = LanleTix.Singleton<ProductsManager>.Me.CreateProduct(ID, spawnPoint, this.transform.position);
+                            newProduct = LanleTix.Singleton<ProductsManager>.Me.CreateProduct(ID, spawnPoint, this.transform.position, true);
                         }
                         else
                         {
-                            newProduct = LanleTix.Singleton<ProductsManager>.Me.CreateProduct(ID, spawnPoint, CustomSpawnPoint.position);
+                            newProduct = LanleTix.Singleton<ProductsManager>.Me.CreateProduct(ID, spawnPoint, CustomSpawnPoint.position, true);
                         }
 
                         if (OnBuy != null)

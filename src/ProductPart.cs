@@ -598,7 +598,7 @@ public class ProductPart : BlendablePart, IMovable, IOwnerable, IClickable {
         {
             if (KitchenInput.Me.CurrentHovered == this && over)
             {
-                GUIKitchen.Me.hoverWindow.Show(this, null);
+                GUIKitchen.Me.hoverWindow.Show(this);
             } else
             {
                 GUIKitchen.Me.hoverWindow.Hide(this);

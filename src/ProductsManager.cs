@@ -195,8 +195,8 @@ public class ProductsManager : Singleton<ProductsManager>
         product.group = GetProductGroup(id);
         product.transform.position = position;
         product.transform.rotation = rotation;
-		// The instance is made before the cash check, so when the player cannot afford it the
-		// spawned object is still created but null is returned.
+		// The instance is made before the cash check (the price is read from it); when the player
+		// cannot afford it, it goes away again and null is returned.
 		if (!pay || (pay && (PlayerStats.Me.Cash >= PresentationUtils.GetPrice(product))))
 		{
 		    if (spawnPoint != null)
@@ -219,6 +219,7 @@ public class ProductsManager : Singleton<ProductsManager>
 		    }
 		    return product;
 		}
+		Destroy(product.gameObject);
 		return null;
     }
     #endregion

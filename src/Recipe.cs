@@ -210,21 +210,18 @@ public class Recipe : ScriptableObjectExtended<Recipe>
                 qualitySum += componentScore * component.componentQualityWeight;
 
                 questionedDishCompCount += component.componentQualityWeight;
-
-                // This inner loop runs once per component, so every extra product in the final
-                // container is counted once for each component. With 3 components, 2 g of an extra
-                // product adds 6 to orderedProductQuantity.
-                if (finalContainer != null)
+            }
+            // Every product in the final container that no component asks for counts once.
+            if (finalContainer != null)
+            {
+                foreach (var item in finalContainer.parts)
                 {
-                    foreach (var item in finalContainer.parts)
+                    if (!dishComponents.Any(p => p.quantityScoreInfos.Any(d => d.productId == item.stats.productID)))
                     {
-                        if (!dishComponents.Any(p => p.quantityScoreInfos.Any(d => d.productId == item.stats.productID)))
-                        {
-                            orderedProductQuantity += item.Quantity;
+                        orderedProductQuantity += item.Quantity;
 
-                            if(item.stats.thermalGoodness.AverageThermalGoodness >0)
-                                orderedThermalProductQuantity += item.Quantity;
-                        }
+                        if(item.stats.thermalGoodness.AverageThermalGoodness >0)
+                            orderedThermalProductQuantity += item.Quantity;
                     }
                 }
             }

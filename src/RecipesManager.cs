@@ -1057,7 +1057,7 @@ public class RecipesManager : Singleton<RecipesManager>
 		// next one arrives within a normal first-order delay, and it is started right away.
 		if (forThisDayRecipes.Count > 0 && currentRecipes.Count == 0)
 		{
-			FameInfo fi = Constants.Me.GetFameLevelInfo(0);
+			FameInfo fi = Constants.Me.GetFameLevelInfo(PlayerStats.Me.fameLevel);
 			float nextTime = forThisDayRecipes.Min(p => p.time);
 			float firstRecipeTime = Random.Range(fi.firstRecipeMin, fi.firstRecipeMax);
 			float delta = serveTime - nextTime + firstRecipeTime;
@@ -1132,9 +1132,13 @@ public class RecipesManager : Singleton<RecipesManager>
 				gainedFame = (int)Mathf.Round(gainedFame);
 			}
 			gainedXp = PlayerStats.Me.GetExpDelta(r);
-			SkillSystem.GetSkill<BetterFameOnStrike>().ReportEndRecipe(r.Stars);
-			PlayerStats.Me.AddCookingPoints((int)(gainedXp * SkillSystem.GetSkill<BetterCookingPointGrantsFromRecipes>().GetMultipler()));
-			newFameLevel = PlayerStats.Me.ChangeFame(gainedFame);
+			// A discarded dish (the analyzer's preview) is scored only: nothing is booked.
+			if (!discard)
+			{
+				SkillSystem.GetSkill<BetterFameOnStrike>().ReportEndRecipe(r.Stars);
+				PlayerStats.Me.AddCookingPoints((int)(gainedXp * SkillSystem.GetSkill<BetterCookingPointGrantsFromRecipes>().GetMultipler()));
+				newFameLevel = PlayerStats.Me.ChangeFame(gainedFame);
+			}
 
 			rHistory.time = r.currentTime;
 			rHistory.serveTime = ServeTime;

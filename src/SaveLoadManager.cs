@@ -123,16 +123,16 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 			this.LoadSheet();
 		}
 		this.Sheet.thumbnails[text] = new SaveSheet.Thumbnail(PlayerStats.Me.DayNum, PlayerStats.Me.Cash, Singleton<RecipesManager>.Me.ServeTime, PlayerStats.Me.fame, PlayerStats.Me.fameLevel);
-		this.WriteZip(this.SavePath + additionalPath + "\\" + text + this.saveFileExtension, this.SaveInternal(cookingSave), cookingSave);
+		this.WriteZip(this.SavePath + additionalPath + "/" + text + this.saveFileExtension, this.SaveInternal(cookingSave), cookingSave);
 		this.SaveSheet();
 		Texture2D tex = PhotoModeEffects.RenderMainCameraToTexture2DWithResolution(320, 180, FpsCamera.Me.normalCamera, FpsCamera.Me.uiCamera);
-		PhotoModeEffects.SaveScreenshotToPath(tex, this.SavePath + additionalPath + "\\" + text + this.screenshotExtension);
+		PhotoModeEffects.SaveScreenshotToPath(tex, this.SavePath + additionalPath + "/" + text + this.screenshotExtension);
 	}
 
 	public void SaveObjects(string fileName, string content)
 	{
 		this.CreateDirectoryIfNotExist(this.SavePath);
-		using (StreamWriter streamWriter = new StreamWriter(this.SavePath + "\\" + fileName + this.saveFileExtension))
+		using (StreamWriter streamWriter = new StreamWriter(this.SavePath + "/" + fileName + this.saveFileExtension))
 		{
 			streamWriter.WriteLine(content);
 		}
@@ -189,8 +189,8 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 			});
 			string text = string.Join(".", array.Take(array.Length - 1).ToArray<string>());
 			string sourceFileName = text + this.ScreenshotExtension;
-			File.Copy(firstSave, this.SavePath + "\\quicksave" + this.SaveFileExtension, true);
-			File.Copy(sourceFileName, this.SavePath + "\\quicksave" + this.ScreenshotExtension, true);
+			File.Copy(firstSave, this.SavePath + "/quicksave" + this.SaveFileExtension, true);
+			File.Copy(sourceFileName, this.SavePath + "/quicksave" + this.ScreenshotExtension, true);
 		}
 		else
 		{
@@ -308,7 +308,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 
 	public void SaveSheet()
 	{
-		string path = this.SavePath + "\\" + this.sheetFileName;
+		string path = this.SavePath + "/" + this.sheetFileName;
 		bool flag = this.Sheet == null;
 		if (flag)
 		{
@@ -320,7 +320,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 
 	public SaveSheet LoadSheet()
 	{
-		string path = this.SavePath + "\\" + this.sheetFileName;
+		string path = this.SavePath + "/" + this.sheetFileName;
 		bool flag = File.Exists(path);
 		if (flag)
 		{
@@ -503,7 +503,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 		T result;
 		if (flag)
 		{
-			using (StreamReader streamReader = new StreamReader(this.SavePath + "\\" + fileName + this.saveFileExtension))
+			using (StreamReader streamReader = new StreamReader(this.SavePath + "/" + fileName + this.saveFileExtension))
 			{
 				result = JsonConvert.DeserializeObject<T>(streamReader.ReadToEnd(), this.settings);
 			}

@@ -192,6 +192,7 @@ public class ScreenGUISkills : ScreenGUIWindowBase
 
     private void ResetSkills()
     {
+        PlayerStats.Me.ChangeCash(-1000 * LanleTix.Singleton<SkillSystem>.Me.ResetCount, PlayerStats.CashType.PROFIT);
         LanleTix.Singleton<SkillSystem>.Me.ResetAllSkills();
     }
 

@@ -218,7 +218,9 @@ public class StandsManager : Singleton<StandsManager>
             AssetBundleManager bundles = Singleton<AssetBundleManager>.Me;
             if (bundles != null)
             {
-                return bundles.LoadAsset<GameObject>(isCheckout ? AssetBundleType.CHECKOUT : AssetBundleType.CONTAINERS, id.ToString());
+                // A saved container is made again by its id alone, so a checkout plate is also found that way.
+                return bundles.LoadAsset<GameObject>(isCheckout ? AssetBundleType.CHECKOUT : AssetBundleType.CONTAINERS, id.ToString())
+                    ?? bundles.LoadAsset<GameObject>(AssetBundleType.CHECKOUT, id.ToString());
             }
         }
         catch (Exception e)

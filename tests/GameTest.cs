@@ -25,6 +25,8 @@ namespace Game.Tests
             Engine.Reset();
             // Windows a previous test left open (a static list of the game) would block this one.
             GUIGenericWindow.activeWindows.Clear();
+            // The frame length a previous test chose for its player.
+            Hands.FrameTime = 1f / 30f;
             GameStart.Boot();
         }
 

@@ -3,13 +3,14 @@ namespace UnityEngine
 {
     public struct LayerMask
     {
-        // Index = layer number. Built-in layers 0-5; the game's layers from 8.
+        // Index = layer number. Built-in layers 0-5; the game's layers from 8 (Paintable is 30: the sponge's strategy
+        // casts against layer 30 by number).
         static readonly string[] names =
         {
             "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
-            "Ingredient", "InContainer", "InMove", "IngredientArea", "", "Clickable", "Paintable", "Stains",
+            "Ingredient", "InContainer", "InMove", "IngredientArea", "", "Clickable", "", "Stains",
             "SurfaceHidden", "WaterSurface", "Player", "IngredientAreaTrigger", "PredictCollision", "EnviroUI", "", "",
-            "", "", "", "", "", "", "", ""
+            "", "", "", "", "", "", "Paintable", ""
         };
 
         int mask;

@@ -22,24 +22,22 @@ namespace UnityEngine
         // The methods named `name` of the most derived class that declares one (0 or 1 parameter); null if none.
         static Handler Find(Type type, string name)
         {
-            lock (cache)
+            // The player loop is single-threaded, so the cache takes no lock.
+            if (cache.TryGetValue((type, name), out var found)) return found;
+            for (var t = type; found == null && t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
             {
-                if (cache.TryGetValue((type, name), out var found)) return found;
-                for (var t = type; found == null && t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
+                foreach (var m in t.GetMethods(Flags))
                 {
-                    foreach (var m in t.GetMethods(Flags))
-                    {
-                        if (m.Name != name || m.IsGenericMethodDefinition) continue;
-                        var ps = m.GetParameters();
-                        if (ps.Length > 1) continue;
-                        found = found ?? new Handler();
-                        if (ps.Length == 0) found.none = m;
-                        else found.one.Add((m, ps[0]));
-                    }
+                    if (m.Name != name || m.IsGenericMethodDefinition) continue;
+                    var ps = m.GetParameters();
+                    if (ps.Length > 1) continue;
+                    found = found ?? new Handler();
+                    if (ps.Length == 0) found.none = m;
+                    else found.one.Add((m, ps[0]));
                 }
-                cache[(type, name)] = found;
-                return found;
             }
+            cache[(type, name)] = found;
+            return found;
         }
 
         internal static bool Has(Type type, string name) => Find(type, name) != null;
@@ -78,10 +76,19 @@ namespace UnityEngine
             return result;
         }
 
+        // Whether a live script of `go` has `method`.
+        internal static bool Listens(GameObject go, string method)
+        {
+            if (ReferenceEquals(go, null) || go.isDestroyed) return false;
+            foreach (var c in go.components)
+                if (c is MonoBehaviour mb && !mb.isDestroyed && Find(mb.GetType(), method) != null) return true;
+            return false;
+        }
+
         // Invokes `method` (0 or 1 parameter, any access) on every script of `go`; true if one had it.
         internal static bool Send(GameObject go, string method, object arg)
         {
-            if (ReferenceEquals(go, null) || go.isDestroyed) return false;
+            if (!Listens(go, method)) return false;
             bool any = false;
             foreach (var c in go.components.ToArray())
             {

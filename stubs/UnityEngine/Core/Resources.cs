@@ -2,7 +2,7 @@
 // Resources.Root defaults to Resources beside the program (the build copies src/Resources there).
 //   <path>.json: a prefab description (see PrefabJson) for GameObject/component types, a ScriptableObject's fields (the asked
 //   type, or "$type":"ClassName" in the JSON, which a non-generic Load(path) needs), else a TextAsset.
-//   .txt/.bytes/other files: TextAssets.
+//   .png: Texture2Ds with the image's pixels; .txt/.bytes/other files: TextAssets.
 //   Art (Texture, Sprite, AudioClip, Material, Mesh...) is a blank placeholder named after the path when no asset is found;
 //   an engine component's prefab (a particle effect...) with no file is a blank prefab holding that component.
 using System;
@@ -143,6 +143,14 @@ namespace UnityEngine
 
         static Object LoadFile(string file, string path, Type type)
         {
+            // An image the project imports as a texture.
+            if (file.EndsWith(".png", StringComparison.OrdinalIgnoreCase) && type.IsAssignableFrom(typeof(Texture2D)))
+                return Cached(path + "|png", () =>
+                {
+                    var texture = new Texture2D(2, 2) { name = Path.GetFileName(path) };
+                    texture.LoadImage(File.ReadAllBytes(file));
+                    return texture;
+                });
             bool json = file.EndsWith(".json", StringComparison.OrdinalIgnoreCase);
             if (!json || type == typeof(TextAsset))
                 return IsText(type) ? Cached(path + "|text", () => new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) }) : null;

@@ -24,7 +24,10 @@ namespace UnityEngine
         static readonly Dictionary<Collider, int> ids = new Dictionary<Collider, int>(ReferenceEqualityComparer.Instance);
         static readonly List<Joint> joints = new List<Joint>();
         static readonly HashSet<long> ignored = new HashSet<long>();
-        static Dictionary<long, Touch> touching = new Dictionary<long, Touch>();
+        static Dictionary<long, Touch> touching = new Dictionary<long, Touch>(), spare = new Dictionary<long, Touch>();
+        // Reused by each step.
+        static readonly List<Live> live = new List<Live>();
+        static readonly List<(Touch, string)> events = new List<(Touch, string)>();
         static int lastId;
 
         struct Touch
@@ -230,7 +233,7 @@ namespace UnityEngine
         internal static void Simulate(float dt)
         {
             // live colliders, sorted along x for the sweep
-            var live = new List<Live>();
+            live.Clear();
             for (int i = colliders.Count - 1; i >= 0; i--)
                 if (colliders[i] == null) Unregister(colliders[i]);
             foreach (var c in colliders)
@@ -254,7 +257,8 @@ namespace UnityEngine
                 joined.Add((j.connectedBody, own));
             }
 
-            var now = new Dictionary<long, Touch>();
+            var now = spare;
+            now.Clear();
             for (int i = 0; i < live.Count; i++)
             {
                 Live a = live[i];
@@ -277,7 +281,7 @@ namespace UnityEngine
             }
 
             // compare with the last step, then send (handlers may change the scene, so the events are collected first)
-            var events = new List<(Touch, string)>();
+            events.Clear();
             foreach (var kv in touching)
             {
                 Touch old = kv.Value;
@@ -291,6 +295,7 @@ namespace UnityEngine
                 if (!stays) events.Add((cur, "Enter"));
                 else if (!Asleep(cur.A) || !Asleep(cur.B)) events.Add((cur, "Stay"));
             }
+            spare = touching;
             touching = now;
 
             foreach (var (t, phase) in events)
@@ -302,8 +307,9 @@ namespace UnityEngine
                 }
                 else
                 {
-                    SendBoth(t.A, "OnCollision" + phase, MakeCollision(t.A, t.B));
-                    SendBoth(t.B, "OnCollision" + phase, MakeCollision(t.B, t.A));
+                    string method = "OnCollision" + phase;
+                    if (Listens(t.A, method)) SendBoth(t.A, method, MakeCollision(t.A, t.B));
+                    if (Listens(t.B, method)) SendBoth(t.B, method, MakeCollision(t.B, t.A));
                 }
             }
         }
@@ -317,6 +323,14 @@ namespace UnityEngine
         }
 
         // To the collider's object and, when it is elsewhere, to its Rigidbody's object.
+        // Whether a script on the collider's object or its body's object takes the message.
+        static bool Listens(Collider receiver, string method)
+        {
+            if (receiver == null) return false;
+            var rb = receiver.attachedRigidbody;
+            return Messages.Listens(receiver.gameObject, method) || (rb != null && Messages.Listens(rb.gameObject, method));
+        }
+
         static void SendBoth(Collider receiver, string method, object arg)
         {
             if (receiver == null) return;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GL (Unity engine): immediate-mode drawing draws nothing; the matrix stack is kept.
+// Stand-in for UnityEngine.GL (Unity engine): immediate-mode drawing draws nothing; the matrix stack and the pixel matrix (for Graphics.DrawTexture) are kept.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -10,22 +10,33 @@ namespace UnityEngine
         public const int QUADS = 7;
 
         private static readonly Stack<Matrix4x4> s_Stack = new Stack<Matrix4x4>();
+        private static readonly Stack<Rect?> s_Views = new Stack<Rect?>();
+
+        // The pixel matrix loaded: x from left (rect x) over the width, y from bottom (rect y) over the height; null
+        // when none is.
+        internal static Rect? pixelView;
+
+        static GL()
+        {
+            Engine.Resetting += () => { pixelView = null; s_Views.Clear(); s_Stack.Clear(); };
+        }
 
         public static Matrix4x4 modelview { get; set; } = Matrix4x4.identity;
         public static bool sRGBWrite { get; set; }
         public static bool invertCulling { get; set; }
 
-        public static void PushMatrix() { s_Stack.Push(modelview); }
+        public static void PushMatrix() { s_Stack.Push(modelview); s_Views.Push(pixelView); }
 
         public static void PopMatrix()
         {
             if (s_Stack.Count > 0) modelview = s_Stack.Pop();
+            if (s_Views.Count > 0) pixelView = s_Views.Pop();
         }
 
         public static void LoadIdentity() { modelview = Matrix4x4.identity; }
         public static void LoadOrtho() { }
-        public static void LoadPixelMatrix() { }
-        public static void LoadPixelMatrix(float left, float right, float bottom, float top) { }
+        public static void LoadPixelMatrix() { pixelView = new Rect(0f, 0f, Screen.width, Screen.height); }
+        public static void LoadPixelMatrix(float left, float right, float bottom, float top) { pixelView = new Rect(left, bottom, right - left, top - bottom); }
         public static void LoadProjectionMatrix(Matrix4x4 mat) { }
         public static void MultMatrix(Matrix4x4 m) { modelview = modelview * m; }
         public static void Begin(int mode) { }

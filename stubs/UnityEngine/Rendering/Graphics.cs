@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Graphics (Unity engine): Blit copies pixels (scaled, nearest); drawing calls draw nothing.
+// Stand-in for UnityEngine.Graphics (Unity engine): Blit copies pixels (scaled, nearest); DrawTexture draws into the active render texture; mesh drawing draws nothing.
 namespace UnityEngine
 {
     public sealed class Graphics
@@ -29,16 +29,57 @@ namespace UnityEngine
             Copy(source, dest);
         }
 
-        public static void DrawTexture(Rect screenRect, Texture texture) { }
-        public static void DrawTexture(Rect screenRect, Texture texture, Material mat) { }
-        public static void DrawTexture(Rect screenRect, Texture texture, Material mat, int pass) { }
-        public static void DrawTexture(Rect screenRect, Texture texture, int leftBorder, int rightBorder, int topBorder, int bottomBorder, Material mat) { }
+        public static void DrawTexture(Rect screenRect, Texture texture) { Draw(screenRect, texture, null); }
+        public static void DrawTexture(Rect screenRect, Texture texture, Material mat) { Draw(screenRect, texture, mat); }
+        public static void DrawTexture(Rect screenRect, Texture texture, Material mat, int pass) { Draw(screenRect, texture, mat); }
+        public static void DrawTexture(Rect screenRect, Texture texture, int leftBorder, int rightBorder, int topBorder, int bottomBorder, Material mat) { Draw(screenRect, texture, mat); }
         public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
         public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
 
         public static void CopyTexture(Texture src, Texture dst)
         {
             Copy(src, dst);
+        }
+
+        // The texture over the rect of the active render texture (the rect in the coordinates GL.LoadPixelMatrix set,
+        // else in the target's pixels from its top left), tinted by the material's _Color and blended over by its
+        // alpha: what the default texture shader gives (the material's own shader is not run).
+        private static void Draw(Rect rect, Texture texture, Material mat)
+        {
+            RenderTexture target = RenderTexture.active;
+            if (texture == null || target == null || target.m_Pixels == null || rect.width == 0f || rect.height == 0f) return;
+            int w = target.m_Width, h = target.m_Height;
+            Rect view = GL.pixelView ?? new Rect(0f, h, w, -h);
+            Color tint = mat != null ? mat.GetColor("_Color") : Color.white;
+            // Only the target's pixels the rect covers.
+            int y0, y1, x0, x1;
+            Span(rect.y, rect.y + rect.height, view.y, view.height, h, out y0, out y1);
+            Span(rect.x, rect.x + rect.width, view.x, view.width, w, out x0, out x1);
+            for (int py = y0; py <= y1; py++)
+            {
+                float gy = view.y + (py + 0.5f) / h * view.height;
+                float v = (gy - rect.y) / rect.height;
+                if (v < 0f || v >= 1f) continue;
+                if (view.height < 0f) v = 1f - v;
+                for (int px = x0; px <= x1; px++)
+                {
+                    float u = (view.x + (px + 0.5f) / w * view.width - rect.x) / rect.width;
+                    if (u < 0f || u >= 1f) continue;
+                    Color src = (Color)texture.Texel((int)(u * texture.m_Width), (int)(v * texture.m_Height)) * tint;
+                    Color dst = target.m_Pixels[py * w + px];
+                    Color o = src * src.a + dst * (1f - src.a);
+                    o.a = src.a + dst.a * (1f - src.a);
+                    target.m_Pixels[py * w + px] = o;
+                }
+            }
+        }
+
+        // The pixel rows (or columns) whose centres lie between a and b, in a view of `size` pixels starting at `start`.
+        private static void Span(float a, float b, float start, float extent, int size, out int first, out int last)
+        {
+            float pa = (a - start) / extent * size - 0.5f, pb = (b - start) / extent * size - 0.5f;
+            first = Mathf.Max(0, Mathf.FloorToInt(Mathf.Min(pa, pb)));
+            last = Mathf.Min(size - 1, Mathf.CeilToInt(Mathf.Max(pa, pb)));
         }
 
         private static void Copy(Texture source, Texture dest)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.ParticleSystem (Unity engine): modules held; particles are emitted, moved and expire with the player loop (no rendering, no collision).
+// Stand-in for UnityEngine.ParticleSystem (Unity engine): modules held; particles are emitted, moved and expire with the player loop (no rendering); with the collision module on they hit the world's solid colliders and send OnParticleCollision.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -35,8 +35,16 @@ namespace UnityEngine
         internal Vector3 m_ShapePosition;
         internal Vector3 m_ShapeRotation;
         internal Vector3 m_ShapeScale = Vector3.one;
+        internal bool m_CollisionEnabled;
+        internal int m_CollidesWith = ~0;
+        internal bool m_SendCollisionMessages;
+        internal float m_Bounce = 1f;
+        internal float m_Dampen;
+        internal float m_LifetimeLoss;
 
         [System.NonSerialized] private readonly List<Particle> m_Particles = new List<Particle>();
+        // The collisions of the last step, by the object hit (GetCollisionEvents reads them).
+        [System.NonSerialized] internal readonly Dictionary<GameObject, List<ParticleCollisionEvent>> m_Collisions = new Dictionary<GameObject, List<ParticleCollisionEvent>>();
         [System.NonSerialized] private bool m_Playing;
         [System.NonSerialized] private bool m_Paused;
         [System.NonSerialized] private bool m_Touched;
@@ -52,6 +60,7 @@ namespace UnityEngine
         public MainModule main { get { return new MainModule(this); } }
         public EmissionModule emission { get { return new EmissionModule(this); } }
         public ShapeModule shape { get { return new ShapeModule(this); } }
+        public CollisionModule collision { get { return new CollisionModule(this); } }
 
         public bool isPlaying { get { Wake(); return m_Playing && !m_Paused; } }
         public bool isEmitting { get { Wake(); return m_Playing && !m_Paused && m_EmissionEnabled; } }
@@ -269,6 +278,7 @@ namespace UnityEngine
             dt *= m_SimulationSpeed;
             if (dt <= 0f) return;
             Vector3 gravity = Physics.gravity * m_GravityModifier.Sample(0.5f);
+            m_Collisions.Clear();
             for (int i = m_Particles.Count - 1; i >= 0; i--)
             {
                 Particle p = m_Particles[i];
@@ -279,8 +289,24 @@ namespace UnityEngine
                     continue;
                 }
                 p.velocity += gravity * dt;
+                Vector3 from = p.position;
                 p.position += p.velocity * dt;
+                if (m_CollisionEnabled && Collide(ref p, from) && p.remainingLifetime <= 0f)
+                {
+                    m_Particles.RemoveAt(i);
+                    continue;
+                }
                 m_Particles[i] = p;
+            }
+            if (m_SendCollisionMessages && m_Collisions.Count > 0)
+            {
+                // Both sides hear of it: the system's scripts with the object hit, the object's with the system.
+                foreach (GameObject hit in new List<GameObject>(m_Collisions.Keys))
+                {
+                    if (hit == null || gameObject == null) continue;
+                    Messages.Send(gameObject, "OnParticleCollision", hit);
+                    if (hit != null && gameObject != null) Messages.Send(hit, "OnParticleCollision", gameObject);
+                }
             }
             if (!m_Playing || m_Paused) return;
             m_Time += dt;
@@ -296,6 +322,28 @@ namespace UnityEngine
             int count = (int)m_EmitDebt;
             m_EmitDebt -= count;
             Emit(count);
+        }
+
+        // A particle's move from `from` that crosses a solid collider stops at it: it bounces off (bounce, dampen)
+        // and loses lifetime; the hit is kept as a collision event of the object hit.
+        private bool Collide(ref Particle p, Vector3 from)
+        {
+            bool world = m_SimulationSpace == ParticleSystemSimulationSpace.World || transform == null;
+            Vector3 a = world ? from : transform.TransformPoint(from);
+            Vector3 b = world ? p.position : transform.TransformPoint(p.position);
+            Vector3 step = b - a;
+            float length = step.magnitude;
+            RaycastHit hit;
+            if (length <= 0f || !Physics.Raycast(a, step / length, out hit, length, m_CollidesWith, QueryTriggerInteraction.Ignore))
+                return false;
+            List<ParticleCollisionEvent> events;
+            GameObject other = hit.collider.gameObject;
+            if (!m_Collisions.TryGetValue(other, out events)) m_Collisions[other] = events = new List<ParticleCollisionEvent>();
+            events.Add(new ParticleCollisionEvent { m_Intersection = hit.point, m_Normal = hit.normal, m_Velocity = p.velocity, m_ColliderComponent = hit.collider });
+            p.position = world ? hit.point : transform.InverseTransformPoint(hit.point);
+            p.velocity = Vector3.Reflect(p.velocity, hit.normal) * m_Bounce * (1f - m_Dampen);
+            p.remainingLifetime -= p.startLifetime * m_LifetimeLoss;
+            return true;
         }
 
         private static void Tick(float deltaTime)
@@ -498,6 +546,20 @@ namespace UnityEngine
             public MinMaxCurve rateOverDistance { get { return m_System.m_RateOverDistance; } set { m_System.m_RateOverDistance = value; } }
             public float rateOverDistanceMultiplier { get { return m_System.m_RateOverDistance.Multiplier; } set { m_System.m_RateOverDistance = m_System.m_RateOverDistance.WithMultiplier(value); } }
             public int burstCount { get { return 0; } }
+        }
+
+        public struct CollisionModule
+        {
+            private readonly ParticleSystem m_System;
+
+            internal CollisionModule(ParticleSystem system) { m_System = system; }
+
+            public bool enabled { get { return m_System.m_CollisionEnabled; } set { m_System.m_CollisionEnabled = value; } }
+            public LayerMask collidesWith { get { return m_System.m_CollidesWith; } set { m_System.m_CollidesWith = value; } }
+            public bool sendCollisionMessages { get { return m_System.m_SendCollisionMessages; } set { m_System.m_SendCollisionMessages = value; } }
+            public float bounceMultiplier { get { return m_System.m_Bounce; } set { m_System.m_Bounce = value; } }
+            public float dampenMultiplier { get { return m_System.m_Dampen; } set { m_System.m_Dampen = value; } }
+            public float lifetimeLossMultiplier { get { return m_System.m_LifetimeLoss; } set { m_System.m_LifetimeLoss = value; } }
         }
 
         public struct ShapeModule

@@ -1,0 +1,80 @@
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CookSchoolTests : GameTest
+    {
+        [Fact]
+        public void TheShoppingLessonEndsOnceTheTomatoIsBoughtAndPutDown()
+        {
+            // The main menu's cook school: the lesson picker's "Shopping".
+            MainMenu.Me.CookSchool();
+            Hands.Step();
+            MainMenu.Me.GetComponentInChildren<GUICookSchoolChoice>().StartTutorial(1);
+            GameStart.StepUntil(() => CookSchoolManager.Active && GameManager.DuringGame, 30f, "the lesson");
+            Hands.Wait(1f);
+            var lesson = CookSchoolManager.Me.CurrentClass;
+            Assert.Equal("BuyTomato", lesson.CurrentTask.name);
+            Assert.Equal(100f, PlayerStats.Me.Cash);
+
+            // Its first task brought the box of stuff in: a tomato is bought from it, then put down on the counter.
+            Hands.ClickOn(Object.FindObjectOfType<BoxOfStuff>());
+            GUIKitchen.Me.boxOfStuff.GetComponentsInChildren<GUIBoxOfStuffButton>().First(b => b.LabelID == "product_100").Click();
+            Hands.Step();
+            Hands.Click(Hands.AltClick);
+            Hands.WaitForMoves();
+            Hands.WaitUntil(() => lesson.CurrentTask.name == "PutItDown", 5f, "the next task");
+            Hands.ClickOn(GameStart.Counter);
+            Hands.WaitUntil(() => lesson.Finished, 5f, "the lesson's end");
+
+            Assert.Equal(1, PlayerPrefs.GetInt("DoneCookSchool_1"));
+            // Back to the menu after a moment.
+            GameStart.StepUntil(() => !GameManager.DuringGame, 30f, "the menu");
+            Assert.False(CookSchoolManager.Active);
+        }
+
+        // A hold condition passes for the held object's kind and, when ids are listed, one of them.
+        [Theory]
+        [InlineData(ObjectType.ProductPart, new[] { 100 }, true)]
+        [InlineData(ObjectType.ProductPart, new[] { 120 }, false)]
+        [InlineData(ObjectType.ProductPart, new int[0], true)]
+        [InlineData(ObjectType.Container, new int[0], false)]
+        public void AHoldConditionChecksTheKindAndIdOfWhatIsHeld(ObjectType kind, int[] ids, bool passes)
+        {
+            Hands.StartInKitchen();
+            ProductsManager.Me.CreateProduct(100, Player.Me.MainSpawnPoint, false);
+            Hands.WaitForMoves();
+            var condition = new GameObject("Condition").AddComponent<CSTFCHoldObject>();
+            condition.objectType = kind;
+            condition.idsToTrue = ids;
+
+            Assert.Equal(passes, condition.Check());
+        }
+
+        // A task ends when all its conditions pass at once, and stays ended.
+        [Fact]
+        public void ATaskEndsOnlyWhenAllItsConditionsPassAndStaysEnded()
+        {
+            Hands.StartInKitchen();
+            var task = new GameObject("Task");
+            var hold = task.AddComponent<CSTFCHoldObject>();
+            hold.objectType = ObjectType.ProductPart;
+            hold.idsToTrue = new[] { 100 };
+            var time = task.AddComponent<CSTFCTime>();
+            time.timeToTrue = 5f;
+            var cookSchoolTask = task.AddComponent<CookSchoolTask>();
+
+            Assert.False(cookSchoolTask.IsFinished());
+            ProductsManager.Me.CreateProduct(100, Player.Me.MainSpawnPoint, false);
+            Hands.WaitForMoves();
+            Assert.False(cookSchoolTask.IsFinished());
+            Hands.Wait(5f);
+            Assert.True(cookSchoolTask.IsFinished());
+            Hands.ClickOn(GameStart.Counter);
+            Assert.True(cookSchoolTask.IsFinished());
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class DecorationTests : GameTest
+    {
+        ScreenGUIDecoration OpenDecorationPage()
+        {
+            GameStart.NewGame();
+            GameStart.SkipTutorial();
+            ScreenGUI.Me.GetComponentsInChildren<ScreenGUISideButton>(true).First(b => b.name == "DecorationButton").Click();
+            Hands.Step();
+            return ScreenGUI.Me.GetComponentInChildren<ScreenGUIDecoration>();
+        }
+
+        static TMPButton BuyButton(ScreenGUIDecoration page) => page.GetComponentsInChildren<TMPButton>(true).First(b => b.name == "Buy");
+
+        [Fact]
+        public void BuyingAWallDecorationPaysItsPriceAndPutsItOnTheWalls()
+        {
+            var page = OpenDecorationPage();
+            float cash = PlayerStats.Me.Cash;
+
+            // The list of what is not owned yet, its first buyable decoration, then the buy button.
+            page.SwitchFilterAction();
+            BuyButton(page).onClick.Invoke();
+            Hands.Wait(2f);
+
+            var walls = KitchenSceneSetter.Me.KitchenDecoration.First(d => d.type == KitchenSceneDecoration.DecorationType.WALL_0);
+            Assert.Equal(cash - 500, PlayerStats.Me.Cash);
+            Assert.True(DecorationManager.Me.IsDecorationBought(2));
+            Assert.Equal(2, walls.CurrentLevel.ID);
+            Assert.Same(walls.CurrentLevel.Material, walls.renderers[0].sharedMaterial);
+            // The page is unlocked again and lists the owned decorations, the new one among them.
+            Assert.False(ScreenGUI.Me.Locked);
+            Assert.True(page.FilterShowOwned);
+        }
+
+        // The price less the decoration-price skill's discount (10 % a level); the cash must cover it (equal is enough).
+        [Theory]
+        [InlineData(0, 500f, 500, true)]
+        [InlineData(1, 449f, 450, false)]
+        [InlineData(3, 350f, 350, true)]
+        public void ThePriceFollowsTheSkillAndTheCashMustCoverIt(int skillLevel, float cash, int price, bool canBuy)
+        {
+            GameStart.NewGame();
+            GameStart.SkipTutorial();
+            SkillSystem.GetSkill<BetterDecorationPrices>().UpgradeLevel = skillLevel;
+            PlayerStats.Me.ForceSetCash(cash);
+
+            var level = DecorationManager.Me.GetByID(2);
+            Assert.Equal(price, level.RealPrice);
+            Assert.Equal(canBuy, DecorationManager.Me.CanBuyDecoration(2));
+        }
+
+        [Fact]
+        public void ALockedDecorationCannotBeBoughtAndABoughtOneIsChargedOnce()
+        {
+            var page = OpenDecorationPage();
+            PlayerStats.Me.ForceSetCash(5000f);
+
+            // The brick walls come with experience level 1: listed, but not to be bought yet.
+            page.SwitchFilterAction();
+            var bricks = page.GetComponentsInChildren<ScreenGUIButtonOfDecorationChoice>().First(b => b.Decoration.ID == 3);
+            bricks.ClickAction();
+            Assert.False(BuyButton(page).interactable);
+
+            DecorationManager.Me.BuyDecoration(DecorationManager.Me.GetByID(2));
+            DecorationManager.Me.BuyDecoration(DecorationManager.Me.GetByID(2));
+            Assert.Equal(4500f, PlayerStats.Me.Cash);
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class HintTests : GameTest
+    {
+        static void BuyATomato()
+        {
+            Hands.ClickOn(Object.FindObjectOfType<BoxOfStuff>());
+            GUIKitchen.Me.boxOfStuff.GetComponentsInChildren<GUIBoxOfStuffButton>().First(b => b.LabelID == "product_100").Click();
+            Hands.Step();
+            Hands.Click(Hands.AltClick);
+            Hands.WaitForMoves();
+        }
+
+        [Fact]
+        public void TheBoxShowsItsKeysAndTheFirstSpendingExplainsMoneyOnce()
+        {
+            Hands.StartInKitchen();
+            var hint = GUIKitchen.Me.hintorial;
+
+            // Looking at the box: its keys are labelled.
+            Hands.LookAt(Object.FindObjectOfType<BoxOfStuff>());
+            Hands.Step();
+            var labels = GUIKitchen.Me.tutorial;
+            Assert.Equal("Take stuff", labels.primaryLabel.GetComponentInChildren<AutoLocalizedText>().text);
+            Assert.Equal("Pick up", labels.alternativeLabel.GetComponentInChildren<AutoLocalizedText>().text);
+
+            int before = Time.frameCount;
+            BuyATomato();
+            Assert.True(hint.OpeningFrameNumber > before);
+            Assert.Equal("Money", hint.Title);
+            Assert.False(hint.IsActive);
+
+            // Put down; the next purchase shows no hint.
+            Hands.ClickOn(GameStart.Counter);
+            int shown = hint.OpeningFrameNumber;
+            BuyATomato();
+            Assert.Equal(shown, hint.OpeningFrameNumber);
+        }
+
+        // A hint is shown once (remembered across games) and not at all while hints are off in the settings.
+        [Theory]
+        [InlineData(false, true, true)]
+        [InlineData(true, true, false)]
+        [InlineData(false, false, false)]
+        public void AHintIsRaisedOnlyTheFirstTimeAndOnlyWithHintsOn(bool raisedBefore, bool hintsOn, bool shown)
+        {
+            Hands.StartInKitchen();
+            if (raisedBefore)
+                Hintorial.Me.MarkRaised(HintorialType.FirstFame);
+            Hintorial.Me.raisingEnabled = hintsOn;
+
+            Assert.Equal(shown, Hintorial.Me.Raise(HintorialType.FirstFame, new HintorialArgs("hintorial_firstCash", "")));
+            Assert.Equal(shown, GUIKitchen.Me.hintorial.IsActive);
+            Assert.Equal(shown || raisedBefore, Hintorial.Me.Raised(HintorialType.FirstFame));
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System.Linq;
+using Example;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class NotebookTests : GameTest
+    {
+        public NotebookTests() => Hands.StartInKitchen();
+
+        static ScreenGUIRecipeButton Row(int recipe)
+            => GameStart.RecipesPage.List.GetComponentsInChildren<ScreenGUIRecipeButton>().Single(b => b.Recipe.ID == recipe);
+
+        static string Text(Component page, string field)
+            => ((Text)page.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(page)).text;
+
+        [Fact]
+        public void RecipeIsBoughtThenAnotherUpgradedWithCookingPoints()
+        {
+            PlayerStats.Me.AddCookingPoints(50);
+            GameStart.RecipesPageButton.Click();
+            GameStart.RecipesNotOwnedTab.onClick.Invoke();
+            Hands.Step();
+
+            Row(4).BuyRecipeButton.buyButton.onClick.Invoke();
+            Assert.Contains(RecipesManager.Me.knownRecipes, r => r.ID == 4);
+            Assert.True(ProductsManager.Me.IsProductUnlocked(161));
+            Assert.Equal(40, PlayerStats.Me.cookingPoints);
+
+            GameStart.RecipesOwnedTab.onClick.Invoke();
+            Hands.Step();
+            Row(2).BuyRecipeButton.upgradeButton.onClick.Invoke();
+            Assert.Contains(RecipesManager.Me.upgradedRecipes, r => r.ID == 2);
+            Assert.Contains(RecipesManager.Me.knownRecipes, r => r.ID == 7);
+            Assert.DoesNotContain(RecipesManager.Me.knownRecipes, r => r.ID == 2);
+            Assert.Equal(10, PlayerStats.Me.cookingPoints);
+        }
+
+        [Fact]
+        public void ManagementPagesShowTheGamesFigures()
+        {
+            var order = Checkout.WaitForOrder();
+            Checkout.PlateInHand(order);
+            var dish = Checkout.Serve(order);
+            GUIKitchen.Me.finalWindow.Accept();
+
+            GameStart.FinancePageButton.Click();
+            var balance = ScreenGUI.Me.GetComponentInChildren<ScreenGUIBalansPanel>();
+            Assert.Equal(PlayerStats.Me.Cash.ToString(), Text(balance, "currentBalanceText"));
+
+            GameStart.RestaurantInfoPageButton.Click();
+            var info = ScreenGUI.Me.GetComponentInChildren<ScreenGUIRestaurantInfo>();
+            Assert.Equal("1", Text(info, "daysRunningNumber"));
+            Assert.Equal("1", Text(info, "mealsServed"));
+            Assert.Equal(dish.tip.ToString("F2"), Text(info, "highestTip"));
+            Assert.Equal("2/7", Text(info, "txtUnlockedDishes"));
+
+            // The fame graph: one point, today's fame.
+            GameStart.FamePageButton.Click();
+            Assert.Single(ScreenGUI.Me.GetComponentInChildren<ScreenGUIFame>().GetComponentsInChildren<ScreenGUIBulletInGraph>());
+            Assert.Null(ScreenGUI.Me.GetComponentInChildren<ScreenGUIRestaurantInfo>());
+
+            GameStart.DishesPageButton.Click();
+            Hands.Step();
+            Assert.Equal(51, DishesSetMenager.Me.ActualPlate.id);
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.Linq;
+using Example;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ReviewTests : GameTest
+    {
+        static ScreenGUISocial OpenSocialPage()
+        {
+            ScreenGUI.Me.GetComponentsInChildren<ScreenGUISideButton>(true).First(b => b.name == "SocialButton").Click();
+            Hands.Step();
+            return ScreenGUI.Me.GetComponentInChildren<ScreenGUISocial>();
+        }
+
+        // The guests' score (stars halved: 0 to 5) of the metacritic panel's first score.
+        static ScreenGUISocialScore GuestScore(ScreenGUISocial page) => page.GetComponentsInChildren<ScreenGUISocialScore>()[0];
+
+        static string Text(Component c, string name) => c.GetComponentsInChildren<Text>(true).First(t => t.name == name).text;
+
+        [Fact]
+        public void AServedDishIsReviewedSomeTimeLaterAndListedOnTheSocialPage()
+        {
+            Hands.StartInKitchen();
+            var order = Checkout.WaitForOrder();
+            Checkout.PlateInHand(order);
+            var dish = Checkout.Serve(order);
+            GUIKitchen.Me.finalWindow.Accept();
+            Assert.False(dish.Published);
+
+            // Published after 30 to 90 s of the serve's time (checked every 15 s).
+            GameStart.StepUntil(() => dish.Published, 300f, "the review", 0.25f);
+            var page = OpenSocialPage();
+
+            var review = page.GetComponentsInChildren<ScreenGUIReview>().First();
+            string text = Localization.Get(dish.stars <= 4 ? "NotRefunded" : dish.stars <= 7 ? "DishPrettyNeat" : "DishReallyGood");
+            Assert.Equal(text + " ", Text(review, "content"));
+            var guests = PlayerStats.Me.recipesHistory.Where(h => !h.scoredByCritic).ToList();
+            Assert.Equal((guests.Average(h => h.stars) * 0.5f).ToString("F1"), Text(GuestScore(page), "averageScoreText"));
+        }
+
+        // The text a settled dish leaves for its review: by its stars, or the refund.
+        [Theory]
+        [InlineData(4, false, "NotRefunded")]
+        [InlineData(7, false, "DishPrettyNeat")]
+        [InlineData(8, false, "DishReallyGood")]
+        [InlineData(9, true, "Refunded")]
+        public void TheReviewTextFollowsTheStarsOrTheRefund(int stars, bool refund, string text)
+        {
+            Hands.StartInKitchen();
+            var dish = new RecipeHistory { ID = 1, stars = stars };
+            PlayerStats.Me.recipesHistory.Add(dish);
+            dish.Process(refund);
+            Assert.Equal(new List<string> { text }, dish.socialText);
+        }
+
+        // Average stars out of 5: from 4 positive, from 2.5 mixed, below that negative; no reviews score 0.
+        [Theory]
+        [InlineData(new[] { 10, 8 }, "4.5", "Positive (2 reviews)")]
+        [InlineData(new[] { 6, 4 }, "2.5", "Mixed (2 reviews)")]
+        [InlineData(new[] { 2, 3, 4 }, "1.5", "Negative (3 reviews)")]
+        [InlineData(new int[0], "0.0", "Negative (0 reviews)")]
+        public void TheScoreIsTheAverageOfTheStarsSummedUpByItsRange(int[] stars, string score, string summary)
+        {
+            Hands.StartInKitchen();
+            PlayerStats.Me.recipesHistory.AddRange(stars.Select(s => new RecipeHistory { ID = 1, stars = s, timeToPublish = -1 }));
+
+            var guests = GuestScore(OpenSocialPage());
+
+            Assert.Equal(score, Text(guests, "averageScoreText"));
+            Assert.Equal(summary, Text(guests, "summaryText"));
+        }
+    }
+}

@@ -1,0 +1,95 @@
+// Languages: the settings' language list switching the texts and fonts, the table's fallbacks, and the
+// localization files' merging tool.
+using System.Linq;
+using Example;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LanguageTests : ShellTest, System.IDisposable
+    {
+        public new void Dispose()
+        {
+            // The language is the game's static state: the next test starts in English again.
+            Localization.language = "English";
+            base.Dispose();
+        }
+
+        [Fact]
+        public void ChosenLanguageSwitchesTextsAndFontsAndIsKept()
+        {
+            GUIKitchen.Me.settings.Show();
+            GameStart.Step(0.1f);
+            var title = SettingsTests.Control<AutoLocalizedText>("Title");
+            var vibration = SettingsTests.Control<GUISettingsArrows>("Vibration").GetComponentsInChildren<Text>().Single(t => t.name == "Value");
+            Assert.Equal("Settings", title.text);
+            Assert.Equal("Off", vibration.text);
+
+            // The list opens on a click; the player picks the second language.
+            var list = SettingsTests.Control<Dropdown>("Language");
+            list.OnPointerClick(new PointerEventData(EventSystem.current));
+            list.GetComponentsInChildren<Toggle>().Single(t => t.name.EndsWith("Polski")).isOn = true;
+            GameStart.Step(0.1f);
+
+            Assert.Equal("Ustawienia", title.text);
+            Assert.Equal("SansLatinExt-Regular", title.font.name);
+            Assert.Equal("Wył.", vibration.text);
+            Assert.Equal("Polish", PlayerPrefs.GetString("Language"));
+
+            SettingsTests.Restart();
+            GUIKitchen.Me.settings.Show();
+            GameStart.Step(0.1f);
+            Assert.Equal("Ustawienia", SettingsTests.Control<AutoLocalizedText>("Title").text);
+            Assert.Equal(1, SettingsTests.Control<Dropdown>("Language").value);
+        }
+
+        [Theory]
+        [InlineData("Polish", "settings_on", "Wł.")]
+        [InlineData("Polish", "radio_station", "Kitchen FM")]
+        [InlineData("Polish", "no_such_text", "no_such_text")]
+        [InlineData("Klingon", "settings_on", "On")]
+        public void TextFallsBackToTheFirstLanguageThenToItsKey(string language, string key, string text)
+        {
+            Localization.language = language;
+            Assert.Equal(text, Localization.Get(key));
+        }
+
+        [Fact]
+        public void MergerJoinsLanguageFilesIntoTheTable()
+        {
+            var merger = new GameObject("Merger").AddComponent<LocalizationMerger>();
+            merger.LocKeysDictionary = new LocKeysDictionary();
+            merger.ResetLocalization();
+            var files = new[]
+            {
+                new TextAsset("greeting;Hello\nfarewell;Goodbye\ncheers;Goodbye") { name = "Localization_english" },
+                new TextAsset("greeting;Witaj\nfarewell;Do widzenia\ncheers;") { name = "Localization_polish" },
+            };
+            Set(merger, "LocalizationFiles", files);
+            Set(merger, "ignoreIDs", new string[0]);
+            Set(merger, "localizationMistakes", new string[0]);
+            Set(merger, "printRangeMax", 10);
+
+            merger.LoadLocalizations();
+            merger.FillLocalizationWithDuplicates();
+            merger.SortKeys();
+            // The editor's serializer builds the dictionary from the rows.
+            merger.LocKeysDictionary.OnBeforeSerialize();
+            merger.PrintLocalizationPart();
+
+            Assert.Equal("KEY;English;German;Russian;Spanish;Portuguese;French;Polish;Italian;Turkish;Chinese;Korean\n"
+                + "cheers;Goodbye;;;;;;Do widzenia;;;;\n"
+                + "farewell;Goodbye;;;;;;Do widzenia;;;;\n"
+                + "greeting;Hello;;;;;;Witaj;;;;\n", Debug.Recent.Last());
+
+            merger.ReloadFromLocalziationFile();
+            Assert.Equal(Localization.dictionary.Count + 1, merger.LocKeysDictionary.LocKeys.Count);
+        }
+
+        static void Set(object target, string field, object value)
+            => target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+    }
+}

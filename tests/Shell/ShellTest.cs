@@ -1,0 +1,58 @@
+// Base of the shell's tests: the player's clicks on the menus' buttons, key presses, and waiting for a
+// scene load to finish.
+using System.Linq;
+using Example;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Game.Tests
+{
+    public abstract class ShellTest : GameTest
+    {
+        /// <summary>Clicks the shown button of that name.</summary>
+        protected static void Click(string name)
+        {
+            var button = Resources.FindObjectsOfTypeAll<Button>().Single(b => b.name == name && b.gameObject.activeInHierarchy);
+            button.OnPointerClick(new PointerEventData(EventSystem.current));
+            GameStart.Step(0.1f);
+        }
+
+        /// <summary>Presses and lets go of an input button (e.g. "Cancel", the Escape key).</summary>
+        protected static void Press(string button)
+        {
+            Input.SetButton(button, true);
+            GameStart.Step(0.1f);
+            Input.SetButton(button, false);
+            GameStart.Step(0.1f);
+        }
+
+        protected static void PressKey(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            GameStart.Step(0.1f);
+            Input.SetKey(key, false);
+            GameStart.Step(0.1f);
+        }
+
+        /// <summary>Runs the loop until the kitchen scene (new game, load, lesson) has been shown.</summary>
+        protected static void WaitForKitchen(System.Action load)
+        {
+            bool shown = false;
+            System.Action onShown = () => shown = true;
+            GameManager.Me.OnLoadSceneComplete += onShown;
+            load();
+            GameStart.StepUntil(() => shown, 30f, "the kitchen to show");
+            GameManager.Me.OnLoadSceneComplete -= onShown;
+            GameStart.Step(0.1f);
+        }
+
+        /// <summary>A career game from the main menu, the tutorial skipped, the first day's clock running.</summary>
+        protected static void StartCareer()
+        {
+            GameStart.NewGame();
+            GameStart.SkipTutorial();
+            GameStart.StepUntil(() => TimeManager.Me.timeRunning, 30f, "the day to start");
+        }
+    }
+}
