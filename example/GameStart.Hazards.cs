@@ -44,6 +44,7 @@ namespace Example
             Set(managers.GetComponentInChildren<RepairMode>(true), new { repairableMask = (LayerMask)LayerMask.GetMask("Clickable") });
             BuildLights(corner);
             BuildStains(managers, corner);
+            BuildMop(corner);
 
             // The starting movables (shown once the tutorial is skipped): a cardboard box, a gas canister and the
             // sponge on the corner table, the phone on its cradle.
@@ -265,6 +266,69 @@ namespace Example
                 MagicWand = wand,
                 MagicWandSpawnPos = CornerTable.transform.position + new Vector3(0.2f, 0.92f, -0.2f),
             });
+        }
+
+        /// <summary>The mop's head on the tiled floor of the corner's room side, and the holder its grip hangs on.</summary>
+        public static Mop MopHead;
+        public static MopSpawnPoint MopHolder;
+        /// <summary>The floor tiles under the mop, where spills leave stains (their top at y 0).</summary>
+        public static PaintData FloorTiles;
+
+        // The mop: its head lies on the floor (held at its height, turned so its back faces the floor it wipes) and,
+        // in use, is pulled to the target on the floor in front of the grip in the player's hand; the stick leans
+        // from the head to the grip (or the hand), and the grip hangs on its holder until the mop is taken.
+        static void BuildMop(GameObject corner)
+        {
+            var floor = Obj("FloorTiles", corner);
+            floor.layer = LayerMask.NameToLayer("Paintable");
+            floor.transform.localPosition = new Vector3(1.6f, -0.05f, -1.6f);
+            floor.transform.localScale = new Vector3(1.6f, 0.1f, 1.8f);
+            Add<MeshFilter>(floor);
+            Add<MeshRenderer>(floor).sharedMaterial = new Material(Shader.Find("StandardWithMask")) { name = "FloorTiles" };
+            Add<MeshCollider>(floor);
+            FloorTiles = Add<PaintData>(floor, new { Id = 3102, _resolution = 256, _multiplier = 4f });
+
+            // The grip is the mop's only movable (unique id 1): only the holder takes it; the scene keeps it (no save).
+            MopHolder = Spot<MopSpawnPoint>("MopHolder", corner, new Vector3(1.6f, 1.6f, -1f), new Vector3(0.1f, 0.02f, 0.1f), new
+            {
+                id = 3005,
+                movableDestinations = new List<MovableDestination> { MovableDestination.UniqueID },
+                uniqueId = new List<int> { 1 },
+                MopPos = corner.transform.position + new Vector3(1.6f, 0.045f, -1.45f),
+            });
+            MopHolder.gameObject.layer = LayerMask.NameToLayer("Clickable");
+            Set(MopHolder, new { LookAtTarget = MopHolder.gameObject });
+
+            var head = Obj("Mop", corner);
+            head.layer = LayerMask.NameToLayer("Clickable");
+            head.transform.position = MopHolder.MopPos;
+            head.transform.localRotation = Quaternion.Euler(-90f, 0f, 0f);
+            Add<BoxCollider>(head, new { size = new Vector3(0.3f, 0.12f, 0.05f) });
+            var stick = Obj("Stick", head);
+            var grip = Obj("Grip", corner);
+            grip.transform.position = MopHolder.transform.position;
+            Add<BoxCollider>(grip, new { size = new Vector3(0.04f, 0.2f, 0.04f) });
+            var gripMesh = Obj("Mesh", grip);
+            gripMesh.transform.localScale = new Vector3(0.04f, 0.2f, 0.04f);
+            Add<MeshFilter>(gripMesh);
+            Add<MovablePhysics>(grip, new { renderers = new List<Renderer> { Add<MeshRenderer>(gripMesh) } });
+            // The point the head follows: on the floor, 0.7 m ahead of the grip held in the hand.
+            var target = Obj("MopTarget", grip);
+            target.transform.localPosition = new Vector3(0f, -1.4f, 0.7f);
+
+            var mopStick = Add<MopStick>(stick, new { lookAtTarget = grip, FollowingGrabber = true });
+            MopHead = Add<Mop>(head, new
+            {
+                mopTarget = Add<MopTarget>(target),
+                mopStick,
+                rb = Add<Rigidbody>(head, new { mass = 1f, isKinematic = true }),
+                ClearBrush = Resources.Load<BrushData>("BrushData/Clear"),
+                CleanRange = 0.06f,
+            });
+            var hand = Add<MopGrabberHand>(grip, new { mopStick, mop = MopHead, rb = Add<Rigidbody>(grip, new { mass = 0.5f }), uniqueId = 1, SaveIsBlocked = true });
+            Set(MopHead, new { grabberHand = hand });
+            Set(mopStick, new { mop = MopHead });
+            MopHolder.RegisterMovable(hand, false, false);
         }
 
         // A manager as this scene's objects will meet it: the one kept from an earlier scene (this scene's copy of

@@ -24,6 +24,8 @@ namespace Example
         /// fridge magnet.</summary>
         public static Fork Fork;
         public static SpatulaController Spatula;
+        /// <summary>The hand blender, standing on the side table (its pivot at its top, the blades 0.28 below).</summary>
+        public static Blender HandBlender;
         public static Container CheckoutPlate;
         public static KitchenTimer Timer;
         public static DummyMovable Magnet;
@@ -85,6 +87,7 @@ namespace Example
             Knife = Place<KnifeBetter>(AssetBundleType.TOOLS, 21, movables, new Vector3(0.4f, 0.9f, 1f));
             Fork = Place<Fork>(AssetBundleType.TOOLS, 22, movables, new Vector3(-1.6f, 0.9f, -0.6f));
             Spatula = Place<SpatulaController>(AssetBundleType.TOOLS, 23, movables, new Vector3(-1.6f, 0.9f, -0.3f));
+            HandBlender = Place<Blender>(AssetBundleType.TOOLS, 25, movables, new Vector3(-1.6f, 1.2f, -0.85f));
             CheckoutPlate = Place<Container>(AssetBundleType.CHECKOUT, 201, movables, new Vector3(-1.6f, 0.9f, 0.1f));
             Timer = Place<KitchenTimer>(AssetBundleType.DUMMY, 31, movables, new Vector3(-1.6f, 0.9f, 0.5f));
             Magnet = Place<DummyMovable>(AssetBundleType.DUMMY, 30, movables, new Vector3(-1.6f, 0.93f, 0.8f));

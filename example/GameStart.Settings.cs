@@ -53,6 +53,10 @@ namespace Example
             desk.layer = LayerMask.NameToLayer("Clickable");
             Set(desk.GetComponent<BoxCollider>(), new { size = new Vector3(0.8f, 0.9f, 0.6f), center = new Vector3(0f, 0.45f, 0f) });
             BuildRadio(kitchen);
+            // The helicopter crosses the sky over the restaurant.
+            var ambient = managers.GetComponentInChildren<AmbientManager>(true);
+            ambient.StartHeliPoint.position = new Vector3(-80f, 60f, -40f);
+            ambient.EndHeliPoint.position = new Vector3(80f, 60f, 40f);
             BuildPhotoModes(managers, kitchen, gui);
 
             // The dart board counts its games; its mode button (501 or "0+") sits beside the start button.
@@ -185,6 +189,9 @@ namespace Example
             var point = Obj("PhotoPoint0", checkout.gameObject);
             point.transform.localPosition = new Vector3(0f, 1f, 0f);
             Set(checkout.PhotoMode, new { cameraPoints = new[] { point.transform } });
+            // The tablet's main screen opens the view around the plate.
+            var tablet = checkout.Tablet.GUI;
+            Button("PhotoMode", tablet.mainScreen, tablet.ShowPhotoMode);
         }
 
         // The event's darts booth: the kitchen's room with its board and the cook, a start button, the knives

@@ -19,7 +19,7 @@ namespace Example
             BuildReviews(screen);
             BuildSandbox(screen);
             BuildEndScreens(gui);
-            BuildCookSchool(kitchen);
+            BuildCookSchool(managers, kitchen);
             BuildTutorial(kitchen, gui);
         }
 
@@ -214,9 +214,11 @@ namespace Example
 
         // ---- the cook school (R28): its lessons, each a row of tasks set up and finished in turn ----
 
-        static void BuildCookSchool(GameObject kitchen)
+        static void BuildCookSchool(GameObject managers, GameObject kitchen)
         {
             var school = Add<CookSchoolManager>(Obj("CookSchool", kitchen), new { ShowClassesWithID = new[] { 1, 100 } });
+            // Every lesson counts towards the achievement for finishing them all.
+            Set(managers.GetComponentInChildren<AchievementsManager>(true), new { cookSchoolIds = new List<int> { 1, 100 } });
 
             // Lesson 1 (a tutorial): the box of stuff is brought in; buy a tomato, then put it down.
             var lesson = Lesson(school, 1);
@@ -227,11 +229,16 @@ namespace Example
             Add<CSTFCHoldObject>(buy, new { objectType = ObjectType.ProductPart, idsToTrue = new[] { 100 } });
             Add<CSTFCEmptyHands>(LessonTask(lesson, "PutItDown"));
 
-            // Lesson 100 (a sandbox challenge): sliced tomato, ordered again and again until served with 6 of 10 stars.
+            // Lesson 100 (a sandbox challenge): sliced tomato, ordered again and again until served with 6 of 10 stars;
+            // its task sets a checkout plate out on the side table (a sandbox keeps the kitchen's own movables hidden).
             lesson = Lesson(school, 100);
             Add<CookSchoolChallengeDish>(lesson, new { dishId = 1, minimumStars = 6, timeLimit = 180f });
             Add<CookSchoolStartRecipeInLoopUnlessItHasStars>(lesson, new { recipeId = 1, minimumStars = 6 });
-            Add<CSTFCRecipeFinishedWithMinStars>(LessonTask(lesson, "ServeSlicedTomato"), new { recipeId = 1, minimumStars = 6 });
+            var serve = LessonTask(lesson, "ServeSlicedTomato");
+            var plateSpot = Obj("PlateSpot", serve);
+            plateSpot.transform.position = new Vector3(-1.6f, 0.9f, 0.1f);
+            Add<CSTSCreateContainer>(serve, new { idToCreate = 201, spawn = plateSpot.transform });
+            Add<CSTFCRecipeFinishedWithMinStars>(serve, new { recipeId = 1, minimumStars = 6 });
         }
 
         static GameObject Lesson(CookSchoolManager school, int id)

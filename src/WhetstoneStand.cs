@@ -4,4 +4,10 @@
 /// </summary>
 public class WhetstoneStand : WorkStand
 {
+    /// <summary>
+    /// A knife taken back from the stone is not switched off: it leaves whole, in the hand.
+    /// </summary>
+    public override void UnregisterTool(Tool tool)
+    {
+    }
 }

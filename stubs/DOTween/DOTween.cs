@@ -37,15 +37,6 @@ namespace DG.Tweening
         public static int Kill(object targetOrId, bool complete = false) => TweenManager.KillAll(targetOrId, complete);
 
 
-        /// <summary>How many tweens (not nested in a Sequence) are alive.</summary>
-        public static int TotalPlayingTweens()
-        {
-            int n = 0;
-            foreach (var t in TweenManager.Active)
-                if (t.isPlaying && !t.completed) n++;
-            return n;
-        }
-
         internal static T Register<T>(T t) where T : Tween
         {
             TweenManager.Add(t);

@@ -24,13 +24,6 @@ namespace DG.Tweening
 
         public Sequence Append(Tween t) => Insert(duration, t);
 
-        public Sequence Prepend(Tween t)
-        {
-            if (!CanAdd(t)) return this;
-            Shift(t.FullDuration);
-            return Place(0f, t);
-        }
-
         public Sequence Join(Tween t) => Insert(lastStart, t);
 
         public Sequence Insert(float atPosition, Tween t)
@@ -52,14 +45,6 @@ namespace DG.Tweening
             if (started) return this;
             lastStart = duration;
             duration += Math.Max(0f, interval);
-            return this;
-        }
-
-        public Sequence PrependInterval(float interval)
-        {
-            if (started) return this;
-            Shift(Math.Max(0f, interval));
-            lastStart = 0f;
             return this;
         }
 

@@ -12,29 +12,11 @@ namespace DG.Tweening
             t.DoKill(complete);
         }
 
-        /// <summary>Jumps to the end and calls OnComplete (no effect with infinite loops).</summary>
-        public static void Complete(this Tween t)
-        {
-            if (t == null) return;
-            t.DoComplete();
-        }
-
         public static T Play<T>(this T t) where T : Tween
         {
             if (t != null && t.active) t.isPlaying = true;
             return t;
         }
-
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            if (t != null && t.active) t.isPlaying = false;
-            return t;
-        }
-
-        /// <summary>Not killed yet.</summary>
-        public static bool IsActive(this Tween t) => t != null && t.active;
-
-        public static bool IsPlaying(this Tween t) => t != null && t.active && t.isPlaying && !t.completed;
 
         public static bool IsComplete(this Tween t) => t != null && t.completed;
 

@@ -14,16 +14,6 @@ namespace DG.Tweening
             Engine.Resetting += Clear;
         }
 
-        /// <summary>Every tween that is alive and not nested in a Sequence.</summary>
-        internal static IEnumerable<Tween> Active
-        {
-            get
-            {
-                foreach (var t in tweens)
-                    if (t.active && t.parent == null) yield return t;
-            }
-        }
-
         internal static void Add(Tween t)
         {
             EnsureDriver();

@@ -28,32 +28,6 @@ namespace DG.Tweening
             return t;
         }
 
-        /// <summary>Seconds to wait before the tween starts.</summary>
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
-        {
-            if (t != null && !t.started) t.delay = Mathf.Max(0f, delay);
-            return t;
-        }
-
-        /// <summary>True: the tween runs on unscaled time (ignores Time.timeScale).</summary>
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            if (t != null) t.unscaled = isIndependentUpdate;
-            return t;
-        }
-
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t.onStart = action;
-            return t;
-        }
-
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t.onUpdate = action;
-            return t;
-        }
-
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             if (t != null) t.onComplete = action;

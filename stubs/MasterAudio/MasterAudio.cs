@@ -34,11 +34,6 @@ namespace DarkTonic.MasterAudio
         public static IEnumerable<SoundGroupVariation> PlayingVariations =>
             voices.Values.SelectMany(v => v).Where(v => v != null && v.IsPlaying);
 
-        public static bool IsSoundGroupPlaying(string sType) => PlayingVariations.Any(v => v.GroupName == sType);
-
-        /// <summary>Volume set with SetGroupVolume (1 when never set).</summary>
-        public static float GetGroupVolume(string sType) => groupVolumes.TryGetValue(sType, out float v) ? v : 1f;
-
         /// <summary>Volume set with SetBusVolumeByName (1 when never set).</summary>
         public static float GetBusVolume(string busName) => busVolumes.TryGetValue(busName, out float v) ? v : 1f;
 

@@ -85,6 +85,40 @@ namespace Game.Tests.Kitchen
             Assert.Equal(3, StandsManager.Me.FracturedObjects.Count);
         }
 
+        // The extinguisher thrown hard at the fuse box: the lights' fuses blow (it smokes), the power is cut and
+        // the lights go off.
+        [Fact]
+        public void HitOnTheFuseBoxCutsThePowerAndTheLightsGoOff()
+        {
+            var box = GameStart.FuseBox.GetComponentInChildren<PowerDestructionBox>().GetComponent<Collider>().bounds;
+            Assert.True(GameStart.CornerLights.TurnedOn);
+            try
+            {
+                var extinguisher = (Extinguisher)GameStart.ExtinguisherHolder.spawn;
+                Hands.LookAt(extinguisher, null, 1.3f);
+                Hands.Click();
+                Hands.WaitForMoves();
+                // Thrown from 0.3 m in front of the box; its flight (which the stand-in's physics does not carry) is
+                // a move of 0.35 m along its velocity, into the cover.
+                Hands.LookAt(box.center, Vector3.back, 0.5f);
+                var held = extinguisher.GetComponent<Collider>().bounds;
+                Hands.MoveBy(new Vector3(box.center.x, box.center.y, box.min.z - held.extents.z - 0.3f) - held.center);
+                Hands.ThrowHeld(1.5f);
+                var body = extinguisher.PhysicsController.ThrowRigidbody;
+                body.position += body.velocity.normalized * 0.35f;
+                Hands.Step(2);
+
+                Assert.True(PowerDestruction.groupIsDestroyed[0]);
+                Assert.True(GameStart.FuseBox.Smoking[0].activeSelf);
+                Assert.False(PowerManager.Me.Power);
+                Assert.False(GameStart.CornerLights.TurnedOn);
+            }
+            finally
+            {
+                PowerDestruction.groupIsDestroyed = new bool[2];
+            }
+        }
+
         [Fact]
         public void BrokenStoveIsRepairedForPayByTheCompanyCalled()
         {

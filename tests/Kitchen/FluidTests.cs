@@ -194,6 +194,30 @@ namespace Game.Tests.Kitchen
             Assert.False(GameStart.Mixer.IsRunning);
         }
 
+        // The hand blender taken and clicked on the pot goes in (its blades running) and blends the tomato into the
+        // pot; a right click takes it out into the hand again.
+        [Fact]
+        public void HandBlenderBlendsATomatoInThePot()
+        {
+            var pot = Cooking.Pot;
+            var tomato = Cooking.Put(Tomato, pot.MainSpawnPoint);
+            var blender = GameStart.HandBlender;
+            Hands.LookAt(blender, null, 1.3f);
+            Hands.Click();
+            Hands.WaitForMoves();
+            Assert.Same(blender, Hands.Held);
+
+            Cooking.LookFromFront(Cooking.Rim(pot));
+            Hands.Click();
+            Cooking.Run(2f);
+            Assert.True(blender.MixActive);
+
+            Assert.True(tomato == null);
+            Assert.True(Cooking.Fluid(pot, Tomato) > 0f);
+            PutAside();
+            Assert.Same(blender, Hands.Held);
+        }
+
         // A sip is the same whatever the water tastes of; each taste in it goes down by the sip's share.
         [Theory]
         [InlineData(false)]

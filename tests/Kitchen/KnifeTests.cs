@@ -25,16 +25,22 @@ namespace Game.Tests.Kitchen
             Assert.Same(knife, Hands.Held);
         }
 
-        // The whetstone takes the knife on its stone (the stand it is registered with).
+        // The whetstone takes the knife on its stone (the stand it is registered with); taken back, the knife is
+        // whole in the hand.
         [Fact]
-        public void TheKnifeIsPutOnTheWhetstone()
+        public void TheKnifeIsPutOnTheWhetstoneAndTakenBack()
         {
-            Hands.ClickOn(GameStart.Knife);
+            var knife = GameStart.Knife;
+            Hands.ClickOn(knife);
 
             Hands.ClickOn(GameStart.Whetstone.MainSpawnPoint);
 
             Assert.Null(Hands.Held);
-            Assert.Same(GameStart.Whetstone, GameStart.Knife.Owner);
+            Assert.Same(GameStart.Whetstone, knife.Owner);
+            Hands.ClickOn(knife);
+            Hands.Step(2);
+            Assert.True(knife != null);
+            Assert.Same(knife, Hands.Held);
         }
 
         // Thrown from right in front of the board (the stand-in's physics carries no flight), the knife's tip

@@ -47,5 +47,27 @@ namespace Game.Tests.Kitchen
             Assert.Equal(gloves ? tomato : null, Hands.Held);
             Assert.False(ActionsManager.Me.PickIsLocked);
         }
+    
+        // Looked at, the crate and a tomato taken from it show their hover info (the product, the part).
+        [Fact]
+        public void LookingAtFoodShowsItsHoverInfo()
+        {
+            var info = GUIKitchen.Me.hoverWindow.GetComponentInChildren<GUIHoverProduct>(true);
+            int exceptions = 0;
+            Application.logMessageReceived += (message, stack, type) => exceptions += type == LogType.Exception ? 1 : 0;
+            Hands.LookAt(GameStart.Tomatoes);
+            Hands.Wait(0.5f);
+            Assert.True(info.IsShown);
+            Assert.Same(GameStart.Tomatoes, info.HoveredProduct);
+
+            Hands.ClickOn(GameStart.Tomatoes);
+            var tomato = (ProductPart)Hands.Held;
+            Hands.PutDownAt(GameStart.Counter.transform.position + new Vector3(0.6f, 0f, -0.2f));
+            Hands.LookAt(tomato);
+            Hands.Wait(0.5f);
+
+            Assert.Same(tomato, info.HoveredPart);
+            Assert.Equal(0, exceptions);
+        }
     }
 }

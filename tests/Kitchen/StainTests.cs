@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests.Kitchen
 {
     // Splashes on the tiled wall behind the gas stove (the hazards corner), cleaned with the sponge from the corner
-    // table or the fairy-touch perk's magic wand.
+    // table or the fairy-touch perk's magic wand; spills on the floor tiles, wiped with the mop.
     public class StainTests : GameTest
     {
         readonly PaintData wall;
@@ -18,10 +18,10 @@ namespace Game.Tests.Kitchen
             wall = GameStart.Backsplash;
         }
 
-        // Stained pixels of the wall's stain mask.
-        int Stained()
+        // Stained pixels of the wall's (or the surface's) stain mask.
+        int Stained(PaintData surface = null)
         {
-            var mask = wall.StainMaterial.GetTexture("_StainMaskMap");
+            var mask = (surface ?? wall).StainMaterial.GetTexture("_StainMaskMap");
             if (mask is Texture2D image)
                 return image.GetPixels().Count(c => c.r > 0.1f);
             var rt = (RenderTexture)mask;
@@ -91,6 +91,53 @@ namespace Game.Tests.Kitchen
             Wipe(stain + new Vector3(-aside, 0f, -0.05f));
 
             Assert.Equal(cleaned ? 0 : stained, Stained());
+        }
+
+        // Takes the mop by its head (its grip comes into the hand) and walks so the target on the floor ahead of the grip
+        // lies `aside` of an oil stain on the tiles: the head is pulled there and wipes the floor under it. Then hangs the
+        // mop back on its holder.
+        [Theory]
+        [InlineData(0f, true)]
+        [InlineData(0.4f, false)]
+        public void MopWipesTheFloorWhereItIsPulled(float aside, bool cleaned)
+        {
+            // The oil bottle let go of just over the tiles breaks there.
+            var stain = new Vector3(-3.4f, 0f, -1f);
+            var bottle = Object.FindObjectsOfType<InfiniteFluidProduct>().First(b => b.ID == 2);
+            PickUp(bottle);
+            Hands.LookAt(stain, new Vector3(0f, 1f, -1f), 1f);
+            var held = bottle.GetComponent<Collider>().bounds;
+            Hands.MoveBy(stain + Vector3.up * (held.extents.y - 0.01f) - held.center);
+            Hands.ThrowHeld(0.3f);
+            Hands.Step(5);
+            int stained = Stained(GameStart.FloorTiles);
+            Assert.True(stained > 0);
+            var mop = GameStart.MopHead;
+            try
+            {
+                PickUp(mop, new Vector3(0f, 1f, -1f));
+                Assert.Same(mop.grabberHand, Hands.Held);
+                // The player, back on its feet, walks on; the head is pulled towards the target, and the pull (which the
+                // stand-in's physics does not carry out) brings it there.
+                var target = mop.mopTarget.transform.position;
+                Hands.MoveBy(new Vector3(stain.x + aside - target.x, -Player.Me.transform.position.y, stain.z - target.z));
+                var pull = mop.rb.velocity;
+                Hands.Step(2);
+                target = mop.mopTarget.transform.position;
+                var to = new Vector3(target.x, mop.transform.position.y, target.z) - mop.transform.position;
+                Assert.True(Vector3.Angle(mop.rb.velocity - pull, to) < 10f);
+                mop.rb.position += to;
+                Hands.Step(3);
+                Assert.Equal(cleaned ? 0 : stained, Stained(GameStart.FloorTiles));
+
+                Hands.ClickOn(GameStart.MopHolder);
+                Assert.False(Mop.IsActive);
+                Assert.Equal(GameStart.MopHolder.MopPos, mop.transform.position);
+            }
+            finally
+            {
+                Mop.IsActive = false;
+            }
         }
 
         [Fact]

@@ -36,6 +36,39 @@ namespace Game.Tests
             Assert.False(CookSchoolManager.Active);
         }
 
+        [Fact]
+        public void TheSlicedTomatoChallengeIsOrderedAgainUntilServedWithSixStars()
+        {
+            // The cook school's picker: the challenge's row chosen, then chosen again to open it (a sandbox session).
+            MainMenu.Me.CookSchool();
+            Hands.Step();
+            var row = MainMenu.Me.GetComponentsInChildren<GUICookSchoolChoiceElement>().First(e => e.LessonId == 100);
+            row.Click();
+            Hands.Step(6);
+            row.Click();
+            GameStart.StepUntil(() => CookSchoolManager.Active && GameManager.DuringGame, 30f, "the challenge");
+            var challenge = CookSchoolManager.Me.CurrentClass;
+            Assert.True(SandboxManager.Me.IsSandBox);
+
+            // A steak on the plate set out by the challenge: no stars, and the dish is ordered again.
+            var order = Checkout.WaitForOrder(1);
+            Checkout.PlateInHand(order, 120);
+            Assert.Equal(0, Checkout.Serve(order).stars);
+            GUIKitchen.Me.finalWindow.Accept();
+            order = Checkout.WaitForOrder(1);
+            Assert.False(challenge.Finished);
+
+            // The tomato: six stars end the challenge, booked as done, and the picker comes back with its lessons.
+            Checkout.PlateInHand(order);
+            Assert.Equal(6, Checkout.Serve(order).stars);
+            GUIKitchen.Me.finalWindow.Accept();
+            Hands.WaitUntil(() => challenge.Finished, 5f, "the challenge's end");
+            Assert.Equal(1, PlayerPrefs.GetInt("DoneCookSchool_100"));
+            var picker = MainMenu.Me.GetComponentInChildren<GUICookSchoolChoice>(true);
+            GameStart.StepUntil(() => !GameManager.DuringGame && picker.isActiveAndEnabled, 30f, "the cook school's menu");
+            Assert.Equal(2, picker.GetComponentsInChildren<GUICookSchoolChoiceElement>().Length);
+        }
+
         // A hold condition passes for the held object's kind and, when ids are listed, one of them.
         [Theory]
         [InlineData(ObjectType.ProductPart, new[] { 100 }, true)]

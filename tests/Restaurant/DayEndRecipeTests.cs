@@ -13,7 +13,7 @@ namespace Game.Tests
         public void GoodDayEndsWithRecipesOfferedAndThePickedOneIsBought()
         {
             Hands.StartInKitchen();
-            GameStart.PlayDay(0.1f, () => Checkout.Accelerate(10f));
+            GameStart.PlayDay(0.1f, () => Checkout.Accelerate(30f));
             var offer = GUIKitchen.Me.unlockRecipeAtEndDay;
             // The second day: every order is served as it comes, a sliced tomato whole, a steak fried and hot.
             while (!offer.IsActive)

@@ -117,11 +117,13 @@ namespace Game.Tests
         {
             var skill = SkillSystem.GetSkill<LongerRecipeTime>();
             skill.ForceSetUpgrade(1);
+            // The day's own events may have paid something: the money is set.
+            PlayerStats.Me.ForceSetCash(999f);
             GameStart.SkillsPageButton.Click();
             GameStart.SkillsPageReset.onClick.Invoke();
             Assert.False(GameStart.ResetAccept.interactable);
 
-            PlayerStats.Me.ChangeCash(3250, PlayerStats.CashType.GODDEVIT);
+            PlayerStats.Me.ForceSetCash(4000f);
             GameStart.SkillsPageReset.onClick.Invoke();
             GameStart.ResetAccept.onClick.Invoke();
             Assert.Equal(3000, PlayerStats.Me.Cash);

@@ -124,6 +124,14 @@ namespace Game.Tests
             GameStart.Step(0.1f);
             Assert.Equal(AmbientManager.CitySoundTypes.Calm, ambient.currentType);
             Assert.Contains(MasterAudio.Played, p => p.GroupName == "Ambient_City_Calm");
+
+            // A helicopter passes every two to four minutes, from its start point to its end point (no physics
+            // takes part: coarse fixed steps meanwhile).
+            Time.fixedDeltaTime = 1f;
+            GameStart.StepUntil(() => MasterAudio.Played.Any(p => p.GroupName == "Ambient_Heli"), 245f, "the helicopter", 1f);
+            var heli = MasterAudio.Played.Last(p => p.GroupName == "Ambient_Heli").Source;
+            GameStart.Step(ambient.DurationTime);
+            Assert.Equal(ambient.EndHeliPoint.position, heli.position);
         }
     }
 }

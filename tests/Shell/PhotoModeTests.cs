@@ -37,7 +37,7 @@ namespace Game.Tests
             Checkout.PlateInHand(null, 100);
             Checkout.PutOnPass();
             var tablet = CheckoutStand.Me.Tablet.GUI;
-            tablet.ShowPhotoMode();
+            Click("PhotoMode");
             var photo = CheckoutStand.Me.PhotoMode;
             GameStart.StepUntil(() => !CheckoutStand.Me.LockedAction, 5f, "the camera to reach the plate");
             Assert.True(photo.Active);

@@ -15,31 +15,51 @@ namespace Game.Tests
     {
         static bool OnSteam => GamingPlatformManager.GetPlatformType() == GamingPlatformType.Steam;
 
+        // A tomato dumped in the trash counts up a stat; the first dish served unlocks an achievement and sets
+        // the recipe's bit among the served ones (stored with the platform's next update).
         [Fact]
-        public void DumpingIntoTheTrashCountsTowardsAnAchievementOnThePlatform()
+        public void DumpingAndServingCountTowardsAchievementsOnThePlatform()
         {
             StartCareer();
             Hands.ClickOn(GameStart.Tomatoes);
             Hands.ClickOn(GameStart.Trash);
-
-            SteamUserStats.StoredStats.TryGetValue("S_DUMP", out int dumps);
-            Assert.Equal(OnSteam, dumps > 0);
-        }
-
-        [Fact]
-        public void LeaderboardsAnswerNothingWhileNoneIsSetUp()
-        {
-            var boards = GamingPlatformManager.Leaderboards;
-            var answers = new List<object>();
-            boards.RequestedLeaderboard += answers.Add;
-            boards.SubmitScoreResult += (ok, id) => answers.Add(ok);
-
-            boards.SubmitScore("darts", 300);
-            boards.RequestForLeaderboards("darts", LeaderboardColectionType.Public, LeaderboardTimeSpan.AllTime);
+            var order = Checkout.WaitForOrder();
+            Checkout.PlateInHand(order);
+            Checkout.Serve(order);
             GameStart.Step(0.1f);
 
-            Assert.Empty(answers);
-            Assert.Empty(GamingPlatformSettings.Instance.leaderboards);
+            var stats = SteamUserStats.StoredStats;
+            stats.TryGetValue("S_DUMP", out int dumps);
+            stats.TryGetValue("A_DISHES_" + order.ID / 32, out int served);
+            Assert.Equal((OnSteam, OnSteam, OnSteam), (dumps > 0, SteamUserStats.StoredAchievements.Contains("DISH_FIRST_N"), (served >> order.ID % 32 & 1) == 1));
+        }
+
+        // A board named in the platform's settings: Steam keeps the best score, adds a delta to it and reads the
+        // player's row back; the Null platform answers nothing.
+        [Fact]
+        public void LeaderboardKeepsTheBestScoreAddsADeltaAndReadsItBack()
+        {
+            GamingPlatformSettings.Instance.leaderboards = new[] { "darts" };
+            GamingPlatformManager.Me.ManuallyInit();
+            // The boards are looked up on a worker thread; each answer comes with the platform's next update.
+            GameStart.StepUntil(() => !OnSteam || SettingsTests.Field<System.Collections.IDictionary>(GamingPlatformManager.Leaderboards, "leaderboards").Contains("darts"), 5f, "the board");
+            GameStart.Step(0.1f);
+            var boards = GamingPlatformManager.Leaderboards;
+            var rows = new List<LeaderboardScore>();
+            boards.RequestedLeaderboard += board => rows.AddRange(board.Scores);
+
+            foreach (var (score, delta) in new[] { (300, false), (200, false), (50, true) })
+            {
+                boards.SubmitScore("darts", score, delta);
+                GameStart.Step(0.1f);
+            }
+            boards.RequestForLeaderboards("darts", LeaderboardColectionType.Public, LeaderboardTimeSpan.AllTime);
+            GameStart.Step(0.1f);
+            boards.ShowNativeAllLeaderboardsUi();
+
+            var expected = OnSteam ? new[] { (GamingPlatformManager.UserInformation.GetUserId(), 1, 350L) } : new (string, int, long)[0];
+            Assert.Equal(expected, rows.Select(r => (r.PlayerId, r.Rank, r.Score)));
+            Assert.Equal(OnSteam ? "stats" : null, SteamFriends.LastActivatedOverlay);
         }
 
         [Fact]

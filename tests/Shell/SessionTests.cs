@@ -15,6 +15,11 @@ namespace Game.Tests
             Assert.True(MainMenu.GameObject.activeInHierarchy);
             Assert.True(AssetBundleManager.Me.BundlesLoaded);
             Assert.Equal(0, PlayerPrefs.GetInt("FirstLaunch", 1));
+            // The platform layer is up; a run that names the platform it was built for checks it is that one.
+            Assert.True(TelteVel.GamingPlatformManager.Initialized);
+            string platform = System.Environment.GetEnvironmentVariable("GAME_TEST_PLATFORM");
+            if (platform != null)
+                Assert.Equal(platform, TelteVel.GamingPlatformManager.GetPlatformType().ToString());
         }
 
         [Fact]

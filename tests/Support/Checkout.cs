@@ -32,7 +32,10 @@ namespace Game.Tests
             var plate = GameStart.CheckoutPlate;
             if (plate != null)
                 plateSpot = plate.transform.position;
-            else
+            // Outside a career the kitchen's own plate stays hidden: the one a cook-school lesson set out, if any.
+            if (plate != null && !plate.gameObject.activeInHierarchy)
+                plate = Object.FindObjectsOfType<Container>().FirstOrDefault(c => c.id == 201);
+            if (plate == null)
             {
                 plate = StandsManager.Me.CreateContainer(201, plateSpot, Quaternion.identity, true, true);
                 plate.OnCreate(null);

@@ -16,41 +16,16 @@ namespace UnityEngine.AI
         }
 
         public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120f;
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
         public float baseOffset { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public bool autoBraking { get; set; } = true;
-        public bool autoTraverseOffMeshLink { get; set; } = true;
-        public bool autoRepath { get; set; } = true;
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
         public bool isStopped { get; set; }
-        public int areaMask { get; set; } = NavMesh.AllAreas;
-        public int avoidancePriority { get; set; } = 50;
         public Vector3 velocity { get; set; }
-        public Vector3 nextPosition { get { return transform.position; } set { } }
-        public bool isOnNavMesh { get { return isActiveAndEnabled; } }
         public bool isOnOffMeshLink { get { return false; } }
         public OffMeshLinkData currentOffMeshLinkData { get { return new OffMeshLinkData(); } }
-        public OffMeshLinkData nextOffMeshLinkData { get { return new OffMeshLinkData(); } }
-        public bool pathPending { get { return false; } }
-        public bool hasPath { get { return m_HasPath; } }
-        public NavMeshPathStatus pathStatus { get { return NavMeshPathStatus.PathComplete; } }
-        public Vector3 steeringTarget { get { return m_HasPath ? m_Destination : transform.position; } }
-
-        public Vector3 destination
-        {
-            get { return m_HasPath ? m_Destination : transform.position; }
-            set { SetDestination(value); }
-        }
-
-        public float remainingDistance
-        {
-            get { return m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f; }
-        }
 
         public NavMeshPath path
         {
@@ -83,39 +58,12 @@ namespace UnityEngine.AI
             return true;
         }
 
-        public bool SetPath(NavMeshPath path)
-        {
-            Vector3[] corners = path.corners;
-            if (corners.Length == 0) return false;
-            return SetDestination(corners[corners.Length - 1]);
-        }
-
-        public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
-        {
-            return NavMesh.CalculatePath(transform.position, targetPosition, areaMask, path);
-        }
-
-        public void ResetPath()
-        {
-            m_HasPath = false;
-            velocity = Vector3.zero;
-        }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            ResetPath();
-            return true;
-        }
-
         public void Move(Vector3 offset)
         {
             transform.position += offset;
         }
 
         public void CompleteOffMeshLink() { }
-        public void ActivateCurrentOffMeshLink(bool activated) { }
-        public void Stop() { isStopped = true; }
         public void Resume() { isStopped = false; }
 
         private static void Tick(float deltaTime)

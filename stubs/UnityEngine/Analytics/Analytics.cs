@@ -13,18 +13,11 @@ namespace UnityEngine.Analytics
         }
 
         public static bool enabled { get; set; } = true;
-        public static bool deviceStatsEnabled { get; set; } = true;
-        public static bool limitUserTracking { get; set; }
 
         // Host access: the events recorded so far (name and a copy of the data), oldest first.
         public static IList<KeyValuePair<string, IDictionary<string, object>>> RecordedEvents
         {
             get { lock (s_Events) return s_Events.ToArray(); }
-        }
-
-        public static AnalyticsResult CustomEvent(string customEventName)
-        {
-            return CustomEvent(customEventName, (IDictionary<string, object>)null);
         }
 
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
@@ -35,14 +28,5 @@ namespace UnityEngine.Analytics
             lock (s_Events) s_Events.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, copy));
             return AnalyticsResult.Ok;
         }
-
-        public static AnalyticsResult CustomEvent(string customEventName, Vector3 position)
-        {
-            return CustomEvent(customEventName, new Dictionary<string, object> { { "x", position.x }, { "y", position.y }, { "z", position.z } });
-        }
-
-        public static AnalyticsResult FlushEvents() { return AnalyticsResult.Ok; }
-        public static AnalyticsResult SetUserId(string userId) { return AnalyticsResult.Ok; }
-        public static AnalyticsResult Transaction(string productId, decimal amount, string currency) { return AnalyticsResult.Ok; }
     }
 }

@@ -6,13 +6,8 @@ namespace UnityEngine
         public AnimationClip() { }
 
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; }
         public bool looping { get; set; }
         public override bool isLooping { get { return looping || wrapMode == WrapMode.Loop; } }
-        public bool empty { get { return false; } }
-
-        public void SampleAnimation(GameObject go, float time) { }
     }
 }

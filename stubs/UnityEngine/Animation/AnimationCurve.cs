@@ -11,11 +11,6 @@ namespace UnityEngine
 
         public AnimationCurve() { }
 
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            this.keys = keys;
-        }
-
         public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
         public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
 
@@ -92,64 +87,6 @@ namespace UnityEngine
             float m1 = (float.IsNaN(b.inTangent) ? slope : b.inTangent) * dt;
             float s2 = s * s, s3 = s2 * s;
             return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * m0 + (-2f * s3 + 3f * s2) * b.value + (s3 - s2) * m1;
-        }
-
-        public int AddKey(float time, float value)
-        {
-            return AddKey(new Keyframe(time, value));
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            var list = new List<Keyframe>(Sorted());
-            foreach (var k in list)
-                if (k.time == key.time) return -1;
-            list.Add(key);
-            list.Sort((a, b) => a.time.CompareTo(b.time));
-            m_Curve = list.ToArray();
-            return list.IndexOf(key);
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            var list = new List<Keyframe>(Sorted());
-            list.RemoveAt(index);
-            m_Curve = list.ToArray();
-            return AddKey(key);
-        }
-
-        public void RemoveKey(int index)
-        {
-            var list = new List<Keyframe>(Sorted());
-            list.RemoveAt(index);
-            m_Curve = list.ToArray();
-        }
-
-        public void SmoothTangents(int index, float weight)
-        {
-            Keyframe[] k = Sorted();
-            if (index <= 0 || index >= k.Length - 1) return;
-            float slope = (k[index + 1].value - k[index - 1].value) / (k[index + 1].time - k[index - 1].time);
-            k[index].inTangent = slope;
-            k[index].outTangent = slope;
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return Linear(timeStart, value, timeEnd, value);
         }
     }
 }

@@ -27,14 +27,7 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public bool keepAnimatorControllerStateOnDisable { get; set; }
-        public bool isInitialized { get { return runtimeAnimatorController != null; } }
-        public bool hasBoundPlayables { get { return false; } }
-        public int layerCount { get { int n = 1; foreach (var k in m_Layers.Keys) n = System.Math.Max(n, k + 1); return n; } }
-        public int parameterCount { get { return m_Floats.Count + m_Ints.Count + m_Bools.Count; } }
 
         protected internal override void OnComponentAdded()
         {
@@ -106,7 +99,6 @@ namespace UnityEngine
         // ---- states ----
 
         public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
 
         // Without a time the state starts from its beginning unless it is already the current one.
         public void Play(string stateName, int layer, float normalizedTime)
@@ -126,25 +118,10 @@ namespace UnityEngine
             }
         }
 
-        public void Play(int stateNameHash) { Play(NameOf(stateNameHash), -1, float.NegativeInfinity); }
-        public void Play(int stateNameHash, int layer) { Play(NameOf(stateNameHash), layer, float.NegativeInfinity); }
-        public void Play(int stateNameHash, int layer, float normalizedTime) { Play(NameOf(stateNameHash), layer, normalizedTime); }
-
-        public void PlayInFixedTime(string stateName, int layer, float fixedTime)
-        {
-            Play(stateName, layer, float.NegativeInfinity);
-            Layer(layer).time = fixedTime;
-        }
-
         // Transitions are not blended here: the target state becomes current at once.
         public void CrossFade(string stateName, float normalizedTransitionDuration)
         {
             CrossFade(stateName, normalizedTransitionDuration, -1, float.NegativeInfinity);
-        }
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer)
-        {
-            CrossFade(stateName, normalizedTransitionDuration, layer, float.NegativeInfinity);
         }
 
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset)
@@ -158,21 +135,6 @@ namespace UnityEngine
             string state = ShortName(stateName);
             if (l.state == state && float.IsNegativeInfinity(normalizedTimeOffset)) return;
             Play(stateName, layer, float.IsNegativeInfinity(normalizedTimeOffset) ? 0f : normalizedTimeOffset);
-        }
-
-        public void CrossFade(int stateHashName, float normalizedTransitionDuration)
-        {
-            CrossFade(NameOf(stateHashName), normalizedTransitionDuration);
-        }
-
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration)
-        {
-            CrossFade(stateName, fixedTransitionDuration);
-        }
-
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer)
-        {
-            CrossFade(stateName, fixedTransitionDuration, layer);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -195,40 +157,9 @@ namespace UnityEngine
             return clip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo(clip, 1f) };
         }
 
-        public void GetCurrentAnimatorClipInfo(int layerIndex, List<AnimatorClipInfo> clips)
-        {
-            clips.Clear();
-            clips.AddRange(GetCurrentAnimatorClipInfo(layerIndex));
-        }
-
-        public AnimatorClipInfo[] GetNextAnimatorClipInfo(int layerIndex)
-        {
-            return new AnimatorClipInfo[0];
-        }
-
-        public int GetCurrentAnimatorClipInfoCount(int layerIndex)
-        {
-            return GetCurrentAnimatorClipInfo(layerIndex).Length;
-        }
-
         public bool IsInTransition(int layerIndex) { return false; }
 
-        public bool HasState(int layerIndex, int stateID)
-        {
-            var clips = runtimeAnimatorController != null ? runtimeAnimatorController.animationClips : null;
-            if (clips != null)
-                foreach (var c in clips)
-                    if (c != null && StringToHash(c.name) == stateID) return true;
-            return false;
-        }
-
         // ---- layers ----
-
-        public float GetLayerWeight(int layerIndex)
-        {
-            float w;
-            return m_LayerWeights.TryGetValue(layerIndex, out w) ? w : (layerIndex == 0 ? 1f : 0f);
-        }
 
         public void SetLayerWeight(int layerIndex, float weight)
         {
@@ -236,70 +167,19 @@ namespace UnityEngine
             Layer(layerIndex);
         }
 
-        public string GetLayerName(int layerIndex) { return layerIndex == 0 ? "Base Layer" : "Layer " + layerIndex; }
-
-        public int GetLayerIndex(string layerName)
-        {
-            if (layerName == "Base Layer") return 0;
-            int i;
-            return layerName != null && layerName.StartsWith("Layer ") && int.TryParse(layerName.Substring(6), out i) ? i : -1;
-        }
-
         // ---- parameters ----
 
         public void SetBool(string name, bool value) { m_Bools[name] = value; }
-        public void SetBool(int id, bool value) { SetBool(NameOf(id), value); }
-        public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
-        public bool GetBool(int id) { return GetBool(NameOf(id)); }
 
         public void SetInteger(string name, int value) { m_Ints[name] = value; }
-        public void SetInteger(int id, int value) { SetInteger(NameOf(id), value); }
-        public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
-        public int GetInteger(int id) { return GetInteger(NameOf(id)); }
 
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) { m_Floats[name] = value; }
-        public void SetFloat(int id, float value) { SetFloat(NameOf(id), value); }
-        public float GetFloat(string name) { float v; return m_Floats.TryGetValue(name, out v) ? v : 0f; }
-        public float GetFloat(int id) { return GetFloat(NameOf(id)); }
 
         // A trigger is a bool that stays set until reset (no transition here consumes it).
         public void SetTrigger(string name) { m_Bools[name] = true; }
-        public void SetTrigger(int id) { SetTrigger(NameOf(id)); }
         public void ResetTrigger(string name) { m_Bools[name] = false; }
-        public void ResetTrigger(int id) { ResetTrigger(NameOf(id)); }
-
-        public void Rebind()
-        {
-            m_Layers.Clear();
-        }
-
-        public void StopPlayback() { }
-        public void StartPlayback() { }
 
         // ---- names and hashes ----
-
-        private static readonly Dictionary<int, string> s_Hashed = new Dictionary<int, string>();
-
-        public static int StringToHash(string name)
-        {
-            if (name == null) name = string.Empty;
-            uint crc = 0xFFFFFFFFu;
-            foreach (char ch in name)
-            {
-                crc ^= (byte)ch;
-                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320u ^ (crc >> 1) : crc >> 1;
-            }
-            int hash = (int)(crc ^ 0xFFFFFFFFu);
-            lock (s_Hashed) s_Hashed[hash] = name;
-            return hash;
-        }
-
-        private static string NameOf(int hash)
-        {
-            string name;
-            lock (s_Hashed) return s_Hashed.TryGetValue(hash, out name) ? name : hash.ToString();
-        }
 
         // "Base Layer.walk" and "walk" name the same state.
         internal static string ShortName(string stateName)

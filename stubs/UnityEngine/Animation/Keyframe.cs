@@ -28,8 +28,5 @@ namespace UnityEngine
         public float value { get { return m_Value; } set { m_Value = value; } }
         public float inTangent { get { return m_InSlope; } set { m_InSlope = value; } }
         public float outTangent { get { return m_OutSlope; } set { m_OutSlope = value; } }
-        public float inWeight { get { return m_InWeight; } set { m_InWeight = value; } }
-        public float outWeight { get { return m_OutWeight; } set { m_OutWeight = value; } }
-        public int tangentMode { get; set; }
     }
 }

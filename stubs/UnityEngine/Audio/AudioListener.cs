@@ -14,11 +14,5 @@ namespace UnityEngine
 
         public static float volume { get; set; } = 1f;
         public static bool pause { get; set; }
-        public AudioVelocityUpdateMode velocityUpdateMode { get; set; }
-
-        public static void GetOutputData(float[] samples, int channel)
-        {
-            for (int i = 0; i < samples.Length; i++) samples[i] = 0f;
-        }
     }
 }

@@ -41,12 +41,6 @@ namespace UnityEngine
 
         public static bool isPlaying => true;
 
-        public static bool isEditor => false;
-
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
-
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-
         /// <summary>The text of Resources "version" unless set.</summary>
         public static string version
         {
@@ -62,17 +56,11 @@ namespace UnityEngine
             set => versionField = value;
         }
 
-        public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
-
         /// <summary>True once Quit was called; the host decides when to stop.</summary>
         public static bool isQuitRequested { get; private set; }
 
         /// <summary>The last URL OpenURL was asked to open.</summary>
         public static string lastOpenedURL { get; private set; }
-
-        public static void OpenURL(string url) => lastOpenedURL = url;
 
         public static void Quit() => Quit(0);
 

@@ -45,8 +45,6 @@ namespace UnityEngine
             return bundle;
         }
 
-        public static AssetBundle LoadFromFile(string path, uint crc) => LoadFromFile(path);
-
         // Loads at once: the request is done when returned.
         public static AssetBundleCreateRequest LoadFromFileAsync(string path)
         {
@@ -54,8 +52,6 @@ namespace UnityEngine
             request.Complete();
             return request;
         }
-
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc) => LoadFromFileAsync(path);
 
         internal static void Reset() => open.Clear();
 
@@ -73,8 +69,6 @@ namespace UnityEngine
                 if (string.Equals(Path.GetFileNameWithoutExtension(p.Name), name, StringComparison.OrdinalIgnoreCase)) return p.Name;
             return null;
         }
-
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
 
         public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
 
@@ -106,21 +100,6 @@ namespace UnityEngine
         {
             if (Key(name) == null) return null;
             return LoadAsset(name, typeof(Component).IsAssignableFrom(type) ? typeof(GameObject) : type);
-        }
-
-        public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
-
-        public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).Cast<T>().ToArray();
-
-        public Object[] LoadAllAssets(Type type)
-            => assets.Properties().Select(p => LoadAsset(p.Name, type)).Where(a => a != null).ToArray();
-
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            if (unloadAllLoadedObjects)
-                foreach (var a in built.Values) Lifecycle.DestroyNow(a);
-            built.Clear();
-            open.Remove(this);
         }
     }
 }

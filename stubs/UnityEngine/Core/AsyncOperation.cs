@@ -14,17 +14,6 @@ namespace UnityEngine
         // Scene loads stop at progress 0.9 while this is false, as in Unity.
         public bool allowSceneActivation { get; set; } = true;
 
-        // A handler added after completion runs at once, as in Unity.
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone) value?.Invoke(this);
-                else completedHandlers += value;
-            }
-            remove => completedHandlers -= value;
-        }
-
         internal void Complete()
         {
             if (isDone) return;

@@ -166,18 +166,6 @@ namespace UnityEngine
                 if (!go.isAsset && !go.isDestroyed) yield return go;
         }
 
-        internal static int RootIndex(Transform t)
-        {
-            int i = 0;
-            foreach (var go in SceneObjects())
-            {
-                if (!ReferenceEquals(go.transform.parentField, null)) continue;
-                if (go.transform == t) return i;
-                i++;
-            }
-            return 0;
-        }
-
         // Components, GameObjects or assets of `type`: scene objects (active ones unless includeInactive); assets too if includeAssets.
         internal static List<Object> FindObjects(Type type, bool includeInactive, bool includeAssets = false)
         {

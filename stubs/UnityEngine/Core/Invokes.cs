@@ -33,9 +33,6 @@ namespace UnityEngine
             entries.RemoveAll(e => e.cancelled);
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-            => entries.Exists(e => !e.cancelled && e.owner == (object)owner && (method == null || e.method == method));
-
         internal static void Clear() => entries.Clear();
 
         internal static void Tick()

@@ -33,8 +33,6 @@ namespace UnityEngine
             return -1;
         }
 
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
-
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;

@@ -27,26 +27,12 @@ namespace UnityEngine
             return Coroutines.Start(this, routine, methodName);
         }
 
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.routine == routine);
-
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
-
-        public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.methodName == methodName);
 
         public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
         // ---- Invoke ----
 
         public void Invoke(string methodName, float time) => Invokes.Add(this, methodName, time, -1f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Invokes.Add(this, methodName, time, repeatRate);
-
-        public void CancelInvoke() => Invokes.Cancel(this, null);
-
-        public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
-
-        public bool IsInvoking() => Invokes.IsInvoking(this, null);
-
-        public bool IsInvoking(string methodName) => Invokes.IsInvoking(this, methodName);
     }
 }

@@ -54,10 +54,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => Data.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key);
 
-        public static void DeleteKey(string key) { Remove(key); Save(); }
-
-        public static void DeleteAll() { store = new Store(); storePath = FilePath; Save(); }
-
         public static void Save()
         {
             var data = Data;

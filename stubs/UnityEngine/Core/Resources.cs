@@ -35,8 +35,6 @@ namespace UnityEngine
             return As(asset, systemTypeInstance);
         }
 
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
 
         // Every asset in the folder (and its subfolders) that is of the type.

@@ -5,17 +5,6 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(string className)
-        {
-            var type = TypeFinder.Find(className);
-            if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type))
-            {
-                Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
-                return null;
-            }
-            return CreateInstance(type);
-        }
-
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = Create(type);

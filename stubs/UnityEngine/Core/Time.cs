@@ -14,7 +14,6 @@ namespace UnityEngine
         public static float time => inFixedStep ? fixedTimeField : timeField;
         public static float unscaledTime => unscaledTimeField;
         public static float realtimeSinceStartup => realtimeField;
-        public static float fixedTime => fixedTimeField;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount => frameCountField;
 

@@ -100,23 +100,15 @@ namespace UnityEngine
             return parentField == null ? p : parentField.TransformPoint(p);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
-
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             var p = parentField == null ? position : parentField.InverseTransformPoint(position);
             return DivideScale(Quaternion.Inverse(localRotationField) * (p - localPositionField), localScaleField);
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-
         public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
 
         public Vector3 TransformVector(Vector3 vector)
         {
@@ -124,29 +116,12 @@ namespace UnityEngine
             return parentField == null ? v : parentField.TransformVector(v);
         }
 
-        public Vector3 TransformVector(float x, float y, float z) => TransformVector(new Vector3(x, y, z));
-
-        public Vector3 InverseTransformVector(Vector3 vector)
-        {
-            var v = parentField == null ? vector : parentField.InverseTransformVector(vector);
-            return DivideScale(Quaternion.Inverse(localRotationField) * v, localScaleField);
-        }
-
-        public Vector3 InverseTransformVector(float x, float y, float z) => InverseTransformVector(new Vector3(x, y, z));
-
         // ---- moving ----
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
 
         public void Translate(Vector3 translation, Space relativeTo)
             => position += relativeTo == Space.World ? translation : TransformDirection(translation);
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-            => position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
 
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 
@@ -156,8 +131,6 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = localRotationField * q;
             else rotation = q * rotation;
         }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
 
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 
@@ -170,8 +143,6 @@ namespace UnityEngine
         }
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
 
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
@@ -231,8 +202,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index) => children[index];
 
-        public int GetSiblingIndex() => parentField == null ? Engine.RootIndex(this) : parentField.children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (parentField == null) return;
@@ -244,11 +213,6 @@ namespace UnityEngine
         public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (var c in children.ToArray()) c.SetParent(null, true);
-        }
 
         public bool IsChildOf(Transform parent)
         {
@@ -273,8 +237,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public Transform FindChild(string n) => Find(n);
 
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 

@@ -16,18 +16,5 @@ namespace UnityEditor
         {
             if (target != null) s_Dirty.Add(target);
         }
-
-        public static bool IsDirty(UnityEngine.Object target)
-        {
-            return target != null && s_Dirty.Contains(target);
-        }
-
-        public static void ClearDirty(UnityEngine.Object target)
-        {
-            s_Dirty.Remove(target);
-        }
-
-        public static bool DisplayDialog(string title, string message, string ok) { return true; }
-        public static bool DisplayDialog(string title, string message, string ok, string cancel) { return true; }
     }
 }

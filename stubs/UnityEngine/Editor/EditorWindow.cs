@@ -15,10 +15,8 @@ namespace UnityEditor
         }
 
         public Vector2 minSize { get; set; }
-        public Vector2 maxSize { get; set; } = new Vector2(4000f, 4000f);
         public GUIContent titleContent { get; set; } = new GUIContent();
         public Rect position { get; set; }
-        public bool wantsMouseMove { get; set; }
 
         public static bool HasOpenInstances<T>() where T : EditorWindow
         {
@@ -27,10 +25,6 @@ namespace UnityEditor
                 if (w is T) return true;
             return false;
         }
-
-        public static T GetWindow<T>() where T : EditorWindow { return GetWindow<T>(false, null, true); }
-        public static T GetWindow<T>(bool utility) where T : EditorWindow { return GetWindow<T>(utility, null, true); }
-        public static T GetWindow<T>(bool utility, string title) where T : EditorWindow { return GetWindow<T>(utility, title, true); }
 
         // The open window of that type, or a new one (which gets OnEnable as it is created).
         public static T GetWindow<T>(bool utility, string title, bool focus) where T : EditorWindow
@@ -50,23 +44,7 @@ namespace UnityEditor
             return window;
         }
 
-        public static EditorWindow GetWindow(Type t) { return GetWindow(t, false, null, true); }
-
-        public static EditorWindow GetWindow(Type t, bool utility, string title, bool focus)
-        {
-            s_Open.RemoveAll(w => w == null);
-            foreach (var w in s_Open)
-                if (t.IsInstanceOfType(w)) return w;
-            var window = (EditorWindow)CreateInstance(t);
-            if (title != null) window.titleContent = new GUIContent(title);
-            s_Open.Add(window);
-            return window;
-        }
-
         public void Show() { if (!s_Open.Contains(this)) s_Open.Add(this); }
-        public void ShowUtility() { Show(); }
-        public void Focus() { }
-        public void Repaint() { }
 
         public void Close()
         {

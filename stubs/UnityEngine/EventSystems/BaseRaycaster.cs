@@ -16,7 +16,6 @@ namespace UnityEngine.EventSystems
 
         public abstract Camera eventCamera { get; }
         public virtual int sortOrderPriority { get { return int.MinValue; } }
-        public virtual int renderOrderPriority { get { return int.MinValue; } }
 
         protected override void OnEnable()
         {

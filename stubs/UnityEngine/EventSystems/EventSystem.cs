@@ -30,14 +30,10 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
         public GameObject firstSelectedGameObject { get; set; }
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
         public GameObject lastSelectedGameObject { get; private set; }
         public bool alreadySelecting { get { return m_SelectionGuard; } }
-        public bool isFocused { get { return true; } }
-        public BaseInputModule currentInputModule { get { return GetComponent<BaseInputModule>(); } }
 
         protected override void OnEnable()
         {
@@ -97,21 +93,6 @@ namespace UnityEngine.EventSystems
 
         // Nothing is drawn, so the pointer is over UI only when the host says it is.
         public bool IsPointerOverGameObject() { return m_PointerOver; }
-        public bool IsPointerOverGameObject(int pointerId) { return m_PointerOver; }
-
-        // Host setter: whether the pointer counts as over a UI object.
-        public void SetPointerOverGameObject(bool over) { m_PointerOver = over; }
-
-        // Asks every enabled raycaster, nearest first.
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            raycastResults.Clear();
-            foreach (var r in new List<BaseRaycaster>(BaseRaycaster.s_Raycasters))
-                if (r != null && r.IsActive()) r.Raycast(eventData, raycastResults);
-            raycastResults.Sort((a, b) => a.distance.CompareTo(b.distance));
-        }
-
-        public void UpdateModules() { }
 
         public override string ToString()
         {

@@ -19,7 +19,5 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDidApplyAnimationProperties() { }
         protected virtual void OnCanvasGroupChanged() { }
         protected virtual void OnCanvasHierarchyChanged() { }
-
-        public bool IsDestroyed() { return this == null; }
     }
 }

@@ -33,11 +33,6 @@ namespace UnityEngine.Events
             m_Listeners.Clear();
         }
 
-        public int GetPersistentEventCount() { return 0; }
-        public string GetPersistentMethodName(int index) { return string.Empty; }
-        public Object GetPersistentTarget(int index) { return null; }
-        public void SetPersistentListenerState(int index, UnityEventCallState state) { }
-
         public override string ToString()
         {
             return base.ToString() + " " + GetType().FullName;

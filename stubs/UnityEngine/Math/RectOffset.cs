@@ -14,20 +14,11 @@ namespace UnityEngine
         [JsonProperty("bottom")] int m_Bottom;
 
         public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            m_Left = left; m_Right = right; m_Top = top; m_Bottom = bottom;
-        }
 
         public int left { get => m_Left; set => m_Left = value; }
         public int right { get => m_Right; set => m_Right = value; }
         public int top { get => m_Top; set => m_Top = value; }
         public int bottom { get => m_Bottom; set => m_Bottom = value; }
-        public int horizontal => m_Left + m_Right;
-        public int vertical => m_Top + m_Bottom;
-
-        public Rect Add(Rect rect) => new Rect(rect.x - m_Left, rect.y - m_Top, rect.width + horizontal, rect.height + vertical);
-        public Rect Remove(Rect rect) => new Rect(rect.x + m_Left, rect.y + m_Top, rect.width - horizontal, rect.height - vertical);
 
         public override string ToString() => string.Format("RectOffset (l:{0} r:{1} t:{2} b:{3})", m_Left, m_Right, m_Top, m_Bottom);
     }

@@ -114,18 +114,6 @@ namespace UnityEngine
 
         public Vector3 WorldToScreenPoint(Vector3 position) => ViewportToScreenPoint(WorldToViewportPoint(position));
 
-        /// <summary>z is the distance in front of the camera.</summary>
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            float nx = position.x * 2f - 1f, ny = position.y * 2f - 1f, z = position.z;
-            Vector3 c = orthographic
-                ? new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, z)
-                : new Vector3(nx * TanHalfFov * aspect * z, ny * TanHalfFov * z, z);
-            return ToWorld(c);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
-
         public Vector3 ScreenToViewportPoint(Vector3 position)
         {
             Rect p = pixelRect;

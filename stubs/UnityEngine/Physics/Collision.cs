@@ -7,9 +7,6 @@ namespace UnityEngine
         internal Vector3 relativeVelocityField;
         internal ContactPoint[] contactsField = new ContactPoint[0];
 
-        /// <summary>The collider that was hit.</summary>
-        public Collider collider => colliderField;
-
         public Rigidbody rigidbody => colliderField != null ? colliderField.attachedRigidbody : null;
 
         /// <summary>The other body's object (its Rigidbody's when it has one, as in Unity).</summary>
@@ -27,9 +24,5 @@ namespace UnityEngine
         public Vector3 relativeVelocity => relativeVelocityField;
 
         public ContactPoint[] contacts => contactsField;
-
-        public int contactCount => contactsField.Length;
-
-        public ContactPoint GetContact(int index) => contactsField[index];
     }
 }

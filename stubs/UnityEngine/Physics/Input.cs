@@ -40,9 +40,6 @@ namespace UnityEngine
         /// <summary>A virtual axis (e.g. "Horizontal", "Mouse X"); it keeps the value until set again. GetAxis and GetAxisRaw both answer it.</summary>
         public static void SetAxis(string axisName, float value) => axes[axisName] = value;
 
-        /// <summary>Mouse button 0 left, 1 right, 2 middle (the same as KeyCode.Mouse0 + button).</summary>
-        public static void SetMouseButton(int button, bool pressed) => SetKey(KeyCode.Mouse0 + button, pressed);
-
         /// <summary>In pixels, (0,0) at the bottom left of the screen.</summary>
         public static void SetMousePosition(Vector3 position) => mouse = position;
 
@@ -88,11 +85,7 @@ namespace UnityEngine
 
         public static bool GetKeyUp(KeyCode key) => !cleared && !frameKeys.Contains(key) && lastKeys.Contains(key);
 
-        public static bool GetKey(string name) => GetKey(KeyFromName(name));
-
         public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
-
-        public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
 
         public static bool GetButton(string buttonName) => !cleared && frameButtons.Contains(buttonName);
 
@@ -115,9 +108,6 @@ namespace UnityEngine
         static bool InRange(int button) => button >= 0 && button <= 6;
 
         public static Vector3 mousePosition => mouse;
-
-        /// <summary>Any key, mouse button or virtual button held.</summary>
-        public static bool anyKey => !cleared && (frameKeys.Count > 0 || frameButtons.Count > 0);
 
         /// <summary>Any key, mouse button or virtual button pressed this frame.</summary>
         public static bool anyKeyDown

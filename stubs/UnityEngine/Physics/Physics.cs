@@ -128,10 +128,6 @@ namespace UnityEngine
             return hits;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => RayHits(origin, direction, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
-
         /// <summary>The nearest hit along the ray.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,
             int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -140,10 +136,6 @@ namespace UnityEngine
             hitInfo = hits.Count > 0 ? hits[0] : default;
             return hits.Count > 0;
         }
-
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Raycast(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,
             int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -173,9 +165,6 @@ namespace UnityEngine
             var q = PhysicsShape.MakeBox(PhysicsShape.V(center), PhysicsShape.Q(orientation), PhysicsShape.V(halfExtents));
             return Overlapping(q, layerMask, queryTriggerInteraction);
         }
-
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents)
-            => OverlapBox(center, halfExtents, Quaternion.identity);
 
         static Collider[] Overlapping(PhysicsShape q, int layerMask, QueryTriggerInteraction qti)
         {

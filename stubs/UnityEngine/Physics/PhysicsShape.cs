@@ -20,7 +20,6 @@ namespace UnityEngine
         public static N.Vector3 V(Vector3 v) => new N.Vector3(v.x, v.y, v.z);
         public static Vector3 U(N.Vector3 v) => new Vector3(v.X, v.Y, v.Z);
         public static N.Quaternion Q(Quaternion q) => new N.Quaternion(q.x, q.y, q.z, q.w);
-        public static Quaternion UQ(N.Quaternion q) => new Quaternion(q.X, q.Y, q.Z, q.W);
 
         static N.Vector3 Abs(N.Vector3 v) => N.Vector3.Abs(v);
 

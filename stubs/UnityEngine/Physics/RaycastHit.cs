@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public Collider collider => colliderField;
 
-        public Rigidbody rigidbody => colliderField != null ? colliderField.attachedRigidbody : null;
-
         /// <summary>The hit Rigidbody's transform, else the collider's.</summary>
         public Transform transform
         {

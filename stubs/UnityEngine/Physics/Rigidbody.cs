@@ -57,8 +57,6 @@ namespace UnityEngine
 
         public void WakeUp() => sleeping = false;
 
-        public void Sleep() => sleeping = true;
-
         public bool IsSleeping() => sleeping;
 
         public void ResetCenterOfMass() { }
@@ -107,9 +105,6 @@ namespace UnityEngine
         /// <summary>Pushes away from the explosion (its centre lowered by upwardsModifier), weaker with distance, nothing beyond the radius.</summary>
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
             => AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force);
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
-            => AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force);
 
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius,
                                       float upwardsModifier, ForceMode mode)

@@ -7,7 +7,5 @@ namespace UnityEngine.PostProcessing
     public class PostProcessingBehaviour : MonoBehaviour
     {
         public PostProcessingProfile profile;
-
-        public void ResetTemporalEffects() { }
     }
 }

@@ -18,8 +18,6 @@ namespace UnityEngine.PostProcessing
             }
         }
 
-        public abstract void Reset();
-
         public virtual void OnValidate() { }
     }
 }

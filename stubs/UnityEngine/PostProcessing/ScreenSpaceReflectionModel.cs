@@ -80,7 +80,5 @@ namespace UnityEngine.PostProcessing
         [SerializeField] private Settings m_Settings = Settings.defaultSettings;
 
         public Settings settings { get { return m_Settings; } set { m_Settings = value; } }
-
-        public override void Reset() { m_Settings = Settings.defaultSettings; }
     }
 }

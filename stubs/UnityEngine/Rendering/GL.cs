@@ -5,10 +5,6 @@ namespace UnityEngine
 {
     public sealed class GL
     {
-        public const int LINES = 1;
-        public const int TRIANGLES = 4;
-        public const int QUADS = 7;
-
         private static readonly Stack<Matrix4x4> s_Stack = new Stack<Matrix4x4>();
         private static readonly Stack<Rect?> s_Views = new Stack<Rect?>();
 
@@ -22,8 +18,6 @@ namespace UnityEngine
         }
 
         public static Matrix4x4 modelview { get; set; } = Matrix4x4.identity;
-        public static bool sRGBWrite { get; set; }
-        public static bool invertCulling { get; set; }
 
         public static void PushMatrix() { s_Stack.Push(modelview); s_Views.Push(pixelView); }
 
@@ -33,23 +27,6 @@ namespace UnityEngine
             if (s_Views.Count > 0) pixelView = s_Views.Pop();
         }
 
-        public static void LoadIdentity() { modelview = Matrix4x4.identity; }
-        public static void LoadOrtho() { }
-        public static void LoadPixelMatrix() { pixelView = new Rect(0f, 0f, Screen.width, Screen.height); }
         public static void LoadPixelMatrix(float left, float right, float bottom, float top) { pixelView = new Rect(left, bottom, right - left, top - bottom); }
-        public static void LoadProjectionMatrix(Matrix4x4 mat) { }
-        public static void MultMatrix(Matrix4x4 m) { modelview = modelview * m; }
-        public static void Begin(int mode) { }
-        public static void End() { }
-        public static void Vertex3(float x, float y, float z) { }
-        public static void Vertex(Vector3 v) { }
-        public static void Color(Color c) { }
-        public static void TexCoord2(float x, float y) { }
-        public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor)
-        {
-            if (clearColor && RenderTexture.active != null) RenderTexture.active.Fill(backgroundColor);
-        }
-        public static void Flush() { }
-        public static void IssuePluginEvent(int eventID) { }
     }
 }

@@ -8,38 +8,7 @@ namespace UnityEngine
             Copy(source, dest);
         }
 
-        // The material's shader is not run: the copy is what the default blit shader would give.
-        public static void Blit(Texture source, RenderTexture dest, Material mat)
-        {
-            Copy(source, dest);
-        }
-
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass)
-        {
-            Copy(source, dest);
-        }
-
-        public static void Blit(Texture source, Material mat)
-        {
-            Copy(source, RenderTexture.active);
-        }
-
-        public static void Blit(Texture source, RenderTexture dest, Vector2 scale, Vector2 offset)
-        {
-            Copy(source, dest);
-        }
-
-        public static void DrawTexture(Rect screenRect, Texture texture) { Draw(screenRect, texture, null); }
         public static void DrawTexture(Rect screenRect, Texture texture, Material mat) { Draw(screenRect, texture, mat); }
-        public static void DrawTexture(Rect screenRect, Texture texture, Material mat, int pass) { Draw(screenRect, texture, mat); }
-        public static void DrawTexture(Rect screenRect, Texture texture, int leftBorder, int rightBorder, int topBorder, int bottomBorder, Material mat) { Draw(screenRect, texture, mat); }
-        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
-        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
-
-        public static void CopyTexture(Texture src, Texture dst)
-        {
-            Copy(src, dst);
-        }
 
         // The texture over the rect of the active render texture (the rect in the coordinates GL.LoadPixelMatrix set,
         // else in the target's pixels from its top left), tinted by the material's _Color and blended over by its

@@ -89,8 +89,6 @@ namespace UnityEngine
                 || m_Vectors.ContainsKey(name) || m_Textures.ContainsKey(name);
         }
 
-        public bool HasProperty(int nameID) { return HasProperty(Shader.IdToName(nameID) ?? string.Empty); }
-
         public float GetFloat(string name)
         {
             Own();
@@ -100,21 +98,7 @@ namespace UnityEngine
             return m_Ints.TryGetValue(name, out i) ? i : 0f;
         }
 
-        public float GetFloat(int nameID) { return GetFloat(Name(nameID)); }
         public void SetFloat(string name, float value) { Own(); m_Floats[name] = value; }
-        public void SetFloat(int nameID, float value) { SetFloat(Name(nameID), value); }
-
-        public int GetInt(string name)
-        {
-            Own();
-            int v;
-            if (m_Ints.TryGetValue(name, out v)) return v;
-            return (int)GetFloat(name);
-        }
-
-        public int GetInt(int nameID) { return GetInt(Name(nameID)); }
-        public void SetInt(string name, int value) { Own(); m_Ints[name] = value; m_Floats[name] = value; }
-        public void SetInt(int nameID, int value) { SetInt(Name(nameID), value); }
 
         public Color GetColor(string name)
         {
@@ -126,23 +110,9 @@ namespace UnityEngine
             return name == "_Color" ? Color.white : new Color(0f, 0f, 0f, 0f);
         }
 
-        public Color GetColor(int nameID) { return GetColor(Name(nameID)); }
         public void SetColor(string name, Color value) { Own(); m_Colors[name] = value; m_Vectors.Remove(name); }
-        public void SetColor(int nameID, Color value) { SetColor(Name(nameID), value); }
 
-        public Vector4 GetVector(string name)
-        {
-            Own();
-            Vector4 v;
-            if (m_Vectors.TryGetValue(name, out v)) return v;
-            Color c;
-            if (m_Colors.TryGetValue(name, out c)) return new Vector4(c.r, c.g, c.b, c.a);
-            return new Vector4(0f, 0f, 0f, 0f);
-        }
-
-        public Vector4 GetVector(int nameID) { return GetVector(Name(nameID)); }
         public void SetVector(string name, Vector4 value) { Own(); m_Vectors[name] = value; m_Colors.Remove(name); }
-        public void SetVector(int nameID, Vector4 value) { SetVector(Name(nameID), value); }
 
         public Texture GetTexture(string name)
         {
@@ -151,9 +121,7 @@ namespace UnityEngine
             return m_Textures.TryGetValue(name, out t) ? t : null;
         }
 
-        public Texture GetTexture(int nameID) { return GetTexture(Name(nameID)); }
         public void SetTexture(string name, Texture value) { Own(); m_Textures[name] = value; }
-        public void SetTexture(int nameID, Texture value) { SetTexture(Name(nameID), value); }
 
         public Vector2 GetTextureOffset(string name)
         {
@@ -163,7 +131,6 @@ namespace UnityEngine
         }
 
         public void SetTextureOffset(string name, Vector2 value) { Own(); m_Offsets[name] = value; }
-        public void SetTextureOffset(int nameID, Vector2 value) { SetTextureOffset(Name(nameID), value); }
 
         public Vector2 GetTextureScale(string name)
         {
@@ -173,14 +140,6 @@ namespace UnityEngine
         }
 
         public void SetTextureScale(string name, Vector2 value) { Own(); m_Scales[name] = value; }
-        public void SetTextureScale(int nameID, Vector2 value) { SetTextureScale(Name(nameID), value); }
-
-        public void EnableKeyword(string keyword) { Own(); m_Keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { Own(); m_Keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { Own(); return m_Keywords.Contains(keyword); }
-
-        public void SetOverrideTag(string tag, string val) { }
-        public bool SetPass(int pass) { return true; }
 
         public void CopyPropertiesFromMaterial(Material mat)
         {
@@ -194,15 +153,6 @@ namespace UnityEngine
             m_Scales = new Dictionary<string, Vector2>(mat.m_Scales);
             m_Keywords = new HashSet<string>(mat.m_Keywords);
             m_RenderQueue = mat.m_RenderQueue;
-        }
-
-        public void Lerp(Material start, Material end, float t)
-        {
-            Own();
-            foreach (var kv in end.m_Floats)
-                m_Floats[kv.Key] = Mathf.Lerp(start.GetFloat(kv.Key), kv.Value, t);
-            foreach (var kv in end.m_Colors)
-                m_Colors[kv.Key] = Color.Lerp(start.GetColor(kv.Key), kv.Value, t);
         }
 
         private void Own()

@@ -22,8 +22,6 @@ namespace UnityEngine
         public Mesh() { }
 
         public Bounds bounds { get; set; }
-        public bool isReadable { get { return true; } }
-        public int vertexCount { get { return m_Vertices.Length; } }
         public int blendShapeCount { get { return m_BlendShapes.Count; } }
 
         public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = Copy(value); } }
@@ -34,21 +32,6 @@ namespace UnityEngine
         public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = Copy(value); } }
         public BoneWeight[] boneWeights { get { return (BoneWeight[])m_BoneWeights.Clone(); } set { m_BoneWeights = Copy(value); } }
         public Matrix4x4[] bindposes { get { return (Matrix4x4[])m_Bindposes.Clone(); } set { m_Bindposes = Copy(value); } }
-
-        public Color32[] colors32
-        {
-            get
-            {
-                var r = new Color32[m_Colors.Length];
-                for (int i = 0; i < r.Length; i++) r[i] = m_Colors[i];
-                return r;
-            }
-            set
-            {
-                m_Colors = new Color[value == null ? 0 : value.Length];
-                for (int i = 0; i < m_Colors.Length; i++) m_Colors[i] = value[i];
-            }
-        }
 
         // All sub-meshes' triangles together.
         public int[] triangles
@@ -85,21 +68,6 @@ namespace UnityEngine
             RecalculateBounds();
         }
 
-        public void SetTriangles(List<int> triangles, int submesh) { SetTriangles(triangles.ToArray(), submesh); }
-        public int[] GetIndices(int submesh) { return GetTriangles(submesh); }
-
-        public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
-        public void SetNormals(List<Vector3> inNormals) { normals = inNormals.ToArray(); }
-        public void SetUVs(int channel, List<Vector2> uvs)
-        {
-            if (channel == 0) uv = uvs.ToArray();
-            else if (channel == 1) uv2 = uvs.ToArray();
-        }
-
-        public void SetColors(List<Color> inColors) { colors = inColors.ToArray(); }
-        public void GetVertices(List<Vector3> result) { result.Clear(); result.AddRange(m_Vertices); }
-        public void GetNormals(List<Vector3> result) { result.Clear(); result.AddRange(m_Normals); }
-
         public void Clear() { Clear(true); }
 
         public void Clear(bool keepVertexLayout)
@@ -129,40 +97,6 @@ namespace UnityEngine
                 max = Vector3.Max(max, v);
             }
             bounds = new Bounds((min + max) * 0.5f, max - min);
-        }
-
-        // Area-weighted face normals summed at each vertex.
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[m_Vertices.Length];
-            foreach (var tris in m_SubMeshes)
-            {
-                for (int i = 0; i + 2 < tris.Length; i += 3)
-                {
-                    int a = tris[i], b = tris[i + 1], c = tris[i + 2];
-                    if (a >= n.Length || b >= n.Length || c >= n.Length) continue;
-                    Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-                    n[a] += face;
-                    n[b] += face;
-                    n[c] += face;
-                }
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            m_Normals = n;
-        }
-
-        public void RecalculateTangents() { }
-        public void MarkDynamic() { }
-        public void UploadMeshData(bool markNoLongerReadable) { }
-        public void Optimize() { }
-
-        public void ClearBlendShapes() { m_BlendShapes.Clear(); }
-        public string GetBlendShapeName(int shapeIndex) { return m_BlendShapes[shapeIndex]; }
-        public int GetBlendShapeIndex(string blendShapeName) { return m_BlendShapes.IndexOf(blendShapeName); }
-
-        public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)
-        {
-            if (!m_BlendShapes.Contains(shapeName)) m_BlendShapes.Add(shapeName);
         }
 
         // A separate mesh with the same data (what a renderer's or filter's own copy starts from).

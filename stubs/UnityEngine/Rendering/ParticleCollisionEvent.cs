@@ -10,7 +10,6 @@ namespace UnityEngine
 
         public Vector3 intersection { get { return m_Intersection; } }
         public Vector3 normal { get { return m_Normal; } }
-        public Vector3 velocity { get { return m_Velocity; } }
         public Component colliderComponent { get { return m_ColliderComponent; } }
     }
 }

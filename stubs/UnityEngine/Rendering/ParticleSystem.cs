@@ -11,27 +11,19 @@ namespace UnityEngine
         internal float m_Duration = 5f;
         internal bool m_Loop = true;
         internal bool m_PlayOnAwake = true;
-        internal bool m_Prewarm;
-        internal MinMaxCurve m_StartDelay;
         internal MinMaxCurve m_StartLifetime = 5f;
         internal MinMaxCurve m_StartSpeed = 5f;
         internal MinMaxCurve m_StartSize = 1f;
-        internal MinMaxCurve m_StartRotation;
         internal MinMaxGradient m_StartColor = Color.white;
         internal MinMaxCurve m_GravityModifier;
         internal float m_SimulationSpeed = 1f;
         internal ParticleSystemSimulationSpace m_SimulationSpace;
-        internal ParticleSystemScalingMode m_ScalingMode = ParticleSystemScalingMode.Local;
         internal int m_MaxParticles = 1000;
         internal bool m_UseUnscaledTime;
         internal bool m_EmissionEnabled = true;
         internal MinMaxCurve m_RateOverTime = 10f;
-        internal MinMaxCurve m_RateOverDistance;
         internal bool m_ShapeEnabled = true;
-        internal ParticleSystemShapeType m_ShapeType = ParticleSystemShapeType.Cone;
         internal float m_Radius = 1f;
-        internal float m_Angle = 25f;
-        internal float m_Arc = 360f;
         internal Vector3 m_ShapePosition;
         internal Vector3 m_ShapeRotation;
         internal Vector3 m_ShapeScale = Vector3.one;
@@ -63,22 +55,14 @@ namespace UnityEngine
         public CollisionModule collision { get { return new CollisionModule(this); } }
 
         public bool isPlaying { get { Wake(); return m_Playing && !m_Paused; } }
-        public bool isEmitting { get { Wake(); return m_Playing && !m_Paused && m_EmissionEnabled; } }
-        public bool isPaused { get { Wake(); return m_Paused; } }
         public bool isStopped { get { Wake(); return !m_Playing && !m_Paused && m_Particles.Count == 0; } }
         public int particleCount { get { return m_Particles.Count; } }
-        public float duration { get { return m_Duration; } }
-        public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 
         public float time
         {
             get { return m_Time; }
             set { m_Time = value; }
         }
-
-        public uint randomSeed { get { return m_Seed; } set { m_Seed = value; } }
-        public bool useAutoRandomSeed { get; set; } = true;
 
         // Unity starts a system that plays on awake when its object comes alive; here that happens
         // the first time the system is looked at or ticked while active, unless it was already told what to do.
@@ -132,7 +116,6 @@ namespace UnityEngine
         }
 
         public void Stop() { Stop(true, ParticleSystemStopBehavior.StopEmitting); }
-        public void Stop(bool withChildren) { Stop(withChildren, ParticleSystemStopBehavior.StopEmitting); }
 
         public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
         {
@@ -146,37 +129,8 @@ namespace UnityEngine
             }
         }
 
-        public void Pause() { Pause(true); }
-
-        public void Pause(bool withChildren)
-        {
-            foreach (var ps in Systems(withChildren))
-            {
-                ps.m_Touched = true;
-                if (ps.m_Playing) ps.m_Paused = true;
-            }
-        }
-
-        public void Clear() { Clear(true); }
-
-        public void Clear(bool withChildren)
-        {
-            foreach (var ps in Systems(withChildren)) ps.m_Particles.Clear();
-        }
-
-        public bool IsAlive() { return IsAlive(true); }
-
-        public bool IsAlive(bool withChildren)
-        {
-            foreach (var ps in Systems(withChildren))
-                if (ps.m_Playing || ps.m_Particles.Count > 0) return true;
-            return false;
-        }
-
         // Runs the system on by t seconds and leaves it paused, as Unity does.
         public void Simulate(float t) { Simulate(t, true, true, true); }
-        public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true, true); }
-        public void Simulate(float t, bool withChildren, bool restart) { Simulate(t, withChildren, restart, true); }
 
         public void Simulate(float t, bool withChildren, bool restart, bool fixedTimeStep)
         {
@@ -202,45 +156,12 @@ namespace UnityEngine
             for (int i = 0; i < count && m_Particles.Count < m_MaxParticles; i++) m_Particles.Add(NewParticle());
         }
 
-        public void Emit(EmitParams emitParams, int count)
-        {
-            for (int i = 0; i < count && m_Particles.Count < m_MaxParticles; i++)
-            {
-                Particle p = NewParticle();
-                if (emitParams.applyShapeToPosition) p.position += emitParams.position;
-                else if (emitParams.position != Vector3.zero) p.position = emitParams.position;
-                if (emitParams.velocity != Vector3.zero) p.velocity = emitParams.velocity;
-                m_Particles.Add(p);
-            }
-        }
-
-        // EnableEmission(enable) switches emission on or off, on the children too unless told otherwise.
-        public void EnableEmission(bool enable) { EnableEmission(enable, true); }
-
-        public void EnableEmission(bool enable, bool withChildren)
-        {
-            foreach (var ps in Systems(withChildren)) ps.m_EmissionEnabled = enable;
-        }
-
         public int GetParticles(Particle[] particles)
         {
             if (particles == null) return 0;
             int n = System.Math.Min(particles.Length, m_Particles.Count);
             m_Particles.CopyTo(0, particles, 0, n);
             return n;
-        }
-
-        public int GetParticles(Particle[] particles, int size)
-        {
-            if (particles == null) return 0;
-            int n = System.Math.Min(System.Math.Min(size, particles.Length), m_Particles.Count);
-            m_Particles.CopyTo(0, particles, 0, n);
-            return n;
-        }
-
-        public void SetParticles(Particle[] particles)
-        {
-            SetParticles(particles, particles == null ? 0 : particles.Length);
         }
 
         public void SetParticles(Particle[] particles, int size)
@@ -364,30 +285,12 @@ namespace UnityEngine
         {
             public Vector3 position { get; set; }
             public Vector3 velocity { get; set; }
-            public Vector3 animatedVelocity { get { return Vector3.zero; } }
-            public Vector3 totalVelocity { get { return velocity; } }
             public float remainingLifetime { get; set; }
             public float startLifetime { get; set; }
             public float startSize { get; set; }
-            public Vector3 startSize3D { get { return new Vector3(startSize, startSize, startSize); } set { startSize = value.x; } }
             public Color32 startColor { get; set; }
             public float rotation { get; set; }
-            public Vector3 rotation3D { get; set; }
-            public float angularVelocity { get; set; }
             public uint randomSeed { get; set; }
-            public float lifetime { get { return remainingLifetime; } set { remainingLifetime = value; } }
-            public Color32 GetCurrentColor(ParticleSystem system) { return startColor; }
-            public float GetCurrentSize(ParticleSystem system) { return startSize; }
-        }
-
-        public struct EmitParams
-        {
-            public Vector3 position { get; set; }
-            public Vector3 velocity { get; set; }
-            public bool applyShapeToPosition { get; set; }
-            public float startLifetime { get; set; }
-            public float startSize { get; set; }
-            public Color32 startColor { get; set; }
         }
 
         public struct MinMaxCurve
@@ -412,29 +315,12 @@ namespace UnityEngine
                 curveMax = null;
             }
 
-            public MinMaxCurve(float multiplier, AnimationCurve curve)
-            {
-                mode = ParticleSystemCurveMode.Curve;
-                constantMin = 0f;
-                constantMax = 0f;
-                curveMultiplier = multiplier;
-                curveMin = null;
-                curveMax = curve;
-            }
-
             public ParticleSystemCurveMode mode { get; set; }
             public float constantMin { get; set; }
             public float constantMax { get; set; }
             public float curveMultiplier { get; set; }
             public AnimationCurve curveMin { get; set; }
             public AnimationCurve curveMax { get; set; }
-            public AnimationCurve curve { get { return curveMax; } set { curveMax = value; } }
-
-            public float constant
-            {
-                get { return constantMax; }
-                set { constantMax = value; constantMin = value; }
-            }
 
             // The multiplier a script sees: the constant (or the curve's scale).
             internal float Multiplier
@@ -455,8 +341,6 @@ namespace UnityEngine
                 else c.curveMultiplier = value;
                 return c;
             }
-
-            public float Evaluate(float time) { return Evaluate(time, 1f); }
 
             public float Evaluate(float time, float lerpFactor)
             {
@@ -487,20 +371,10 @@ namespace UnityEngine
                 colorMax = color;
             }
 
-            public MinMaxGradient(Color min, Color max)
-            {
-                mode = ParticleSystemGradientMode.TwoColors;
-                colorMin = min;
-                colorMax = max;
-            }
-
             public ParticleSystemGradientMode mode { get; set; }
             public Color colorMin { get; set; }
             public Color colorMax { get; set; }
             public Color color { get { return colorMax; } set { colorMax = value; colorMin = value; } }
-
-            public Color Evaluate(float time) { return colorMax; }
-            public Color Evaluate(float time, float lerpFactor) { return Color.Lerp(colorMin, colorMax, lerpFactor); }
 
             public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
         }
@@ -513,25 +387,13 @@ namespace UnityEngine
 
             public float duration { get { return m_System.m_Duration; } set { m_System.m_Duration = value; } }
             public bool loop { get { return m_System.m_Loop; } set { m_System.m_Loop = value; } }
-            public bool prewarm { get { return m_System.m_Prewarm; } set { m_System.m_Prewarm = value; } }
-            public bool playOnAwake { get { return m_System.m_PlayOnAwake; } set { m_System.m_PlayOnAwake = value; } }
-            public MinMaxCurve startDelay { get { return m_System.m_StartDelay; } set { m_System.m_StartDelay = value; } }
-            public float startDelayMultiplier { get { return m_System.m_StartDelay.Multiplier; } set { m_System.m_StartDelay = m_System.m_StartDelay.WithMultiplier(value); } }
             public MinMaxCurve startLifetime { get { return m_System.m_StartLifetime; } set { m_System.m_StartLifetime = value; } }
             public float startLifetimeMultiplier { get { return m_System.m_StartLifetime.Multiplier; } set { m_System.m_StartLifetime = m_System.m_StartLifetime.WithMultiplier(value); } }
             public MinMaxCurve startSpeed { get { return m_System.m_StartSpeed; } set { m_System.m_StartSpeed = value; } }
             public float startSpeedMultiplier { get { return m_System.m_StartSpeed.Multiplier; } set { m_System.m_StartSpeed = m_System.m_StartSpeed.WithMultiplier(value); } }
-            public MinMaxCurve startSize { get { return m_System.m_StartSize; } set { m_System.m_StartSize = value; } }
-            public float startSizeMultiplier { get { return m_System.m_StartSize.Multiplier; } set { m_System.m_StartSize = m_System.m_StartSize.WithMultiplier(value); } }
-            public MinMaxCurve startRotation { get { return m_System.m_StartRotation; } set { m_System.m_StartRotation = value; } }
-            public MinMaxGradient startColor { get { return m_System.m_StartColor; } set { m_System.m_StartColor = value; } }
-            public MinMaxCurve gravityModifier { get { return m_System.m_GravityModifier; } set { m_System.m_GravityModifier = value; } }
             public float gravityModifierMultiplier { get { return m_System.m_GravityModifier.Multiplier; } set { m_System.m_GravityModifier = m_System.m_GravityModifier.WithMultiplier(value); } }
             public float simulationSpeed { get { return m_System.m_SimulationSpeed; } set { m_System.m_SimulationSpeed = value; } }
             public ParticleSystemSimulationSpace simulationSpace { get { return m_System.m_SimulationSpace; } set { m_System.m_SimulationSpace = value; } }
-            public ParticleSystemScalingMode scalingMode { get { return m_System.m_ScalingMode; } set { m_System.m_ScalingMode = value; } }
-            public int maxParticles { get { return m_System.m_MaxParticles; } set { m_System.m_MaxParticles = value; } }
-            public bool useUnscaledTime { get { return m_System.m_UseUnscaledTime; } set { m_System.m_UseUnscaledTime = value; } }
         }
 
         public struct EmissionModule
@@ -543,9 +405,6 @@ namespace UnityEngine
             public bool enabled { get { return m_System.m_EmissionEnabled; } set { m_System.m_EmissionEnabled = value; } }
             public MinMaxCurve rateOverTime { get { return m_System.m_RateOverTime; } set { m_System.m_RateOverTime = value; } }
             public float rateOverTimeMultiplier { get { return m_System.m_RateOverTime.Multiplier; } set { m_System.m_RateOverTime = m_System.m_RateOverTime.WithMultiplier(value); } }
-            public MinMaxCurve rateOverDistance { get { return m_System.m_RateOverDistance; } set { m_System.m_RateOverDistance = value; } }
-            public float rateOverDistanceMultiplier { get { return m_System.m_RateOverDistance.Multiplier; } set { m_System.m_RateOverDistance = m_System.m_RateOverDistance.WithMultiplier(value); } }
-            public int burstCount { get { return 0; } }
         }
 
         public struct CollisionModule
@@ -555,10 +414,7 @@ namespace UnityEngine
             internal CollisionModule(ParticleSystem system) { m_System = system; }
 
             public bool enabled { get { return m_System.m_CollisionEnabled; } set { m_System.m_CollisionEnabled = value; } }
-            public LayerMask collidesWith { get { return m_System.m_CollidesWith; } set { m_System.m_CollidesWith = value; } }
             public bool sendCollisionMessages { get { return m_System.m_SendCollisionMessages; } set { m_System.m_SendCollisionMessages = value; } }
-            public float bounceMultiplier { get { return m_System.m_Bounce; } set { m_System.m_Bounce = value; } }
-            public float dampenMultiplier { get { return m_System.m_Dampen; } set { m_System.m_Dampen = value; } }
             public float lifetimeLossMultiplier { get { return m_System.m_LifetimeLoss; } set { m_System.m_LifetimeLoss = value; } }
         }
 
@@ -569,14 +425,10 @@ namespace UnityEngine
             internal ShapeModule(ParticleSystem system) { m_System = system; }
 
             public bool enabled { get { return m_System.m_ShapeEnabled; } set { m_System.m_ShapeEnabled = value; } }
-            public ParticleSystemShapeType shapeType { get { return m_System.m_ShapeType; } set { m_System.m_ShapeType = value; } }
             public float radius { get { return m_System.m_Radius; } set { m_System.m_Radius = value; } }
-            public float angle { get { return m_System.m_Angle; } set { m_System.m_Angle = value; } }
-            public float arc { get { return m_System.m_Arc; } set { m_System.m_Arc = value; } }
             public Vector3 position { get { return m_System.m_ShapePosition; } set { m_System.m_ShapePosition = value; } }
             public Vector3 rotation { get { return m_System.m_ShapeRotation; } set { m_System.m_ShapeRotation = value; } }
             public Vector3 scale { get { return m_System.m_ShapeScale; } set { m_System.m_ShapeScale = value; } }
-            public Vector3 box { get { return m_System.m_ShapeScale; } set { m_System.m_ShapeScale = value; } }
         }
     }
 }

@@ -8,42 +8,6 @@ namespace UnityEngine
     internal static class PngCodec
     {
         private static readonly byte[] Signature = { 137, 80, 78, 71, 13, 10, 26, 10 };
-        private static uint[] s_CrcTable;
-
-        // Pixels have row 0 at the bottom; PNG rows run from the top.
-        public static byte[] Encode(Color32[] pixels, int width, int height, bool alpha)
-        {
-            int bpp = alpha ? 4 : 3;
-            var raw = new MemoryStream();
-            using (var z = new ZLibStream(raw, CompressionLevel.Optimal, true))
-            {
-                var row = new byte[1 + width * bpp];
-                for (int y = height - 1; y >= 0; y--)
-                {
-                    row[0] = 0;
-                    for (int x = 0; x < width; x++)
-                    {
-                        Color32 c = pixels[y * width + x];
-                        int o = 1 + x * bpp;
-                        row[o] = c.r; row[o + 1] = c.g; row[o + 2] = c.b;
-                        if (alpha) row[o + 3] = c.a;
-                    }
-                    z.Write(row, 0, row.Length);
-                }
-            }
-
-            var png = new MemoryStream();
-            png.Write(Signature, 0, Signature.Length);
-            var ihdr = new byte[13];
-            WriteBE(ihdr, 0, (uint)width);
-            WriteBE(ihdr, 4, (uint)height);
-            ihdr[8] = 8;
-            ihdr[9] = (byte)(alpha ? 6 : 2);
-            WriteChunk(png, "IHDR", ihdr);
-            WriteChunk(png, "IDAT", raw.ToArray());
-            WriteChunk(png, "IEND", new byte[0]);
-            return png.ToArray();
-        }
 
         // Returns null when the data is not a PNG this reader handles (8-bit grey, RGB, palette,
         // grey+alpha or RGBA, not interlaced).
@@ -166,42 +130,6 @@ namespace UnityEngine
             var r = new byte[len];
             Array.Copy(data, start, r, 0, len);
             return r;
-        }
-
-        private static void WriteChunk(Stream s, string type, byte[] body)
-        {
-            var head = new byte[8];
-            WriteBE(head, 0, (uint)body.Length);
-            for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
-            s.Write(head, 0, 8);
-            s.Write(body, 0, body.Length);
-            uint crc = Crc(head, 4, 4, 0xFFFFFFFFu);
-            crc = Crc(body, 0, body.Length, crc) ^ 0xFFFFFFFFu;
-            var tail = new byte[4];
-            WriteBE(tail, 0, crc);
-            s.Write(tail, 0, 4);
-        }
-
-        private static uint Crc(byte[] buf, int start, int len, uint crc)
-        {
-            if (s_CrcTable == null)
-            {
-                var table = new uint[256];
-                for (uint n = 0; n < 256; n++)
-                {
-                    uint c = n;
-                    for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
-                    table[n] = c;
-                }
-                s_CrcTable = table;
-            }
-            for (int i = start; i < start + len; i++) crc = s_CrcTable[(crc ^ buf[i]) & 0xFF] ^ (crc >> 8);
-            return crc;
-        }
-
-        private static void WriteBE(byte[] b, int o, uint v)
-        {
-            b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v;
         }
 
         private static uint ReadBE(byte[] b, int o)

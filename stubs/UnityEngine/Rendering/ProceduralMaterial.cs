@@ -10,7 +10,6 @@ namespace UnityEngine
         private ProceduralMaterial() { }
 
         public bool isProcessing { get { return false; } }
-        public bool isReadable { get; set; }
 
         public float GetProceduralFloat(string inputName)
         {
@@ -21,11 +20,6 @@ namespace UnityEngine
         public void SetProceduralFloat(string inputName, float value)
         {
             m_Inputs[inputName] = value;
-        }
-
-        public bool HasProceduralProperty(string inputName)
-        {
-            return m_Inputs.ContainsKey(inputName);
         }
 
         public void RebuildTextures() { }

@@ -31,7 +31,6 @@ namespace UnityEngine
             maxQueuedFrames = 2;
         }
 
-        public static string[] names { get; } = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
         public static int vSyncCount { get; set; }
         public static ShadowQuality shadows { get; set; }
         public static ShadowResolution shadowResolution { get; set; }
@@ -47,14 +46,5 @@ namespace UnityEngine
         public static bool softParticles { get; set; }
         public static bool realtimeReflectionProbes { get; set; }
         public static int maxQueuedFrames { get; set; }
-
-        public static int GetQualityLevel() { return s_Level; }
-
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
-        {
-            if (index >= 0 && index < names.Length) s_Level = index;
-        }
     }
 }

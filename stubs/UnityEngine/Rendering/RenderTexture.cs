@@ -6,8 +6,6 @@ namespace UnityEngine
         // The render texture ReadPixels reads from; null is the screen.
         public static RenderTexture active { get; set; }
 
-        private bool m_Created;
-
         static RenderTexture()
         {
             Engine.Resetting += () => active = null;
@@ -25,11 +23,6 @@ namespace UnityEngine
             this.depth = depth;
             this.format = format;
             m_Pixels = new Color32[width * height];
-        }
-
-        public RenderTexture(RenderTexture textureToCopy)
-            : this(textureToCopy.width, textureToCopy.height, textureToCopy.depth, textureToCopy.format)
-        {
         }
 
         public override int width
@@ -50,24 +43,5 @@ namespace UnityEngine
         public bool useMipMap { get; set; }
         public bool autoGenerateMips { get; set; } = true;
         public bool enableRandomWrite { get; set; }
-
-        public bool Create() { m_Created = true; return true; }
-        public void Release() { m_Created = false; }
-        public bool IsCreated() { return m_Created; }
-        public void DiscardContents() { }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
-        {
-            return new RenderTexture(width, height, depthBuffer, format);
-        }
-
-        public static void ReleaseTemporary(RenderTexture temp) { }
-
-        // Fills every pixel with one colour (what a camera clearing to its background leaves).
-        internal void Fill(Color color)
-        {
-            Color32 c = color;
-            for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = c;
-        }
     }
 }

@@ -14,17 +14,6 @@ namespace UnityEngine
             set { m_Enabled = value; }
         }
 
-        public bool isVisible { get { return m_Enabled && gameObject.activeInHierarchy; } }
-        public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
-        public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int lightmapIndex { get; set; } = -1;
-        public Vector4 lightmapScaleOffset { get; set; }
-        public Rendering.LightProbeUsage lightProbeUsage { get; set; }
-        public Rendering.ReflectionProbeUsage reflectionProbeUsage { get; set; }
-
         // A renderer that was given no material draws with a default one of its own.
         private void EnsureMaterial()
         {
@@ -85,9 +74,6 @@ namespace UnityEngine
                     if (m != null) m.m_InstanceOwner = this;
             }
         }
-
-        public void GetMaterials(List<Material> m) { m.Clear(); m.AddRange(materials); }
-        public void GetSharedMaterials(List<Material> m) { m.Clear(); m.AddRange(sharedMaterials); }
 
         // A material is this renderer's own once this renderer made (or was given) it; a clone of the
         // renderer still shares it, so its first access makes a copy of its own, as in Unity.

@@ -10,9 +10,6 @@ namespace UnityEngine
 
         public Mesh sharedMesh { get; set; }
         public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
-        public bool updateWhenOffscreen { get; set; }
-        public SkinQuality quality { get; set; }
 
         public Bounds localBounds
         {
@@ -24,12 +21,6 @@ namespace UnityEngine
         {
             if (m_LocalBounds != null || sharedMesh != null) return localBounds;
             return null;
-        }
-
-        public float GetBlendShapeWeight(int index)
-        {
-            float w;
-            return m_Weights.TryGetValue(index, out w) ? w : 0f;
         }
 
         public void SetBlendShapeWeight(int index, float value)

@@ -53,21 +53,6 @@ namespace UnityEngine
         public bool isReadable { get { return true; } }
         public bool alphaIsTransparency { get; set; }
 
-        public Color GetPixel(int x, int y)
-        {
-            return Texel(x, y);
-        }
-
-        public Color GetPixelBilinear(float u, float v)
-        {
-            float x = u * m_Width - 0.5f, y = v * m_Height - 0.5f;
-            int x0 = (int)Math.Floor(x), y0 = (int)Math.Floor(y);
-            float fx = x - x0, fy = y - y0;
-            Color a = Color.Lerp(Texel(x0, y0), Texel(x0 + 1, y0), fx);
-            Color b = Color.Lerp(Texel(x0, y0 + 1), Texel(x0 + 1, y0 + 1), fx);
-            return Color.Lerp(a, b, fy);
-        }
-
         public void SetPixel(int x, int y, Color color)
         {
             if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
@@ -79,11 +64,6 @@ namespace UnityEngine
             return GetPixels(0, 0, m_Width, m_Height);
         }
 
-        public Color[] GetPixels(int miplevel)
-        {
-            return GetPixels();
-        }
-
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
             var result = new Color[blockWidth * blockHeight];
@@ -93,66 +73,9 @@ namespace UnityEngine
             return result;
         }
 
-        public Color32[] GetPixels32()
-        {
-            return (Color32[])m_Pixels.Clone();
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            SetPixels(0, 0, m_Width, m_Height, colors);
-        }
-
-        public void SetPixels(Color[] colors, int miplevel)
-        {
-            if (miplevel == 0) SetPixels(colors);
-        }
-
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            if (colors == null || colors.Length < blockWidth * blockHeight)
-                throw new ArgumentException("Array size must be at least width*height");
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++)
-                    SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors == null || colors.Length < m_Pixels.Length)
-                throw new ArgumentException("Array size must be at least width*height");
-            for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = Quantize(colors[i]);
-        }
-
         // Pixels live on the CPU side only, so uploading has nothing to do.
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-        public bool Resize(int width, int height)
-        {
-            m_Width = width;
-            m_Height = height;
-            m_Pixels = new Color32[width * height];
-            return true;
-        }
-
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            m_Format = format;
-            m_MipChain = hasMipMap;
-            return Resize(width, height);
-        }
-
-        public bool Reinitialize(int width, int height)
-        {
-            return Resize(width, height);
-        }
-
-        public bool Reinitialize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            return Resize(width, height, format, hasMipMap);
-        }
 
         // Copies a block of the active render texture (or of the screen, which holds nothing: black)
         // into this texture at (destX, destY). Rows count from the bottom.
@@ -221,11 +144,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] EncodeToPNG()
-        {
-            return PngCodec.Encode(m_Pixels, m_Width, m_Height, HasAlpha(m_Format));
-        }
-
         public byte[] EncodeToJPG()
         {
             return EncodeToJPG(75);
@@ -288,11 +206,6 @@ namespace UnityEngine
                     break;
             }
             return c;
-        }
-
-        private static bool HasAlpha(TextureFormat f)
-        {
-            return f != TextureFormat.RGB24 && f != TextureFormat.RGB565 && f != TextureFormat.DXT1 && f != TextureFormat.R8;
         }
 
         private static int BytesPerPixel(TextureFormat f)

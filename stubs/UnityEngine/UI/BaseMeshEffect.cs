@@ -6,6 +6,5 @@ namespace UnityEngine.UI
     [ExecuteAlways]
     public abstract class BaseMeshEffect : UIBehaviour
     {
-        protected Graphic graphic { get { return GetComponent<Graphic>(); } }
     }
 }

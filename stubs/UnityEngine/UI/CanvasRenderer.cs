@@ -5,15 +5,8 @@ namespace UnityEngine
     {
         [System.NonSerialized] private Color m_Color = Color.white;
 
-        public bool cull { get; set; }
-        public bool cullTransparentMesh { get; set; }
-        public bool hasMoved { get { return false; } }
-        public int absoluteDepth { get { return 0; } }
-        public int materialCount { get; set; }
-
         public Color GetColor() { return m_Color; }
         public void SetColor(Color color) { m_Color = color; }
-        public float GetAlpha() { return m_Color.a; }
 
         public void SetAlpha(float alpha)
         {
@@ -21,7 +14,5 @@ namespace UnityEngine
             c.a = alpha;
             m_Color = c;
         }
-
-        public void Clear() { }
     }
 }

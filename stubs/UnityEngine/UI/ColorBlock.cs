@@ -44,7 +44,5 @@ namespace UnityEngine.UI
 
         public override bool Equals(object obj) { return obj is ColorBlock && Equals((ColorBlock)obj); }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public static bool operator ==(ColorBlock a, ColorBlock b) { return a.Equals(b); }
-        public static bool operator !=(ColorBlock a, ColorBlock b) { return !a.Equals(b); }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine.UI
 
         [SerializeField] protected Material m_Material;
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
 
         public static Material defaultGraphicMaterial
         {
@@ -30,12 +29,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
-        }
-
         public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
 
         public virtual Material material
@@ -48,8 +41,6 @@ namespace UnityEngine.UI
                 SetMaterialDirty();
             }
         }
-
-        public virtual Material materialForRendering { get { return material; } }
 
         public virtual Texture mainTexture { get { return Texture2D.whiteTexture; } }
 
@@ -77,8 +68,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public int depth { get { return -1; } }
-
         public virtual void SetAllDirty()
         {
             SetLayoutDirty();
@@ -89,12 +78,6 @@ namespace UnityEngine.UI
         public virtual void SetLayoutDirty() { }
         public virtual void SetVerticesDirty() { }
         public virtual void SetMaterialDirty() { }
-        public virtual void SetNativeSize() { }
-        public virtual void Rebuild(CanvasUpdate update) { }
-        public virtual void LayoutComplete() { }
-        public virtual void GraphicUpdateComplete() { }
-
-        public virtual bool Raycast(Vector2 sp, Camera eventCamera) { return isActiveAndEnabled && raycastTarget; }
 
         // Tweening is not kept up: the renderer's colour takes the target at once.
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)

@@ -20,18 +20,6 @@ namespace UnityEngine.UI
             Radial360 = 4,
         }
 
-        public enum OriginHorizontal
-        {
-            Left = 0,
-            Right = 1,
-        }
-
-        public enum OriginVertical
-        {
-            Bottom = 0,
-            Top = 1,
-        }
-
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private Type m_Type = Type.Simple;
         [SerializeField] private bool m_PreserveAspect;
@@ -114,14 +102,5 @@ namespace UnityEngine.UI
 
         public float preferredWidth { get { Sprite s = overrideSprite; return s != null ? s.rect.width / pixelsPerUnit : 0f; } }
         public float preferredHeight { get { Sprite s = overrideSprite; return s != null ? s.rect.height / pixelsPerUnit : 0f; } }
-
-        // Sizes the rect to the sprite's pixel size.
-        public override void SetNativeSize()
-        {
-            Sprite s = overrideSprite;
-            RectTransform rt = rectTransform;
-            if (s == null || rt == null) return;
-            rt.sizeDelta = new Vector2(s.rect.width / pixelsPerUnit, s.rect.height / pixelsPerUnit);
-        }
     }
 }

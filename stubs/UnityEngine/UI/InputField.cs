@@ -28,8 +28,6 @@ namespace UnityEngine.UI
             MultiLineNewline = 2,
         }
 
-        public delegate char OnValidateInput(string text, int charIndex, char addedChar);
-
         [Serializable]
         public class SubmitEvent : UnityEvent<string>
         {
@@ -45,7 +43,6 @@ namespace UnityEngine.UI
         [SerializeField] private ContentType m_ContentType;
         [SerializeField] private LineType m_LineType;
         [SerializeField] private int m_CharacterLimit;
-        [SerializeField] private bool m_ReadOnly;
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] protected string m_Text = string.Empty;
@@ -54,37 +51,13 @@ namespace UnityEngine.UI
 
         public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
         public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
-        public ContentType contentType { get { return m_ContentType; } set { m_ContentType = value; } }
-        public LineType lineType { get { return m_LineType; } set { m_LineType = value; } }
-        public bool multiLine { get { return m_LineType != LineType.SingleLine; } }
-        public bool readOnly { get { return m_ReadOnly; } set { m_ReadOnly = value; } }
-        public OnValidateInput onValidateInput { get; set; }
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public bool isFocused { get { return m_Focused; } }
         public int caretPosition { get; set; }
-        public int selectionAnchorPosition { get; set; }
-        public int selectionFocusPosition { get; set; }
-
-        public int characterLimit
-        {
-            get { return m_CharacterLimit; }
-            set
-            {
-                m_CharacterLimit = Math.Max(0, value);
-                if (m_CharacterLimit > 0 && m_Text.Length > m_CharacterLimit) text = m_Text.Substring(0, m_CharacterLimit);
-            }
-        }
 
         public string text
         {
             get { return m_Text; }
             set { SetText(value, true); }
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
         }
 
         private void SetText(string value, bool sendCallback)
@@ -98,8 +71,6 @@ namespace UnityEngine.UI
             UpdateLabel();
             if (sendCallback) m_OnValueChanged.Invoke(m_Text);
         }
-
-        public void ForceLabelUpdate() { UpdateLabel(); }
 
         // The text component shows the text (starred for passwords); the placeholder shows only while it is empty.
         protected void UpdateLabel()
@@ -121,9 +92,6 @@ namespace UnityEngine.UI
             m_Focused = false;
             m_OnEndEdit.Invoke(m_Text);
         }
-
-        public void MoveTextEnd(bool shift) { caretPosition = m_Text.Length; }
-        public void MoveTextStart(bool shift) { caretPosition = 0; }
 
         public override void OnSelect(BaseEventData eventData)
         {

@@ -4,7 +4,6 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         [SerializeField] private Texture m_Texture;
-        [SerializeField] private Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
 
         public Texture texture
         {
@@ -18,8 +17,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; } }
-
         public override Texture mainTexture
         {
             get
@@ -28,14 +25,6 @@ namespace UnityEngine.UI
                 if (material != null && material.mainTexture != null) return material.mainTexture;
                 return Texture2D.whiteTexture;
             }
-        }
-
-        public override void SetNativeSize()
-        {
-            Texture tex = mainTexture;
-            RectTransform rt = rectTransform;
-            if (tex == null || rt == null) return;
-            rt.sizeDelta = new Vector2(tex.width * uvRect.width, tex.height * uvRect.height);
         }
     }
 }

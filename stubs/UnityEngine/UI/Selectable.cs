@@ -43,32 +43,12 @@ namespace UnityEngine.UI
         [System.NonSerialized] private bool m_IsPointerDown;
         [System.NonSerialized] private bool m_HasSelection;
 
-        public static List<Selectable> allSelectables { get { return s_List; } }
-
         public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
-
-        public Transition transition
-        {
-            get { return m_Transition; }
-            set { m_Transition = value; OnSetProperty(); }
-        }
 
         public ColorBlock colors
         {
             get { return m_Colors; }
             set { m_Colors = value; OnSetProperty(); }
-        }
-
-        public SpriteState spriteState
-        {
-            get { return m_SpriteState; }
-            set { m_SpriteState = value; OnSetProperty(); }
-        }
-
-        public AnimationTriggers animationTriggers
-        {
-            get { return m_AnimationTriggers; }
-            set { m_AnimationTriggers = value; OnSetProperty(); }
         }
 
         public Graphic targetGraphic
@@ -97,10 +77,6 @@ namespace UnityEngine.UI
         }
 
         public Animator animator { get { return GetComponent<Animator>(); } }
-
-        protected bool isPointerInside { get { return m_IsPointerInside; } set { m_IsPointerInside = value; } }
-        protected bool isPointerDown { get { return m_IsPointerDown; } set { m_IsPointerDown = value; } }
-        protected bool hasSelection { get { return m_HasSelection; } set { m_HasSelection = value; } }
 
         // Interactable, and every parent canvas group (up to one that ignores its parents) allows it.
         public virtual bool IsInteractable()
@@ -338,24 +314,5 @@ namespace UnityEngine.UI
             if (EventSystem.current == null || EventSystem.current.alreadySelecting) return;
             EventSystem.current.SetSelectedGameObject(gameObject);
         }
-
-        protected bool IsHighlighted(BaseEventData eventData)
-        {
-            if (!IsActive()) return false;
-            if (IsPressed()) return false;
-            return m_HasSelection || m_IsPointerInside;
-        }
-
-        protected bool IsPressed()
-        {
-            return IsActive() && m_IsPointerDown;
-        }
-
-        protected bool IsPressed(BaseEventData eventData)
-        {
-            return IsPressed();
-        }
-
-        protected void UpdateSelectionState(BaseEventData eventData) { }
     }
 }

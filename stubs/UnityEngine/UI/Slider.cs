@@ -65,11 +65,6 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
         private float ClampValue(float input)
         {
             float v = Mathf.Clamp(input, minValue, maxValue);

@@ -69,7 +69,5 @@ namespace UnityEngine.UI
         public virtual float minHeight { get { return 0f; } }
         public virtual float flexibleWidth { get { return -1f; } }
         public virtual float flexibleHeight { get { return -1f; } }
-
-        public void FontTextureChanged() { }
     }
 }

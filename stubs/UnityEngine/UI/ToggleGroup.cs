@@ -18,11 +18,6 @@ namespace UnityEngine.UI
             set { m_AllowSwitchOff = value; }
         }
 
-        public void NotifyToggleOn(Toggle toggle)
-        {
-            NotifyToggleOn(toggle, true);
-        }
-
         public void NotifyToggleOn(Toggle toggle, bool sendCallback)
         {
             foreach (var t in m_Toggles.ToArray())
@@ -46,28 +41,6 @@ namespace UnityEngine.UI
         public bool AnyTogglesOn()
         {
             return m_Toggles.Any(t => t.isOn);
-        }
-
-        public IEnumerable<Toggle> ActiveToggles()
-        {
-            return m_Toggles.Where(t => t.isOn);
-        }
-
-        public void SetAllTogglesOff()
-        {
-            SetAllTogglesOff(true);
-        }
-
-        public void SetAllTogglesOff(bool sendCallback)
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in m_Toggles.ToArray())
-            {
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
-            }
-            m_AllowSwitchOff = old;
         }
     }
 }

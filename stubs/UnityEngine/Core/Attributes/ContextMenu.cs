@@ -12,7 +12,5 @@ namespace UnityEngine
         {
             menuItem = itemName;
         }
-
-        public ContextMenu(string itemName, bool isValidateFunction) : this(itemName) { }
     }
 }

@@ -14,18 +14,8 @@ namespace UnityEngine.SceneManagement
 
         public string name => Data?.name;
 
-        public int buildIndex => Data?.buildIndex ?? -1;
-
-        public bool isLoaded => Data != null;
-
-        public bool IsValid() => handle != 0;
-
         public override int GetHashCode() => handle;
 
         public override bool Equals(object other) => other is Scene s && s.handle == handle;
-
-        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
-
-        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
     }
 }

@@ -68,28 +68,13 @@ namespace UnityEngine.SceneManagement
             return new Scene(root.sceneHandle);
         }
 
-        public static Scene GetActiveScene() => new Scene(EnsureActive());
-
         public static void LoadScene(int sceneBuildIndex) => Queue(Find(sceneBuildIndex), LoadSceneMode.Single, null);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Queue(Find(sceneBuildIndex), mode, null);
-        public static void LoadScene(string sceneName) => Queue(Find(sceneName), LoadSceneMode.Single, null);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Queue(Find(sceneName), mode, null);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => Queue(Find(sceneBuildIndex), mode, new AsyncOperation());
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(Find(sceneName), mode, new AsyncOperation());
 
         static Registration Find(int buildIndex)
         {
             var r = registered.FirstOrDefault(s => s.buildIndex == buildIndex);
             if (r == null) Debug.LogError("Scene with build index: " + buildIndex + " couldn't be loaded because it has not been added to the build settings.");
-            return r;
-        }
-
-        static Registration Find(string name)
-        {
-            var r = registered.FirstOrDefault(s => s.name == name || s.name.EndsWith("/" + name));
-            if (r == null) Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
             return r;
         }
 
