@@ -23,6 +23,8 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Path.Combine(Folder, "Documents"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Folder, "LocalData"));
             Engine.Reset();
+            // The same draws on every run: orders, events and visits come as they came before.
+            UnityEngine.Random.InitState(1);
             // Windows a previous test left open (a static list of the game) would block this one.
             GUIGenericWindow.activeWindows.Clear();
             // The frame length a previous test chose for its player.
