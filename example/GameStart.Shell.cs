@@ -47,8 +47,6 @@ namespace Example
             var card = Win<GUICookSchoolChoiceCard>("Card", choice.gameObject, new { parent = choice }, active: false);
             Set(choice, new { card, classesIcons = new IdSpriteDictionary() });
             ListElement(choice, "elementTemplate");
-            // Its row template stays with the menu, kept across scene loads (the scene's templates go with the scene).
-            ((Component)FindField(typeof(GUICookSchoolChoice), "elementTemplate").GetValue(choice)).transform.SetParent(UI("Templates", menu, false).transform, false);
             Set(menu.GetComponent<MainMenu>(), new { cookSchoolChoice = choice });
             Button("NewGame", menu, () => { MainMenu.Me.gameObject.SetActive(false); GameManager.Me.NewGame(0); });
             Button("CookSchool", menu, () => MainMenu.Me.CookSchool());
