@@ -25,6 +25,9 @@ namespace Game.Tests
             Engine.Reset();
             // The same draws on every run: orders, events and visits come as they came before.
             UnityEngine.Random.InitState(1);
+            // The game's statics outlive a scene; a new start has them as a new process would.
+            typeof(GameManager).GetField("duringGame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+            typeof(GameManager).GetProperty("Paused").SetValue(null, false);
             // Windows a previous test left open (a static list of the game) would block this one.
             GUIGenericWindow.activeWindows.Clear();
             // The frame length a previous test chose for its player.

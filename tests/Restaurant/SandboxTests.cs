@@ -15,6 +15,8 @@ namespace Game.Tests
             GameManager.Me.StartSandbox();
             GameStart.StepUntil(() => GameManager.DuringGame && SandboxManager.Me.IsSandBox, 30f, "the sandbox");
             Hands.Step();
+            // Its kitchen layout brings the plates and tools to cook with.
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<Container>(), c => c.id == 51);
 
             // The notebook's sandbox page lists every recipe; the steak with potatoes and onion is not known in a career.
             ScreenGUI.Me.GetComponentsInChildren<ScreenGUISideButton>(true).First(b => b.name == "SandboxButton").Click();
