@@ -307,7 +307,7 @@ public class WaterSurface : MonoBehaviour
                 }
 
                 this.maxLeakInsideContainer.water.OnLeakOtherInsideFromSource(
-                    this.ownerContainer.OnFluidLeak(quantIn, leakController), quantIn, this.ownerContainer);
+                    this.ownerContainer.OnFluidLeak(hDiff, leakController), quantIn, this.ownerContainer);
             }
 
             maxLeakInside = 0;
