@@ -184,6 +184,8 @@ public class GUISettings : MonoBehaviour
         cameraSmoothSlider.value = GetCameraSmoothValue();
 
         hintorialToggle.isOn = PlayerPrefs.GetInt("hintorialOn", 1) > 0;
+        // The default here is 0 (off), while LoadAndApplySettings defaults "contextOn" to 1, so
+        // with no saved key the toggle and the applied mode disagree.
         contextControlToggle.isOn = GetContextEnabled();
         invertXAxis.isOn = GetInvertAxisX();
         invertYAxis.isOn = GetInvertAxisY();
@@ -400,7 +402,7 @@ public class GUISettings : MonoBehaviour
 
     private bool GetContextEnabled()
     {
-        return PlayerPrefs.GetInt("contextOn", 1) > 0;
+        return PlayerPrefs.GetInt("contextOn", 0) > 0;
     }
 
     private bool GetInvertAxisX()

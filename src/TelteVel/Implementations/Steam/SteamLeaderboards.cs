@@ -28,9 +28,9 @@ namespace TelteVel.Implementations.Steam
 
         /// <summary>
         /// Busy-wait flag: the lookup thread spins until OnFindLeaderBoard clears it, so one
-        /// FindLeaderboard call is in flight at a time. Volatile: it is cleared on the main thread.
+        /// FindLeaderboard call is in flight at a time.
         /// </summary>
-        volatile bool go = true;
+        bool go = true;
 
         public event Action<Leaderboard> RequestedLeaderboard;
         public event Action<bool, string> SubmitScoreResult;
@@ -53,8 +53,6 @@ namespace TelteVel.Implementations.Steam
         {
             leaderboards = new Dictionary<string, SteamLeaderboard_t>();
             Thread t = new Thread(LoadLeaderboardsThread);
-            // A lookup never answered must not keep the application from quitting.
-            t.IsBackground = true;
             t.Start();
         }
 
@@ -64,10 +62,9 @@ namespace TelteVel.Implementations.Steam
             {
                 currentType = leaderboardType;
 
-                // Raised before the call, so an answer that comes at once is not overwritten.
-                go = true;
                 findLeaderboardCallResult.Set(SteamUserStats.FindLeaderboard(leaderboardType));
 
+                go = true;
                 // Spins on a CPU core until the callback, which only arrives through
                 // SteamAPI.RunCallbacks on the main thread.
                 while (go) { }
