@@ -68,16 +68,6 @@ namespace Example
             return line;
         }
 
-        // A stand with its body (a solid box from the floor up) on the Clickable layer.
-        static GameObject Stand(string name, GameObject kitchen, Vector3 position, Vector3 size)
-        {
-            var stand = Obj(name, kitchen);
-            stand.transform.localPosition = position;
-            stand.layer = LayerMask.NameToLayer("Clickable");
-            Add<BoxCollider>(stand, new { size, center = new Vector3(0f, size.y / 2f, 0f) });
-            return stand;
-        }
-
         // A spot of a stand: a thin solid pad (what the player clicks) whose top is the spot.
         static T Spot<T>(string name, GameObject parent, Vector3 localPosition, Vector3 size, object fields = null) where T : SpawnPoint
         {
@@ -123,7 +113,7 @@ namespace Example
         // its heat directly, a pan or pot set on it passes the heat to its content.
         static HotPlateHeater[] BuildStove(GameObject kitchen, Vector3 position)
         {
-            var stove = Stand("Stove", kitchen, position, new Vector3(0.8f, 0.88f, 0.8f));
+            var stove = Box("Stove", kitchen, position, new Vector3(0.8f, 0.88f, 0.8f));
             Add<WorkStand>(stove, new { id = 101 });
             var plates = new HotPlateHeater[2];
             for (int i = 0; i < 2; i++)
@@ -146,7 +136,7 @@ namespace Example
         // button empties; its heat is the knob's value with oil, a tenth of it without.
         static FrierHeater BuildFryer(GameObject kitchen, Vector3 position)
         {
-            var stand = Stand("Fryer", kitchen, position, new Vector3(0.6f, 0.6f, 0.6f));
+            var stand = Box("Fryer", kitchen, position, new Vector3(0.6f, 0.6f, 0.6f));
             // The basin: the fryer counts the food in it.
             Add<BoxCollider>(stand, new { size = new Vector3(0.4f, 0.3f, 0.4f), center = new Vector3(0f, 0.75f, 0f), isTrigger = true });
             Spot<SpawnPoint>("Basket", stand, new Vector3(0f, 0.62f, 0f), new Vector3(0.4f, 0.02f, 0.4f), new { id = 1103 });
@@ -174,7 +164,7 @@ namespace Example
         // adds 30 s, the power knob sets low, medium or high, the stop button ends it.
         static MicrowaveStand BuildMicrowave(GameObject kitchen, Vector3 position)
         {
-            var stand = Stand("Microwave", kitchen, position, new Vector3(0.6f, 0.9f, 0.5f));
+            var stand = Box("Microwave", kitchen, position, new Vector3(0.6f, 0.9f, 0.5f));
             var plate = Spot<SpawnPoint>("Turntable", stand, new Vector3(0f, 0.92f, 0f), new Vector3(0.3f, 0.02f, 0.3f), new { id = 1104 });
             var turntable = Add<Rigidbody>(plate.gameObject, new { isKinematic = true });
             var door = Knob<Door>("Door", stand, new Vector3(-0.2f, 1.05f, -0.2f), new { id = 1111, type = SwitchType.MODE, modeCount = 1, tweenTo = new Vector3(0f, 90f, 0f) });
@@ -209,7 +199,7 @@ namespace Example
         // both half warm. The soap dispenser beside it pours soap for a moment when pressed.
         static SinkWater BuildSink(GameObject kitchen, Vector3 position)
         {
-            var stand = Stand("Sink", kitchen, position, new Vector3(0.6f, 0.7f, 0.6f));
+            var stand = Box("Sink", kitchen, position, new Vector3(0.6f, 0.7f, 0.6f));
             Spot<SinkSpawnPoint>("Basin", stand, new Vector3(0f, 0.72f, 0f), new Vector3(0.4f, 0.02f, 0.4f), new { id = 1105 });
             var tap = Obj("Tap", stand);
             tap.transform.localPosition = new Vector3(0f, 1.2f, 0f);
@@ -242,7 +232,7 @@ namespace Example
         // The food processor: its base (what the jug is set on), the on and off buttons and the jug beside them.
         static MixerStand BuildMixer(GameObject kitchen, Vector3 position)
         {
-            var stand = Stand("FoodProcessor", kitchen, position, new Vector3(0.8f, 0.9f, 0.5f));
+            var stand = Box("FoodProcessor", kitchen, position, new Vector3(0.8f, 0.9f, 0.5f));
             var spot = Spot<MixerSpawnPoint>("Base", stand, new Vector3(-0.15f, 0.92f, 0f), new Vector3(0.2f, 0.02f, 0.2f), new { id = 1106 });
             spot.movableDestinations[0] = MovableDestination.Containers;
             var mixer = Add<MixerStand>(stand, new { id = 104 });
@@ -266,7 +256,7 @@ namespace Example
         // movables (a loaded game brings its own bottles).
         static GameObject BuildShelf(GameObject kitchen, Vector3 position)
         {
-            var shelf = Stand("Shelf", kitchen, position, new Vector3(0.6f, 0.88f, 0.4f));
+            var shelf = Box("Shelf", kitchen, position, new Vector3(0.6f, 0.88f, 0.4f));
             var bottles = Obj("ShelfBottles", kitchen.transform.Find("Movables").gameObject);
             bottles.layer = shelf.layer;
             bottles.transform.localPosition = position;

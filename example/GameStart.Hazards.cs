@@ -29,7 +29,7 @@ namespace Example
             Add<TickTock>(Obj("TickTock", kitchen));
 
             GasBurner = BuildGasStove(corner, Vector3.zero);
-            var table = Stand("CornerTable", corner, new Vector3(-1f, 0f, 0f), new Vector3(0.6f, 0.9f, 0.6f));
+            var table = Box("CornerTable", corner, new Vector3(-1f, 0f, 0f), new Vector3(0.6f, 0.9f, 0.6f));
             CornerTable = Add<TableSpawnPoint>(table, new { id = 3001 });
             CornerTable.movableDestinations.Add(MovableDestination.Any);
 
@@ -148,7 +148,7 @@ namespace Example
         // The gas stove: a burner whose flame (heat: its knob's value times its power) sets fire to what burns.
         static HeaterSpawnPoint BuildGasStove(GameObject parent, Vector3 position)
         {
-            var stove = Stand("GasStove", parent, position, new Vector3(0.8f, 0.88f, 0.8f));
+            var stove = Box("GasStove", parent, position, new Vector3(0.8f, 0.88f, 0.8f));
             Add<WorkStand>(stove, new { id = 301 });
             stove.tag = "Repairable";
             var knob = Knob<Switch>("Knob", stove, new Vector3(0f, 0.75f, -0.42f), new { id = 3011, type = SwitchType.VALUE, minValue = 0f, maxValue = 1f, modeCount = 1 });

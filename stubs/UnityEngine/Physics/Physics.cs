@@ -311,7 +311,6 @@ namespace UnityEngine
             return rb == null || rb.IsSleeping();
         }
 
-        // To the collider's object and, when it is elsewhere, to its Rigidbody's object.
         // Whether a script on the collider's object or its body's object takes the message.
         static bool Listens(Collider receiver, string method)
         {
@@ -320,6 +319,7 @@ namespace UnityEngine
             return Messages.Listens(receiver.gameObject, method) || (rb != null && Messages.Listens(rb.gameObject, method));
         }
 
+        // To the collider's object and, when it is elsewhere, to its Rigidbody's object.
         static void SendBoth(Collider receiver, string method, object arg)
         {
             if (receiver == null) return;

@@ -28,10 +28,7 @@ namespace UnityEngine
         internal Vector3 m_ShapeRotation;
         internal Vector3 m_ShapeScale = Vector3.one;
         internal bool m_CollisionEnabled;
-        internal int m_CollidesWith = ~0;
         internal bool m_SendCollisionMessages;
-        internal float m_Bounce = 1f;
-        internal float m_Dampen;
         internal float m_LifetimeLoss;
 
         [System.NonSerialized] private readonly List<Particle> m_Particles = new List<Particle>();
@@ -245,7 +242,7 @@ namespace UnityEngine
             Emit(count);
         }
 
-        // A particle's move from `from` that crosses a solid collider stops at it: it bounces off (bounce, dampen)
+        // A particle's move from `from` that crosses a solid collider (of any layer) stops at it: it bounces off
         // and loses lifetime; the hit is kept as a collision event of the object hit.
         private bool Collide(ref Particle p, Vector3 from)
         {
@@ -255,14 +252,14 @@ namespace UnityEngine
             Vector3 step = b - a;
             float length = step.magnitude;
             RaycastHit hit;
-            if (length <= 0f || !Physics.Raycast(a, step / length, out hit, length, m_CollidesWith, QueryTriggerInteraction.Ignore))
+            if (length <= 0f || !Physics.Raycast(a, step / length, out hit, length, ~0, QueryTriggerInteraction.Ignore))
                 return false;
             List<ParticleCollisionEvent> events;
             GameObject other = hit.collider.gameObject;
             if (!m_Collisions.TryGetValue(other, out events)) m_Collisions[other] = events = new List<ParticleCollisionEvent>();
             events.Add(new ParticleCollisionEvent { m_Intersection = hit.point, m_Normal = hit.normal, m_Velocity = p.velocity, m_ColliderComponent = hit.collider });
             p.position = world ? hit.point : transform.InverseTransformPoint(hit.point);
-            p.velocity = Vector3.Reflect(p.velocity, hit.normal) * m_Bounce * (1f - m_Dampen);
+            p.velocity = Vector3.Reflect(p.velocity, hit.normal);
             p.remainingLifetime -= p.startLifetime * m_LifetimeLoss;
             return true;
         }
