@@ -135,6 +135,9 @@ namespace Example
             Add<ContentSizeFitter>(icons.gameObject);
         }
 
+        /// <summary>The stack of checkout plates on the pass.</summary>
+        public static CheckoutPlateSpawner PlateStack;
+
         // The pass: a counter beyond the side table, left of the work counter, whose top (y 0.9) is the spot the
         // player clicks with a plate in hand; the plate lands on its place there and the dumbwaiter takes it away.
         static void BuildCheckoutPass(GameObject stand, CheckoutSpawnPoint pass)
@@ -149,6 +152,8 @@ namespace Example
             place.movableDestinations.Add(MovableDestination.Any);
             pass.spawnPoints.Add(place);
             pass.movableDestinations.Add(MovableDestination.Any);
+            // The stack of plates in the pass's corner by the dumbwaiter: a click opens the plate window to buy a new one.
+            PlateStack = Add<CheckoutPlateSpawner>(Box("PlateStack", stand, new Vector3(0.32f, 0.88f, 0.32f), new Vector3(0.14f, 0.12f, 0.14f)));
         }
 
         // The dumbwaiter: the plate goes from the pass through the open door and up the shaft (the checkout opens

@@ -93,7 +93,8 @@ public class FadeController : MonoBehaviour
         screen.gameObject.SetActive(true);
         // The cover blocks clicks while it is visible.
         screen.blocksRaycasts = target > 0f;
-        screenTween = screen.DOFade(target, time);
+        // On unscaled time: a fade while the game is paused (the notebook open) still ends.
+        screenTween = screen.DOFade(target, time).SetUpdate(true);
         screenTween.OnComplete(() =>
         {
             screenTween = null;

@@ -131,6 +131,8 @@ public class GUIFinalWindow : GUIGenericWindow
             RecipeHistory settled = history;
             history = null;
             settled.Process(refund);
+            // The serve has ended: the notebook and the pause menu open again.
+            CheckoutStand.Me.DuringCheckout = false;
             if (refund && OnRefund != null)
             {
                 OnRefund();

@@ -28,6 +28,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>isIndependentUpdate: the tween advances on unscaled time (it goes on while Time.timeScale is 0).</summary>
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
+        {
+            if (t != null) t.unscaled = isIndependentUpdate;
+            return t;
+        }
+
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             if (t != null) t.onComplete = action;

@@ -9,8 +9,8 @@ namespace Game.Tests
     {
         ScreenGUIDecoration OpenDecorationPage()
         {
-            GameStart.NewGame();
-            GameStart.SkipTutorial();
+            Hands.StartInKitchen();
+            NotebookTests.OpenAtTheDesk();
             ScreenGUI.Me.GetComponentsInChildren<ScreenGUISideButton>(true).First(b => b.name == "DecorationButton").Click();
             Hands.Step();
             return ScreenGUI.Me.GetComponentInChildren<ScreenGUIDecoration>();

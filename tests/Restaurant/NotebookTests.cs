@@ -10,6 +10,14 @@ namespace Game.Tests
     {
         public NotebookTests() => Hands.StartInKitchen();
 
+        /// <summary>The player clicks the notebook's desk; returns when the notebook is open in front of the camera
+        /// (the game paused).</summary>
+        public static void OpenAtTheDesk()
+        {
+            Hands.ClickOn(Object.FindObjectOfType<ScreenGUITrigger>());
+            Hands.WaitUntil(() => ScreenGUI.Me.IsActive && Time.timeScale == 0f, 5f, "the notebook");
+        }
+
         static ScreenGUIRecipeButton Row(int recipe)
             => GameStart.RecipesPage.List.GetComponentsInChildren<ScreenGUIRecipeButton>().Single(b => b.Recipe.ID == recipe);
 
@@ -20,6 +28,7 @@ namespace Game.Tests
         public void RecipeIsBoughtThenAnotherUpgradedWithCookingPoints()
         {
             PlayerStats.Me.AddCookingPoints(50);
+            OpenAtTheDesk();
             GameStart.RecipesPageButton.Click();
             GameStart.RecipesNotOwnedTab.onClick.Invoke();
             Hands.Step();
@@ -46,6 +55,7 @@ namespace Game.Tests
             var dish = Checkout.Serve(order);
             GUIKitchen.Me.finalWindow.Accept();
 
+            OpenAtTheDesk();
             GameStart.FinancePageButton.Click();
             var balance = ScreenGUI.Me.GetComponentInChildren<ScreenGUIBalansPanel>();
             Assert.Equal(PlayerStats.Me.Cash.ToString(), Text(balance, "currentBalanceText"));

@@ -11,6 +11,7 @@ namespace Game.Tests
     {
         static ScreenGUISocial OpenSocialPage()
         {
+            NotebookTests.OpenAtTheDesk();
             ScreenGUI.Me.GetComponentsInChildren<ScreenGUISideButton>(true).First(b => b.name == "SocialButton").Click();
             Hands.Step();
             return ScreenGUI.Me.GetComponentInChildren<ScreenGUISocial>();

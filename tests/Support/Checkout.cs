@@ -22,26 +22,30 @@ namespace Game.Tests
         /// <summary>The game's time acceleration: game seconds (orders, the day's clock) per real second.</summary>
         public static void Accelerate(float factor) => StandsManager.Me.simTickTimeMod = factor;
 
-        static Vector3 plateSpot;
-
-        /// <summary>The kitchen's checkout plate on the side table (once served, a new one in its place) with one
-        /// part of each product the order's components ask for (or of the given products), picked up by the
-        /// player.</summary>
+        /// <summary>The kitchen's checkout plate on the side table (once served, a new one bought from the stack of
+        /// plates on the pass) with one part of each product the order's components ask for (or of the given
+        /// products), picked up by the player.</summary>
         public static Container PlateInHand(Recipe order, params int[] products)
         {
             var plate = GameStart.CheckoutPlate;
-            if (plate != null)
-                plateSpot = plate.transform.position;
             // Outside a career the kitchen's own plate stays hidden: the one a cook-school lesson set out, if any.
             if (plate != null && !plate.gameObject.activeInHierarchy)
                 plate = Object.FindObjectsOfType<Container>().FirstOrDefault(c => c.id == 201);
             if (plate == null)
             {
-                plate = StandsManager.Me.CreateContainer(201, plateSpot, Quaternion.identity, true, true);
-                plate.OnCreate(null);
+                // The plate window of the stack: the plate's row (still chosen from the last plate bought, if any),
+                // then the buy button; the plate lands in the hand.
+                Hands.ClickOn(GameStart.PlateStack);
+                var window = GUIKitchen.Me.boxOfStuff;
+                if (window.CurrentSelectedButton == null || window.CurrentSelectedButton.LabelID != "container_201")
+                    window.GetComponentsInChildren<GUIBoxOfStuffButton>().First(b => b.LabelID == "container_201").Click();
                 Hands.Step();
+                window.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "buyButton").onClick.Invoke();
+                Hands.WaitForMoves();
+                plate = (Container)Hands.Held;
             }
-            Hands.ClickOn(plate);
+            else
+                Hands.ClickOn(plate);
             if (products.Length == 0)
                 products = order.dishComponents.Select(c => c.qualityRequirements[0].productID).ToArray();
             foreach (int id in products)
