@@ -117,6 +117,8 @@ namespace Example
                 field.textComponent = UI<Text>("Text", field.gameObject);
                 field.placeholder = UI<Text>("Placeholder", field.gameObject);
             }
+            // A station's delete button: a listener set in the editor, so each station's row keeps it, pointed at that row.
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(UI<Button>("Delete", cell.gameObject).onClick, cell.Delete);
             Set(stations, new { StreamCell = cell, CellSeparator = UI("CellSeparator", templates) });
             Button("AddStation", stations.gameObject, stations.AddStream);
 

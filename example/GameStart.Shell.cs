@@ -1,6 +1,7 @@
 // The game shell's part of the scene: the main menu's buttons and windows (credits, the cook school's lesson
 // picker, the version label, the error window), the pause menu's panel and buttons, the save/load windows,
 // the developer console and the FPS meter.
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -28,27 +29,46 @@ namespace Example
                 PauseButton(panel, "LoadTutorial", pause.OpenLoadTutorial, false, false, true),
                 PauseButton(panel, "RestoreNotes", pause.RestoreNotes, true, false, true),
                 // Back to the menu: the session ends and the main menu shows again.
-                PauseButton(panel, "BackToMenu", () => { pause.BackToMenu(); MainMenu.Me.gameObject.SetActive(true); }, true, true, true),
+                PauseButton(panel, "BackToMenu", pause.BackToMenu, true, true, true),
             };
             Set(pause, new { _buttons = buttons.ToList(), selectOnOpen = buttons[0].Button });
 
-            // The save/load window (closed) and the first-play tutorial's phase list.
-            var saveLoad = Win<GUISaveLoad>("SaveLoad", gui, active: false);
-            ListElement(saveLoad, "elementTemplate");
-            ListElement(Win<GUILoadTutorialPhase>("LoadTutorialPhase", gui, active: false), "elementTemplate");
+            // The save/load window (closed): a row's click selects its slot, the action button saves or loads it, the
+            // delete button asks to delete it. Over the list its dialogs, closed: the new save's name (ending the edit
+            // of the field saves; Ok ends it, as its click takes the focus off the field), overwriting a save and
+            // deleting one.
+            var saveLoad = Win<GUISaveLoad>("SaveLoad", gui, new { elementTemplate = Row<GUISaveLoadElement>(row => row.Click) }, active: false);
+            Control<Button>(saveLoad, "actionButton").onClick.AddListener(saveLoad.DoAction);
+            Control<Button>(saveLoad, "deleteButton").onClick.AddListener(saveLoad.RemoveSave);
+            var nameWindow = Dialog(saveLoad, "newNameWindow");
+            var nameField = UI<InputField>("Name", nameWindow);
+            nameField.textComponent = UI<Text>("Text", nameField.gameObject);
+            nameField.onValueChanged.AddListener(text => saveLoad.OnSaveNameChanged(nameField));
+            nameField.onEndEdit.AddListener(saveLoad.SetNewFileNameAndDoAction);
+            Button("Ok", nameWindow, nameField.DeactivateInputField);
+            var overwrite = Dialog(saveLoad, "oversaveWindow");
+            Button("Yes", overwrite, saveLoad.Overwrite);
+            Button("No", overwrite, saveLoad.CancelOverwrite);
+            var delete = Dialog(saveLoad, "deleteWindow");
+            Button("Yes", delete, saveLoad.ApplyRemovingSave);
+            Button("No", delete, saveLoad.CancelRemovingSave);
+            // The first-play tutorial's phase list: a row's click selects the phase, the load button plays it again.
+            var phases = Win<GUILoadTutorialPhase>("LoadTutorialPhase", gui, new { elementTemplate = Row<GUISaveLoadElement>(row => row.Click) }, active: false);
+            Control<Button>(phases, "loadButton").onClick.AddListener(phases.Load);
             // The saving notice the tutorial fades in while it saves a phase (unless the scene has one).
             if (gui.GetComponentInChildren<GUISavingInfo>(true) == null)
                 Win<GUISavingInfo>("SavingInfo", gui, new { fader = Add<CanvasGroup>(UI("Fader", gui)) });
 
             // The main menu (on the managers' root, kept across scenes): New game, the cook school, credits,
-            // the version label and the error window.
+            // the version label and the error window. The lesson picker: a row's click selects the lesson (a second
+            // one starts it), the open button starts it.
             var menu = managers.transform.Find("MainMenu").gameObject;
-            var choice = Win<GUICookSchoolChoice>("CookSchoolChoice", menu, active: false);
+            var choice = Win<GUICookSchoolChoice>("CookSchoolChoice", menu, new { elementTemplate = Row<GUICookSchoolChoiceElement>(row => row.Click) }, active: false);
             var card = Win<GUICookSchoolChoiceCard>("Card", choice.gameObject, new { parent = choice }, active: false);
             Set(choice, new { card, classesIcons = new IdSpriteDictionary() });
-            ListElement(choice, "elementTemplate");
+            Control<Button>(choice, "openButton").onClick.AddListener(choice.DoAction);
             Set(menu.GetComponent<MainMenu>(), new { cookSchoolChoice = choice });
-            Button("NewGame", menu, () => { MainMenu.Me.gameObject.SetActive(false); GameManager.Me.NewGame(0); });
+            Button("NewGame", menu, () => MainMenu.Me.NewGame());
             Button("CookSchool", menu, () => MainMenu.Me.CookSchool());
             var credits = Win<GUICredits>("Credits", menu, new { data = Resources.Load<TextAsset>("Credits") }, active: false);
             foreach (var name in new[] { "separator", "bigSeparator" })
@@ -85,12 +105,25 @@ namespace Example
             return button;
         }
 
-        // A list window's row template: a selectable row with a highlight switcher.
-        static void ListElement(Component window, string field)
+        // A list window's row template: a button with a highlight switcher. Its click goes to the row, a listener set in
+        // the editor, so each copy of the row keeps it, pointed at that copy.
+        static T Row<T>(Func<T, UnityAction> click) where T : Component
         {
-            var element = (Component)FindField(window.GetType(), field).GetValue(window);
-            var switcher = Add<SelectedDeselectedSpriteSwitcher>(UI("Switcher", element.gameObject));
-            FindField(element.GetType(), "switcher").SetValue(element, switcher);
+            var go = UI(typeof(T).Name, templates);
+            var button = Add<Button>(go);
+            var row = Add<T>(go);
+            Wire(row, 1);
+            FindField(typeof(T), "switcher").SetValue(row, Add<SelectedDeselectedSpriteSwitcher>(UI("Switcher", go)));
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, click(row));
+            return row;
+        }
+
+        // A dialog over a window (a child object its field names), closed.
+        static GameObject Dialog(Component window, string field)
+        {
+            var dialog = (GameObject)FindField(window.GetType(), field).GetValue(window);
+            dialog.SetActive(false);
+            return dialog;
         }
 
         // The first component of that type under the root, shown or not.

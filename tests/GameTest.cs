@@ -1,9 +1,12 @@
 // Base of the tests that run the game: a fresh data folder and a clean engine for each test, then the
-// game booted through the same setup as the start (example/GameStart).
+// game booted through the same setup as the start (example/GameStart); the player's clicks on buttons.
 using System;
 using System.IO;
+using System.Linq;
 using Example;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Game.Tests
 {
@@ -28,11 +31,26 @@ namespace Game.Tests
             // The game's statics outlive a scene; a new start has them as a new process would.
             typeof(GameManager).GetField("duringGame", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
             typeof(GameManager).GetProperty("Paused").SetValue(null, false);
+            typeof(MusicMenager).GetField("startMenuWasSet", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
             // Windows a previous test left open (a static list of the game) would block this one.
             GUIGenericWindow.activeWindows.Clear();
             // The frame length a previous test chose for its player.
             Hands.FrameTime = 1f / 30f;
             GameStart.Boot();
+        }
+
+        /// <summary>Clicks the shown button of that name.</summary>
+        protected static void Click(string name)
+        {
+            Click(Resources.FindObjectsOfTypeAll<Button>().Single(b => b.name == name && b.gameObject.activeInHierarchy));
+        }
+
+        /// <summary>Clicks that button, list row or text field.</summary>
+        protected static void Click(Component target)
+        {
+            foreach (var handler in target.GetComponents<IPointerClickHandler>())
+                handler.OnPointerClick(new PointerEventData(EventSystem.current));
+            GameStart.Step(0.1f);
         }
 
         public void Dispose()

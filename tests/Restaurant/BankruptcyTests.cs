@@ -27,7 +27,8 @@ namespace Game.Tests
             Assert.True(BankruptAnimation.Me.gameObject.activeSelf);
             Assert.True(KitchenInput.Me.IsLocked);
             // The bankrupt screen gives way to the main menu.
-            GameStart.StepUntil(() => !GameManager.DuringGame, 30f, "the main menu", 0.25f);
+            GameStart.StepUntil(() => MainMenu.GameObject.activeInHierarchy, 30f, "the main menu", 0.25f);
+            Assert.False(GameManager.DuringGame);
             Assert.False(KitchenInput.Me.IsLocked);
         }
 

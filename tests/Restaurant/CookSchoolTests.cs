@@ -10,10 +10,11 @@ namespace Game.Tests
         [Fact]
         public void TheShoppingLessonEndsOnceTheTomatoIsBoughtAndPutDown()
         {
-            // The main menu's cook school: the lesson picker's "Shopping".
-            MainMenu.Me.CookSchool();
-            Hands.Step();
-            MainMenu.Me.GetComponentInChildren<GUICookSchoolChoice>().StartTutorial(1);
+            // The main menu's cook school: the lesson picker's "Shopping", opened.
+            Click("CookSchool");
+            Click(MainMenu.Me.GetComponentsInChildren<GUICookSchoolChoiceElement>().First(e => e.LessonId == 1));
+            Hands.Step(6);
+            Click("openButton");
             GameStart.StepUntil(() => CookSchoolManager.Active && GameManager.DuringGame, 30f, "the lesson");
             Hands.Wait(1f);
             var lesson = CookSchoolManager.Me.CurrentClass;
@@ -40,12 +41,11 @@ namespace Game.Tests
         public void TheSlicedTomatoChallengeIsOrderedAgainUntilServedWithSixStars()
         {
             // The cook school's picker: the challenge's row chosen, then chosen again to open it (a sandbox session).
-            MainMenu.Me.CookSchool();
-            Hands.Step();
+            Click("CookSchool");
             var row = MainMenu.Me.GetComponentsInChildren<GUICookSchoolChoiceElement>().First(e => e.LessonId == 100);
-            row.Click();
+            Click(row);
             Hands.Step(6);
-            row.Click();
+            Click(row);
             GameStart.StepUntil(() => CookSchoolManager.Active && GameManager.DuringGame, 30f, "the challenge");
             var challenge = CookSchoolManager.Me.CurrentClass;
             Assert.True(SandboxManager.Me.IsSandBox);

@@ -15,7 +15,7 @@ namespace Game.Tests
         {
             GameStart.NewGame();
             // The first-play choice: the tutorial.
-            GUIKitchen.Me.firstPlayChoice.StartTutorial();
+            Click("Tutorial");
             GameStart.StepUntil(() => FirstPlayTutorial.Me.CurrentClass?.CurrentSteps?.Count > 0, 30f, "the first quest step");
             Hands.Wait(1f);
             Assert.Equal(1, PlayerPrefs.GetInt("FirstDayPlayCount"));

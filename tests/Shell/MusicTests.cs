@@ -24,6 +24,7 @@ namespace Game.Tests
         [Fact]
         public void MenuMusicGivesWayToTheRadioWhichShowsWhatItPlays()
         {
+            Assert.True(MenuMusic.isPlaying);
             Assert.Equal(1f, MenuMusic.volume);
 
             StartCareer();
@@ -59,10 +60,14 @@ namespace Game.Tests
             Press("Cancel");
             Click("Settings");
             Click("TabAudio");
+            // Two stations added, the second deleted with its row's button.
             Click("AddStation");
-            var cell = Object.FindObjectsOfType<GUIOptionsInternetStreamCell>().Single();
-            cell.Link.text = "http://radio.example/jazz";
-            cell.OwnName.text = "Jazz";
+            Click("AddStation");
+            var cells = Object.FindObjectsOfType<GUIOptionsInternetStreamCell>();
+            cells[0].Link.text = "http://radio.example/jazz";
+            cells[0].OwnName.text = "Jazz";
+            cells[1].Link.text = "http://radio.example/rock";
+            Click(cells[1].GetComponentsInChildren<Button>().Single(b => b.name == "Delete"));
             Click("SaveSettings");
             GameStart.Step(0.1f);
             Click("CloseSettings");

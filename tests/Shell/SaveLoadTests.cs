@@ -13,13 +13,16 @@ namespace Game.Tests
     {
         static string Saves => SaveLoadManager.Me.SavePath;
 
-        // The pause menu's Save, the "new save" row, a name typed and confirmed.
+        // The pause menu's Save, the "new save" row, a name typed in the name field and confirmed.
         static void SaveToSlot(string name)
         {
             Press("Cancel");
             Click("Save");
-            GUISaveLoad.Me.GetComponentsInChildren<GUISaveLoadElement>().Single(e => e.Index == -1).Click();
-            GUISaveLoad.Me.SetNewFileNameAndDoAction(name);
+            Click(Row(e => e.Index == -1));
+            var field = GUISaveLoad.Me.GetComponentInChildren<UnityEngine.UI.InputField>();
+            Click(field);
+            field.text = name;
+            Click("Ok");
             Click("Resume");
         }
 
@@ -28,9 +31,13 @@ namespace Game.Tests
         {
             Press("Cancel");
             Click("Load");
-            GUISaveLoad.Me.GetComponentsInChildren<GUISaveLoadElement>().Single(e => e.FileName == name).Click();
-            WaitForKitchen(GUISaveLoad.Me.DoAction);
+            Click(Row(e => e.FileName == name));
+            WaitForKitchen(() => Click("actionButton"));
         }
+
+        // The shown row of the save/load window.
+        static GUISaveLoadElement Row(Func<GUISaveLoadElement, bool> which)
+            => GUISaveLoad.Me.GetComponentsInChildren<GUISaveLoadElement>().Single(which);
 
         [Fact]
         public void SaveToSlotWritesTheZipItsSheetLineAndPicture()
@@ -137,15 +144,38 @@ namespace Game.Tests
             Assert.Equal(new[] { "newer", "older" }, rows.Select(r => r.FileName));
             Assert.Contains(rows[0].GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text.EndsWith(" " + cash));
 
-            rows[1].Click();
-            GUISaveLoad.Me.RemoveSave();
-            GUISaveLoad.Me.ApplyRemovingSave();
-            GameStart.Step(0.1f);
+            Click(rows[1]);
+            Click("deleteButton");
+            Click("Yes");
 
             Assert.Equal(new[] { "newer" }, GUISaveLoad.Me.GetComponentsInChildren<GUISaveLoadElement>().Select(r => r.FileName));
             Assert.False(File.Exists(Path.Combine(Saves, "older.cssave")));
             Assert.False(File.Exists(Path.Combine(Saves, "older.jpg")));
         }
+
+        // Saving over a slot asks first: No keeps the slot as it was, Yes writes over it.
+        [Fact]
+        public void SavingOverASlotAsksFirst()
+        {
+            StartCareer();
+            SaveToSlot("slot1");
+            PlayerStats.Me.ChangeCash(100, PlayerStats.CashType.PROFIT);
+            float cash = PlayerStats.Me.Cash;
+            Press("Cancel");
+            Click("Save");
+            Click(Row(e => e.FileName == "slot1"));
+
+            Click("actionButton");
+            Click("No");
+            Assert.Equal(cash - 100, SheetMoney("slot1"));
+            Click("actionButton");
+            Click("Yes");
+
+            Assert.Equal(cash, SheetMoney("slot1"));
+            Assert.False(GUISaveLoad.Me.gameObject.activeSelf);
+        }
+
+        static float SheetMoney(string slot) => (float)JObject.Parse(File.ReadAllText(Path.Combine(Saves, "sheet_v1.json")))["thumbnails"][slot]["money"];
 
         // A damaged sheet is replaced by an empty one: the slot is still listed, without its day line.
         [Fact]
@@ -176,8 +206,8 @@ namespace Game.Tests
             PlayerStats.Me.ChangeCash(-500, PlayerStats.CashType.PRODUCTS);
             float cash = PlayerStats.Me.Cash;
 
-            GUISaveLoad.Me.GetComponentsInChildren<GUISaveLoadElement>().Single().Click();
-            WaitForKitchen(GUISaveLoad.Me.DoAction);
+            Click(Row(e => true));
+            WaitForKitchen(() => Click("actionButton"));
 
             Assert.Equal(cash, PlayerStats.Me.Cash);
             Assert.True(GameManager.DuringGame);
@@ -204,7 +234,7 @@ namespace Game.Tests
         static string StartTutorial()
         {
             GameStart.NewGame();
-            GUIKitchen.Me.firstPlayChoice.StartTutorial();
+            Click("Tutorial");
             string folder = Saves + GUILoadTutorialPhase.tutorialSavePath;
             GameStart.StepUntil(() => Directory.Exists(folder) && Directory.GetFiles(folder, "*.cssave").Length > 0, 10f, "the phase's save");
             return Directory.GetFiles(folder, "*.cssave").Single();
@@ -219,8 +249,8 @@ namespace Game.Tests
             Press("Cancel");
             Click("LoadTutorial");
 
-            GUILoadTutorialPhase.Me.GetComponentsInChildren<GUISaveLoadElement>().Single().Click();
-            WaitForKitchen(GUILoadTutorialPhase.Me.Load);
+            Click(GUILoadTutorialPhase.Me.GetComponentsInChildren<GUISaveLoadElement>().Single());
+            WaitForKitchen(() => Click("loadButton"));
 
             Assert.True(FirstPlayTutorial.Active);
             Assert.Equal(phase, FirstPlayTutorial.Me.CurrentClass.ID);

@@ -45,10 +45,7 @@ namespace Game.Tests
         {
             GameStart.NewGame();
 
-            if (take)
-                GUIKitchen.Me.firstPlayChoice.StartTutorial();
-            else
-                GUIKitchen.Me.firstPlayChoice.ResumeToNormalGame();
+            Click(take ? "Tutorial" : "Skip");
             for (int i = 0; i < 30; i++)
                 GameStart.Step(0.1f);
 
@@ -128,11 +125,11 @@ namespace Game.Tests
             Click("CookSchool");
             var choice = MainMenu.Me.GetComponentInChildren<GUICookSchoolChoice>();
             var row = choice.GetComponentsInChildren<GUICookSchoolChoiceElement>().First(r => r.LessonId >= 100 == sandbox);
-            row.Click();
+            Click(row);
             for (int i = 0; i < 6; i++)
                 GameStart.Step(0.1f);
 
-            WaitForKitchen(choice.DoAction);
+            WaitForKitchen(() => Click("openButton"));
 
             Assert.True(GameManager.DuringGame);
             Assert.True(SandboxManager.Me.IsSandBox);

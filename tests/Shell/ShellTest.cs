@@ -1,23 +1,11 @@
-// Base of the shell's tests: the player's clicks on the menus' buttons, key presses, and waiting for a
-// scene load to finish.
-using System.Linq;
+// Base of the shell's tests: key presses, and waiting for a scene load to finish.
 using Example;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 namespace Game.Tests
 {
     public abstract class ShellTest : GameTest
     {
-        /// <summary>Clicks the shown button of that name.</summary>
-        protected static void Click(string name)
-        {
-            var button = Resources.FindObjectsOfTypeAll<Button>().Single(b => b.name == name && b.gameObject.activeInHierarchy);
-            button.OnPointerClick(new PointerEventData(EventSystem.current));
-            GameStart.Step(0.1f);
-        }
-
         /// <summary>Presses and lets go of an input button (e.g. "Cancel", the Escape key).</summary>
         protected static void Press(string button)
         {
