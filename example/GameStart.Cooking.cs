@@ -252,17 +252,22 @@ namespace Example
             return Place<Container>(AssetBundleType.CONTAINERS, id, stand.transform.root.Find("Movables").gameObject, stand.transform.TransformPoint(localPosition));
         }
 
-        // A shelf with the bottles (oil, salt, pepper): each spot makes its bottle when it starts, with the starting
-        // movables (a loaded game brings its own bottles).
+        // A shelf with the spots of the bottles (oil, salt, pepper), each where its bottle's pivot rests (the oil bottle's
+        // at its neck, the shakers' at their base) above its pad on the shelf; with the starting movables, a spawner
+        // makes each bottle on its spot when it starts (a loaded game brings its own bottles).
         static GameObject BuildShelf(GameObject kitchen, Vector3 position)
         {
             var shelf = Box("Shelf", kitchen, position, new Vector3(0.6f, 0.88f, 0.4f));
             var bottles = Obj("ShelfBottles", kitchen.transform.Find("Movables").gameObject);
-            bottles.layer = shelf.layer;
             bottles.transform.localPosition = position;
             int[] ids = { 2, 10, 11 };
+            float[] pivots = { 0.225f, 0f, 0f };
             for (int i = 0; i < ids.Length; i++)
-                Spot<SpawnPointThatSpawnsProductPart>("Bottle" + ids[i], bottles, new Vector3(-0.2f + 0.2f * i, 0.9f, 0f), new Vector3(0.15f, 0.02f, 0.15f), new { id = 1107 + i, idToCreate = ids[i] });
+            {
+                var spot = Spot<SpawnPoint>("Bottle" + ids[i], shelf, new Vector3(-0.2f + 0.2f * i, 0.9f + pivots[i], 0f), new Vector3(0.15f, 0.02f, 0.15f), new { id = 1107 + i });
+                Set(spot.GetComponent<BoxCollider>(), new { center = new Vector3(0f, -0.01f - pivots[i], 0f) });
+                Add<SpawnPointThatSpawnsProductPart>(Obj("Bottle" + ids[i], bottles), new { idToCreate = ids[i], optionalSpawnTarget = spot });
+            }
             return shelf;
         }
     }

@@ -41,6 +41,7 @@ namespace Example
             BuildFireSafety(corner);
             // The phone on the wall: held, it calls the repair companies (repair mode aims at what is repairable).
             PhoneHolder = Spot<PhoneBase>("PhoneHolder", corner, new Vector3(0.8f, 1.1f, 0f), new Vector3(0.15f, 0.02f, 0.2f), new { id = 3003 });
+            PhoneHolder.gameObject.layer = LayerMask.NameToLayer("Clickable");
             Set(managers.GetComponentInChildren<RepairMode>(true), new { repairableMask = (LayerMask)LayerMask.GetMask("Clickable") });
             BuildLights(corner);
             BuildStains(managers, corner);
@@ -108,6 +109,7 @@ namespace Example
                 startMode = 1,
                 dependOnPower = true,
             });
+            wallSwitch.gameObject.layer = LayerMask.NameToLayer("Clickable");
             var lamps = new List<Light>();
             for (int i = 0; i < 2; i++)
             {

@@ -138,7 +138,7 @@ namespace Example
             door.transform.localPosition = new Vector3(-0.4f, 0f, 0.37f);
             door.layer = LayerMask.NameToLayer("Clickable");
             Add<BoxCollider>(door, new { size = new Vector3(0.8f, 1.8f, 0.04f), center = new Vector3(0.4f, 0.9f, 0f) });
-            FridgeDoor = Add<Door>(door, new { modeCount = 1, maxValue = 1f, tweenTo = new Vector3(0f, -100f, 0f) });
+            FridgeDoor = Add<Door>(door, new { id = 1201, modeCount = 1, maxValue = 1f, tweenTo = new Vector3(0f, -100f, 0f) });
             var board = Obj("MagnetBoard", door);
             board.transform.localPosition = new Vector3(0.4f, 1.3f, 0.05f);
             Add<BoxCollider>(board, new { size = new Vector3(0.6f, 0.6f, 0.1f), isTrigger = true });
@@ -153,6 +153,7 @@ namespace Example
             keepOut.SetActive(false);
             FridgeDrawer = Add<Drawer>(drawer, new
             {
+                id = 1202,
                 modeCount = 1,
                 maxValue = 1f,
                 _distance = 0.3f,

@@ -27,7 +27,8 @@ namespace Example
 
         // Two decorated parts of the kitchen, each with its levels in the order their ids run (1, 2, ...): the first
         // level is what the kitchen starts with, the second can be bought from the start, the third is unlocked by an
-        // experience level (Constants.ExperienceLevelsThreshold[].DecorationIDs).
+        // experience level (Constants.ExperienceLevelsThreshold[].DecorationIDs). The floor's third level, oak, is wood:
+        // it burns.
         static readonly (KitchenSceneDecoration.DecorationType type, string name, int[] prices)[] Decorations =
         {
             (KitchenSceneDecoration.DecorationType.WALL_0, "wall", new[] { 0, 500, 2000 }),
@@ -57,6 +58,7 @@ namespace Example
                         TextureName = "deco_" + name + "_" + level,
                         materialFromResources = "deco_" + name + "_" + level,
                         materialDirect = new Material(Shader.Find("Standard")) { name = "deco_" + name + "_" + level },
+                        flamable = type == KitchenSceneDecoration.DecorationType.FLOOR && level == 2,
                     }).ToList(),
                 });
                 modules.Add(module);

@@ -31,6 +31,27 @@ namespace Game.Tests.Kitchen
             Hands.LookAt(stove.GetComponent<Collider>().bounds.center, null, 1.2f);
         }
 
+        // The phone taken from the wall puts the player in repair mode, thrown away it ends it; a click on its empty
+        // holder with empty hands hangs it back.
+        [Fact]
+        public void PhoneThrownAwayIsHungBackOnItsHolder()
+        {
+            var phone = (Phone)GameStart.PhoneHolder.spawn;
+            Hands.LookAt(phone, null, 1.3f);
+            Hands.Click();
+            Hands.WaitForMoves();
+            Assert.True(RepairMode.Me.IsActive);
+            Hands.LookAt(GameStart.CornerTable.transform.position, Vector3.back + Vector3.up);
+            Hands.ThrowHeld(0.3f);
+            Assert.False(RepairMode.Me.IsActive);
+            Assert.Null(GameStart.PhoneHolder.spawn);
+
+            Hands.ClickOn(GameStart.PhoneHolder);
+
+            Assert.Same(phone, GameStart.PhoneHolder.spawn);
+            Assert.Equal(GameStart.PhoneHolder.transform.position, phone.transform.position);
+        }
+
         [Fact]
         public void StoveWornOutByUseBreaksAndGoesOff()
         {

@@ -28,10 +28,27 @@ namespace Game.Tests.Kitchen
             Hands.ClickOn(GameStart.GasBurner);
         }
 
+        // The oak floor (unlocked at experience level 2, bought for 2500 on the notebook's decoration page) laid in the
+        // kitchen: a wooden floor that burns.
+        static void LayTheOakFloor()
+        {
+            PlayerStats.Me.AddExperience(2000, PlayerStats.ExperienceType.Debug);
+            PlayerStats.Me.SumUpLeveling();
+            PlayerStats.Me.ChangeCash(2500, PlayerStats.CashType.PROFIT);
+            ScreenGUI.Me.GetComponentsInChildren<ScreenGUISideButton>(true).First(b => b.name == "DecorationButton").Click();
+            Hands.Step();
+            var page = ScreenGUI.Me.GetComponentInChildren<ScreenGUIDecoration>();
+            page.ShowTabAction(DecorationManager.Me.KitchenSceneDecorations.FindIndex(d => d.type == KitchenSceneDecoration.DecorationType.FLOOR));
+            page.SwitchFilterAction();
+            page.GetComponentsInChildren<ScreenGUIButtonOfDecorationChoice>().First(b => b.Decoration.ID == 6).ClickAction();
+            page.GetComponentsInChildren<TMPButton>(true).First(b => b.name == "Buy").onClick.Invoke();
+            Hands.WaitUntil(() => !ScreenGUI.Me.Locked, 10f, "the floor to be laid");
+        }
+
         [Fact]
         public void BoxOnTheFlameCatchesFireThatSpreadsOverTheFloorTillSprinklersAndLightsReact()
         {
-            FireManager.Me.FloorIsBurnable = true;
+            LayTheOakFloor();
             var box = OnCornerTable<BurnPart>();
             OnTheLitBurner(box);
 
@@ -53,7 +70,9 @@ namespace Game.Tests.Kitchen
         [InlineData(false)]
         public void FireSpreadsToTheFloorOnlyWhenItsKindBurns(bool floorBurns)
         {
-            FireManager.Me.FloorIsBurnable = floorBurns;
+            // The kitchen starts with a stone floor.
+            if (floorBurns)
+                LayTheOakFloor();
             OnTheLitBurner(OnCornerTable<BurnPart>());
             var board = GameStart.Floorboards[0];
 

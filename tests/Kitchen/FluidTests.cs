@@ -98,24 +98,29 @@ namespace Game.Tests.Kitchen
             Assert.Equal((20f * already + tap * poured) / (already + poured), pot.FluidsTemperature, 0);
         }
 
-        [Fact]
-        public void OilPouredFromTheBottleGoesIntoThePan()
+        // The bottle tilted over the vessel clicked (the pan or the pot beside it) pours into it, none beside it.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void OilPouredFromTheBottleGoesIntoTheVesselItIsTiltedOver(bool overPan)
         {
             var oil = Cooking.Bottle<InfiniteFluidProduct>(Oil);
-            var pan = Cooking.Pan;
+            var vessel = overPan ? Cooking.Pan : Cooking.Pot;
+            var beside = overPan ? Cooking.Pot : Cooking.Pan;
             float stock = oil.stats.quantity;
-            Season(oil, Cooking.Rim(pan), 0);
+            Season(oil, Cooking.Rim(vessel), 0);
             Hands.Press(Hands.LeftClick);
             Hands.Axis("Mouse Y", -20f, 10);
             Hands.Wait(3f);
             Hands.Release(Hands.LeftClick);
-            Hands.Wait(1f);
+            Hands.Wait(3f);
             PutAside();
             Assert.Same(oil, Hands.Held);
 
-            Assert.InRange(pan.FluidsQuantity, 10f, stock - oil.stats.quantity);
-            Assert.True(Cooking.Fluid(pan, Oil) > 0f);
-            Assert.Equal(20f, pan.FluidsTemperature);
+            Assert.InRange(vessel.FluidsQuantity, 10f, stock - oil.stats.quantity);
+            Assert.Equal(0f, beside.FluidsQuantity);
+            Assert.True(Cooking.Fluid(vessel, Oil) > 0f);
+            Assert.Equal(20f, vessel.FluidsTemperature);
         }
 
         [Fact]
