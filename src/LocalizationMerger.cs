@@ -40,8 +40,8 @@ public class LocalizationMerger : MonoBehaviour
     public void FindLocalizationAssets()
     {
         TextAsset[] files = Resources.LoadAll<TextAsset>(this.recourceLocalizationDirectory);
-		// Only assets whose name contains "Localization" are merged.
-		this.LocalizationFiles = files.Where(file => file.name.Contains("Localization")).ToArray();
+		// Only assets whose name contains "Localization" are merged, not the game's own table.
+		this.LocalizationFiles = files.Where(file => file.name.Contains("Localization") && file.name != Localization.FileName).ToArray();
         Debug.LogFormat("Loaded {0} text assets, {1} localization assets.", files.Count(), this.LocalizationFiles.Length);
     }
 

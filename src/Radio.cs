@@ -263,6 +263,7 @@ public class Radio : Clickable
             case Mode.Internet:
                 if (StreamSource != null)
                 {
+                    StreamSource.clip = new WWW(internetRadio.StreamsPath[streamIndex]).GetAudioClip(false, true);
                     StreamSource.Play();
                 }
                 break;

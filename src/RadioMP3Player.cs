@@ -73,6 +73,7 @@ public class RadioMP3Player : MonoBehaviour
         }
 
         source.Stop();
+        source.clip = new WWW("file://" + playlist[index]).GetAudioClip(false, true);
         source.Play();
     }
 }

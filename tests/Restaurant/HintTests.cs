@@ -35,6 +35,12 @@ namespace Game.Tests
             Assert.Equal("Money", hint.Title);
             Assert.False(hint.IsActive);
 
+            // Holding it, looking at the counter: putting it down and throwing it are labelled.
+            Hands.LookAt(GameStart.Counter);
+            Hands.Step();
+            Assert.Equal("Put product", labels.primaryLabel.GetComponentInChildren<AutoLocalizedText>().text);
+            Assert.Equal("Throw", labels.middleLabel.GetComponentInChildren<AutoLocalizedText>().text);
+
             // Put down; the next purchase shows no hint.
             Hands.ClickOn(GameStart.Counter);
             int shown = hint.OpeningFrameNumber;

@@ -1,5 +1,6 @@
 // Languages: the settings' language list switching the texts and fonts, the table's fallbacks, and the
 // localization files' merging tool.
+using System.IO;
 using System.Linq;
 using Example;
 using UnityEngine;
@@ -60,20 +61,29 @@ namespace Game.Tests
         [Fact]
         public void MergerJoinsLanguageFilesIntoTheTable()
         {
+            // The language files lie in Resources beside the game's own table.
+            string resources = Resources.Root;
+            Resources.Root = Path.Combine(Folder, "Resources");
+            Directory.CreateDirectory(Resources.Root);
+            File.Copy(Path.Combine(resources, Localization.FileName + ".txt"), Path.Combine(Resources.Root, Localization.FileName + ".txt"));
+            File.WriteAllText(Path.Combine(Resources.Root, "Localization_english.txt"), "greeting;Hello\nfarewell;Goodbye\ncheers;Goodbye");
+            File.WriteAllText(Path.Combine(Resources.Root, "Localization_polish.txt"), "greeting;Witaj\nfarewell;Do widzenia\ncheers;");
             var merger = new GameObject("Merger").AddComponent<LocalizationMerger>();
             merger.LocKeysDictionary = new LocKeysDictionary();
             merger.ResetLocalization();
-            var files = new[]
-            {
-                new TextAsset("greeting;Hello\nfarewell;Goodbye\ncheers;Goodbye") { name = "Localization_english" },
-                new TextAsset("greeting;Witaj\nfarewell;Do widzenia\ncheers;") { name = "Localization_polish" },
-            };
-            Set(merger, "LocalizationFiles", files);
             Set(merger, "ignoreIDs", new string[0]);
             Set(merger, "localizationMistakes", new string[0]);
             Set(merger, "printRangeMax", 10);
 
-            merger.LoadLocalizations();
+            try
+            {
+                merger.FindLocalizationAssets();
+                merger.LoadLocalizations();
+            }
+            finally
+            {
+                Resources.Root = resources;
+            }
             merger.FillLocalizationWithDuplicates();
             merger.SortKeys();
             // The editor's serializer builds the dictionary from the rows.

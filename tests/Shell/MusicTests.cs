@@ -75,6 +75,8 @@ namespace Game.Tests
             Assert.Equal(Radio.Mode.Internet, Radio.ActualMode);
             Assert.Equal("Now playing: Jazz", NowPlaying("stationText"));
             Assert.Equal("http://radio.example/jazz", NowPlaying("titleText"));
+            Assert.True(MusicMenager.Me.RadiouAudio.isPlaying);
+            Assert.Equal("http://radio.example/jazz", MusicMenager.Me.RadiouAudio.clip.name);
 
             SettingsTests.Restart();
             StartCareer();
@@ -106,8 +108,11 @@ namespace Game.Tests
             Hands.ClickOn(Radio);
             Assert.Equal(Radio.Mode.OwnMusic, Radio.ActualMode);
             Assert.Equal("a-side", NowPlaying("titleText"));
+            Assert.True(MusicMenager.Me.RadioLocal.isPlaying);
+            Assert.Equal("file://" + Path.Combine(folder, "a-side.mp3"), MusicMenager.Me.RadioLocal.clip.name);
             Hands.Wheel(1);
             Assert.Equal("b-side", NowPlaying("titleText"));
+            Assert.Equal("file://" + Path.Combine(folder, "b-side.mp3"), MusicMenager.Me.RadioLocal.clip.name);
             Assert.Equal(folder, PlayerPrefs.GetString("ownMusicPath"));
         }
 
