@@ -102,9 +102,9 @@ public class ScreenGUISideMenu : MonoBehaviour
     private void SetSteamAvatar()
     {
         Texture2D avatar = null;
-        // Steam is queried only after the platform layer is initialized; otherwise the avatar
-        // image is hidden.
-        if (TelteVel.GamingPlatformManager.Initialized)
+        // Steam is queried only when the platform layer is Steam's; otherwise the avatar image is
+        // hidden.
+        if (TelteVel.GamingPlatformManager.GetPlatformType() == GamingPlatformType.Steam)
         {
             avatar = LoadAvatarFromSteam(SteamUser.GetSteamID());
         }
@@ -153,7 +153,7 @@ public class ScreenGUISideMenu : MonoBehaviour
 
     private void SetSteamName()
     {
-        if (TelteVel.GamingPlatformManager.Initialized)
+        if (TelteVel.GamingPlatformManager.GetPlatformType() == GamingPlatformType.Steam)
         {
             playerName.text = LoadUserNameFromSteam();
         }

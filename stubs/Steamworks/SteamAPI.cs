@@ -1,4 +1,5 @@
-// Stand-in for Steamworks.SteamAPI (Steamworks.NET): start-up always succeeds (no client, no sign-in); RunCallbacks delivers queued callbacks and call results.
+// Stand-in for Steamworks.SteamAPI (Steamworks.NET): start-up always succeeds (no client, no sign-in); RunCallbacks delivers queued callbacks and call results. Before Init (and after Shutdown) the interfaces' calls throw, as Steamworks.NET's do.
+using System;
 using UnityEngine;
 
 namespace Steamworks
@@ -12,7 +13,11 @@ namespace Steamworks
             Engine.Resetting += () => initialized = false;
         }
 
-        internal static bool IsInitialized => initialized;
+        /// <summary>What every interface call of Steamworks.NET checks first: the API must be initialised.</summary>
+        internal static void TestIfAvailable()
+        {
+            if (!initialized) throw new InvalidOperationException("Steamworks is not initialized.");
+        }
 
         /// <summary>Never asks for a restart through the client.</summary>
         public static bool RestartAppIfNecessary(AppId_t unOwnAppID) => false;

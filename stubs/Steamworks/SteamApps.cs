@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.SteamApps (Steamworks.NET): DLC ownership; nothing is owned unless a test sets it.
+// Stand-in for Steamworks.SteamApps (Steamworks.NET): DLC ownership; nothing is owned unless a test sets it. BIsDlcInstalled throws before SteamAPI.Init.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,7 +15,8 @@ namespace Steamworks
 
         public static bool BIsDlcInstalled(AppId_t appID)
         {
-            lock (SteamDispatcher.Sync) return SteamAPI.IsInitialized && installed.Contains(appID.m_AppId);
+            SteamAPI.TestIfAvailable();
+            lock (SteamDispatcher.Sync) return installed.Contains(appID.m_AppId);
         }
 
         /// <summary>For tests only: marks a DLC as installed (owned) or not. Engine.Reset clears it.</summary>

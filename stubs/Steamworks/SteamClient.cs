@@ -5,6 +5,10 @@ namespace Steamworks
     {
         internal static SteamAPIWarningMessageHook_t WarningHook { get; private set; }
 
-        public static void SetWarningMessageHook(SteamAPIWarningMessageHook_t pFunction) => WarningHook = pFunction;
+        public static void SetWarningMessageHook(SteamAPIWarningMessageHook_t pFunction)
+        {
+            SteamAPI.TestIfAvailable();
+            WarningHook = pFunction;
+        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.SteamFriends (Steamworks.NET): the persona name is the operating system's user name; no avatars; the overlay asked for is recorded.
+// Stand-in for Steamworks.SteamFriends (Steamworks.NET): the persona name is the operating system's user name; the signed-in user's large avatar is a blank placeholder image (SteamUtils holds it), others have none; the overlay asked for is recorded.
 using System;
 using UnityEngine;
 
@@ -14,11 +14,23 @@ namespace Steamworks
             Engine.Resetting += () => LastActivatedOverlay = null;
         }
 
-        public static string GetPersonaName() => Environment.UserName;
+        public static string GetPersonaName()
+        {
+            SteamAPI.TestIfAvailable();
+            return Environment.UserName;
+        }
 
-        /// <summary>0: the user has no avatar.</summary>
-        public static int GetLargeFriendAvatar(CSteamID steamIDFriend) => 0;
+        /// <summary>The image handle of the user's large avatar: the placeholder for the signed-in user, 0 (no avatar) for anyone else.</summary>
+        public static int GetLargeFriendAvatar(CSteamID steamIDFriend)
+        {
+            SteamAPI.TestIfAvailable();
+            return steamIDFriend == SteamUser.GetSteamID() ? SteamUtils.PlaceholderAvatar : 0;
+        }
 
-        public static void ActivateGameOverlay(string pchDialog) => LastActivatedOverlay = pchDialog;
+        public static void ActivateGameOverlay(string pchDialog)
+        {
+            SteamAPI.TestIfAvailable();
+            LastActivatedOverlay = pchDialog;
+        }
     }
 }

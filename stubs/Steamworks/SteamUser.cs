@@ -9,6 +9,7 @@ namespace Steamworks
 
         public static CSteamID GetSteamID()
         {
+            SteamAPI.TestIfAvailable();
             uint hash = 2166136261;
             foreach (char c in Environment.UserName ?? string.Empty)
                 hash = (hash ^ c) * 16777619;

@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.SteamUserStats (Steamworks.NET): stats, achievements and leaderboards kept in memory. Every stat name is an int stat starting at 0 and every achievement name exists, locked; they can be read and set once RequestCurrentStats was answered by RunCallbacks.
+// Stand-in for Steamworks.SteamUserStats (Steamworks.NET): stats, achievements and leaderboards kept in memory. Every stat name is an int stat starting at 0 and every achievement name exists, locked; they can be read and set once RequestCurrentStats was answered by RunCallbacks. Every call throws before SteamAPI.Init.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -49,9 +49,9 @@ namespace Steamworks
         /// <summary>Asks for the user's stats; UserStatsReceived_t follows at the next RunCallbacks.</summary>
         public static bool RequestCurrentStats()
         {
+            SteamAPI.TestIfAvailable();
             lock (SteamDispatcher.Sync)
             {
-                if (!SteamAPI.IsInitialized) return false;
                 requested = true;
                 SteamDispatcher.Post(new UserStatsReceived_t { m_nGameID = GameId, m_eResult = EResult.k_EResultOK, m_steamIDUser = SteamUser.GetSteamID() });
                 return true;
@@ -66,6 +66,7 @@ namespace Steamworks
 
         public static bool GetStat(string pchName, out int pData)
         {
+            SteamAPI.TestIfAvailable();
             lock (SteamDispatcher.Sync)
             {
                 pData = 0;
@@ -77,6 +78,7 @@ namespace Steamworks
 
         public static bool SetStat(string pchName, int nData)
         {
+            SteamAPI.TestIfAvailable();
             lock (SteamDispatcher.Sync)
             {
                 if (!Ready(pchName)) return false;
@@ -87,6 +89,7 @@ namespace Steamworks
 
         public static bool GetAchievement(string pchName, out bool pbAchieved)
         {
+            SteamAPI.TestIfAvailable();
             lock (SteamDispatcher.Sync)
             {
                 pbAchieved = false;
@@ -98,6 +101,7 @@ namespace Steamworks
 
         public static bool SetAchievement(string pchName)
         {
+            SteamAPI.TestIfAvailable();
             lock (SteamDispatcher.Sync)
             {
                 if (!Ready(pchName)) return false;
@@ -108,6 +112,7 @@ namespace Steamworks
 
         public static bool ClearAchievement(string pchName)
         {
+            SteamAPI.TestIfAvailable();
             lock (SteamDispatcher.Sync)
             {
                 if (!Ready(pchName)) return false;
@@ -119,9 +124,10 @@ namespace Steamworks
         /// <summary>Stores the changed stats and achievements; UserStatsStored_t and one UserAchievementStored_t per newly unlocked achievement follow at the next RunCallbacks.</summary>
         public static bool StoreStats()
         {
+            SteamAPI.TestIfAvailable();
             lock (SteamDispatcher.Sync)
             {
-                if (!SteamAPI.IsInitialized || !received) return false;
+                if (!received) return false;
                 var newlyUnlocked = achievements.Where(a => !storedAchievements.Contains(a)).ToList();
                 storedStats.Clear();
                 foreach (var pair in stats) storedStats[pair.Key] = pair.Value;
@@ -137,9 +143,10 @@ namespace Steamworks
         /// <summary>Sets every stat back to 0 (and locks every achievement when bAchievementsToo), stored at once.</summary>
         public static bool ResetAllStats(bool bAchievementsToo)
         {
+            SteamAPI.TestIfAvailable();
             lock (SteamDispatcher.Sync)
             {
-                if (!SteamAPI.IsInitialized || !received) return false;
+                if (!received) return false;
                 stats.Clear();
                 storedStats.Clear();
                 if (bAchievementsToo)
@@ -156,9 +163,10 @@ namespace Steamworks
         /// <summary>Finds the leaderboard of that name, making it when there is none; LeaderboardFindResult_t follows.</summary>
         public static SteamAPICall_t FindLeaderboard(string pchLeaderboardName)
         {
+            SteamAPI.TestIfAvailable();
             lock (SteamDispatcher.Sync)
             {
-                if (!SteamAPI.IsInitialized || string.IsNullOrEmpty(pchLeaderboardName)) return SteamAPICall_t.Invalid;
+                if (string.IsNullOrEmpty(pchLeaderboardName)) return SteamAPICall_t.Invalid;
                 var board = boards.FirstOrDefault(b => b.name == pchLeaderboardName);
                 if (board == null)
                 {
@@ -171,6 +179,7 @@ namespace Steamworks
 
         public static string GetLeaderboardName(SteamLeaderboard_t hSteamLeaderboard)
         {
+            SteamAPI.TestIfAvailable();
             lock (SteamDispatcher.Sync) return Find(hSteamLeaderboard)?.name ?? string.Empty;
         }
 
@@ -178,9 +187,9 @@ namespace Steamworks
         public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardUploadScoreMethod eLeaderboardUploadScoreMethod,
             int nScore, int[] pScoreDetails, int cScoreDetailsCount)
         {
+            SteamAPI.TestIfAvailable();
             lock (SteamDispatcher.Sync)
             {
-                if (!SteamAPI.IsInitialized) return SteamAPICall_t.Invalid;
                 var board = Find(hSteamLeaderboard);
                 if (board == null)
                     return SteamDispatcher.Call(new LeaderboardScoreUploaded_t { m_bSuccess = 0, m_hSteamLeaderboard = hSteamLeaderboard, m_nScore = nScore });
@@ -205,9 +214,9 @@ namespace Steamworks
         /// <summary>Downloads the entries of the given users (those who have a score); LeaderboardScoresDownloaded_t follows.</summary>
         public static SteamAPICall_t DownloadLeaderboardEntriesForUsers(SteamLeaderboard_t hSteamLeaderboard, CSteamID[] prgUsers, int cUsers)
         {
+            SteamAPI.TestIfAvailable();
             lock (SteamDispatcher.Sync)
             {
-                if (!SteamAPI.IsInitialized) return SteamAPICall_t.Invalid;
                 var board = Find(hSteamLeaderboard);
                 var entries = new List<LeaderboardEntry_t>();
                 if (board != null && prgUsers != null)
@@ -233,6 +242,7 @@ namespace Steamworks
         public static bool GetDownloadedLeaderboardEntry(SteamLeaderboardEntries_t hSteamLeaderboardEntries, int index, out LeaderboardEntry_t pLeaderboardEntry,
             int[] pDetails, int cDetailsMax)
         {
+            SteamAPI.TestIfAvailable();
             lock (SteamDispatcher.Sync)
             {
                 pLeaderboardEntry = default(LeaderboardEntry_t);
@@ -247,7 +257,7 @@ namespace Steamworks
 
         static ulong GameId => new CGameID(SteamUtils.GetAppID()).m_GameID;
 
-        static bool Ready(string name) => SteamAPI.IsInitialized && received && !string.IsNullOrEmpty(name);
+        static bool Ready(string name) => received && !string.IsNullOrEmpty(name);
 
         static Board Find(SteamLeaderboard_t handle) => boards.FirstOrDefault(b => b.handle == handle);
 

@@ -88,8 +88,11 @@ namespace Game.Tests
             string name = GamingPlatformManager.UserInformation.GetUserName();
             Assert.Equal(OnSteam ? SteamFriends.GetPersonaName() : "", name);
             var side = SettingsTests.Field<ScreenGUISideMenu>(ScreenGUI.Me, "sideMenu");
-            Assert.Equal(SteamFriends.GetPersonaName(), SettingsTests.Field<UnityEngine.UI.Text>(side, "playerName").text);
-            Assert.False(SettingsTests.Field<UnityEngine.UI.Image>(side, "playerAvatar").enabled);
+            // The persona name (the stand-in's: the system's user name) and the user's large avatar (184 x 184)
+            // are shown on Steam only.
+            Assert.Equal(OnSteam, SettingsTests.Field<UnityEngine.UI.Text>(side, "playerName").text == System.Environment.UserName);
+            var avatar = SettingsTests.Field<UnityEngine.UI.Image>(side, "playerAvatar");
+            Assert.Equal(OnSteam ? 184 : 0, avatar.enabled ? avatar.sprite.texture.width : 0);
         }
 
         [Fact]
