@@ -26,6 +26,11 @@ namespace Game.Tests
             Hands.ClickOn(GameStart.Knife);
             Hands.ThrowAtDartBoard(GameStart.DartField.GetComponent<Collider>());
             Assert.Equal((20, 1), (DartsShield.Me.Points, DartsShield.Me.throws));
+            // Clicked from where it was thrown, the knife comes out of the board into the hand.
+            Hands.LookAt(GameStart.Knife, Vector3.right, 0.6f);
+            Hands.Click();
+            Hands.WaitForMoves();
+            Assert.Same(GameStart.Knife, Hands.Held);
 
             // F5 quicksaves; the quicksave loaded from the pause menu brings the game back.
             PressKey(KeyCode.F5);

@@ -1,9 +1,9 @@
-// Stand-in for UnityEngine.Collider (Unity engine): a shape in world space from its transform, kept in the physics registry for queries and trigger/collision messages.
+// Stand-in for UnityEngine.Collider (Unity engine): the base of the collider kinds, abstract as in Unity (only a box, sphere, capsule or mesh collider can be added); a shape in world space from its transform, kept in the physics registry for queries and trigger/collision messages.
 using N = System.Numerics;
 
 namespace UnityEngine
 {
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         bool enabledField = true;
 
@@ -49,9 +49,7 @@ namespace UnityEngine
         // ---- for the physics stand-in ----
 
         /// <summary>The collider's world shape; each kind builds it from its own parameters.</summary>
-        internal virtual PhysicsShape GetShape()
-            => PhysicsShape.MakeBox(PhysicsShape.V(transform.position), PhysicsShape.Q(transform.rotation),
-                                    PhysicsShape.V(transform.lossyScale) * 0.5f);
+        internal abstract PhysicsShape GetShape();
 
         /// <summary>Alive, enabled and on an active object: only such colliders are seen by physics.</summary>
         internal bool IsLive => this != null && enabledField && gameObject != null && gameObject.activeInHierarchy;
