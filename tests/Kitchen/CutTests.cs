@@ -8,10 +8,11 @@ namespace Game.Tests.Kitchen
     {
         public CutTests() => Hands.StartInKitchen();
 
-        // A tomato on the board, the knife taken, a click on the tomato: the knife goes down on the board and
-        // chops; a right click ends the cutting and the knife is back in the hand.
+        // A tomato on the board, the knife taken, a click on the tomato: the knife is held over the board and
+        // cuts nothing by itself; each click is one stroke and one cut (the knife moved aside between the two); a
+        // right click ends the cutting and the knife is back in the hand.
         [Fact]
-        public void AKnifeStrokeOnTheBoardLeavesPartsAddingUpToTheTomato()
+        public void EachClickWithTheKnifeOnTheBoardCutsTheTomatoOnce()
         {
             var board = GameStart.Board;
             Hands.ClickOn(GameStart.Tomatoes);
@@ -24,14 +25,27 @@ namespace Game.Tests.Kitchen
 
             Hands.LookAt(tomato);
             Hands.Click();
-            Hands.WaitUntil(() => board.parts.Count >= 2, 10f, "a cut");
+            Hands.Wait(2f);
+            Assert.True(ContextStrategyController.Me.IsUseContextControll);
+            Assert.Equal(0, cuts);
+            Assert.Single(board.parts);
+
+            Hands.Click();
+            Hands.Wait(2f);
+            Assert.Equal(1, cuts);
+            Assert.Equal(2, board.parts.Count);
+
+            Hands.Axis("Mouse X", 1f, 3);
+            Hands.Click();
+            Hands.Wait(2f);
+            Assert.Equal(2, cuts);
+            Assert.Equal(3, board.parts.Count);
+
             Hands.Click(Hands.RightClick);
             Hands.WaitUntil(() => !ContextStrategyController.Me.IsUseContextControll && Hands.Held != null, 10f, "the cutting to end");
 
             Assert.Same(GameStart.Knife, Hands.Held);
-            Assert.True(cuts >= 1);
             var parts = board.parts.ToList();
-            Assert.True(parts.Count >= 2);
             Assert.All(parts, p => Assert.InRange(p.stats.quantity, 1f, 119f));
             Assert.Equal(120f, parts.Sum(p => p.stats.quantity), 1);
         }
