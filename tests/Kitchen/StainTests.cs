@@ -80,6 +80,27 @@ namespace Game.Tests.Kitchen
             Assert.InRange(Stained(), 20, 200);
         }
 
+        // An egg bought into the hand and thrown at the wall bursts there: its white splashes on the tiles. The stand-in's
+        // physics carries no flight or fall: the egg, let go of just off the wall, is brought onto it, and its two shells
+        // left where it burst are taken down off the splash's way, as they fall in the game.
+        [Fact]
+        public void ThrownEggBurstsAndStainsTheWall()
+        {
+            var egg = Cooking.Put(161, Player.Me.MainSpawnPoint);
+            Hands.LookAt(wall.transform.position + new Vector3(0.6f, -0.1f, -0.15f), Vector3.back, 0.5f);
+            Hands.WaitForMoves();
+            Hands.ThrowHeld(0.3f);
+            egg.GetComponent<Rigidbody>().position += new Vector3(0f, 0f, 0.1f);
+            System.Func<ProductPart[]> shells = () => Object.FindObjectsOfType<ProductPart>().Where(p => p.ID == 163 || p.ID == 164).ToArray();
+            Hands.WaitUntil(() => shells().Length == 2 && !shells().Any(p => p.IsMoving), 1f, "the shells");
+            foreach (var shell in shells())
+                shell.transform.position += Vector3.down * 0.1f;
+            Hands.Wait(1f);
+
+            Assert.True(egg == null);
+            Assert.InRange(Stained(), 20, 200);
+        }
+
         [Theory]
         [InlineData(0f, true)]
         [InlineData(0.5f, false)]
