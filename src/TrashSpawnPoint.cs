@@ -54,8 +54,6 @@ public class TrashSpawnPoint : SpawnPoint
                 return;
             }
 
-            Singleton<AchievementsManager>.Me.ExecuteEvent(AchievementsManager.Action.Dump);
-
             if (Player.Me.ActiveMovable is Container)
             {
                 var currentContainer = Player.Me.ActiveMovable as Container;

@@ -15,7 +15,7 @@ namespace Game.Tests
     {
         static bool OnSteam => GamingPlatformManager.GetPlatformType() == GamingPlatformType.Steam;
 
-        // A tomato dumped in the trash counts up a stat; the first dish served unlocks an achievement and sets
+        // A tomato dumped in the trash counts a stat up by one; the first dish served unlocks an achievement and sets
         // the recipe's bit among the served ones (stored with the platform's next update).
         [Fact]
         public void DumpingAndServingCountTowardsAchievementsOnThePlatform()
@@ -31,7 +31,7 @@ namespace Game.Tests
             var stats = SteamUserStats.StoredStats;
             stats.TryGetValue("S_DUMP", out int dumps);
             stats.TryGetValue("A_DISHES_" + order.ID / 32, out int served);
-            Assert.Equal((OnSteam, OnSteam, OnSteam), (dumps > 0, SteamUserStats.StoredAchievements.Contains("DISH_FIRST_N"), (served >> order.ID % 32 & 1) == 1));
+            Assert.Equal((OnSteam, OnSteam, OnSteam), (dumps == 1, SteamUserStats.StoredAchievements.Contains("DISH_FIRST_N"), (served >> order.ID % 32 & 1) == 1));
         }
 
         // A board named in the platform's settings: Steam keeps the best score, adds a delta to it and reads the
