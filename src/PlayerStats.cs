@@ -242,7 +242,7 @@ public class PlayerStats : ScriptableObjectExtended<PlayerStats>, ISaveable
     }
     public int TotalMealsServed {
         get {
-            return recipesHistory.Count;
+            return recipesHistory.Count(x => !x.failed);
         }
     }
 

@@ -38,9 +38,13 @@ namespace Game.Tests
             Assert.Equal(10, PlayerStats.Me.cookingPoints);
         }
 
+        // A first order left to fail, the next served: the restaurant's page counts the one meal served.
         [Fact]
         public void ManagementPagesShowTheGamesFigures()
         {
+            var failed = Checkout.WaitForOrder();
+            Checkout.Accelerate(10f);
+            GameStart.StepUntil(() => failed.timeStage == Recipe.RecipeTimeStage.ENDED, 90f, "the order to fail", 0.1f);
             var order = Checkout.WaitForOrder();
             Checkout.PlateInHand(order);
             var dish = Checkout.Serve(order);
