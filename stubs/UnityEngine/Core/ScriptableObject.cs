@@ -5,6 +5,12 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
+        // Made with `new` (as a deserializer does) it is a live asset too, as in Unity, and goes with the others on a reset.
+        public ScriptableObject()
+        {
+            Engine.assets.Add(this);
+        }
+
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = Create(type);
@@ -17,9 +23,7 @@ namespace UnityEngine
         // Made but not awake yet: loaders fill the fields first, then call Awaken.
         internal static ScriptableObject Create(Type type)
         {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            Engine.assets.Add(so);
-            return so;
+            return (ScriptableObject)Activator.CreateInstance(type, true);
         }
 
         internal void Awaken()
