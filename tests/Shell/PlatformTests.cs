@@ -81,9 +81,7 @@ namespace Game.Tests
         public void NotebookShowsThePlayersPlatformName()
         {
             StartCareer();
-            var desk = Object.FindObjectOfType<ScreenGUITrigger>();
-            Hands.ClickOn(desk);
-            Hands.WaitUntil(() => ScreenGUI.Me.IsActive, 5f, "the notebook");
+            NotebookTests.OpenAtTheDesk();
 
             string name = GamingPlatformManager.UserInformation.GetUserName();
             Assert.Equal(OnSteam ? SteamFriends.GetPersonaName() : "", name);
