@@ -179,7 +179,11 @@ namespace Example
             });
             var rig = Obj("PhotoModeCamera", kitchen);
             Add<PhotoModeCamera>(rig, new { mySphereColl = Add<SphereCollider>(rig, new { radius = 0.2f, isTrigger = true }), cameraSensitivity = 90f, climbSpeed = 4f, normalMoveSpeed = 10f, slideMult = 1f });
-            var photoMode = gui.GetComponent<GUIKitchen>().photoMode;
+            var kitchenGui = gui.GetComponent<GUIKitchen>();
+            var photoMode = kitchenGui.photoMode;
+            // Its panel lies in the overlay that photo mode fades in, off until then.
+            photoMode.transform.SetParent(kitchenGui.fadeInPhotoMode.transform, false);
+            kitchenGui.fadeInPhotoMode.gameObject.SetActive(false);
             Win<GUIPhotoModeScreenshotDialog>("ScreenshotDialog", photoMode.gameObject, active: false);
             var dialog = FindObjectOfType<GUIPhotoModeScreenshotDialog>(photoMode.gameObject);
             Set(photoMode, new { screenshotDialog = dialog });

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using Example;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Game.Tests
@@ -45,11 +44,10 @@ namespace Game.Tests
             Click(Resources.FindObjectsOfTypeAll<Button>().Single(b => b.name == name && b.gameObject.activeInHierarchy));
         }
 
-        /// <summary>Clicks that button, list row or text field.</summary>
-        protected static void Click(Component target)
+        /// <summary>Clicks that button, list row or text field with the mouse (press, release, click).</summary>
+        public static void Click(Component target)
         {
-            foreach (var handler in target.GetComponents<IPointerClickHandler>())
-                handler.OnPointerClick(new PointerEventData(EventSystem.current));
+            GameStart.Click(target);
             GameStart.Step(0.1f);
         }
 

@@ -10,5 +10,11 @@ namespace UnityEditor.Events
         {
             unityEvent.AddPersistent(call);
         }
+
+        // A method that takes nothing, called by an event that passes a value (an event trigger's entry).
+        public static void AddVoidPersistentListener(UnityEventBase unityEvent, UnityAction call)
+        {
+            unityEvent.AddPersistent(call);
+        }
     }
 }

@@ -22,7 +22,12 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
-            foreach (var d in Snapshot()) ((UnityAction<T0>)d)(arg0);
+            // A persistent call of a method that takes nothing (set in the editor) does not get the event's value.
+            foreach (var d in Snapshot())
+            {
+                if (d is UnityAction call) call();
+                else ((UnityAction<T0>)d)(arg0);
+            }
         }
     }
 }
