@@ -84,7 +84,7 @@ public class Blender : MovableTool, IProductPartMixer
         MasterAudio.StopAllSoundsOfTransform(transform);
         MasterAudio.PlaySound3DFollowTransform("Light_Switch_Down_Click", transform);
         MasterAudio.PlaySound3DFollowTransform("Blender_End", transform);
-    
+        LanleTix.Singleton<KitchenInput>.Me.ForceFeedbackVibration(0);
     }
 
     public override void OnLeftClick()

@@ -115,6 +115,9 @@ namespace Game.Tests.Kitchen
             var pieces = StandsManager.Me.FracturedObjects.Select(o => o.GetComponent<FracturedDummyMovable>()).ToList();
             Assert.Equal(3, pieces.Count);
             Assert.All(pieces, piece => Assert.True(Vector3.Distance(burner, piece.transform.position) < 0.5f));
+            // A piece is picked up as any item is.
+            Hands.ClickOn(pieces[0]);
+            Assert.Same(pieces[0], Hands.Held);
         }
 
         [Fact]

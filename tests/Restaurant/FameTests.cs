@@ -15,9 +15,9 @@ namespace Game.Tests
             GameStart.NewGame();
         }
 
-        static void ReachFameLevelOne()
+        static void ReachFameLevelOne(int fame = 100)
         {
-            PlayerStats.Me.ChangeFameLevel(PlayerStats.Me.ChangeFame(100), false);
+            PlayerStats.Me.ChangeFameLevel(PlayerStats.Me.ChangeFame(fame), false);
             PlayerStats.Me.AchieveMilestone(PlayerStats.Milestones.FirstStarEarned);
         }
 
@@ -56,12 +56,14 @@ namespace Game.Tests
         [Fact]
         public void AContestDayOrdersContestDishesAndEndsWithAPlaceAndItsExperience()
         {
-            ReachFameLevelOne();
-            EventsManager.Me.ScheduleContestForNextDay(0);
+            // A star well above its floor, kept through days of failed orders, until the day's draw (a contest on a
+            // quarter of the days) brings a contest day.
+            ReachFameLevelOne(290);
             GameStart.SkipTutorial();
-            Assert.True(EventsManager.Me.ContestDay);
+            GameStart.StepUntil(() => EventsManager.Me.ContestDay && !GameManager.Me.DuringNextDayCoroutine, 7200f * 10, "a contest day", 1f);
 
             bool results = false;
+            float experience = PlayerStats.Me.experience;
             var day = GameStart.PlayDay(1f, () => results |= GUIKitchen.Me.contestSummary.IsActive);
 
             var contest = EventsManager.Me.Contests.Single(c => c.ID == 0);
@@ -71,7 +73,7 @@ namespace Game.Tests
             Assert.True(results);
             // Every order failed: last (25th), the basic contest experience, booked with the day's.
             Assert.Equal(25, day.dailyExp[PlayerStats.ExperienceType.Contest]);
-            Assert.Equal(day.dailyExp.Values.Sum(), PlayerStats.Me.experience);
+            Assert.Equal(day.dailyExp.Values.Sum(), PlayerStats.Me.experience - experience);
         }
 
         [Theory]

@@ -63,6 +63,27 @@ namespace Game.Tests
             Assert.Equal(Vector2.zero, GamePad.GetVibration(PlayerIndex.One));
         }
 
+        // The hand blender rumbles the pad while it runs in the hand; the rumble stops with it.
+        [Fact]
+        public void HandBlenderRumblesWhileItRuns()
+        {
+            StartCareer();
+            Press("Cancel");
+            Click("Settings");
+            SettingsTests.Arrow("Vibration", true);
+            Click("SaveSettings");
+            Click("CloseSettings");
+            Click("Resume");
+            Hands.LookAt(GameStart.HandBlender, null, 1.3f);
+            Hands.Click();
+            Hands.WaitForMoves();
+
+            Hands.Click(Hands.AltClick);
+            Assert.Equal(0.4f, GamePad.GetVibration(PlayerIndex.One).y);
+            Hands.Click(Hands.AltClick);
+            Assert.Equal(Vector2.zero, GamePad.GetVibration(PlayerIndex.One));
+        }
+
         [Fact]
         public void CrosshairShowsTheIconOfWhatIsLookedAt()
         {
