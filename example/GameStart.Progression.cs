@@ -2,6 +2,7 @@
 // notebook's skills page, the fame-level stars, the contests, the daily quests and their panel, and what the
 // player does on the day's end windows when a test or the start plays on.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using CS.DailyQuests;
@@ -21,6 +22,9 @@ namespace Example
         public static ScreenGUISkills SkillsPage;
         public static ScreenGUISideButton SkillsPageButton;
         public static Button SkillsPageUpgrade, SkillsPageReset, ResetAccept;
+        /// <summary>The notebook's perks page and its side button.</summary>
+        public static ScreenGUIPerks PerksPage;
+        public static ScreenGUISideButton PerksPageButton;
 
         // Daily quest packs per fame level (asset names under Resources/DailyQuests).
         static readonly string[][] QuestPacks =
@@ -87,7 +91,8 @@ namespace Example
             var screen = kitchen.GetComponentInChildren<ScreenGUI>(true);
             SkillsPage = Deep<ScreenGUISkills>("Skills", screen.gameObject, active: false);
             Add<Button>(((Component)FindField(typeof(ScreenGUISkills), "prefabSkillItem").GetValue(SkillsPage)).gameObject);
-            Set(SkillsPage, new { tabs = Enumerable.Range(0, SkillSystem.MaxUpgradeLvL + 2).Select(i => UI("Tab" + i, SkillsPage.gameObject).transform).ToList() });
+            // Tab 0 shows every skill (index -1), tab i + 1 the skills of level i.
+            Set(SkillsPage, new { tabs = Enumerable.Range(0, SkillSystem.MaxUpgradeLvL + 2).Select(i => Button("Tab" + i, SkillsPage.gameObject, () => SkillsPage.ShowTabAction(i - 1)).transform).ToList() });
             var popup = (GUIPopup)FindField(typeof(ScreenGUISkills), "resetPopup").GetValue(SkillsPage);
             popup.gameObject.SetActive(false);
             ResetAccept = (Button)FindField(typeof(GUIPopup), "btnAccept").GetValue(popup);
@@ -96,6 +101,14 @@ namespace Example
             SkillsPageReset = (Button)FindField(typeof(ScreenGUISkills), "btnReset").GetValue(SkillsPage);
             SkillsPageReset.onClick.AddListener(SkillsPage.ShowPopupAction);
             SkillsPageButton = AddNotebookWindow(screen, SkillsPage);
+
+            // The notebook's perks page, in a career and in the sandbox: the owned perks (and the levels that bring the
+            // next), or in the sandbox every perk, a card chosen (selected by a press) switching its perk.
+            PerksPage = Deep<ScreenGUIPerks>("Perks", screen.gameObject, active: false);
+            Add<Button>(((Component)FindField(typeof(ScreenGUIPerks), "prefabPerk").GetValue(PerksPage)).gameObject);
+            Add<TooltipTrigger>(((Component)FindField(typeof(ScreenGUIPerks), "prefabLockedPerk").GetValue(PerksPage)).gameObject);
+            PerksPageButton = AddNotebookWindow(screen, PerksPage);
+            ((List<ScreenGUISideButton>)FindField(typeof(ScreenGUISideMenu), "sandboxButtons").GetValue(FindField(typeof(ScreenGUI), "sideMenu").GetValue(screen))).Add(PerksPageButton);
 
             // The contest's results: their lines and the day's fame; the day summary's trophy per contest (won or
             // not) and the last place's, and the ribbons of places 1 to 3.

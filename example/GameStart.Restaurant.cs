@@ -25,8 +25,18 @@ namespace Example
             // The day's end offer of recipes to buy: a row per recipe (as the recipe shop's) with its buy button.
             var unlock = gui.GetComponent<GUIKitchen>().unlockRecipeAtEndDay;
             Set(unlock, new { RecipesInfo = Win<TVUIRecipeInfo>("RecipesInfo", unlock.gameObject, active: false) });
+            Set(unlock.RecipesInfo, new { ingredientsInfo = Deep<TVUIRecipeIngredientsInfo>("Ingredients", unlock.RecipesInfo.gameObject) });
             DeepWire(unlock, 0);
             DeepWire(unlock.ButtonTemplate, 1);
+            RecipeRowClicks(unlock.ButtonTemplate);
+        }
+
+        // A recipe row (a template the lists copy): a click on it shows its recipe, a click on its upgrade info shows the
+        // upgrade's; editor-set listeners, so each copy keeps them, pointed at that copy.
+        static void RecipeRowClicks(ScreenGUIRecipeButton row)
+        {
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(Add<Button>(row.gameObject).onClick, row.Click);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(UI<Button>("UpgradeInfo", row.gameObject).onClick, row.ClickUpgradeInfo);
         }
 
         // The mistakes panel of a dish's result window (it hides itself and its holder until shown): the worst
@@ -60,12 +70,15 @@ namespace Example
             Add<ContentSizeFitter>(grid);
             Set(list, new { buttonGrid = grid.transform });
             DeepWire(list, 1);
+            RecipeRowClicks((ScreenGUIRecipeButton)FindField(typeof(ScreenGUIRecipesList), "buttonTemplate").GetValue(list));
             RecipesNotOwnedTab = Add<Button>(((Component)FindField(typeof(ScreenGUIRecipesList), "notOwnedButtonSwitcher").GetValue(list)).gameObject);
             RecipesNotOwnedTab.onClick.AddListener(() => list.ShowRecipes(true));
             RecipesOwnedTab = Add<Button>(((Component)FindField(typeof(ScreenGUIRecipesList), "ownedButtonSwitcher").GetValue(list)).gameObject);
             RecipesOwnedTab.onClick.AddListener(() => list.ShowRecipes(false));
             var details = UI<ScreenGUIRecipeInfoWrapper>("Details", RecipesPage.gameObject, new { recipeList = list }, active: false);
-            Set(details, new { recipeInfo = Win<TVUIRecipeInfo>("RecipeInfo", details.gameObject) });
+            var recipeInfo = Win<TVUIRecipeInfo>("RecipeInfo", details.gameObject);
+            Set(recipeInfo, new { ingredientsInfo = Deep<TVUIRecipeIngredientsInfo>("Ingredients", recipeInfo.gameObject) });
+            Set(details, new { recipeInfo });
             DeepWire(details, 1);
             Set(RecipesPage, new { list, recipeInfo = details });
             Wire(RecipesPage);
@@ -78,9 +91,16 @@ namespace Example
             // A plain text: the panel writes it as it is switched on, before its children wake.
             Set(balance, new { currentBalanceText = UI<Text>("CurrentBalance", balance.gameObject) });
             DeepWire(balance, 0);
+            // The graph's spans: the last week, month or all days.
+            Control<Button>(balance, "btnWeek").onClick.AddListener(balance.ShowWeek);
+            Control<Button>(balance, "btnMonth").onClick.AddListener(balance.ShowMonth);
+            Control<Button>(balance, "btnAll").onClick.AddListener(balance.ShowAll);
             Set(finance, new { tabs = new[] { UI<SelectedDeselectedSpriteSwitcher>("BalanceTab", finance.gameObject) }, panels = new[] { balance.gameObject } });
             FinancePageButton = AddNotebookWindow(screen, finance);
-            FamePageButton = AddNotebookWindow(screen, Deep<ScreenGUIFame>("Fame", book, active: false));
+            var fame = Deep<ScreenGUIFame>("Fame", book, active: false);
+            Button("Week", fame.gameObject, fame.ShowWeek);
+            Button("Month", fame.gameObject, fame.ShowMonth);
+            FamePageButton = AddNotebookWindow(screen, fame);
             var info = Win<ScreenGUIRestaurantInfo>("RestaurantInfo", book, active: false);
             RestaurantInfoPageButton = AddNotebookWindow(screen, info);
             var menu = (ScreenGUISideMenu)FindField(typeof(ScreenGUI), "sideMenu").GetValue(screen);
@@ -95,6 +115,8 @@ namespace Example
             Add<Camera>(camera);
             camera.SetActive(false);
             var dishes = Win<ScreenGUIDishes>("Dishes", book, new { cameraForPreview = camera.GetComponent<Camera>() }, active: false);
+            Button("Next", dishes.gameObject, dishes.Next);
+            Button("Prev", dishes.gameObject, dishes.Prev);
             DishesPageButton = AddNotebookWindow(screen, dishes);
             // The dish sets, made with the kitchen (their preview stand is the kitchen's): plate 51, then bowl 52.
             if (AssetBundleManager.Me != null && AssetBundleManager.Me.BundlesLoaded)

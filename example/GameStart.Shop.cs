@@ -71,25 +71,32 @@ namespace Example
                 UnlockedOnStart = modules.SelectMany(m => m.levels.Take(2)).Select(l => l.ID).ToList(),
             });
 
+            // The window: a tab per decorated part, the Owned / Not owned filter, the choices (a click chooses one, a click
+            // beside them drops the choice) and the buy button.
             var window = Win<ScreenGUIDecoration>("Decoration", screen.gameObject, active: false);
             Set(window, new
             {
                 btnBuy = Win<TMPButton>("Buy", window.gameObject),
-                tabs = modules.Select(m => (RectTransform)UI("Tab" + m.type, window.gameObject).transform).ToList(),
+                tabs = modules.Select((m, i) => (RectTransform)Button("Tab" + m.type, window.gameObject, () => window.ShowTabAction(i)).transform).ToList(),
                 tooltipReceiver = UI<TooltipAgent>("Tooltip", window.gameObject),
             });
+            Control<UnityEngine.UI.Button>(window, "btnFilterOwned").onClick.AddListener(window.SwitchFilterAction);
+            Control<UnityEngine.UI.Button>(window, "btnFilterNotOwned").onClick.AddListener(window.SwitchFilterAction);
+            Button("Deselect", window.gameObject, window.DeselectButtonAction);
             var choice = (ScreenGUIButtonOfDecorationChoice)FindField(typeof(ScreenGUIDecoration), "prefabDecoBtn").GetValue(window);
             Set(choice, new { textButton = Win<TextButton>("TextButton", choice.gameObject), tooltip = UI<TooltipTrigger>("Tooltip", choice.gameObject) });
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(choice.GetComponentInChildren<TextButton>(true).onClick, choice.ClickAction);
             AddNotebookWindow(screen, window);
         }
 
-        // A window of the notebook and its button in the side menu.
+        // A window of the notebook and its button in the side menu (a click on it shows the window).
         static ScreenGUISideButton AddNotebookWindow(ScreenGUI screen, ScreenGUIWindowBase window, bool sandbox = false)
         {
             ((List<ScreenGUIWindowBase>)FindField(typeof(ScreenGUI), "allWindows").GetValue(screen)).Add(window);
             var menu = (ScreenGUISideMenu)FindField(typeof(ScreenGUI), "sideMenu").GetValue(screen);
             var button = UI<ScreenGUISideButton>(window.name + "Button", menu.gameObject, new { targetWindow = window });
             Set(button, new { buttonHightlight = UI(window.name + "Highlight", button.gameObject) });
+            button.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(button.Click);
             ((List<ScreenGUISideButton>)FindField(typeof(ScreenGUISideMenu), sandbox ? "sandboxButtons" : "classicButtons").GetValue(menu)).Add(button);
             return button;
         }
@@ -157,14 +164,25 @@ namespace Example
         static void BuildReviews(ScreenGUI screen)
         {
             var social = Deep<ScreenGUISocial>("Social", screen.gameObject, active: false);
+            var critics = Control<ScreenGUISocialScore>(social.GetComponentInChildren<ScreenGUIMetacritic>(true), "criticScore");
             foreach (var score in social.GetComponentsInChildren<ScreenGUISocialScore>(true))
                 Set(score, new
                 {
                     bgSprites = Sprites("score_bg", 3),
                     fillSprites = Sprites("score_fill", 3),
                     greyBgSprite = Resources.Load<Sprite>("UI/score_bg_grey"),
-                    scoreBars = Enumerable.Range(1, 5).Select(stars => Deep<ScreenGUIScoreBar>("Bar" + stars, score.gameObject)).ToArray(),
+                    // A click on a bar lists the reviews of that many stars, the guests' or the critics'.
+                    scoreBars = Enumerable.Range(1, 5).Select(stars =>
+                    {
+                        var bar = Deep<ScreenGUIScoreBar>("Bar" + stars, score.gameObject);
+                        var filter = Add<ScreenGUIScoreBarButtonParams>(bar.gameObject, new { stars, critics = score == critics });
+                        Add<UnityEngine.UI.Button>(bar.gameObject).onClick.AddListener(() => social.ShowWithStars(filter));
+                        return bar;
+                    }).ToArray(),
                 });
+            // The critics' reviews, the positive or the negative ones.
+            Button("Positive", social.gameObject, social.ShowPositive);
+            Button("Negative", social.gameObject, social.ShowNegative);
             AddNotebookWindow(screen, social);
         }
 
@@ -174,6 +192,9 @@ namespace Example
         {
             var sandbox = UI<ScreenGUISandbox>("Sandbox", screen.gameObject, active: false);
             var list = Deep<ScreenGUISandboxRecipeStarter>("List", sandbox.gameObject, new { windowManager = sandbox });
+            // A recipe tile's start button orders its recipe (the tile's own, in each copy of the tile).
+            var tile = (SandboxRecipeButton)FindField(typeof(ScreenGUISandboxRecipeStarter), "prefabRecipeButton").GetValue(list);
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(Control<UnityEngine.UI.Button>(tile, "btnStartRecipe").onClick, tile.StartRecipe);
             var details = UI<ScreenGUISandboxDetailsView>("Details", sandbox.gameObject, new { windowManager = sandbox });
             var info = Win<TVUIRecipeInfo>("RecipeInfo", details.gameObject, new { IsTV = false });
             Set(info, new { ingredientsInfo = Deep<TVUIRecipeIngredientsInfo>("Ingredients", info.gameObject) });

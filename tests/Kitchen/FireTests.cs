@@ -35,14 +35,17 @@ namespace Game.Tests.Kitchen
             PlayerStats.Me.AddExperience(2000, PlayerStats.ExperienceType.Debug);
             PlayerStats.Me.SumUpLeveling();
             PlayerStats.Me.ChangeCash(2500, PlayerStats.CashType.PROFIT);
-            ScreenGUI.Me.GetComponentsInChildren<ScreenGUISideButton>(true).First(b => b.name == "DecorationButton").Click();
-            Hands.Step();
+            NotebookTests.OpenAtTheDesk();
+            Click(ScreenGUI.Me.GetComponentsInChildren<ScreenGUISideButton>().First(b => b.name == "DecorationButton"));
             var page = ScreenGUI.Me.GetComponentInChildren<ScreenGUIDecoration>();
-            page.ShowTabAction(DecorationManager.Me.KitchenSceneDecorations.FindIndex(d => d.type == KitchenSceneDecoration.DecorationType.FLOOR));
-            page.SwitchFilterAction();
-            page.GetComponentsInChildren<ScreenGUIButtonOfDecorationChoice>().First(b => b.Decoration.ID == 6).ClickAction();
-            page.GetComponentsInChildren<TMPButton>(true).First(b => b.name == "Buy").onClick.Invoke();
+            Click(DecorationTests.Control(page, "Tab" + KitchenSceneDecoration.DecorationType.FLOOR));
+            Click(DecorationTests.Control(page, "btnFilterNotOwned"));
+            Click(DecorationTests.Choice(page, 6).GetComponentInChildren<TextButton>());
+            Click(page.GetComponentsInChildren<TMPButton>().First(b => b.name == "Buy"));
             Hands.WaitUntil(() => !ScreenGUI.Me.Locked, 10f, "the floor to be laid");
+            // Back to the kitchen: a right click closes the notebook.
+            Hands.Click(Hands.RightClick);
+            Hands.WaitUntil(() => !ScreenGUI.Me.IsActive && Stand.LockedStand == Player.Me && !Player.Me.locking, 5f, "the notebook to close");
         }
 
         [Fact]

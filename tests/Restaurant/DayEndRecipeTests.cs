@@ -37,8 +37,11 @@ namespace Game.Tests
             Hands.WaitUntil(() => offer.FullyVisible, 5f, "the offer");
             int points = PlayerStats.Me.cookingPoints;
 
+            // A click on a row shows its recipe; its buy button buys it.
             var row = offer.RecipeButtons.First();
-            row.BuyRecipeButton.buyButton.onClick.Invoke();
+            Click(row);
+            Assert.Same(row.Recipe, offer.RecipesInfo.Recipe);
+            Click(row.BuyRecipeButton.buyButton);
 
             Assert.Contains(row.Recipe, RecipesManager.Me.knownRecipes);
             Assert.Equal(points - row.Recipe.UnlockCost, PlayerStats.Me.cookingPoints);

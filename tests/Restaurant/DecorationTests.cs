@@ -11,12 +11,19 @@ namespace Game.Tests
         {
             Hands.StartInKitchen();
             NotebookTests.OpenAtTheDesk();
-            ScreenGUI.Me.GetComponentsInChildren<ScreenGUISideButton>(true).First(b => b.name == "DecorationButton").Click();
-            Hands.Step();
+            Click(ScreenGUI.Me.GetComponentsInChildren<ScreenGUISideButton>().First(b => b.name == "DecorationButton"));
             return ScreenGUI.Me.GetComponentInChildren<ScreenGUIDecoration>();
         }
 
         static TMPButton BuyButton(ScreenGUIDecoration page) => page.GetComponentsInChildren<TMPButton>(true).First(b => b.name == "Buy");
+
+        /// <summary>The page's tab, filter or other button of that name.</summary>
+        public static UnityEngine.UI.Button Control(ScreenGUIDecoration page, string name)
+            => page.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == name);
+
+        /// <summary>A choice of the list shown.</summary>
+        public static ScreenGUIButtonOfDecorationChoice Choice(ScreenGUIDecoration page, int id)
+            => page.GetComponentsInChildren<ScreenGUIButtonOfDecorationChoice>().Single(b => b.Decoration.ID == id);
 
         [Fact]
         public void BuyingAWallDecorationPaysItsPriceAndPutsItOnTheWalls()
@@ -25,8 +32,8 @@ namespace Game.Tests
             float cash = PlayerStats.Me.Cash;
 
             // The list of what is not owned yet, its first buyable decoration, then the buy button.
-            page.SwitchFilterAction();
-            BuyButton(page).onClick.Invoke();
+            Click(Control(page, "btnFilterNotOwned"));
+            Click(BuyButton(page));
             Hands.Wait(2f);
 
             var walls = KitchenSceneSetter.Me.KitchenDecoration.First(d => d.type == KitchenSceneDecoration.DecorationType.WALL_0);
@@ -62,11 +69,13 @@ namespace Game.Tests
             var page = OpenDecorationPage();
             PlayerStats.Me.ForceSetCash(5000f);
 
-            // The brick walls come with experience level 1: listed, but not to be bought yet.
-            page.SwitchFilterAction();
-            var bricks = page.GetComponentsInChildren<ScreenGUIButtonOfDecorationChoice>().First(b => b.Decoration.ID == 3);
-            bricks.ClickAction();
-            Assert.False(BuyButton(page).interactable);
+            // The brick walls come with experience level 1: listed, but not to be chosen yet; a click beside the
+            // choices drops the one chosen, so nothing is to be bought.
+            Click(Control(page, "btnFilterNotOwned"));
+            Click(Choice(page, 3).GetComponentInChildren<TextButton>());
+            Assert.False(Choice(page, 3).IsSelected);
+            Click(Control(page, "Deselect"));
+            Assert.False(BuyButton(page).gameObject.activeSelf);
 
             DecorationManager.Me.BuyDecoration(DecorationManager.Me.GetByID(2));
             DecorationManager.Me.BuyDecoration(DecorationManager.Me.GetByID(2));

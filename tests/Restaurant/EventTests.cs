@@ -75,10 +75,11 @@ namespace Game.Tests
             GameStart.SkipTutorial();
             SkillSystem.Me.SkillPoints = 6;
             int logged = Debug.Recent.Count;
-            GameStart.SkillsPageButton.Click();
-            GameStart.SkillsPage.GetComponentsInChildren<GUISkillItem>().First(i => i.Skill is BetterTips).Click();
+            NotebookTests.OpenAtTheDesk();
+            Click(GameStart.SkillsPageButton);
+            Click(GameStart.SkillsPage.GetComponentsInChildren<GUISkillItem>().First(i => i.Skill is BetterTips));
             for (int i = 0; i < 3; i++)
-                GameStart.SkillsPageUpgrade.onClick.Invoke();
+                Click(GameStart.SkillsPageUpgrade);
 
             Assert.Equal(3, SkillSystem.GetSkill<BetterTips>().UpgradeLevel);
             Assert.Equal(6, ((AchievementsManager.AchievementsManagerSave)AchievementsManager.Me.SaveYourself()).counters["spendSP"]);

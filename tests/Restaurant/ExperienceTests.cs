@@ -56,17 +56,21 @@ namespace Game.Tests
         {
             SkillSystem.Me.SkillPoints = 3;
             PlayerStats.Me.ChangeCash(2000 - PlayerStats.Me.Cash, PlayerStats.CashType.GODDEVIT);
-            GameStart.SkillsPageButton.Click();
+            NotebookTests.OpenAtTheDesk();
+            Click(GameStart.SkillsPageButton);
             Assert.True(GameStart.SkillsPage.IsActive);
 
-            GameStart.SkillsPage.GetComponentsInChildren<GUISkillItem>().First(i => i.Skill is LongerRecipeTime).Click();
-            GameStart.SkillsPageUpgrade.onClick.Invoke();
+            Click(GameStart.SkillsPage.GetComponentsInChildren<GUISkillItem>().First(i => i.Skill is LongerRecipeTime));
+            Click(GameStart.SkillsPageUpgrade);
             Assert.Equal(1, SkillSystem.GetSkill<LongerRecipeTime>().UpgradeLevel);
             Assert.Equal(2, SkillSystem.Me.SkillPoints);
+            // The tab of the skills of level 1 lists that one alone.
+            Click(GameStart.SkillsPage.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == "Tab2"));
+            Assert.IsType<LongerRecipeTime>(Assert.Single(GameStart.SkillsPage.GetComponentsInChildren<GUISkillItem>()).Skill);
 
-            GameStart.SkillsPageReset.onClick.Invoke();
+            Click(GameStart.SkillsPageReset);
             Assert.True(GameStart.ResetAccept.interactable);
-            GameStart.ResetAccept.onClick.Invoke();
+            Click(GameStart.ResetAccept);
             Assert.Equal(0, SkillSystem.GetSkill<LongerRecipeTime>().UpgradeLevel);
             Assert.Equal(3, SkillSystem.Me.SkillPoints);
             Assert.Equal(1000, PlayerStats.Me.Cash);
@@ -119,17 +123,18 @@ namespace Game.Tests
             skill.ForceSetUpgrade(1);
             // The day's own events may have paid something: the money is set.
             PlayerStats.Me.ForceSetCash(999f);
-            GameStart.SkillsPageButton.Click();
-            GameStart.SkillsPageReset.onClick.Invoke();
+            NotebookTests.OpenAtTheDesk();
+            Click(GameStart.SkillsPageButton);
+            Click(GameStart.SkillsPageReset);
             Assert.False(GameStart.ResetAccept.interactable);
 
             PlayerStats.Me.ForceSetCash(4000f);
-            GameStart.SkillsPageReset.onClick.Invoke();
-            GameStart.ResetAccept.onClick.Invoke();
+            Click(GameStart.SkillsPageReset);
+            Click(GameStart.ResetAccept);
             Assert.Equal(3000, PlayerStats.Me.Cash);
             skill.ForceSetUpgrade(1);
-            GameStart.SkillsPageReset.onClick.Invoke();
-            GameStart.ResetAccept.onClick.Invoke();
+            Click(GameStart.SkillsPageReset);
+            Click(GameStart.ResetAccept);
             Assert.Equal(1000, PlayerStats.Me.Cash);
             Assert.Equal(0, skill.UpgradeLevel);
         }

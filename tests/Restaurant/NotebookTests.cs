@@ -29,18 +29,20 @@ namespace Game.Tests
         {
             PlayerStats.Me.AddCookingPoints(50);
             OpenAtTheDesk();
-            GameStart.RecipesPageButton.Click();
-            GameStart.RecipesNotOwnedTab.onClick.Invoke();
-            Hands.Step();
+            Click(GameStart.RecipesPageButton);
+            Click(GameStart.RecipesNotOwnedTab);
 
-            Row(4).BuyRecipeButton.buyButton.onClick.Invoke();
+            Click(Row(4).BuyRecipeButton.buyButton);
             Assert.Contains(RecipesManager.Me.knownRecipes, r => r.ID == 4);
             Assert.True(ProductsManager.Me.IsProductUnlocked(161));
             Assert.Equal(40, PlayerStats.Me.cookingPoints);
 
-            GameStart.RecipesOwnedTab.onClick.Invoke();
-            Hands.Step();
-            Row(2).BuyRecipeButton.upgradeButton.onClick.Invoke();
+            // An owned recipe's upgrade: its details (the row's upgrade info), bought there.
+            Click(GameStart.RecipesOwnedTab);
+            Click(Row(2).GetComponentsInChildren<Button>().Single(b => b.name == "UpgradeInfo"));
+            var details = GameStart.RecipesPage.GetComponentInChildren<ScreenGUIRecipeInfoWrapper>();
+            Assert.Equal(7, details.GetComponentInChildren<TVUIRecipeInfo>().Recipe.ID);
+            Click(details.GetComponentInChildren<BuyRecipeButton>().upgradeButton);
             Assert.Contains(RecipesManager.Me.upgradedRecipes, r => r.ID == 2);
             Assert.Contains(RecipesManager.Me.knownRecipes, r => r.ID == 7);
             Assert.DoesNotContain(RecipesManager.Me.knownRecipes, r => r.ID == 2);
@@ -60,25 +62,30 @@ namespace Game.Tests
             GUIKitchen.Me.finalWindow.Accept();
 
             OpenAtTheDesk();
-            GameStart.FinancePageButton.Click();
+            Click(GameStart.FinancePageButton);
             var balance = ScreenGUI.Me.GetComponentInChildren<ScreenGUIBalansPanel>();
             Assert.Equal(PlayerStats.Me.Cash.ToString(), Text(balance, "currentBalanceText"));
 
-            GameStart.RestaurantInfoPageButton.Click();
+            Click(GameStart.RestaurantInfoPageButton);
             var info = ScreenGUI.Me.GetComponentInChildren<ScreenGUIRestaurantInfo>();
             Assert.Equal("1", Text(info, "daysRunningNumber"));
             Assert.Equal("1", Text(info, "mealsServed"));
             Assert.Equal(dish.tip.ToString("F2"), Text(info, "highestTip"));
             Assert.Equal("2/7", Text(info, "txtUnlockedDishes"));
 
-            // The fame graph: one point, today's fame.
-            GameStart.FamePageButton.Click();
-            Assert.Single(ScreenGUI.Me.GetComponentInChildren<ScreenGUIFame>().GetComponentsInChildren<ScreenGUIBulletInGraph>());
+            // The fame graph: one point, today's fame; its month runs to day 28 (its days labelled every fourth).
+            Click(GameStart.FamePageButton);
+            var fame = ScreenGUI.Me.GetComponentInChildren<ScreenGUIFame>();
+            Assert.Single(fame.GetComponentsInChildren<ScreenGUIBulletInGraph>());
             Assert.Null(ScreenGUI.Me.GetComponentInChildren<ScreenGUIRestaurantInfo>());
+            Click(fame.GetComponentsInChildren<Button>().Single(b => b.name == "Month"));
+            Assert.Contains(fame.GetComponentsInChildren<Text>(), t => t.text == "28");
 
-            GameStart.DishesPageButton.Click();
-            Hands.Step();
+            // The dish sets: the plate, then the bowl.
+            Click(GameStart.DishesPageButton);
             Assert.Equal(51, DishesSetMenager.Me.ActualPlate.id);
+            Click(ScreenGUI.Me.GetComponentInChildren<ScreenGUIDishes>().GetComponentsInChildren<Button>().Single(b => b.name == "Next"));
+            Assert.Equal(52, DishesSetMenager.Me.ActualPlate.id);
         }
     }
 }

@@ -12,8 +12,7 @@ namespace Game.Tests
         static ScreenGUISocial OpenSocialPage()
         {
             NotebookTests.OpenAtTheDesk();
-            ScreenGUI.Me.GetComponentsInChildren<ScreenGUISideButton>(true).First(b => b.name == "SocialButton").Click();
-            Hands.Step();
+            Click(ScreenGUI.Me.GetComponentsInChildren<ScreenGUISideButton>().First(b => b.name == "SocialButton"));
             return ScreenGUI.Me.GetComponentInChildren<ScreenGUISocial>();
         }
 
@@ -41,6 +40,13 @@ namespace Game.Tests
             Assert.Equal(text + " ", Text(review, "content"));
             var guests = PlayerStats.Me.recipesHistory.Where(h => !h.scoredByCritic).ToList();
             Assert.Equal((guests.Average(h => h.stars) * 0.5f).ToString("F1"), Text(GuestScore(page), "averageScoreText"));
+
+            // The guests' bar of its stars (bar 1 for 0 to 2 of 10, bar 2 for 3 or 4 ... bar 5 for 9 or 10) lists it; the
+            // critics' reviews (positive or negative) do not.
+            Click(GuestScore(page).GetComponentsInChildren<ScreenGUIScoreBar>()[Mathf.Clamp((dish.stars - 1) / 2, 0, 4)]);
+            Assert.Single(page.GetComponentsInChildren<ScreenGUIReview>());
+            Click(page.GetComponentsInChildren<Button>().Single(b => b.name == (dish.stars >= 5 ? "Positive" : "Negative")));
+            Assert.Empty(page.GetComponentsInChildren<ScreenGUIReview>());
         }
 
         // The text a settled dish leaves for its review: by its stars, or the refund.
