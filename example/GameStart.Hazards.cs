@@ -29,8 +29,8 @@ namespace Example
             Add<TickTock>(Obj("TickTock", kitchen));
 
             GasBurner = BuildGasStove(corner, Vector3.zero);
-            var table = Box("CornerTable", corner, new Vector3(-1f, 0f, 0f), new Vector3(0.6f, 0.9f, 0.6f));
-            CornerTable = Add<TableSpawnPoint>(table, new { id = 3001 });
+            CornerTable = Table("CornerTable", corner, new Vector3(-1f, 0f, 0f), new Vector3(0.6f, 0.9f, 0.6f));
+            Set(CornerTable, new { id = 3001 });
             CornerTable.movableDestinations.Add(MovableDestination.Any);
 
             // The wooden floor in front of the stove, board by board towards the room.
@@ -52,7 +52,7 @@ namespace Example
             if (AssetBundleManager.Me == null || !AssetBundleManager.Me.BundlesLoaded)
                 return;
             var movables = kitchen.transform.Find("Movables").gameObject;
-            var top = CornerTable.transform.position + new Vector3(0f, 0.9f, 0f);
+            var top = CornerTable.transform.position;
             CornerTable.RegisterMovable(Place<BurnPart>(AssetBundleType.DUMMY, 41, movables, top + new Vector3(0.05f, 0f, 0.1f)), false, false);
             CornerTable.RegisterMovable(Place<DummyMovable>(AssetBundleType.DUMMY, 10, movables, top + new Vector3(0f, 0f, -0.2f)), false, false);
             PhoneHolder.RegisterMovable(Place<Phone>(AssetBundleType.DUMMY, 42, movables, PhoneHolder.transform.position), false, false);
@@ -266,7 +266,7 @@ namespace Example
             Set(Kept<FairyTouch>(managers), new
             {
                 MagicWand = wand,
-                MagicWandSpawnPos = CornerTable.transform.position + new Vector3(0.2f, 0.92f, -0.2f),
+                MagicWandSpawnPos = CornerTable.transform.position + new Vector3(0.2f, 0.02f, -0.2f),
             });
         }
 

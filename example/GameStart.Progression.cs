@@ -116,22 +116,28 @@ namespace Example
         }
 
         /// <summary>What the player does when a day's end window waits: goes on from the experience summary
-        /// and the skills screen, takes the perk screen's default choice (skill points), closes the contest's
-        /// results.</summary>
+        /// and the skills screen, takes the perk screen's default choice (skill points) with their buttons, closes
+        /// the contest's results with a right click (and lets go).</summary>
         static void PassDayEndScreens()
         {
             var gui = GUIKitchen.Me;
             if (gui == null || ExperienceSummary == null)
                 return;
-            if (gui.contestSummary.IsActive && gui.contestSummary.FullyVisible)
-                gui.contestSummary.CloseWindow();
-            else if (ExperienceSummary.IsActive && ExperienceSummary.FullyVisible && ExperienceNext.interactable)
-                ExperienceNext.onClick.Invoke();
+            bool resultsWait = gui.contestSummary.IsActive && gui.contestSummary.FullyVisible;
+            if (resultsWait || rightClicked)
+                Input.SetButton("RightClick", resultsWait && !rightClicked);
+            rightClicked = resultsWait && !rightClicked;
+            if (resultsWait)
+                return;
+            if (ExperienceSummary.IsActive && ExperienceSummary.FullyVisible && ExperienceNext.interactable)
+                Click(ExperienceNext);
             else if (PerksScreen.IsActive && PerksScreen.FullyVisible)
-                PerkChoose.onClick.Invoke();
+                Click(PerkChoose);
             else if (SkillScreen.IsActive && SkillScreen.FullyVisible)
-                SkillScreenNext.onClick.Invoke();
+                Click(SkillScreenNext);
         }
+
+        static bool rightClicked;
 
         // A game component with its parts as the scene holds them: the engine's parts (Wire) and the game's own
         // (a child with that component, itself with its parts; templates under the templates holder).

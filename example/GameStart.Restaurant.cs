@@ -20,7 +20,11 @@ namespace Example
             refund.onClick.AddListener(final.RefundDish);
             UI<Button>("Accept", final.gameObject).onClick.AddListener(final.Accept);
             Mistakes(final);
-            Mistakes(gui.GetComponent<GUIKitchen>().dishAnalyzerWindow);
+            // The dish analyzer's buttons: serve the analyzed dish, or leave it for the tablet's main screen.
+            var analyzer = gui.GetComponent<GUIKitchen>().dishAnalyzerWindow;
+            Control<Button>(analyzer, "okButton").onClick.AddListener(analyzer.ServeAnalyzed);
+            Control<Button>(analyzer, "guestSuggestionButton").onClick.AddListener(analyzer.CloseSelfAndBackTablet);
+            Mistakes(analyzer);
 
             // The day's end offer of recipes to buy: a row per recipe (as the recipe shop's) with its buy button.
             var unlock = gui.GetComponent<GUIKitchen>().unlockRecipeAtEndDay;
@@ -123,7 +127,14 @@ namespace Example
             Add<ContentSizeFitter>(grid);
             var ui = UI<TVUI>("TVUI", screen);
             TvOrders = Win<TVUIOrdersChoice>("Orders", screen, new { _tv = ui, gridParent = grid.transform });
-            Set(ui, new { ordersChoice = TvOrders, skipTimeButton = UI("SkipTime", screen, active: false) });
+            // The recipe of an order clicked on the grid, with the way back to the grid; the button that skips to the day's
+            // next phase (shown while nothing is ordered out of the serve).
+            var info = Win<TVUIRecipeInfo>("RecipeInfo", screen, new { _tv = ui, spritesToUse = Sprites("ribbon", 4) }, active: false);
+            Set(info, new { ingredientsInfo = Deep<TVUIRecipeIngredientsInfo>("Ingredients", info.gameObject) });
+            Button("Back", info.gameObject, info.Back);
+            var skip = Button("SkipTime", screen, ui.SkipTime);
+            skip.gameObject.SetActive(false);
+            Set(ui, new { ordersChoice = TvOrders, recipeInfo = info, skipTimeButton = skip.gameObject });
 
             var icon = (TVUIOrderIcon)FindField(typeof(TVUIOrdersChoice), "templateOfIcon").GetValue(TvOrders);
             var clock = UI("Clock", icon.gameObject, active: false);

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Example
@@ -94,6 +95,7 @@ namespace Example
                 content = UI(name, window, active: i == 0),
             }).ToArray();
             UI<AutoLocalizedText>("Title", window, new { stringID = "settings_title", GlobalFontType = FontType.Sans });
+            Control<Button>(settings, "restoreHintorialButton").onClick.AddListener(settings.RestoreHintorial);
             Button("SaveSettings", window, settings.Save);
             Button("CloseSettings", window, settings.Hide);
             for (int i = 0; i < tabs.Length; i++)
@@ -119,6 +121,11 @@ namespace Example
             }
             // A station's delete button: a listener set in the editor, so each station's row keeps it, pointed at that row.
             UnityEditor.Events.UnityEventTools.AddPersistentListener(UI<Button>("Delete", cell.gameObject).onClick, cell.Delete);
+            // Its drag handle: dragged up or down, the row moves in the list (the trigger's entries set in the editor too).
+            var handle = UI("DragHandle", cell.gameObject);
+            Trigger(handle, EventTriggerType.BeginDrag, cell.DragStart);
+            Trigger(handle, EventTriggerType.Drag, cell.OnDrag);
+            Trigger(handle, EventTriggerType.EndDrag, cell.DragEnd);
             Set(stations, new { StreamCell = cell, CellSeparator = UI("CellSeparator", templates) });
             Button("AddStation", stations.gameObject, stations.AddStream);
 
@@ -126,6 +133,7 @@ namespace Example
             var ownMusic = Win<GUIOptionsOwnMusic>("OwnMusic", audio, new { stylesheet });
             ownMusic.PathWindow.textComponent = UI<Text>("Text", ownMusic.PathWindow.gameObject);
             Button("DefaultMusicFolder", ownMusic.gameObject, ownMusic.ReturnToDefault);
+            Button("SelectFolder", ownMusic.gameObject, ownMusic.SelectFolder);
             Set(settings, new { settingsTabs = tabs, radioStations = stations, mp3Music = ownMusic });
 
             // Video: the preset (in QualityPresetType's order, Custom last) and one switcher per setting, as the
@@ -184,6 +192,22 @@ namespace Example
             // Its panel lies in the overlay that photo mode fades in, off until then.
             photoMode.transform.SetParent(kitchenGui.fadeInPhotoMode.transform, false);
             kitchenGui.fadeInPhotoMode.gameObject.SetActive(false);
+            // Its sliders (the filter's strength, the depth of field's range and distance, the camera's field of view and
+            // tilt, in degrees) and the arrows through the filters, the depth of field's modes, the frames and the logos.
+            Set(photoMode.cameraFov, new { maxValue = 100f, minValue = 20f });
+            Set(photoMode.cameraTilt, new { minValue = -45f, maxValue = 45f });
+            photoMode.filterBlend.onValueChanged.AddListener(photoMode.SetBlend);
+            photoMode.dofRange.onValueChanged.AddListener(photoMode.SetDofRange);
+            photoMode.dofDistance.onValueChanged.AddListener(photoMode.SetDofDistance);
+            photoMode.cameraFov.onValueChanged.AddListener(photoMode.SetCameraFov);
+            photoMode.cameraTilt.onValueChanged.AddListener(photoMode.SetCameraTilt);
+            Button("NextFilter", photoMode.gameObject, photoMode.NextFilter);
+            Button("NextDof", photoMode.gameObject, photoMode.NextDof);
+            Button("PrevDof", photoMode.gameObject, photoMode.PrevDof);
+            Button("NextFrame", photoMode.gameObject, photoMode.NextFrame);
+            Button("PrevFrame", photoMode.gameObject, photoMode.PrevFrame);
+            Button("NextLogo", photoMode.gameObject, photoMode.NextLogo);
+            Button("PrevLogo", photoMode.gameObject, photoMode.PrevLogo);
             Win<GUIPhotoModeScreenshotDialog>("ScreenshotDialog", photoMode.gameObject, active: false);
             var dialog = FindObjectOfType<GUIPhotoModeScreenshotDialog>(photoMode.gameObject);
             Set(photoMode, new { screenshotDialog = dialog });

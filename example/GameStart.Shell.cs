@@ -5,6 +5,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Example
@@ -116,6 +117,15 @@ namespace Example
             FindField(typeof(T), "switcher").SetValue(row, Add<SelectedDeselectedSpriteSwitcher>(UI("Switcher", go)));
             UnityEditor.Events.UnityEventTools.AddPersistentListener(button.onClick, click(row));
             return row;
+        }
+
+        // An event trigger's entry set in the editor: that event calls the method (kept by copies of the object, pointed at
+        // the copy).
+        static void Trigger(GameObject go, EventTriggerType type, UnityAction call)
+        {
+            var entry = new EventTrigger.Entry { eventID = type };
+            UnityEditor.Events.UnityEventTools.AddVoidPersistentListener(entry.callback, call);
+            (go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>()).triggers.Add(entry);
         }
 
         // A dialog over a window (a child object its field names), closed.

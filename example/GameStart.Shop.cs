@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Example
 {
@@ -122,14 +123,31 @@ namespace Example
             var row = (GUIBoxOfStuffButton)FindField(typeof(GUIBoxOfStuff), "buttonTemplate").GetValue(window);
             Add<UnityEngine.UI.LayoutElement>(row.gameObject, new { minHeight = 80f });
             Set(row, new { price = Win<GUIPriceLabel>("Price", row.gameObject) });
+            // A row's click chooses it: a listener set in the editor, so each row keeps it, pointed at that row.
+            UnityEditor.Events.UnityEventTools.AddPersistentListener(row.button.onClick, row.Click);
+            // The arrows step through the tabs; a tab's header (its highlight on it) shows that tab.
             GUIBoxOfStuffTabContols Tabs(string name, GUIBoxOfStuffTabContols.TabsType mode, int count)
             {
                 var tabs = Win<GUIBoxOfStuffTabContols>(name, window.gameObject, new { Mode = mode, window });
-                Set(tabs, new { tabHighlights = Enumerable.Range(0, count).Select(i => UI("Tab" + i, tabs.gameObject)).ToList() });
+                tabs.leftButton.onClick.AddListener(tabs.SwitchLeft);
+                tabs.rightButton.onClick.AddListener(tabs.SwitchRight);
+                Set(tabs, new { tabHighlights = Enumerable.Range(0, count).Select(i => UI("Highlight", Button("Tab" + i, tabs.gameObject, () => tabs.React(i)).gameObject)).ToList() });
                 return tabs;
             }
+            // A sort button slides out under the pointer; its click sorts the rows by its mode.
             var ordering = Win<GUIBoxOfStuffOrderingControls>("Ordering", window.gameObject, new { window });
-            Set(ordering, new { buttons = Enum.GetNames(typeof(GUIBoxOfStuff.SortMode)).Select(n => Win<SlidingOutButton>(n, ordering.gameObject)).ToList() });
+            Set(ordering, new
+            {
+                buttons = Enum.GetNames(typeof(GUIBoxOfStuff.SortMode)).Select((n, i) =>
+                {
+                    var sort = Win<SlidingOutButton>(n, ordering.gameObject);
+                    sort.onClick.AddListener(() => ordering.React(i));
+                    Trigger(sort.gameObject, EventTriggerType.PointerEnter, sort.OnPointerEnter);
+                    Trigger(sort.gameObject, EventTriggerType.PointerExit, sort.OnPointerExit);
+                    Trigger(sort.gameObject, EventTriggerType.PointerClick, sort.OnClick);
+                    return sort;
+                }).ToList(),
+            });
             Set(window, new
             {
                 storeTabs = Tabs("StoreTabs", GUIBoxOfStuffTabContols.TabsType.Store, 4),

@@ -32,9 +32,13 @@ namespace Game.Tests
             Assert.Equal(orders.Count(h => !h.failed), day.ordersFinished);
             Assert.Empty(RecipesManager.Me.currentRecipes);
 
-            // The second day starts with its preparation; its summary shows the day's figures.
+            // The second day starts with its preparation (skipped with the TV's button); its summary shows the day's
+            // figures.
             phases.Clear();
             phases.Add(TimeManager.Me.currentDayTime);
+            GameStart.Step(0.1f);
+            Click("SkipTime");
+            Assert.Equal(DayTimeType.Serve, TimeManager.Me.currentDayTime);
             day = GameStart.PlayDay(0.1f, Play);
             Assert.Equal(new[] { DayTimeType.Preparation, DayTimeType.Serve, DayTimeType.Clean, DayTimeType.EndDay, DayTimeType.Preparation }, phases);
             var summary = GUIKitchen.Me.daySummary;

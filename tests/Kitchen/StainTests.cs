@@ -55,8 +55,9 @@ namespace Game.Tests.Kitchen
 
         Vector3 ThrowOilAtTheWall() => ThrowOilAt(wall.transform.position + new Vector3(0.6f, -0.1f, -0.05f), Vector3.back);
 
-        // Holds the sponge to the wall at `at` (AltClick) and wipes round it with the mouse, then lets go of the wall.
-        static void Wipe(Vector3 at)
+        // Holds the sponge to the wall at `at` (AltClick) and wipes round it with the mouse, then lets go of the wall;
+        // returns the sponge (in the hand).
+        static Sponge Wipe(Vector3 at)
         {
             var sponge = Object.FindObjectsOfType<Sponge>().First(s => s.OwnerSpawnPoint == GameStart.CornerTable);
             PickUp(sponge, new Vector3(-1f, 1.5f, 0f));
@@ -69,6 +70,7 @@ namespace Game.Tests.Kitchen
                 Hands.Step();
             }
             Hands.Click(Hands.RightClick);
+            return sponge;
         }
 
         [Fact]
@@ -109,9 +111,14 @@ namespace Game.Tests.Kitchen
             var stain = ThrowOilAtTheWall();
             int stained = Stained();
 
-            Wipe(stain + new Vector3(-aside, 0f, -0.05f));
+            var sponge = Wipe(stain + new Vector3(-aside, 0f, -0.05f));
 
             Assert.Equal(cleaned ? 0 : stained, Stained());
+            // Put back on the corner table, where it lay.
+            Hands.LookAt(GameStart.CornerTable.transform.position + new Vector3(-0.2f, 0f, 0f), new Vector3(-1f, 1.5f, 0f));
+            Hands.Click();
+            Hands.WaitForMoves();
+            Assert.Same(GameStart.CornerTable, sponge.OwnerSpawnPoint);
         }
 
         // Takes the mop by its head (its grip comes into the hand) and walks so the target on the floor ahead of the grip

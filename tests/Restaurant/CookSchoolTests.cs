@@ -23,8 +23,7 @@ namespace Game.Tests
 
             // Its first task brought the box of stuff in: a tomato is bought from it, then put down on the counter.
             Hands.ClickOn(Object.FindObjectOfType<BoxOfStuff>());
-            GUIKitchen.Me.boxOfStuff.GetComponentsInChildren<GUIBoxOfStuffButton>().First(b => b.LabelID == "product_100").Click();
-            Hands.Step();
+            Click(GUIKitchen.Me.boxOfStuff.GetComponentsInChildren<GUIBoxOfStuffButton>().First(b => b.LabelID == "product_100").button);
             Hands.Click(Hands.AltClick);
             Hands.WaitForMoves();
             Hands.WaitUntil(() => lesson.CurrentTask.name == "PutItDown", 5f, "the next task");
@@ -54,14 +53,14 @@ namespace Game.Tests
             var order = Checkout.WaitForOrder(1);
             Checkout.PlateInHand(order, 120);
             Assert.Equal(0, Checkout.Serve(order).stars);
-            GUIKitchen.Me.finalWindow.Accept();
+            Checkout.Accept();
             order = Checkout.WaitForOrder(1);
             Assert.False(challenge.Finished);
 
             // The tomato: six stars end the challenge, booked as done, and the picker comes back with its lessons.
             Checkout.PlateInHand(order);
             Assert.Equal(6, Checkout.Serve(order).stars);
-            GUIKitchen.Me.finalWindow.Accept();
+            Checkout.Accept();
             Hands.WaitUntil(() => challenge.Finished, 5f, "the challenge's end");
             Assert.Equal(1, PlayerPrefs.GetInt("DoneCookSchool_100"));
             var picker = MainMenu.Me.GetComponentInChildren<GUICookSchoolChoice>(true);

@@ -42,8 +42,10 @@ namespace Game.Tests
             PlayerStats.Me.experience = 500;
             GameStart.StepUntil(() => GameStart.PerksScreen.IsActive, 7200f, "the perk choice", 1f);
 
-            GameStart.PerksScreen.GetComponentsInChildren<GUIPerkItem>().First(i => i.Perk is BusyDay).Click();
-            GameStart.PerkChoose.onClick.Invoke();
+            // The card is chosen by the press that selects it, then taken, in one frame (the start's player takes the
+            // default from a perk screen left shown).
+            GameStart.Click(GameStart.PerksScreen.GetComponentsInChildren<GUIPerkItem>().First(i => i.Perk is BusyDay));
+            GameStart.Click(GameStart.PerkChoose);
             GameStart.StepUntil(() => !GameManager.Me.DuringNextDayCoroutine, 600f, "the next day", 1f);
 
             Assert.True(SkillSystem.GetPerk<BusyDay>().IsUnlock);

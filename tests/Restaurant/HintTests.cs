@@ -10,8 +10,7 @@ namespace Game.Tests
         static void BuyATomato()
         {
             Hands.ClickOn(Object.FindObjectOfType<BoxOfStuff>());
-            GUIKitchen.Me.boxOfStuff.GetComponentsInChildren<GUIBoxOfStuffButton>().First(b => b.LabelID == "product_100").Click();
-            Hands.Step();
+            Click(GUIKitchen.Me.boxOfStuff.GetComponentsInChildren<GUIBoxOfStuffButton>().First(b => b.LabelID == "product_100").button);
             Hands.Click(Hands.AltClick);
             Hands.WaitForMoves();
         }
@@ -46,6 +45,16 @@ namespace Game.Tests
             int shown = hint.OpeningFrameNumber;
             BuyATomato();
             Assert.Equal(shown, hint.OpeningFrameNumber);
+
+            // The hints restored in the settings (the pause menu's): the next purchase explains money again.
+            Hands.ClickOn(GameStart.Counter);
+            Hands.Click(Hands.Cancel);
+            Click("Settings");
+            Click("RestoreHintorial");
+            Click("CloseSettings");
+            Click("Resume");
+            BuyATomato();
+            Assert.True(hint.OpeningFrameNumber > shown);
         }
 
         // A hint is shown once (remembered across games) and not at all while hints are off in the settings.

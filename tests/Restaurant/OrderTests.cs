@@ -26,6 +26,24 @@ namespace Game.Tests
             Assert.Equal(1, GameStart.TvOrders.Count);
         }
 
+        // A click on an order's icon on the TV shows the order's recipe there; its Back shows the orders again.
+        [Fact]
+        public void AClickOnAnOrdersIconShowsItsRecipeOnTheTv()
+        {
+            var order = Checkout.WaitForOrder();
+            var icon = GameStart.TvOrders.gridParent.GetComponentsInChildren<TVUIOrderIcon>().Single(i => i.recipe == order);
+
+            Click(icon.GetComponentsInChildren<UnityEngine.UI.Button>().Single());
+            var info = GameStart.TvOrders.transform.parent.GetComponentInChildren<TVUIRecipeInfo>();
+            Assert.Same(order, info.Recipe);
+            Assert.True(TVUI.ShowingRecipeInfoInAnyTV);
+            Assert.False(GameStart.TvOrders.gameObject.activeSelf);
+
+            Click(info.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == "Back"));
+            Assert.False(TVUI.ShowingRecipeInfoInAnyTV);
+            Assert.True(GameStart.TvOrders.gameObject.activeSelf);
+        }
+
         [Fact]
         public void UnservedOrderRunsLateThenOvertimeThenFails()
         {
@@ -57,7 +75,7 @@ namespace Game.Tests
             int points = PlayerStats.Me.cookingPoints;
 
             var dish = Checkout.Serve(order);
-            GUIKitchen.Me.finalWindow.Accept();
+            Checkout.Accept();
 
             Assert.False(dish.failed);
             Assert.Equal(order.ID, dish.ID);

@@ -27,7 +27,7 @@ namespace Game.Tests
             var dish = Checkout.Serve(order);
             var refund = Field(GUIKitchen.Me.finalWindow, "refundButton");
             Assert.True(dish.refundNeeded && refund.gameObject.activeSelf);
-            refund.onClick.Invoke();
+            Click(refund);
 
             Assert.True(refunded);
             Assert.Equal(cash + dish.containerCost, PlayerStats.Me.Cash);
@@ -47,15 +47,16 @@ namespace Game.Tests
             TVUIOrderIcon Icon() => tv.gridParent.GetComponentsInChildren<TVUIOrderIcon>().Single(i => i.recipe == order);
             float estimated = order.estimatedTime;
 
-            Field(tv, "EnhanceTimeBtn").onClick.Invoke();
+            Click(Field(tv, "EnhanceTimeBtn"));
             Assert.Equal(estimated + 60f, order.estimatedTime);
 
-            Field(tv, "ResetBtn").onClick.Invoke();
-            Icon().Click();
-            Assert.Equal(0f, order.currentTime);
+            Click(Field(tv, "ResetBtn"));
+            Click(Field(Icon(), "button"));
+            // Back to the start (the click's frame since).
+            Assert.InRange(order.currentTime, 0f, 0.2f);
 
-            Field(tv, "RerollBtn").onClick.Invoke();
-            Icon().Click();
+            Click(Field(tv, "RerollBtn"));
+            Click(Field(Icon(), "button"));
             Assert.DoesNotContain(order, RecipesManager.Me.currentRecipes);
             Assert.Single(RecipesManager.Me.forThisDayRecipes, r => r.id != order.ID);
             Assert.False(new[] { "EnhanceTimeBtn", "ResetBtn", "RerollBtn" }.Any(b => Field(tv, b).interactable));
@@ -72,7 +73,7 @@ namespace Game.Tests
             int points = PlayerStats.Me.cookingPoints;
             Checkout.PutOnPass();
 
-            Field(CheckoutStand.Me.Tablet.GUI, "dishAnalyzerBtn").onClick.Invoke();
+            Click(Field(CheckoutStand.Me.Tablet.GUI, "dishAnalyzerBtn"));
             Checkout.Choose(order);
             var analyzer = GUIKitchen.Me.dishAnalyzerWindow;
             Hands.WaitUntil(() => analyzer.FullyVisible, 5f, "the analyzer");
@@ -81,7 +82,7 @@ namespace Game.Tests
             Assert.Contains(order, RecipesManager.Me.currentRecipes);
             Assert.Equal(dishes, PlayerStats.Me.recipesHistory.Count);
             Assert.Equal(points, PlayerStats.Me.cookingPoints);
-            analyzer.ServeAnalyzed();
+            Click(Field(analyzer, "okButton"));
             Hands.WaitUntil(() => GUIKitchen.Me.finalWindow.FullyVisible, 20f, "the final window");
             Assert.Equal(order.ID, PlayerStats.Me.recipesHistory.Last().ID);
         }

@@ -18,12 +18,15 @@ namespace Game.Tests
             Assert.True(Shop.IsActive);
         }
 
+        static GUIBoxOfStuffTabContols Tabs => Shop.GetComponentsInChildren<GUIBoxOfStuffTabContols>().First(t => t.Mode == GUIBoxOfStuffTabContols.TabsType.Store);
+
+        static UnityEngine.UI.Button BuyButton => Shop.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "buyButton");
+
+        // Clicks the tab's header, then the row.
         static void Choose(int tab, string row)
         {
-            Shop.GetComponentsInChildren<GUIBoxOfStuffTabContols>().First(t => t.Mode == GUIBoxOfStuffTabContols.TabsType.Store).React(tab);
-            Hands.Step();
-            Shop.GetComponentsInChildren<GUIBoxOfStuffButton>().First(b => b.LabelID == row).Click();
-            Hands.Step();
+            Click(Tabs.transform.Find("Tab" + tab));
+            Click(Shop.GetComponentsInChildren<GUIBoxOfStuffButton>().First(b => b.LabelID == row).button);
         }
 
         static int HeldId => Hands.Held is ProductPart p ? p.ID : Hands.Held is Tool t ? t.id : Hands.Held is Container c ? c.id : -1;
@@ -33,9 +36,16 @@ namespace Game.Tests
         {
             OpenShop();
             float cash = PlayerStats.Me.Cash;
+            // The arrows step through the tabs (left from the products round to the utensils); a sort button orders the rows.
+            Click(Tabs.leftButton);
+            Assert.Equal(3, Tabs.CurrentTab);
+            Click(Tabs.rightButton);
+            Click(Shop.GetComponentsInChildren<SlidingOutButton>().First(b => b.name == "PriceDescending"));
+            var prices = Shop.GetComponentsInChildren<GUIBoxOfStuffButton>().Select(b => b.DisplayedPrice).ToList();
+            Assert.Equal(prices.OrderByDescending(p => p), prices);
 
             Choose(0, "product_100");
-            Shop.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "buyButton").onClick.Invoke();
+            Click(BuyButton);
             Hands.WaitForMoves();
 
             Assert.Equal(100, HeldId);
@@ -56,7 +66,7 @@ namespace Game.Tests
             float spentBefore = PlayerStats.Me.DailyCash.TryGetValue(booked, out var v) ? v : 0f;
 
             Choose(tab, row);
-            Assert.Equal(bought >= 0, Shop.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "buyButton").interactable);
+            Assert.Equal(bought >= 0, BuyButton.interactable);
             Hands.Click(Hands.AltClick);
             Hands.WaitForMoves();
 

@@ -26,8 +26,7 @@ namespace Game.Tests
 
             // The step brought the box of stuff in: a tomato from it, then put down on the counter.
             Hands.ClickOn(Object.FindObjectOfType<BoxOfStuff>());
-            GUIKitchen.Me.boxOfStuff.GetComponentsInChildren<GUIBoxOfStuffButton>().First(b => b.LabelID == "product_100").Click();
-            Hands.Step();
+            Click(GUIKitchen.Me.boxOfStuff.GetComponentsInChildren<GUIBoxOfStuffButton>().First(b => b.LabelID == "product_100").button);
             Hands.Click(Hands.AltClick);
             Hands.WaitForMoves();
             Hands.WaitUntil(() => FirstPlayTutorial.Me.CurrentClass.CurrentSteps.Any(s => s.name == "PutItDown"), 5f, "the next step");

@@ -60,20 +60,22 @@ namespace Game.Tests
             Press("Cancel");
             Click("Settings");
             Click("TabAudio");
-            // Two stations added, the second deleted with its row's button.
+            // Three stations added, the last deleted with its row's button, the second dragged by its handle to the top.
+            Click("AddStation");
             Click("AddStation");
             Click("AddStation");
             var cells = Object.FindObjectsOfType<GUIOptionsInternetStreamCell>();
-            cells[0].Link.text = "http://radio.example/jazz";
-            cells[0].OwnName.text = "Jazz";
-            cells[1].Link.text = "http://radio.example/rock";
-            Click(cells[1].GetComponentsInChildren<Button>().Single(b => b.name == "Delete"));
+            cells[0].Link.text = "http://radio.example/rock";
+            cells[1].Link.text = "http://radio.example/jazz";
+            cells[1].OwnName.text = "Jazz";
+            Click(cells[2].GetComponentsInChildren<Button>().Single(b => b.name == "Delete"));
+            Drag(cells[1].transform.Find("DragHandle"), new Vector2(400f, 1000f));
             Click("SaveSettings");
             GameStart.Step(0.1f);
             Click("CloseSettings");
             Click("Resume");
 
-            Assert.Equal(new[] { "http://radio.example/jazz\tJazz" }, File.ReadAllLines(Path.Combine(Application.persistentDataPath, "radioStreams.txt")));
+            Assert.Equal(new[] { "http://radio.example/jazz\tJazz", "http://radio.example/rock\tNONE" }, File.ReadAllLines(Path.Combine(Application.persistentDataPath, "radioStreams.txt")));
             // On, then the next station: the internet one.
             Hands.ClickOn(Radio);
             Hands.ClickOn(Radio);
@@ -85,7 +87,7 @@ namespace Game.Tests
 
             SettingsTests.Restart();
             StartCareer();
-            Assert.Equal(new[] { "Jazz" }, Radio.GetComponent<RadioInternetMenager>().StreamsNames);
+            Assert.Equal(new[] { "Jazz", "NONE" }, Radio.GetComponent<RadioInternetMenager>().StreamsNames);
         }
 
         [Fact]
@@ -102,6 +104,9 @@ namespace Game.Tests
             var path = Object.FindObjectOfType<GUIOptionsOwnMusic>().PathWindow;
             path.text = Path.Combine(Folder, "NoSuchFolder");
             Assert.True(Object.FindObjectOfType<GUIOptionsOwnMusic>().pathError.activeSelf);
+            // The folder button goes back to the default folder.
+            Click("SelectFolder");
+            Assert.Equal(Radio.GetComponent<RadioOwnMusicMenager>().defaultPath, path.text);
             path.text = folder;
             Assert.False(Object.FindObjectOfType<GUIOptionsOwnMusic>().pathError.activeSelf);
             Click("SaveSettings");

@@ -17,6 +17,15 @@ namespace Game.Tests
             Assert.True(PhotoModeEffects.Me.PhotoModeEnabled);
             Assert.Equal(0f, Time.timeScale);
             Assert.False(Player.Me.gameObject.activeSelf);
+            // The panel: the next colour filter (its arrow) at half strength, a narrower view (their sliders).
+            var panel = GUIKitchen.Me.photoMode;
+            Click("NextFilter");
+            panel.filterBlend.value = 0.5f;
+            panel.cameraFov.value = 40f;
+            var effect = Object.FindObjectOfType<AmplifyColorEffect>();
+            Assert.Same(PhotoModeEffects.Me.luts[1], effect.LutTexture);
+            Assert.Equal(0.5f, effect.BlendAmount);
+            Assert.Equal(40f, effect.GetComponent<Camera>().fieldOfView);
 
             Press("Screenshot");
             Click("SaveScreenshot");

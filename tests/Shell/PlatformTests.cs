@@ -88,7 +88,7 @@ namespace Game.Tests
             var side = SettingsTests.Field<ScreenGUISideMenu>(ScreenGUI.Me, "sideMenu");
             // The persona name (the stand-in's: the system's user name) and the user's large avatar (184 x 184)
             // are shown on Steam only.
-            Assert.Equal(OnSteam, SettingsTests.Field<UnityEngine.UI.Text>(side, "playerName").text == System.Environment.UserName);
+            Assert.Equal(OnSteam ? System.Environment.UserName : "", SettingsTests.Field<UnityEngine.UI.Text>(side, "playerName").text);
             var avatar = SettingsTests.Field<UnityEngine.UI.Image>(side, "playerAvatar");
             Assert.Equal(OnSteam ? 184 : 0, avatar.enabled ? avatar.sprite.texture.width : 0);
         }

@@ -29,8 +29,7 @@ namespace Game.Tests
         /// <summary>Clicks an arrow of a settings switcher.</summary>
         internal static void Arrow(string switcher, bool right)
         {
-            Control<GUISettingsArrows>(switcher).transform.Find(right ? "Right" : "Left").GetComponent<Button>().onClick.Invoke();
-            GameStart.Step(0.1f);
+            Click(Control<GUISettingsArrows>(switcher).transform.Find(right ? "Right" : "Left").GetComponent<Button>());
         }
 
         static void OpenSettings(string tab = null)

@@ -38,9 +38,8 @@ namespace Game.Tests
                 Hands.ClickOn(GameStart.PlateStack);
                 var window = GUIKitchen.Me.boxOfStuff;
                 if (window.CurrentSelectedButton == null || window.CurrentSelectedButton.LabelID != "container_201")
-                    window.GetComponentsInChildren<GUIBoxOfStuffButton>().First(b => b.LabelID == "container_201").Click();
-                Hands.Step();
-                window.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "buyButton").onClick.Invoke();
+                    GameTest.Click(window.GetComponentsInChildren<GUIBoxOfStuffButton>().First(b => b.LabelID == "container_201").button);
+                GameTest.Click(window.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "buyButton"));
                 Hands.WaitForMoves();
                 plate = (Container)Hands.Held;
             }
@@ -91,14 +90,17 @@ namespace Game.Tests
             Hands.WaitUntil(() => CheckoutStand.Me.isActive && !CheckoutStand.Me.LockedAction, 10f, "the tablet");
         }
 
-        /// <summary>Clicks the order's button in the tablet's order list (opening the list first).</summary>
+        /// <summary>Clicks the order's row in the tablet's order list (opening the list with the main screen's orders
+        /// button first).</summary>
         public static void Choose(Recipe order)
         {
             var tablet = CheckoutStand.Me.Tablet.GUI;
             if (tablet.CurrentMode != TabletGUI.Mode.Recipes && tablet.CurrentMode != TabletGUI.Mode.DishAnalyzer)
-                tablet.ShowRecipeChoice();
-            Hands.Step();
-            tablet.recipeChoice.GetComponentsInChildren<TabletGUIRecipeChoiceButton>()[RecipesManager.Me.currentRecipes.IndexOf(order)].Click();
+                GameTest.Click(tablet.mainScreen.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == "Orders"));
+            GameTest.Click(tablet.recipeChoice.GetComponentsInChildren<TabletGUIRecipeChoiceButton>()[RecipesManager.Me.currentRecipes.IndexOf(order)]);
         }
+
+        /// <summary>Clicks the final window's Accept: the earnings are kept.</summary>
+        public static void Accept() => GameTest.Click(GUIKitchen.Me.finalWindow.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "Accept"));
     }
 }
