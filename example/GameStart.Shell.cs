@@ -60,7 +60,7 @@ namespace Example
             if (gui.GetComponentInChildren<GUISavingInfo>(true) == null)
                 Win<GUISavingInfo>("SavingInfo", gui, new { fader = Add<CanvasGroup>(UI("Fader", gui)) });
 
-            // The main menu (on the managers' root, kept across scenes): New game, the cook school, credits,
+            // The main menu (on the managers' root, kept across scenes): New game, the cook school, credits, the settings,
             // the version label and the error window. The lesson picker: a row's click selects the lesson (a second
             // one starts it), the open button starts it.
             var menu = managers.transform.Find("MainMenu").gameObject;
@@ -88,6 +88,7 @@ namespace Example
             bottom.SetParent(display, false);
             bottom.localPosition = new Vector3(0f, -400f, 0f);
             Button("Credits", menu, () => credits.Show());
+            Button("Settings", menu, () => GUIKitchen.Me.settings.Show());
             Add<GUIVersionLabel>(UI<Text>("Version", menu).gameObject);
             var error = Win<ErrorWindow>("ErrorWindow", menu, active: false);
             Button("Ok", error.gameObject, error.ClickOk);

@@ -1,11 +1,10 @@
 // Base of the tests that run the game: a fresh data folder and a clean engine for each test, then the
-// game booted through the same setup as the start (example/GameStart); the player's clicks on buttons and drags.
+// game booted through the same setup as the start (example/GameStart); the player's clicks on buttons.
 using System;
 using System.IO;
 using System.Linq;
 using Example;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Game.Tests
@@ -51,39 +50,6 @@ namespace Game.Tests
         {
             GameStart.Click(target);
             GameStart.Step(0.1f);
-        }
-
-        /// <summary>Drags that object with the mouse to the screen point, as Unity's input module sends it: press, the
-        /// drag's begin, a move to the point, the drag's end and the release (a drag is no click).</summary>
-        public static void Drag(Component target, Vector2 to)
-        {
-            if (!target.gameObject.activeInHierarchy)
-                throw new InvalidOperationException(target.name + " is not shown, so it cannot be dragged");
-            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = Input.mousePosition };
-            Send<IPointerDownHandler>(target, h => h.OnPointerDown(data));
-            Send<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
-            GameStart.Step(0.1f);
-            Input.SetMousePosition(to);
-            data.position = to;
-            Send<IDragHandler>(target, h => h.OnDrag(data));
-            GameStart.Step(0.1f);
-            Send<IEndDragHandler>(target, h => h.OnEndDrag(data));
-            Send<IPointerUpHandler>(target, h => h.OnPointerUp(data));
-            GameStart.Step(0.1f);
-        }
-
-        // The event to the first object from the target up whose live components take it.
-        static void Send<T>(Component target, Action<T> send) where T : class
-        {
-            for (var t = target.transform; t != null; t = t.parent)
-            {
-                var handlers = t.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
-                if (handlers.Count > 0)
-                {
-                    handlers.ForEach(send);
-                    return;
-                }
-            }
         }
 
         public void Dispose()

@@ -32,7 +32,7 @@ namespace Game.Tests
                     steak.PhysicsController.temperature = 80f;
                 }
                 Assert.InRange(Checkout.Serve(order).stars, 6, 10);
-                GUIKitchen.Me.finalWindow.Accept();
+                Checkout.Accept();
             }
             Hands.WaitUntil(() => offer.FullyVisible, 5f, "the offer");
             int points = PlayerStats.Me.cookingPoints;

@@ -123,7 +123,7 @@ namespace Game.Tests
             GUIKitchen.Me.finalWindow.OpenWindow(null);
 
             exam.EndAction();
-            GUIKitchen.Me.finalWindow.Accept();
+            Checkout.Accept();
 
             Assert.Equal(level, PlayerStats.Me.fameLevel);
             Assert.Equal(fame, PlayerStats.Me.fame);

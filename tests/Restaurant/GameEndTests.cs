@@ -36,15 +36,14 @@ namespace Game.Tests
                 steak.PhysicsController.temperature = 80f;
             }
             var dish = Checkout.Serve(order);
-            GUIKitchen.Me.finalWindow.Accept();
+            Checkout.Accept();
             Hands.WaitUntil(() => EndScreen.IsActive, 5f, "the end of the game");
 
             Assert.True(dish.scoredByJuror);
             Assert.Equal(5, PlayerStats.Me.fameLevel);
             Assert.Equal(PlayerStats.Me.recipesHistory.Count.ToString(), EndScreen.ordersCompleted.text);
             Assert.True(PlayerStats.Me.CheckMilestone(PlayerStats.Milestones.FifthStarEarned));
-            EndScreen.GetComponentsInChildren<UnityEngine.UI.Button>(true).First(b => b.name == "Continue").onClick.Invoke();
-            Hands.Step();
+            Click(EndScreen.GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.name == "Continue"));
             Assert.False(EndScreen.IsActive);
             Assert.True(GameManager.DuringGame);
         }

@@ -59,7 +59,7 @@ namespace Game.Tests
             var order = Checkout.WaitForOrder();
             Checkout.PlateInHand(order);
             var dish = Checkout.Serve(order);
-            GUIKitchen.Me.finalWindow.Accept();
+            Checkout.Accept();
 
             OpenAtTheDesk();
             Click(GameStart.FinancePageButton);

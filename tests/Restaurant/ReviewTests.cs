@@ -28,7 +28,7 @@ namespace Game.Tests
             var order = Checkout.WaitForOrder();
             Checkout.PlateInHand(order);
             var dish = Checkout.Serve(order);
-            GUIKitchen.Me.finalWindow.Accept();
+            Checkout.Accept();
             Assert.False(dish.Published);
 
             // Published after 30 to 90 s of the serve's time (checked every 15 s).

@@ -36,8 +36,8 @@ namespace Game.Tests
             PressKey(KeyCode.F5);
             Press("Cancel");
             Click("Load");
-            GUISaveLoad.Me.GetComponentsInChildren<GUISaveLoadElement>().Single(e => e.FileName == "quicksave").Click();
-            WaitForKitchen(GUISaveLoad.Me.DoAction);
+            Click(GUISaveLoad.Me.GetComponentsInChildren<GUISaveLoadElement>().Single(e => e.FileName == "quicksave"));
+            WaitForKitchen(() => Click("actionButton"));
 
             var board = DartsShield.Me;
             Assert.Equal((GameType.G_0_PLUS, GameStage.Started, 20, 1), (board.game, board.stage, board.Points, board.throws));

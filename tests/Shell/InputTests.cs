@@ -53,7 +53,7 @@ namespace Game.Tests
             GameStart.Step(0.1f);
             Assert.Equal(Vector2.zero, GamePad.GetVibration(PlayerIndex.One));
 
-            GUIKitchen.Me.settings.Show();
+            Click("Settings");
             SettingsTests.Arrow("Vibration", true);
             Click("SaveSettings");
             KitchenInput.Me.ForceFeedbackImpulse(0.5f, 0.3f);

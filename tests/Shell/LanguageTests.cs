@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Example;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -22,8 +21,7 @@ namespace Game.Tests
         [Fact]
         public void ChosenLanguageSwitchesTextsAndFontsAndIsKept()
         {
-            GUIKitchen.Me.settings.Show();
-            GameStart.Step(0.1f);
+            Click("Settings");
             var title = SettingsTests.Control<AutoLocalizedText>("Title");
             var vibration = SettingsTests.Control<GUISettingsArrows>("Vibration").GetComponentsInChildren<Text>().Single(t => t.name == "Value");
             Assert.Equal("Settings", title.text);
@@ -31,9 +29,8 @@ namespace Game.Tests
 
             // The list opens on a click; the player picks the second language.
             var list = SettingsTests.Control<Dropdown>("Language");
-            list.OnPointerClick(new PointerEventData(EventSystem.current));
-            list.GetComponentsInChildren<Toggle>().Single(t => t.name.EndsWith("Polski")).isOn = true;
-            GameStart.Step(0.1f);
+            Click(list);
+            Click(list.GetComponentsInChildren<Toggle>().Single(t => t.name.EndsWith("Polski")));
 
             Assert.Equal("Ustawienia", title.text);
             Assert.Equal("SansLatinExt-Regular", title.font.name);
@@ -41,8 +38,7 @@ namespace Game.Tests
             Assert.Equal("Polish", PlayerPrefs.GetString("Language"));
 
             SettingsTests.Restart();
-            GUIKitchen.Me.settings.Show();
-            GameStart.Step(0.1f);
+            Click("Settings");
             Assert.Equal("Ustawienia", SettingsTests.Control<AutoLocalizedText>("Title").text);
             Assert.Equal(1, SettingsTests.Control<Dropdown>("Language").value);
         }

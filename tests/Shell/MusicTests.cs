@@ -69,7 +69,7 @@ namespace Game.Tests
             cells[1].Link.text = "http://radio.example/jazz";
             cells[1].OwnName.text = "Jazz";
             Click(cells[2].GetComponentsInChildren<Button>().Single(b => b.name == "Delete"));
-            Drag(cells[1].transform.Find("DragHandle"), new Vector2(400f, 1000f));
+            GameStart.Drag(cells[1].transform.Find("DragHandle"), new Vector2(400f, 1000f));
             Click("SaveSettings");
             GameStart.Step(0.1f);
             Click("CloseSettings");

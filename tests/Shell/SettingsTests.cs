@@ -34,8 +34,7 @@ namespace Game.Tests
 
         static void OpenSettings(string tab = null)
         {
-            GUIKitchen.Me.settings.Show();
-            GameStart.Step(0.1f);
+            Click("Settings");
             if (tab != null)
                 Click(tab);
         }
