@@ -137,9 +137,7 @@ namespace Example
             if (gui == null || ExperienceSummary == null)
                 return;
             bool resultsWait = gui.contestSummary.IsActive && gui.contestSummary.FullyVisible;
-            if (resultsWait || rightClicked)
-                Input.SetButton("RightClick", resultsWait && !rightClicked);
-            rightClicked = resultsWait && !rightClicked;
+            rightClicked = PressOnce("RightClick", resultsWait, rightClicked);
             if (resultsWait)
                 return;
             if (ExperienceSummary.IsActive && ExperienceSummary.FullyVisible && ExperienceNext.interactable)

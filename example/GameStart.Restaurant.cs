@@ -28,11 +28,18 @@ namespace Example
 
             // The day's end offer of recipes to buy: a row per recipe (as the recipe shop's) with its buy button.
             var unlock = gui.GetComponent<GUIKitchen>().unlockRecipeAtEndDay;
-            Set(unlock, new { RecipesInfo = Win<TVUIRecipeInfo>("RecipesInfo", unlock.gameObject, active: false) });
-            Set(unlock.RecipesInfo, new { ingredientsInfo = Deep<TVUIRecipeIngredientsInfo>("Ingredients", unlock.RecipesInfo.gameObject) });
+            Set(unlock, new { RecipesInfo = RecipeInfo("RecipesInfo", unlock.gameObject, active: false) });
             DeepWire(unlock, 0);
             DeepWire(unlock.ButtonTemplate, 1);
             RecipeRowClicks(unlock.ButtonTemplate);
+        }
+
+        // A recipe's panel (on the TV, in the notebook, in the day's end offer, in the sandbox) with its ingredients.
+        static TVUIRecipeInfo RecipeInfo(string name, GameObject parent, object fields = null, bool active = true)
+        {
+            var info = Win<TVUIRecipeInfo>(name, parent, fields, active);
+            Set(info, new { ingredientsInfo = Deep<TVUIRecipeIngredientsInfo>("Ingredients", info.gameObject) });
+            return info;
         }
 
         // A recipe row (a template the lists copy): a click on it shows its recipe, a click on its upgrade info shows the
@@ -80,9 +87,7 @@ namespace Example
             RecipesOwnedTab = Add<Button>(((Component)FindField(typeof(ScreenGUIRecipesList), "ownedButtonSwitcher").GetValue(list)).gameObject);
             RecipesOwnedTab.onClick.AddListener(() => list.ShowRecipes(false));
             var details = UI<ScreenGUIRecipeInfoWrapper>("Details", RecipesPage.gameObject, new { recipeList = list }, active: false);
-            var recipeInfo = Win<TVUIRecipeInfo>("RecipeInfo", details.gameObject);
-            Set(recipeInfo, new { ingredientsInfo = Deep<TVUIRecipeIngredientsInfo>("Ingredients", recipeInfo.gameObject) });
-            Set(details, new { recipeInfo });
+            Set(details, new { recipeInfo = RecipeInfo("RecipeInfo", details.gameObject) });
             DeepWire(details, 1);
             Set(RecipesPage, new { list, recipeInfo = details });
             Wire(RecipesPage);
@@ -151,8 +156,7 @@ namespace Example
             TvOrders = Win<TVUIOrdersChoice>("Orders", screen, new { _tv = ui, gridParent = grid.transform });
             // The recipe of an order clicked on the grid, with the way back to the grid; the button that skips to the day's
             // next phase (shown while nothing is ordered out of the serve).
-            var info = Win<TVUIRecipeInfo>("RecipeInfo", screen, new { _tv = ui, spritesToUse = Sprites("ribbon", 4) }, active: false);
-            Set(info, new { ingredientsInfo = Deep<TVUIRecipeIngredientsInfo>("Ingredients", info.gameObject) });
+            var info = RecipeInfo("RecipeInfo", screen, new { _tv = ui, spritesToUse = Sprites("ribbon", 4) }, active: false);
             Button("Back", info.gameObject, info.Back);
             var skip = Button("SkipTime", screen, ui.SkipTime);
             skip.gameObject.SetActive(false);

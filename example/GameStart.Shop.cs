@@ -214,8 +214,7 @@ namespace Example
             var tile = (SandboxRecipeButton)FindField(typeof(ScreenGUISandboxRecipeStarter), "prefabRecipeButton").GetValue(list);
             UnityEditor.Events.UnityEventTools.AddPersistentListener(Control<UnityEngine.UI.Button>(tile, "btnStartRecipe").onClick, tile.StartRecipe);
             var details = UI<ScreenGUISandboxDetailsView>("Details", sandbox.gameObject, new { windowManager = sandbox });
-            var info = Win<TVUIRecipeInfo>("RecipeInfo", details.gameObject, new { IsTV = false });
-            Set(info, new { ingredientsInfo = Deep<TVUIRecipeIngredientsInfo>("Ingredients", info.gameObject) });
+            var info = RecipeInfo("RecipeInfo", details.gameObject, new { IsTV = false });
             Set(details, new { recipeInfo = info, btnBack = Deep<SelectedDeselectedSpriteSwitcher>("Back", details.gameObject) });
             Wire(details);
             Set(sandbox, new { listView = list, detailsView = details });
