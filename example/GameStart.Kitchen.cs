@@ -42,6 +42,8 @@ namespace Example
         /// <summary>The dart board's 20 field and its start button.</summary>
         public static DartsShieldCollider DartField;
         public static DartsShieldButton DartStart;
+        /// <summary>A sticky tip note on the wall right of the dart board.</summary>
+        public static GUITrickNote TrickNote;
 
         static void BuildKitchen(GameObject kitchen, GameObject gui)
         {
@@ -51,6 +53,12 @@ namespace Example
             {
                 var enviro = Win<EnviroGUI>("EnviroGUI", gui, new { screenshotMode = UI<GUIFader>("ScreenshotMode", gui) });
                 Set(enviro, new { TimerUI = Win<GUITimer>("TimerUI", enviro.gameObject, active: false) });
+                // Each marker template's button calls its marker's Click, a listener set in the editor that the copies keep.
+                foreach (var template in new[] { "timerMarkerTemplate", "orderMarkerTemplate", "workerMarkerTemplate" })
+                {
+                    var marker = (EGUIMarker)FindField(typeof(EnviroGUI), template).GetValue(enviro);
+                    UnityEditor.Events.UnityEventTools.AddPersistentListener(((UnityEngine.UI.Button)FindField(typeof(EGUIMarker), "button").GetValue(marker)).onClick, marker.Click);
+                }
             }
 
             Counter = Table("Counter", kitchen, new Vector3(0f, 0f, 1f), new Vector3(2f, 0.9f, 0.8f));
@@ -76,6 +84,9 @@ namespace Example
 
             BuildFridge(kitchen);
             BuildDartBoard(kitchen);
+            // A sticky tip note on the wall right of the dart board.
+            var note = Box("TrickNote", kitchen, new Vector3(-2.5f, 1.4f, 0.3f), new Vector3(0.01f, 0.1f, 0.1f));
+            TrickNote = Add<GUITrickNote>(note, new { trick_id = "trick_sharp_knives" });
 
             // The starting movables: shown when the first-play tutorial is skipped (or ends).
             var movables = kitchen.transform.Find("Movables").gameObject;

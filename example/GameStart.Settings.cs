@@ -96,6 +96,7 @@ namespace Example
             }).ToArray();
             UI<AutoLocalizedText>("Title", window, new { stringID = "settings_title", GlobalFontType = FontType.Sans });
             Control<Button>(settings, "restoreHintorialButton").onClick.AddListener(settings.RestoreHintorial);
+            Control<Button>(settings, "restoreNotesButton").onClick.AddListener(settings.RestoreNotes);
             Button("SaveSettings", window, settings.Save);
             Button("CloseSettings", window, settings.Hide);
             for (int i = 0; i < tabs.Length; i++)
@@ -128,6 +129,7 @@ namespace Example
             Trigger(handle, EventTriggerType.EndDrag, cell.DragEnd);
             Set(stations, new { StreamCell = cell, CellSeparator = UI("CellSeparator", templates) });
             Button("AddStation", stations.gameObject, stations.AddStream);
+            stations.SaveButton.onClick.AddListener(stations.Save);
 
             // The own-music folder: its path field, the error mark of a folder that isn't there.
             var ownMusic = Win<GUIOptionsOwnMusic>("OwnMusic", audio, new { stylesheet });
@@ -202,6 +204,7 @@ namespace Example
             photoMode.cameraFov.onValueChanged.AddListener(photoMode.SetCameraFov);
             photoMode.cameraTilt.onValueChanged.AddListener(photoMode.SetCameraTilt);
             Button("NextFilter", photoMode.gameObject, photoMode.NextFilter);
+            Button("PrevFilter", photoMode.gameObject, photoMode.PrevFilter);
             Button("NextDof", photoMode.gameObject, photoMode.NextDof);
             Button("PrevDof", photoMode.gameObject, photoMode.PrevDof);
             Button("NextFrame", photoMode.gameObject, photoMode.NextFrame);

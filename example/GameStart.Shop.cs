@@ -198,9 +198,14 @@ namespace Example
                         return bar;
                     }).ToArray(),
                 });
-            // The critics' reviews, the positive or the negative ones.
-            Button("Positive", social.gameObject, social.ShowPositive);
-            Button("Negative", social.gameObject, social.ShowNegative);
+            // The critics' reviews, the positive or the negative ones; the chosen button's label is shown black and bold.
+            var filters = new[] { Button("Positive", social.gameObject, social.ShowPositive), Button("Negative", social.gameObject, social.ShowNegative) };
+            foreach (var filter in filters)
+            {
+                UI<UnityEngine.UI.Text>("Text", filter.gameObject);
+                filter.onClick.AddListener(() => social.SelectButton(filter.gameObject));
+            }
+            Set(social, new { reviewsSelectionButtons = filters.Select(b => b.gameObject).ToArray() });
             AddNotebookWindow(screen, social);
         }
 

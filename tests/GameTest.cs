@@ -32,6 +32,8 @@ namespace Game.Tests
             typeof(GameManager).GetProperty("Paused").SetValue(null, false);
             typeof(MusicMenager).GetField("startMenuWasSet", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
             GUIBoxOfStuff.currentSortMode = GUIBoxOfStuff.SortMode.Name;
+            foreach (var list in new[] { "all", "discarded" })
+                ((System.Collections.IList)typeof(GUITrickNote).GetField(list, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
             // Windows a previous test left open (a static list of the game) would block this one.
             GUIGenericWindow.activeWindows.Clear();
             // The frame length a previous test chose for its player.

@@ -56,6 +56,25 @@ namespace Game.Tests.Kitchen
             Assert.False(timer.IsRinging);
         }
 
+        // Put down, a counting timer has its marker over it; a click on the marker silences the ringing.
+        [Fact]
+        public void TheTimersMarkerSilencesIt()
+        {
+            var timer = GameStart.Timer;
+            Hands.ClickOn(timer);
+            Hands.Click(Hands.AltClick);
+            Input.SetAxis("Vertical", 1f);
+            Hands.Click("Vertical");
+            Input.SetAxis("Vertical", 0f);
+            Hands.Click(Hands.AltClick);
+            Hands.PutDownAt(GameStart.SideTable.transform.position + new Vector3(0f, 0f, 0.5f));
+            Hands.Wait(11f);
+            Assert.True(timer.IsRinging);
+
+            GameTest.Click(Object.FindObjectOfType<EGUITimerMarker>().GetComponentInChildren<UnityEngine.UI.Button>());
+            Assert.False(timer.IsRinging);
+        }
+
         // The dial goes in 10 s steps and wraps: down from 0:00 is 9:50, sixty steps up is 10:00, one more is
         // 0:00.
         [Theory]

@@ -57,6 +57,24 @@ namespace Game.Tests
             Assert.True(hint.OpeningFrameNumber > shown);
         }
 
+        // A tip note taken from the wall and thrown away (the right click) stays away until the settings restore the notes.
+        [Fact]
+        public void ADiscardedNoteComesBackWhenTheSettingsRestoreTheNotes()
+        {
+            Hands.StartInKitchen();
+            var note = GameStart.TrickNote;
+            Hands.ClickOn(note);
+            Assert.Same(note, GUITrickNote.PickedNote);
+            Hands.Click(Hands.RightClick);
+            Hands.Wait(0.5f);
+            Assert.False(note.gameObject.activeSelf);
+
+            Hands.Click(Hands.Cancel);
+            Click("Settings");
+            Click("RestoreNotes");
+            Assert.True(note.gameObject.activeSelf);
+        }
+
         // A hint is shown once (remembered across games) and not at all while hints are off in the settings.
         [Theory]
         [InlineData(false, true, true)]

@@ -70,12 +70,12 @@ namespace Game.Tests
             cells[1].OwnName.text = "Jazz";
             Click(cells[2].GetComponentsInChildren<Button>().Single(b => b.name == "Delete"));
             GameStart.Drag(cells[1].transform.Find("DragHandle"), new Vector2(400f, 1000f));
-            Click("SaveSettings");
+            Click(Object.FindObjectOfType<GUIOptionsRadioInternet>().SaveButton);
             GameStart.Step(0.1f);
+            Assert.Equal(new[] { "http://radio.example/jazz\tJazz", "http://radio.example/rock\tNONE" }, File.ReadAllLines(Path.Combine(Application.persistentDataPath, "radioStreams.txt")));
             Click("CloseSettings");
             Click("Resume");
 
-            Assert.Equal(new[] { "http://radio.example/jazz\tJazz", "http://radio.example/rock\tNONE" }, File.ReadAllLines(Path.Combine(Application.persistentDataPath, "radioStreams.txt")));
             // On, then the next station: the internet one.
             Hands.ClickOn(Radio);
             Hands.ClickOn(Radio);

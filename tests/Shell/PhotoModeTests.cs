@@ -26,6 +26,10 @@ namespace Game.Tests
             Assert.Same(PhotoModeEffects.Me.luts[1], effect.LutTexture);
             Assert.Equal(0.5f, effect.BlendAmount);
             Assert.Equal(40f, effect.GetComponent<Camera>().fieldOfView);
+            // Back two filters: from the first to the last.
+            Click("PrevFilter");
+            Click("PrevFilter");
+            Assert.Same(PhotoModeEffects.Me.luts[^1], effect.LutTexture);
 
             Press("Screenshot");
             Click("SaveScreenshot");
