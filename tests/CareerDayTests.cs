@@ -44,7 +44,7 @@ namespace Game.Tests
             var summary = GUIKitchen.Me.daySummary;
             Assert.Same(day, summary.DayHistory);
             Assert.Equal(day.ordersReceived.ToString(), Text(summary, "ordersText"));
-            Assert.Equal((day.dayNum + 1).ToString(), Text(summary, "title").Split(' ').Last());
+            Assert.Equal("Day " + (day.dayNum + 1), Text(summary, "title"));
             Assert.Equal(2, PlayerStats.Me.DayNum);
         }
 

@@ -112,6 +112,8 @@ namespace Game.Tests.Kitchen
             Hands.Press(Hands.LeftClick);
             Hands.Axis("Mouse Y", -20f, 10);
             Hands.Wait(3f);
+            // While it pours, the pouring monitor shows how much has come out of the bottle.
+            Assert.Matches("^[0-9]+ml$", GUIKitchen.Me.pouring.instances[oil.gameObject].transform.Find("quantityText").GetComponent<UnityEngine.UI.Text>().text);
             Hands.Release(Hands.LeftClick);
             Hands.Wait(3f);
             PutAside();

@@ -36,6 +36,7 @@ namespace Game.Tests
             Click(icon.GetComponentsInChildren<UnityEngine.UI.Button>().Single());
             var info = GameStart.TvOrders.transform.parent.GetComponentInChildren<TVUIRecipeInfo>();
             Assert.Same(order, info.Recipe);
+            Assert.Contains(info.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "Main");
             Assert.True(TVUI.ShowingRecipeInfoInAnyTV);
             Assert.False(GameStart.TvOrders.gameObject.activeSelf);
 

@@ -18,6 +18,7 @@ namespace Game.Tests
             var shown = GUIKitchen.Me.notifications.GetComponentsInChildren<GUINotificationWithOrders>().Single();
             Assert.Equal(RecipesManager.Me.currentRecipes[0], shown.MyRecipe);
             Assert.Equal(OrderNotificationType.New, shown.Type);
+            Assert.Contains(shown.GetComponentsInChildren<UnityEngine.UI.Text>(), t => t.text == "New order!");
             Assert.NotNull(shown.transform.parent.GetComponent<GUINotificationSocket>());
 
             GameStart.StepUntil(() => shown == null, Constants.Me.NotificationDuration + 5f, "the notification to go", 0.1f);

@@ -26,6 +26,7 @@ namespace Game.Tests
             Assert.Same(PhotoModeEffects.Me.luts[1], effect.LutTexture);
             Assert.Equal(0.5f, effect.BlendAmount);
             Assert.Equal(40f, effect.GetComponent<Camera>().fieldOfView);
+            Assert.Equal("Off", panel.dofModeName.text);
 
             Press("Screenshot");
             Click("SaveScreenshot");

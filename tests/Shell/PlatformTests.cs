@@ -90,6 +90,7 @@ namespace Game.Tests
             // are shown on Steam only.
             Assert.Equal(OnSteam ? System.Environment.UserName : "", SettingsTests.Field<UnityEngine.UI.Text>(side, "playerName").text);
             var avatar = SettingsTests.Field<UnityEngine.UI.Image>(side, "playerAvatar");
+            Assert.Equal("Level 0", SettingsTests.Field<UnityEngine.UI.Text>(side, "playerLevel").text);
             Assert.Equal(OnSteam ? 184 : 0, avatar.enabled ? avatar.sprite.texture.width : 0);
         }
 
