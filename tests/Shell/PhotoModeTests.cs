@@ -30,6 +30,7 @@ namespace Game.Tests
             Click("PrevFilter");
             Click("PrevFilter");
             Assert.Same(PhotoModeEffects.Me.luts[^1], effect.LutTexture);
+            Assert.Equal("Off", panel.dofModeName.text);
 
             Press("Screenshot");
             Click("SaveScreenshot");
