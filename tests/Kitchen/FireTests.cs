@@ -118,9 +118,16 @@ namespace Game.Tests.Kitchen
             var pieces = StandsManager.Me.FracturedObjects.Select(o => o.GetComponent<FracturedDummyMovable>()).ToList();
             Assert.Equal(3, pieces.Count);
             Assert.All(pieces, piece => Assert.True(Vector3.Distance(burner, piece.transform.position) < 0.5f));
-            // A piece is picked up as any item is.
+            // A piece is picked up and put down on the counter as any item is; another is thrown into the trash.
             Hands.ClickOn(pieces[0]);
             Assert.Same(pieces[0], Hands.Held);
+            Hands.PutDownAt(GameStart.Counter.transform.position + new Vector3(0.6f, 0f, -0.2f));
+            Assert.Same(GameStart.Counter, pieces[0].OwnerSpawnPoint);
+            Hands.ClickOn(pieces[1]);
+            Hands.ClickOn(GameStart.Trash);
+            Hands.Wait(1f);
+            Assert.True(pieces[1] == null);
+            Assert.Null(Hands.Held);
         }
 
         [Fact]
