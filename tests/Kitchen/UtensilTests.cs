@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests.Kitchen
 {
-    // K13 and K14: food carried with the tongs, and a dish arranged on the checkout plate and served.
+    // K13 and K14: food carried with the tongs or the spatula, and a dish arranged on the checkout plate and served.
     public class UtensilTests : GameTest
     {
         public UtensilTests() => Hands.StartInKitchen();
@@ -42,6 +42,22 @@ namespace Game.Tests.Kitchen
             Assert.Same(GameStart.Fork, Hands.Held);
             Assert.False(GameStart.Fork.HoldsItem());
             Assert.Contains(tomato, GameStart.Plate.parts);
+        }
+
+        // The spatula in the hand takes the tomato clicked onto its blade and carries it as the player walks away.
+        [Fact]
+        public void SpatulaCarriesATomatoAway()
+        {
+            var tomato = TomatoOnCounter();
+            Hands.ClickOn(GameStart.Spatula);
+            Hands.ClickOn(tomato);
+            var from = tomato.transform.position;
+
+            Hands.MoveBy(Vector3.left);
+            Hands.Wait(1f);
+
+            Assert.Same(GameStart.Spatula, Hands.Held);
+            Assert.True(Vector3.Distance(from + Vector3.left, tomato.transform.position) < 0.01f);
         }
 
         [Fact]

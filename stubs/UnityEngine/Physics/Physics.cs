@@ -29,6 +29,7 @@ namespace UnityEngine
         static readonly List<Live> live = new List<Live>();
         static readonly List<(Touch, string)> events = new List<(Touch, string)>();
         static int lastId;
+        static readonly int inMoveLayer = LayerMask.NameToLayer("InMove");
 
         struct Touch
         {
@@ -218,6 +219,8 @@ namespace UnityEngine
         /// Triggers need a Rigidbody on one side, collisions a non-kinematic one; colliders of one body, pairs
         /// set to ignore each other and bodies joined by a joint (enableCollision off) never touch.
         /// A collider destroyed, disabled or deactivated while touching gets no Exit, as in Unity.
+        /// A collider on the InMove layer (a moving item) touches nothing, as the game's layer collision matrix has it,
+        /// and like one deactivated gets no Exit for the contacts it leaves.
         /// </summary>
         internal static void Simulate(float dt)
         {
@@ -227,7 +230,7 @@ namespace UnityEngine
                 if (colliders[i] == null) Unregister(colliders[i]);
             foreach (var c in colliders)
             {
-                if (!c.IsLive) continue;
+                if (!c.IsLive || InMove(c)) continue;
                 var s = c.GetShape();
                 s.GetAabb(out var min, out var max);
                 var grow = new N.Vector3(Math.Max(0f, c.contactOffset));
@@ -275,7 +278,7 @@ namespace UnityEngine
             {
                 Touch old = kv.Value;
                 bool gone = !now.TryGetValue(kv.Key, out Touch cur) || cur.Trigger != old.Trigger;
-                if (gone && old.A.IsLive && old.B.IsLive) events.Add((old, "Exit"));
+                if (gone && old.A.IsLive && old.B.IsLive && !InMove(old.A) && !InMove(old.B)) events.Add((old, "Exit"));
             }
             foreach (var kv in now)
             {
@@ -302,6 +305,8 @@ namespace UnityEngine
                 }
             }
         }
+
+        static bool InMove(Collider c) => c.gameObject.layer == inMoveLayer;
 
         static bool Dynamic(Rigidbody rb) => rb != null && !rb.isKinematic;
 
