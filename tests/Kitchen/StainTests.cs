@@ -168,6 +168,27 @@ namespace Game.Tests.Kitchen
             }
         }
 
+        // A pot of water taken from the stove and tipped over the floor tiles (turned with the right button held): the
+        // water spills and stains the tiles.
+        [Fact]
+        public void WaterSpiltFromAPotStainsTheFloor()
+        {
+            var pot = Cooking.Pot;
+            Cooking.Water(pot, 1200f, 20f);
+            Cooking.LookFromFront(Cooking.Rim(pot));
+            Hands.Click();
+            Hands.WaitForMoves();
+            var over = GameStart.FloorTiles.transform.position - pot.transform.position;
+            Hands.MoveBy(new Vector3(over.x, 0f, over.z));
+            Hands.Press(Hands.RightClick);
+            Hands.Axis("Mouse X", -2f, 7);
+            Hands.Wait(2f);
+            Hands.Release(Hands.RightClick);
+
+            Assert.True(pot.FluidsQuantity < 1000f);
+            Assert.InRange(Stained(GameStart.FloorTiles), 20, 200);
+        }
+
         [Fact]
         public void MagicWandClearsEveryStain()
         {
