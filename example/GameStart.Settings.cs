@@ -215,8 +215,6 @@ namespace Example
             var dialog = FindObjectOfType<GUIPhotoModeScreenshotDialog>(photoMode.gameObject);
             Set(photoMode, new { screenshotDialog = dialog });
             Button("SaveScreenshot", dialog.gameObject, dialog.Save);
-            if (gui.GetComponentInChildren<EnviroGUI>(true) == null)
-                Win<EnviroGUI>("EnviroGUI", gui, new { screenshotMode = UI<GUIFader>("ScreenshotMode", gui) });
 
             var checkout = kitchen.GetComponentInChildren<CheckoutStand>(true);
             var point = Obj("PhotoPoint0", checkout.gameObject);
