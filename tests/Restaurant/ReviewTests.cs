@@ -45,11 +45,12 @@ namespace Game.Tests
             // critics' reviews (positive or negative) do not.
             Click(GuestScore(page).GetComponentsInChildren<ScreenGUIScoreBar>()[Mathf.Clamp((dish.stars - 1) / 2, 0, 4)]);
             Assert.Single(page.GetComponentsInChildren<ScreenGUIReview>());
-            var filters = page.GetComponentsInChildren<Button>().Where(b => b.name == "Positive" || b.name == "Negative").OrderBy(b => b.name != (dish.stars >= 5 ? "Positive" : "Negative")).ToArray();
-            Click(filters[0]);
+            string chosen = dish.stars >= 5 ? "Positive" : "Negative";
+            var filters = page.GetComponentsInChildren<Button>().Where(b => b.name == "Positive" || b.name == "Negative").ToList();
+            Click(filters.Single(b => b.name == chosen));
             Assert.Empty(page.GetComponentsInChildren<ScreenGUIReview>());
             // The chosen filter's label is bold, the other's normal.
-            Assert.Equal(new[] { FontStyle.Bold, FontStyle.Normal }, filters.Select(b => b.GetComponentInChildren<Text>().fontStyle));
+            Assert.Equal(new[] { FontStyle.Bold, FontStyle.Normal }, filters.OrderBy(b => b.name != chosen).Select(b => b.GetComponentInChildren<Text>().fontStyle));
         }
 
         // The text a settled dish leaves for its review: by its stars, or the refund.
