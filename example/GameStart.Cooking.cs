@@ -32,12 +32,9 @@ namespace Example
             var window = (GUIPouringWindow)FindField(typeof(GUIPouringMonitor), "windowPrefab").GetValue(pouring);
             Set(window, new
             {
-                containerName = UI<AutoLocalizedText>("ContainerName", window.gameObject),
-                mixtureElement = PouringLine("Mixture", window.gameObject),
-                fluidElement = PouringLine("Fluid", window.gameObject),
+                mixtureElement = Win<GUIPouringWindowElement>("Mixture", window.gameObject),
+                fluidElement = Win<GUIPouringWindowElement>("Fluid", window.gameObject),
             });
-            var line = (GUIPouringWindowElement)FindField(typeof(GUIPouringWindow), "elementPrefab").GetValue(window);
-            Set(line, new { productName = UI<AutoLocalizedText>("ProductName", line.gameObject) });
 
             HotPlates = BuildStove(kitchen, new Vector3(2.5f, 0f, 1f));
             Fryer = BuildFryer(kitchen, new Vector3(3.5f, 0f, 1f));
@@ -59,13 +56,6 @@ namespace Example
             Add<VirtualProductSphere>(sphere);
             Add<VirtualProductSphereTrigger>(sphere);
             return sphere;
-        }
-
-        static GUIPouringWindowElement PouringLine(string name, GameObject window)
-        {
-            var line = Win<GUIPouringWindowElement>(name, window);
-            Set(line, new { productName = UI<AutoLocalizedText>("ProductName", line.gameObject) });
-            return line;
         }
 
         // A spot of a stand: a thin solid pad (what the player clicks) whose top is the spot.

@@ -125,7 +125,7 @@ namespace Example
             var stack = (GUIHoverInfoStack)FindField(typeof(GUIHoverWindow), "stackWindow").GetValue(hover);
             Set(stack, new { price = Win<GUIPriceLabel>("Price", stack.gameObject) });
             var tool = (GUIHoverTool)FindField(typeof(GUIHoverWindow), "toolWindow").GetValue(hover);
-            var hint = UI("ToolTutorial", tool.gameObject);
+            var hint = UI("ToolTutorial", tool.gameObject, active: false);
             Set(tool, new { toolTutorial = Add<GUITutorialLabel>(hint, new { labelText = UI<AutoLocalizedText>("Text", hint) }) });
             Wire(tool.toolTutorial);
         }

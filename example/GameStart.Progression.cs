@@ -76,6 +76,10 @@ namespace Example
 
             // The day's end: the experience summary, then the perk choice, then the skills.
             ExperienceSummary = Deep<GuiExperienceSummary>("ExperienceSummary", gui, active: false);
+            // The name of each row, a fixed label.
+            foreach (var (row, key) in new[] { ("pDaily", "ui_exp_daily"), ("pDishStars", "ui_exp_dish_stars"), ("pQuests", "daily_quests"),
+                ("pEvent", "ui_exp_event"), ("pContest", "ui_exp_contest"), ("pFameStar", "ui_exp_fame_star") })
+                Set(Control<AutoLocalizedText>(Control<GUIExpNameValuePair>(ExperienceSummary, row), "txtName"), new { stringID = key });
             ExperienceNext = Button("Next", ((CanvasGroup)FindField(typeof(GuiExperienceSummary), "btnNext").GetValue(ExperienceSummary)).gameObject, ExperienceSummary.CloseWindow);
             PerksScreen = Deep<GuiPerksScreen>("PerksScreen", gui, new { spLocalizationKey = "perk_skillpoints" }, active: false);
             Add<Button>(((Component)FindField(typeof(GuiPerksScreen), "skillpointsPerk").GetValue(PerksScreen)).gameObject);

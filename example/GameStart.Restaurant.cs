@@ -87,7 +87,7 @@ namespace Example
             RecipesOwnedTab = Add<Button>(((Component)FindField(typeof(ScreenGUIRecipesList), "ownedButtonSwitcher").GetValue(list)).gameObject);
             RecipesOwnedTab.onClick.AddListener(() => list.ShowRecipes(false));
             var details = UI<ScreenGUIRecipeInfoWrapper>("Details", RecipesPage.gameObject, new { recipeList = list }, active: false);
-            Set(details, new { recipeInfo = RecipeInfo("RecipeInfo", details.gameObject) });
+            Set(details, new { recipeInfo = RecipeInfo("RecipeInfo", details.gameObject, new { IsTV = false }) });
             DeepWire(details, 1);
             Set(RecipesPage, new { list, recipeInfo = details });
             Wire(RecipesPage);

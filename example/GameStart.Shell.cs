@@ -71,12 +71,11 @@ namespace Example
             Set(menu.GetComponent<MainMenu>(), new { cookSchoolChoice = choice });
             Button("NewGame", menu, () => MainMenu.Me.NewGame());
             Button("CookSchool", menu, () => MainMenu.Me.CookSchool());
-            var credits = Win<GUICredits>("Credits", menu, new { data = Resources.Load<TextAsset>("Credits") }, active: false);
+            var credits = Win<GUICredits>("Credits", menu, new { data = Resources.Load<TextAsset>("Credits"), header = UI<AutoLocalizedText>("Header", templates) }, active: false);
             foreach (var name in new[] { "separator", "bigSeparator" })
                 FindField(typeof(GUICredits), name).SetValue(credits, UI(name, templates));
             Set(credits, new
             {
-                header = UI<AutoLocalizedText>("Header", templates),
                 centeredText = UI<TMPro.TextMeshProUGUI>("CenteredText", templates),
                 row = Win<GUICreditsRow>("Row", templates),
                 licenses = new[] { UI("License", menu).GetComponent<RectTransform>() },

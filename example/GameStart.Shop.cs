@@ -79,7 +79,7 @@ namespace Example
             {
                 btnBuy = Win<TMPButton>("Buy", window.gameObject),
                 tabs = modules.Select((m, i) => (RectTransform)Button("Tab" + m.type, window.gameObject, () => window.ShowTabAction(i)).transform).ToList(),
-                tooltipReceiver = UI<TooltipAgent>("Tooltip", window.gameObject),
+                tooltipReceiver = Win<TooltipAgent>("Tooltip", window.gameObject),
             });
             Control<UnityEngine.UI.Button>(window, "btnFilterOwned").onClick.AddListener(window.SwitchFilterAction);
             Control<UnityEngine.UI.Button>(window, "btnFilterNotOwned").onClick.AddListener(window.SwitchFilterAction);

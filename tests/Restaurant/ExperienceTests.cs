@@ -20,8 +20,10 @@ namespace Game.Tests
         [Fact]
         public void TwoDaysOfWorkReachLevelOneWithSkillPointsAPerkChoiceAndADecoration()
         {
-            GameStart.PlayDay(1f);
+            var rowNames = new System.Collections.Generic.HashSet<string>();
+            GameStart.PlayDay(1f, () => rowNames.UnionWith(GameStart.ExperienceSummary.GetComponentsInChildren<AutoLocalizedText>().Select(t => t.text)));
             Assert.Equal(0, PlayerStats.Me.expLevel);
+            Assert.Contains("Day's work", rowNames);
 
             bool perkOffered = false;
             GameStart.PlayDay(1f, () => perkOffered |= GameStart.PerksScreen.IsActive);

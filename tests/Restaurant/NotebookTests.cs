@@ -41,7 +41,9 @@ namespace Game.Tests
             Click(GameStart.RecipesOwnedTab);
             Click(Row(2).GetComponentsInChildren<Button>().Single(b => b.name == "UpgradeInfo"));
             var details = GameStart.RecipesPage.GetComponentInChildren<ScreenGUIRecipeInfoWrapper>();
-            Assert.Equal(7, details.GetComponentInChildren<TVUIRecipeInfo>().Recipe.ID);
+            var info = details.GetComponentInChildren<TVUIRecipeInfo>();
+            Assert.Equal(7, info.Recipe.ID);
+            Assert.Equal(info.Recipe.profit.ToString(), Text(info, "recipeIncome"));
             Click(details.GetComponentInChildren<BuyRecipeButton>().upgradeButton);
             Assert.Contains(RecipesManager.Me.upgradedRecipes, r => r.ID == 2);
             Assert.Contains(RecipesManager.Me.knownRecipes, r => r.ID == 7);

@@ -58,6 +58,9 @@ namespace Game.Tests
                 return order.timeStage == Recipe.RecipeTimeStage.ENDED;
             }, 90f, "the order to fail", 0.1f);
 
+            // The failure is announced: the cancelled notice shows the dish alone, no time ribbon.
+            var notice = GUIKitchen.Me.notifications.GetComponentsInChildren<GUINotificationWithOrders>().Single(n => n.Type == OrderNotificationType.Cancelled);
+            Assert.Empty(notice.GetComponentsInChildren<UnityEngine.UI.Text>());
             Assert.Equal(new[] { Recipe.RecipeTimeStage.STARTED, Recipe.RecipeTimeStage.NEAR_END, Recipe.RecipeTimeStage.OVERTIME, Recipe.RecipeTimeStage.ENDED }, stages);
             Assert.InRange(order.currentTime - order.estimatedTime, PlayerStats.Me.safeTime + 10f, PlayerStats.Me.safeTime + 31f);
             var dish = PlayerStats.Me.recipesHistory.Last();

@@ -20,6 +20,7 @@ namespace Game.Tests
             var credits = MainMenu.Me.GetComponentInChildren<GUICredits>();
 
             Assert.Equal(2, credits.grid.GetComponentsInChildren<GUICreditsRow>().Length);
+            Assert.Contains(credits.grid.GetComponentsInChildren<Text>(), t => t.text == "The kitchen team");
             Assert.Contains(credits.grid.GetComponentsInChildren<AutoLocalizedText>(), t => t.StringID == "credits_team");
             Assert.Single(credits.grid.GetComponentsInChildren<TMPro.TextMeshProUGUI>());
 
