@@ -202,7 +202,7 @@ namespace Example
             var filters = new[] { Button("Positive", social.gameObject, social.ShowPositive), Button("Negative", social.gameObject, social.ShowNegative) };
             foreach (var filter in filters)
             {
-                UI<UnityEngine.UI.Text>("Text", filter.gameObject);
+                UI<AutoLocalizedText>("Text", filter.gameObject, new { stringID = "ui_" + filter.name.ToLower() });
                 filter.onClick.AddListener(() => social.SelectButton(filter.gameObject));
             }
             Set(social, new { reviewsSelectionButtons = filters.Select(b => b.gameObject).ToArray() });

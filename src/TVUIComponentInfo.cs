@@ -47,7 +47,7 @@ public class TVUIComponentInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// Product name, then its cooking goals and serving temperature when those are scored.
+    /// Product name, then its cooking goals (a table row each) and serving temperature when those are scored.
     /// </summary>
     private static string Tip(DishComponentQualityRequirements requirement)
     {
@@ -56,7 +56,7 @@ public class TVUIComponentInfo : MonoBehaviour
         {
             foreach (GoodnessTypeValue cooking in requirement.cookingType)
             {
-                tip.Append(", ").Append(cooking.goodnesType.ToString());
+                tip.Append(", ").Append(Localization.Get("cooking_" + cooking.goodnesType));
             }
         }
         if (requirement.temperature)

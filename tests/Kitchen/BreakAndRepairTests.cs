@@ -160,6 +160,26 @@ namespace Game.Tests.Kitchen
             Assert.Equal(4f, GameStart.GasBurner.Heat);
         }
 
+        // The fridge worn by a hit on its side is mended the same way, the phone aimed at its body.
+        [Fact]
+        public void FridgeWornByAHitIsRepairedThroughThePhone()
+        {
+            var fridge = GameStart.Fridge.GetComponent<DestructibleBase>();
+            var side = fridge.transform.position + new Vector3(0.4f, 0.9f, 0f);
+            ThrowAt((Extinguisher)GameStart.ExtinguisherHolder.spawn, side - new Vector3(0f, 0.3f, 0f), Vector3.right);
+            Assert.True(fridge.CurrentHP < fridge.MaxHP);
+
+            Hands.LookAt((Phone)GameStart.PhoneHolder.spawn, null, 1.3f);
+            Hands.Click();
+            Hands.WaitForMoves();
+            Hands.LookAt(side, Vector3.right, 1.2f);
+            Hands.Click();
+
+            Assert.True(fridge.GetComponent<Repairable>().DuringRepair);
+            Hands.WaitUntil(() => !fridge.GetComponent<Repairable>().DuringRepair, 60f, "the repair");
+            Assert.Equal(fridge.MaxHP, fridge.CurrentHP);
+        }
+
         [Fact]
         public void BrokenStoveStaysBrokenOverASaveAndLoad()
         {

@@ -74,6 +74,7 @@ namespace Game.Tests
 
             Click(GameStart.SkillsPageReset);
             Assert.True(GameStart.ResetAccept.interactable);
+            Assert.Equal("Accept", GameStart.ResetAccept.transform.parent.Find("txtAccept").GetComponent<UnityEngine.UI.Text>().text);
             Click(GameStart.ResetAccept);
             Assert.Equal(0, SkillSystem.GetSkill<LongerRecipeTime>().UpgradeLevel);
             Assert.Equal(3, SkillSystem.Me.SkillPoints);
