@@ -152,7 +152,6 @@ namespace Example
         {
             var stove = Box("GasStove", parent, position, new Vector3(0.8f, 0.88f, 0.8f));
             Add<WorkStand>(stove, new { id = 301 });
-            stove.tag = "Repairable";
             var knob = Knob<Switch>("Knob", stove, new Vector3(0f, 0.75f, -0.42f), new { id = 3011, type = SwitchType.VALUE, minValue = 0f, maxValue = 1f, modeCount = 1 });
             var flame = Obj("Flame", stove);
             var smoke = Obj("Smoke", stove);
@@ -172,15 +171,19 @@ namespace Example
             var condition = Add<DestructibleBase>(stove, new { MaxHP = 1000f, currentHP = 1000f });
             var wear = Add<ActionDestructable>(stove, new { ID = 301, DamagePerSecond = 20f, Actions = new List<MonoBehaviour> { knob } });
             Set(condition, new { ID = 301 });
-            var marker = Win<EGUIRepairMarker>("RepairMarker", stove, new { ID = 301, destructibleBase = condition }, active: false);
-            var repairable = Add<Repairable>(stove, new
-            {
-                guiRepairMarker = marker,
-                destructibleBase = condition,
-                destructibleComponents = new List<DestructibleComponent> { condition, wear },
-            });
-            Set(marker, new { repairable });
+            RepairableBody(stove, condition, condition, wear);
             return burner;
+        }
+
+        // A body the phone's aim finds (tagged and on the Clickable layer) and a company mends, its marker showing the
+        // repair's progress.
+        static void RepairableBody(GameObject body, DestructibleBase condition, params DestructibleComponent[] parts)
+        {
+            body.tag = "Repairable";
+            body.layer = LayerMask.NameToLayer("Clickable");
+            var marker = Win<EGUIRepairMarker>("RepairMarker", body, new { condition.ID, destructibleBase = condition }, active: false);
+            var repairable = Add<Repairable>(body, new { guiRepairMarker = marker, destructibleBase = condition, destructibleComponents = new List<DestructibleComponent>(parts) });
+            Set(marker, new { repairable });
         }
 
         // A floorboard: it chars in the heat and burns (when the floor is of a kind that burns) with a fire whose

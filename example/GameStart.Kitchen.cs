@@ -136,18 +136,14 @@ namespace Example
         {
             var fridge = Obj("Fridge", kitchen);
             fridge.transform.localPosition = new Vector3(0f, 0f, -1.6f);
-            fridge.layer = LayerMask.NameToLayer("Clickable");
-            fridge.tag = "Repairable";
             // Its body, open at the front (the door shuts it): 5 cm walls around the shelves, so what is inside is in reach.
             foreach (var (size, center) in new[] { (new Vector3(0.8f, 1.8f, 0.05f), new Vector3(0f, 0.9f, -0.325f)), (new Vector3(0.05f, 1.8f, 0.7f), new Vector3(-0.375f, 0.9f, 0f)),
                 (new Vector3(0.05f, 1.8f, 0.7f), new Vector3(0.375f, 0.9f, 0f)), (new Vector3(0.8f, 0.05f, 0.7f), new Vector3(0f, 1.775f, 0f)), (new Vector3(0.8f, 0.05f, 0.7f), new Vector3(0f, 0.025f, 0f)) })
                 Set(fridge.AddComponent<BoxCollider>(), new { size, center });
-            // Its condition (the doors and hits wear it; a repair company called on the phone mends it, its marker showing the
-            // repair's progress).
+            // Its condition (the doors and hits wear it; a repair company mends it).
             var condition = Add<DestructibleBase>(fridge, new { MaxHP = 1000f, currentHP = 1000f, ID = 401 });
             var hinges = Add<HingeDestructable>(fridge, new { ID = 401, destructibleBase = condition });
-            var marker = Win<EGUIRepairMarker>("RepairMarker", fridge, new { ID = 401, destructibleBase = condition }, active: false);
-            Set(marker, new { repairable = Add<Repairable>(fridge, new { guiRepairMarker = marker, destructibleBase = condition, destructibleComponents = new List<DestructibleComponent> { hinges } }) });
+            RepairableBody(fridge, condition, hinges);
             var blocker = Obj("DoorBlocker", fridge);
             blocker.layer = LayerMask.NameToLayer("Clickable");
             Fridge = Add<Refrigerator>(fridge, new { _doorInputBlocker = Add<BoxCollider>(blocker, new { size = new Vector3(0.78f, 1.7f, 0.02f), center = new Vector3(0f, 0.9f, 0.34f) }) });
