@@ -72,6 +72,7 @@ public class ActionDestructable : DestructibleComponent
     public override void OnRepairEnd()
     {
         base.OnRepairEnd();
+        isBreak = false;
         foreach (var item in DisableOnDestruction)
         {
             item.Unlock();
@@ -238,6 +239,7 @@ public class ActionDestructable : DestructibleComponent
     [ContextMenu("Destroy")]
     public void SetBreak()
     {
+        isBreak = true;
         if (destructibleBase != null)
             destructibleBase.IsDestroyed = true;
 
