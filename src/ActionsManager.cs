@@ -118,16 +118,15 @@ public class ActionsManager : Singleton<ActionsManager>
 	/// </summary>
 	public void Pick(IMovable movable, OnMoveEndCallback onPickEnd = null, SpawnPoint customWhere = null, bool blockPick = true, bool predictCollision = false)
 	{
-		// PickIsLocked is set before the null check. A null movable with blockPick true leaves
-		// picks locked.
+		// PickIsLocked is set after the null check, so a null movable leaves picks unlocked.
 		if (PickIsLocked || StandardActionsAreLocked)
+			return;
+
+		if (movable == null)
 			return;
 
 		if (blockPick)
 			PickIsLocked = true;
-
-		if (movable == null)
-			return;
 		SpawnPoint where = null;
 		if (customWhere == null)
 		{
@@ -551,12 +550,18 @@ public class ActionsManager : Singleton<ActionsManager>
 		UnpinMovingObjectFromCurrentSpawnPoint(what);
 		MovingObjectStartEventsTrigger(what, where);
 		// This runs synchronously within the same frame. A veto here calls moveUnsuccessful and
-		// resets IsMoving, but yield break only leaves the nested iterator. The steps below still
-		// run in that case.
+		// resets IsMoving, but yield break only leaves the nested iterator. The check below ends
+		// the move in that case.
 		yield return TargetSpawnPointUnsuccessfulEventTrigger(what, where, moveUnSuccessful);
+		if (!what.IsMoving)
+		{
+			currentMovable.Remove(what);
+			Destroy(path);
+			yield break;
+		}
 		SetMovingObjectLayer(what);
 		SetMovingObjectLiquidValueCase(what);
-		SetMovingObjectPlayerHandSpawnPointCase(what, pick);
+		SetTargetPlayerHandSpawnPointCase(what, where, pick);
 		WakeUpAllMovingObjectColliders(what);	
 
 		Rigidbody moveRigidbody = what.PhysicsController.MoveRigidbody;
@@ -666,6 +671,18 @@ public class ActionsManager : Singleton<ActionsManager>
 			{
 				((PlayerHandSpawnPoint)movingObject).ac.Pause();
 			}
+		}
+	}
+
+	private void SetTargetPlayerHandSpawnPointCase(IMovable movingObject, SpawnPoint targetSpawnPoint, bool pick)
+	{
+		PlayerHandSpawnPoint handSpawnPoint = targetSpawnPoint as PlayerHandSpawnPoint;
+		if (handSpawnPoint != null)
+		{
+			if (pick)
+				handSpawnPoint.pivotPosition = movingObject.RotateOffset + movingObject.PivotOffset;
+			if (handSpawnPoint.ac != null)
+				handSpawnPoint.ac.Pause();
 		}
 	}
 
