@@ -23,6 +23,7 @@ public class AnalyticsManager : LanleTix.Singleton<AnalyticsManager>
     float sandboxModeLastTime = 0;
     float careerModeSessionTime = 0;
     float careerModeLastTime = 0;
+    bool inSandboxMode = false;
     /// <summary>
     /// Collider NaN errors carry varying details; they are reduced to this fixed text so all of
     /// them report as one error.
@@ -100,7 +101,7 @@ public class AnalyticsManager : LanleTix.Singleton<AnalyticsManager>
         SandboxManager.Me.OnSandboxModeChange += OnSandboxModeChange;
         RecipesManager.Me.OnRecipeStart += OnRecipeStart;
 
-        // Opens a career-mode interval at startup; sandboxModeLastTime is still 0, so the first
+        // Opens a career-mode interval at startup; careerModeLastTime is still 0, so the first
         // interval counts from app start.
         OnSandboxModeChange(false);
     }
@@ -111,16 +112,19 @@ public class AnalyticsManager : LanleTix.Singleton<AnalyticsManager>
     /// </summary>
     void OnSandboxModeChange(bool value)
     {
+        // The setter raises the callback also when the mode is unchanged; only a change closes an interval.
+        if (value == inSandboxMode)
+            return;
+        inSandboxMode = value;
         if (value)
         {
-            sandboxModeSessionTime += Time.realtimeSinceStartup - careerModeLastTime;
+            careerModeSessionTime += Time.realtimeSinceStartup - careerModeLastTime;
             sandboxModeLastTime = Time.realtimeSinceStartup;
         }
         else
         {
-            // This adds time for career, measured from the sandbox start, even though it runs when
-            // leaving sandbox.
-            careerModeSessionTime += Time.realtimeSinceStartup - sandboxModeLastTime;
+            // This adds time for sandbox, measured from the sandbox start, when leaving sandbox.
+            sandboxModeSessionTime += Time.realtimeSinceStartup - sandboxModeLastTime;
             careerModeLastTime = Time.realtimeSinceStartup;
         }
     }
