@@ -87,8 +87,8 @@ public abstract class BasicPerk : MonoBehaviour
 
     public virtual BasicPerkSaveCell GetSaveCell()
     {
-        // The base cell leaves ID at 0. OnSave and AfterLoad look up the perk by that ID.
-        var saveCell = new BasicPerkSaveCell { };
+        // The base cell takes this perk's ID. OnSave and AfterLoad look up the perk by that ID.
+        var saveCell = new BasicPerkSaveCell { ID = ID };
         return saveCell;
     }
 
