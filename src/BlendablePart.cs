@@ -189,11 +189,11 @@ public class BlendablePart : Clickable {
     }
 
     /// <summary>
-    /// Destroys partMesh even when it is the shared mesh, i.e. when createMeshInstance is false.
+    /// Destroys partMesh only when it is this part's own copy, i.e. when createMeshInstance is true.
     /// </summary>
     protected virtual void OnDestroy()
     {
-        if (partMesh != null)
+        if (partMesh != null && createMeshInstance)
             Destroy(partMesh);
     }
 
