@@ -3,8 +3,9 @@ using UnityEngine;
 namespace CS.DailyQuests {
    public class DailyQuestTwo : BaseDailyQuest {
       public override bool CheckIfCompleted() {
-         // This is recomputed on every call and never writes Completed.
-         return PlayerStats.Me.DailyFame > 20;
+         // Using |= latches completion, so a later drop in fame does not clear it.
+         Completed |= PlayerStats.Me.DailyFame > 20;
+         return Completed;
       }
    }
 }
