@@ -70,7 +70,7 @@ namespace CS.Quests {
         }
 
         private void UpdateContainers(Clickable c) {
-            if (c is Container) {
+            if (c is Container && (c as Container).id == mainContainerId) {
                 containers.Add(c as Container);
             }
         }
