@@ -27,13 +27,13 @@ namespace CS.Quests
             if (lastResult.scoredByJuror)
             {
                 bool result = false;
-                if ((condition & EqualityCondition.GreaterThan) > 0)
+                if ((condition & EqualityCondition.Equal) > 0)
                 {
                     // With the Contacts perk unlocked the target drops by one star, so a target of
                     // 6 is met by 5.
                     result |= lastResult.stars == minimumStars - (SkillSystem.GetPerk<Contacts>().IsUnlock ? 1 : 0);
                 }
-                if ((condition & EqualityCondition.GreaterOrEquals) > 0)
+                if ((condition & EqualityCondition.GreaterThan) > 0)
                 {
                     // Each selected flag ORs in its own comparison, so several flags widen what
                     // passes.
