@@ -60,8 +60,8 @@ namespace CS.Quests
         
         private void UpdateContainers(Clickable c)
         {
-            // Every bought container is added whatever its id, unlike the filter used in Apply.
-            if (c is Container)
+            // A bought container is added only when its id matches, like the filter used in Apply.
+            if (c is Container && (c as Container).id == mainContainerId)
                 containers.Add(c as Container);
         }
         
