@@ -114,6 +114,14 @@ namespace CS.Quests {
             }
             break;
           case AnimationType.Move:
+            if (active) {
+              foreach (var quest in questSteps) {
+                quest.gameObject.SetActive(true);
+              }
+              foreach (var separator in separators) {
+                separator.SetActive(true);
+              }
+            }
             break;
         }
       }
