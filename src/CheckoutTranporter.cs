@@ -38,7 +38,7 @@ public class CheckoutTranporter : MonoBehaviour
         // in checkout before the coroutine starts.
         CheckoutStand.Me.Door.LockOnTime(1);
         CheckoutStand.Me.DuringCheckout = true;
-        // Without a final container nothing is flagged here, yet Transport later dereferences it.
+        // Without a final container nothing is flagged here, and Transport hands the order over at once.
         if (r.finalContainer != null)
         {
             r.finalContainer.PhysicsController.CanBreak = false;
@@ -57,6 +57,13 @@ public class CheckoutTranporter : MonoBehaviour
         inTransport = true;
 
         Container plate = r.finalContainer;
+        if (plate == null)
+        {
+            inTransport = false;
+            CheckoutStand.Me.ExitCheckoutOnEndOrder();
+            CheckoutStand.Me.BringOutOrder(r);
+            yield break;
+        }
         PrepareToTransport(plate.gameObject.GetComponent<Rigidbody>());
         plate.SetAllAsKinematic();
         CheckoutStand.Me.ExitCheckoutOnEndOrder();
