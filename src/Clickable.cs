@@ -250,10 +250,10 @@ public class Clickable : MonoBehaviour, IClickable
             {
                 if (bgo == null) { continue; }
                 // With the on/off flag set, outlines are not added; the renderer objects are
-                // activated instead, even when turning off.
+                // activated or deactivated instead.
                 if (onOffOutline)
                 {
-                    bgo.SetActive(true);
+                    bgo.SetActive(on);
                 }
                 else
                 {
@@ -368,7 +368,7 @@ public class Clickable : MonoBehaviour, IClickable
     #endregion
 
     #region MovableRelated for tutorialMode
-    public List<IMovable> GetMovablesInRange(IMovable movable, float range, bool allTypes = false, bool includeSelf = false)
+    public List<IMovable> GetMovablesInRange(IMovable movable, float range, bool allTypes = false, bool includeSelf = true)
     {
         Vector3 position = movable.gameObject.transform.position;
         LayerMask levelToLookFor = ActionsManager.Me.groupPickUpLayer;
@@ -394,9 +394,9 @@ public class Clickable : MonoBehaviour, IClickable
             }
         }
 
-        // Keeps only neighbours with the same owner; self is removed when includeSelf is true.
+        // Keeps only neighbours with the same owner; self is removed unless includeSelf is true.
         neighbours.RemoveAll(x => x == null || x.Owner != movable.Owner
-        || (movable.UniqueId == x.UniqueId && includeSelf));
+        || (movable.UniqueId == x.UniqueId && !includeSelf));
 
         return neighbours;
     }
