@@ -406,9 +406,9 @@ public class Constants : ScriptableObjectExtended<Constants>
 
     public int GetExperinceLevel(int experience)
     {
-        // Experience above the top threshold returns the top level; at exactly LevelMinExp the
-        // next entry decides.
-        if (ExperienceLevelsThreshold.Last().LevelMinExp < experience)
+        // Experience at or above the top threshold returns the top level; below it the next
+        // higher entry decides.
+        if (ExperienceLevelsThreshold.Last().LevelMinExp <= experience)
             return ExperienceLevelsThreshold.Last().Level;
 
         LevelsInfo level = ExperienceLevelsThreshold.FirstOrDefault(d => d.LevelMinExp > experience);

@@ -87,6 +87,7 @@ namespace Game.Tests
         [InlineData(999, 0, 0, false, false)]
         [InlineData(1000, 1, 3, true, false)]
         [InlineData(2500, 2, 6, true, true)]
+        [InlineData(128000, 8, 24, true, true)]
         [InlineData(200000, 8, 24, true, true)]
         public void ExperienceSummedAtTheDaysEndSetsTheLevel(int gained, int level, int points, bool perk, bool deco)
         {
