@@ -5,6 +5,7 @@ using UnityEngine;
 /// Camera placement data; flexible entries position the camera from Width and Height around
 /// CameraPosition.
 /// </summary>
+[Serializable]
 public class BaseContextCameraData {
     public bool IsFlexible;
     public Transform CameraPosition;
