@@ -71,7 +71,7 @@ public class ContextStrategyController : Singleton<ContextStrategyController>
     public void AddContextObjects(ContextObjectData contextObject)
     {
         ContextObjects.Add(contextObject);
-        SetActiveCollider(contextObject, IsContextControllMode);
+        SetActiveCollider(contextObject, IsContextControllMode && Player.Me != null && Player.Me.ActiveMovable != null);
     }
 
     /// <summary>
