@@ -120,15 +120,18 @@ public class CoroutineManager : LanleTix.Singleton<CoroutineManager>
 
     public void RestartWFSCoroutines()
     {
-        // Every tracked wait restarts from its full baseTime, including paused ones, which also
-        // clears nothing of their paused flag.
+        // Every tracked wait that is not paused restarts from its full baseTime; paused ones stay
+        // stopped until unpaused.
         for (int i = 0; i < gametimeCoroutines.Count; i++)
         {
             StopCoroutine(gametimeCoroutines[i]);
         }
         for (int i = 0; i < gametimeCoroutines.Count; i++)
         {
-            gametimeCoroutines[i] = StartCoroutine(WaitForSecondsCoroutine(gametimeActions[i]));
+            if (!gametimeActions[i].paused)
+            {
+                gametimeCoroutines[i] = StartCoroutine(WaitForSecondsCoroutine(gametimeActions[i]));
+            }
         }
     }
 
@@ -217,7 +220,10 @@ public class CoroutineManager : LanleTix.Singleton<CoroutineManager>
         }
         for (int i = 0; i < realtimeCoroutines.Count; i++)
         {
-            realtimeCoroutines[i] = StartCoroutine(WaitForSecondsRealtimeCoroutine(realtimeActions[i]));
+            if (!realtimeActions[i].paused)
+            {
+                realtimeCoroutines[i] = StartCoroutine(WaitForSecondsRealtimeCoroutine(realtimeActions[i]));
+            }
         }
     }
 
