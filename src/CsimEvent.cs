@@ -28,8 +28,10 @@ public class CsimEventsAsset : ScriptableObject
 
 		// Later events shift down one slot, so their IDs are renumbered to match their new index.
 		if (index < events.Count) {
-			for (int a = index; a < events.Count; a++) {
-				events[a].EventID = a;
+			for (int a = 0; a < events.Count; a++) {
+				if (a >= index) {
+					events[a].EventID = a;
+				}
 				// Links pointing past the removed index follow their target down by one, e.g. 5
 				// becomes 4 after removing index 2. Links to exactly the removed index are kept.
 				if (events[a].followinEventID > index){
