@@ -110,8 +110,9 @@ public class CustomCursorsController : MonoBehaviour {
                                 }
                                 break;
                             case ContextObjectsTypes.ProductPart:
-                                if (hoveredContextComponent.Type == ContextObjectsTypes.HotPlate
-                                     || hoveredContextComponent.Type == ContextObjectsTypes.Grill) {
+                                if (hoveredContextComponent != null
+                                     && (hoveredContextComponent.Type == ContextObjectsTypes.HotPlate
+                                     || hoveredContextComponent.Type == ContextObjectsTypes.Grill)) {
                                     CursorsToDisplay.Add(CustomCursor.Placing);
                                 } else {
                                     CursorsToDisplay.Add(CustomCursor.Spoon);
