@@ -355,6 +355,8 @@ public class DartsShield : MonoBehaviour
             DartsShield.Me.StartGame();
             DartsShield.Me.points = Score;
             DartsShield.Me.throws = Throws;
+            if (DartsShield.Me.BELLATIXCounter != null)
+                DartsShield.Me.BELLATIXCounter.Set(Throws);
             DartsShield.Me.game = (GameType)IDMode;
             DartsShield.Me.RefreshSelectedMode();
             DartsShield.Me.RefreshText();
