@@ -280,6 +280,7 @@ public class DestructibleBase : DestructibleComponent, ICloneable
         // default MaxHP.
         return new DestructibleBase()
         {
+            MeshRenderersWithVisualDestruction = new MeshRenderer[0],
             CurrentHP = this.CurrentHP,
             MaxHP = this.MaxHP
         };
