@@ -91,12 +91,12 @@ public class DestructionRepair : MonoBehaviour
     
 
     /// <summary>
-    /// The counter starts at -1 and is returned before it is incremented, so a match in slot k
-    /// yields k-1; an unknown ID yields the array length minus one.
+    /// The counter starts at 0 and is returned before it is incremented, so a match in slot k
+    /// yields k; an unknown ID yields the array length.
     /// </summary>
     private int GetPositionInArrayByID(int ID)
     {
-        int id = -1;
+        int id = 0;
 
         foreach (var item in IDobjects)
         {
