@@ -335,7 +335,7 @@ public class DishComponent
             TasteScore = tasteIsGood ? (int)((finalTasteScore * 100)) : 100,
             TasteWeight = tasteScoreWeight,
             Worst3Tastes = GUIMistakes.ListToNElementTab(worstTasteList, 3),
-            TechnicalScore = isBadKitchenAppliance || isBadlyChoopedPortions || isBadMissingProduct || isBadUnwantedProduct || isBadUsedBadAmoutOfProduct ? (int)(finalTechnicalScore * 100) + (int)(finalThermalScore * 100) : 100,
+            TechnicalScore = isBadKitchenAppliance || isBadlyChoopedPortions || isBadMissingProduct || isBadUnwantedProduct || isBadUsedBadAmoutOfProduct ? (int)((finalTechnicalScore + finalThermalScore) * (technicalScoreWeight > 0f && thermalScoreWeight > 0f ? SumRatio : 1f) * 100) : 100,
             TechnicalWeight = technicalScoreWeight,
             Worst3Technics = GUIMistakes.ListToNElementTab(worstQualityList, 3),
             TemperatureScore = isTemperatureGood ? (int)((finalTemperatureScore * 100)) : 100,
@@ -917,7 +917,7 @@ public class DishComponent
         // This reruns the full taste scoring. It overwrites TasteLog and ThermalLog and can zero
         // the taste and thermal weights.
         var ret = TasteAndThermalGoodness(out ignore, out WT, out TP);
-        if (ret <= Constants.Me.recipeInfos.semiRaw.x)
+        if (ret <= Constants.Me.recipeInfos.semiBland.x)
         {
             eSpiceStatus = DishSpiceStatus.bland;
         }
