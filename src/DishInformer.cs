@@ -11,7 +11,7 @@ public class DishInformer: BaseCsimEventAction
     public string S_DishOneMinue;
     public string S_DishSuccess;
     /// <summary>
-    /// S_DishRefund is never read from the event data in Initialize.
+    /// S_DishRefund is read from the event data in Initialize.
     /// </summary>
     public string S_DishRefund;
     public string S_DishFail;
@@ -29,6 +29,7 @@ public class DishInformer: BaseCsimEventAction
         S_DishStart = cEvent.GetStringPropertyValue("S_DishStart");
         S_DishOneMinue = cEvent.GetStringPropertyValue("S_DishOneMinue");
         S_DishSuccess = cEvent.GetStringPropertyValue("S_DishSuccess");
+        S_DishRefund = cEvent.GetStringPropertyValue("S_DishRefund");
         S_DishFail = cEvent.GetStringPropertyValue("S_DishFail");
         S_DishOvertime = cEvent.GetStringPropertyValue("S_DishOvertime");
         // Marks the action as needing a recipe, so the owning event hands one over.
