@@ -508,7 +508,7 @@ public class EventsManager : LanleTix.Singleton<EventsManager>
         var currentInterval = PlayerStats.Me.DayNum - LastContestDay;
         var allGoldisSet = PlayerStats.Me.CheckMilestone(PlayerStats.Milestones.AllGoldStatuesCollected);
         var goldEvent = allGoldisSet && currentInterval <= Constants.Me.contestInfos.allGoldsAchievedInterval;
-        var minContest = currentInterval <= Constants.Me.contestInfos.minDifferentInterval;
+        var minContest = currentInterval >= Constants.Me.contestInfos.minDifferentInterval;
         if (LastContestDay == -1 || goldEvent || minContest)
         {
             availableContests = _contests.Where(p => p.isPossible).ToList();
