@@ -35,7 +35,9 @@ public class Explosive : MonoBehaviour {
         // Released from the player's hand first, so the spawn point does not keep a reference to a
         // destroyed object.
         IMovable movable = Player.Me.ActiveMovable;
-        if (KitchenInput.IsInPlayerHand(movable))
+        Component movableComponent = movable as Component;
+        if (KitchenInput.IsInPlayerHand(movable) && movableComponent != null && _physicController != null
+            && movableComponent.gameObject == _physicController.gameObject)
         {
             Player.Me.MainSpawnPoint.UnregisterMovable();
         }
