@@ -33,6 +33,7 @@ public class FakeCanvasPointer
             return;
         raycaster.Raycast(pointer, raycastResults);
         List<GameObject> hovered = new List<GameObject>();
+        List<ScrollRect> scrolled = new List<ScrollRect>();
         foreach (var rcresult in raycastResults)
         {
             if (rcresult.gameObject == null)
@@ -61,8 +62,9 @@ public class FakeCanvasPointer
             {
                 ScrollRect scrollRect = rcresult.gameObject.GetComponentInParent<ScrollRect>();
                 // A scrollbar size of 1 means the content fits, so there is nothing to scroll.
-                if (scrollRect && scrollRect.verticalScrollbar.size < 1f)
+                if (scrollRect && scrollRect.verticalScrollbar && scrollRect.verticalScrollbar.size < 1f && !scrolled.Contains(scrollRect))
                 {
+                    scrolled.Add(scrollRect);
                     CanScroll = true;
                     ControlVerticalScroll(scrollRect.verticalScrollbar);
                 }
