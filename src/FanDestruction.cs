@@ -65,6 +65,11 @@ public class FanDestruction : MonoBehaviour, IDestructible
         }
     }
 
+    void OnDestroy()
+    {
+        Fans.Remove(this);
+    }
+
     public int BreakableID => IdentifcationNumber;
 
 
@@ -224,6 +229,10 @@ public class FanDestruction : MonoBehaviour, IDestructible
                     {
                         AfterDestroySetterToKitchenSetterScene.BreakableIDandID.Add(fan.BreakableID, ID);
                     }
+                }
+                else if (isBroken && !fan.Broken)
+                {
+                    fan.Destruct();
                 }
 
                 // The hit count is restored even for fans that are not broken, so their progress
