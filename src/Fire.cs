@@ -155,8 +155,9 @@ public class Fire : MonoBehaviour
                     var shape = particle.shape;
                     var emission = particle.emission;
 
-                    // Soot systems (those with a Brush) use their own rate. Rate is not reset
-                    // afterwards, so every later system in the loop also takes the soot rate.
+                    // Soot systems (those with a Brush) use their own rate; every other system
+                    // uses the fire rate.
+                    rate = data.RateOverTimeRef;
                     if (particle.GetComponent<Brush>() != null)
                     {
                         rate = data.SootRateOverTimeRef;
