@@ -73,8 +73,8 @@ public class FireManager : Singleton<FireManager>
 
     private void Update()
     {
-        // Update assumes at least one Fire has registered; otherwise _fires is null.
-        int fireCount = _fires.Count();
+        // _fires stays null until a Fire registers; treat that as no fires.
+        int fireCount = _fires == null ? 0 : _fires.Count();
 
         if (fireCount == 0)
             return;
@@ -107,7 +107,7 @@ public class FireManager : Singleton<FireManager>
         // Volume scales linearly with the ratio. At 0.2 it reaches 1.
         MasterAudio.SetGroupVolume("Fire", OverallBurnHeat * 5f);
 
-        if (_sprinklers.Count > 0 && OverallBurnHeat >= _data.MaxHeatTresholdForSprinklers)
+        if (_sprinklers != null && _sprinklers.Count > 0 && OverallBurnHeat >= _data.MaxHeatTresholdForSprinklers)
         {
             foreach (var sprinkler in _sprinklers)
             {
@@ -118,7 +118,7 @@ public class FireManager : Singleton<FireManager>
             }
         }
 
-        if (_lightSwitches.Count > 0 && OverallBurnHeat >= _data.TresholdToTurnOffAllLights)
+        if (_lightSwitches != null && _lightSwitches.Count > 0 && OverallBurnHeat >= _data.TresholdToTurnOffAllLights)
         {
             foreach (LightSwitch _switch in _lightSwitches)
             {
@@ -217,7 +217,7 @@ public class FireManager : Singleton<FireManager>
     }
 
     /// <summary>
-    /// Lists are created on first registration, so Unregister or Update before any registration
+    /// Lists are created on first registration, so Unregister before any registration
     /// hits null.
     /// </summary>
     public void Register(object item)
