@@ -130,7 +130,7 @@ public class FluidStrategy : BaseContextStrategy
             }
         }
 
-        if (!mouse0Pressed || JoyfulInput.IsJoystickControl && _mouseDelta.magnitude == 0f)
+        if (!mouse0Pressed && !(JoyfulInput.IsJoystickControl && _mouseDelta.magnitude != 0f))
         {
             _strategy.Context.IsBlocked = false;
         }
