@@ -229,6 +229,9 @@ public class FontCheck : MonoBehaviour
 				case "Merriweather-BlackItalic":
 					text.GlobalFontType = FontType.SerifSuperBoldItalic;
 					break;
+				case "Merriweather-BoldItalic":
+					text.GlobalFontType = FontType.SerifBoldItalic;
+					break;
 				default:
 					text.GlobalFontType = FontType.Sans;
 					break;
