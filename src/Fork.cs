@@ -184,7 +184,7 @@ public class Fork : MovableTool
         }
 
         transform
-            .DOLocalRotate(new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, transform.localEulerAngles.y + dropRotationAngle), 0.5f)
+            .DOLocalRotate(new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, transform.localEulerAngles.z + dropRotationAngle), 0.5f)
             .OnComplete(() =>
             {
                 ReleaseProduct();
