@@ -155,6 +155,7 @@ public class GUICookSchoolChoice : MonoBehaviour
     private void ViolentHide()
     {
         card.Close();
+        this.selectedIndex = -1;
         gameObject.SetActive(false);
         onHide = null;
     }
