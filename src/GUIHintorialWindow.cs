@@ -178,10 +178,10 @@ public class GUIHintorialWindow : GUIGenericWindow, IFrameCountingWindow
 
 	public void TrialUpdate()
 	{
-		// Opens only when this hint is the only one queued. Hints that arrive while one is open
+		// Opens the oldest queued hint when no hint is open. Hints that arrive while one is open
 		// stay queued and are opened by CloseWindow. A hint blocked by another window or photo
 		// mode waits until the next call.
-		if (queue.Count == 1 && !IsActive && !GUIGenericWindow.AnyWindowActive && (!Singleton<PhotoModeEffects>.Me || !Singleton<PhotoModeEffects>.Me.PhotoModeEnabled))
+		if (queue.Count > 0 && !IsActive && !GUIGenericWindow.AnyWindowActive && (!Singleton<PhotoModeEffects>.Me || !Singleton<PhotoModeEffects>.Me.PhotoModeEnabled))
 		{
 			Singleton<GameManager>.Me.PauseTime();
 			OpenWindow(queue.Dequeue());

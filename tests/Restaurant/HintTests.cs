@@ -75,6 +75,24 @@ namespace Game.Tests
             Assert.True(note.gameObject.activeSelf);
         }
 
+        // Two hints raised in photo mode wait for it to end; then they show one after the other (the player closes each).
+        [Fact]
+        public void HintsRaisedInPhotoModeShowOneAfterTheOtherWhenItEnds()
+        {
+            Hands.StartInKitchen();
+            var hint = GUIKitchen.Me.hintorial;
+            Hands.Click("PhotoMode");
+            Hintorial.Me.Raise(HintorialType.FirstCash, new HintorialArgs("hintorial_firstCash", ""));
+            Hintorial.Me.Raise(HintorialType.FirstFame, new HintorialArgs("hintorial_firstPick", ""));
+            Hands.Wait(0.5f);
+            Assert.False(hint.IsActive);
+
+            Hands.Click("PhotoMode");
+            Hands.Wait(0.5f);
+            Assert.Equal("Picking things up", hint.Title);
+            Assert.False(hint.IsActive);
+        }
+
         // A hint is shown once (remembered across games) and not at all while hints are off in the settings.
         [Theory]
         [InlineData(false, true, true)]
