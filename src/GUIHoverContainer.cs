@@ -431,20 +431,19 @@ public class GUIHoverContainer : MonoBehaviour
         List<ProductQuantityPair> virtuals = null;
         Dictionary<int, List<ProductPartMassPair>> ingredientsAndCounts = GetIngredientsAndCounts(container, out productParts, out virtuals);
         int num = 0;
-        // spawnedElements also contains rows marked free, so a pool that has grown bigger than the
-        // new content forces a Show on every refresh.
-        num = (Stacking ? ingredientsAndCounts.Count : (productParts.Count + virtuals.Count));
-        if (num != spawnedElements.Count)
+        // spawnedElements also contains rows marked free, so only the rows in use are counted.
+        num = (Stacking ? ingredientsAndCounts.Count : ingredientsAndCounts.Sum((KeyValuePair<int, List<ProductPartMassPair>> x) => (x.Key == Constants.Me.fluidInfos.MixtureID) ? 1 : x.Value.Count));
+        if (num != spawnedElements.Count((GUIHoverWindowElement x) => !x.IsFree))
         {
             Show(container);
             return;
         }
-        IEnumerable<int> productIds = spawnedElements.Select((GUIHoverWindowElement x) => x.productID);
+        IEnumerable<int> productIds = spawnedElements.Where((GUIHoverWindowElement x) => !x.IsFree).Select((GUIHoverWindowElement x) => x.productID);
         foreach (int key in ingredientsAndCounts.Keys)
         {
-            // The mixture row is stored under its fluid-state group, so it is looked up by that ID
-            // and not by the mixture key.
-            if (key == Constants.Me.fluidInfos.MixtureID)
+            // With a non-negative fluid state the mixture row is stored under its fluid-state group,
+            // so it is looked up by that ID and not by the mixture key.
+            if (key == Constants.Me.fluidInfos.MixtureID && container.GetContainerFluidState() >= 0)
             {
                 if (!productIds.Contains(container.GetContainerFluidState()))
                 {
