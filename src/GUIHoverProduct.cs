@@ -60,6 +60,10 @@ public class GUIHoverProduct : MonoBehaviour
 
 	private bool _extendedSpiceView;
 
+	private List<ProductPart> _hoveredOthers;
+
+	private bool _dpadDownHeld;
+
 	private List<GUIProductIconNameQuantity> spawnedSpices = new List<GUIProductIconNameQuantity>();
 
 	public ProductPart HoveredPart { get; private set; }
@@ -82,7 +86,14 @@ public class GUIHoverProduct : MonoBehaviour
 			_extendedSpiceView = value;
 			if (HoveredPart != null)
 			{
-				ShowSpices(HoveredPart);
+				if (_hoveredOthers != null)
+				{
+					ShowSpices(HoveredPart, _hoveredOthers);
+				}
+				else
+				{
+					ShowSpices(HoveredPart);
+				}
 			}
 		}
 	}
@@ -132,6 +143,7 @@ public class GUIHoverProduct : MonoBehaviour
 		// hides the tooltip.
 		HoveredPart = null;
 		HoveredProduct = product;
+		_hoveredOthers = null;
 	}
 
 	public void Show(ProductPart pp)
@@ -163,6 +175,7 @@ public class GUIHoverProduct : MonoBehaviour
 		header.tmpName.SetTextID("product_" + pp.stats.productID);
 		thermal.SetTrackedProductPart(pp, others);
 		HoveredPart = pp;
+		_hoveredOthers = others;
 		HoveredProduct = null;
 		// Total mass counts pp once even if it also appears in others, and skips null entries.
 		// E.g. pp 2, others [pp, 3, null] gives 5.
@@ -232,6 +245,10 @@ public class GUIHoverProduct : MonoBehaviour
 			}).ToList();
 		foreach (ProductPart other in others)
 		{
+			if (other == null || other == pp)
+			{
+				continue;
+			}
 			List<SpicePart> list2 = (from x in other.virtualProductPartStats
 				select new SpicePart
 				{
@@ -289,10 +306,12 @@ public class GUIHoverProduct : MonoBehaviour
 	{
 		// The Sort key or pushing the D-pad down toggles between the condensed and extended spice
 		// views.
-		if (JoyfulInput.GetButtonDown("Sort", InputLibraryType.KEYBOARD) || JoyfulInput.GetAxis("DPadY", InputLibraryType.JOYSTICK) < 0f)
+		bool dpadDown = JoyfulInput.GetAxis("DPadY", InputLibraryType.JOYSTICK) < 0f;
+		if (JoyfulInput.GetButtonDown("Sort", InputLibraryType.KEYBOARD) || (dpadDown && !_dpadDownHeld))
 		{
 			ExtendedSpiceView = !ExtendedSpiceView;
 		}
+		_dpadDownHeld = dpadDown;
 		// The spice area grows with its content only up to maxSpiceContentHeight; beyond that it
 		// scrolls.
 		contentLayout.preferredHeight = Mathf.Clamp(spicesContentTransform.sizeDelta.y, 0f, maxSpiceContentHeight);

@@ -64,7 +64,7 @@ public class GUIHoverProductHeader : MonoBehaviour
 				float num2 = trackedProductPart.GetSummarizedHeat() * num;
 				foreach (ProductPart item in otherTracked)
 				{
-					if (!(item == null))
+					if (!(item == null) && item != trackedProductPart)
 					{
 						float mass = item.GetMass();
 						num += mass;
