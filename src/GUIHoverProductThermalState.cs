@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -34,7 +35,7 @@ public class GUIHoverProductThermalState : MonoBehaviour
 	{
 		if ((bool)tracked)
 		{
-			UpdateTemperature(tracked);
+			UpdateTemperature(tracked, otherTracked);
 			GoodnessesUpdate();
 			// The reference temperature is sampled every 3 seconds, so the rising/falling
 			// direction reflects the trend over that window and not per-frame noise.
@@ -62,11 +63,15 @@ public class GUIHoverProductThermalState : MonoBehaviour
 				float temperature = pp.Temperature;
 				foreach (ProductPart other in others)
 				{
+					if (other == null || other == pp)
+					{
+						continue;
+					}
 					temperature += other.Temperature;
 				}
 				// Plain mean of temperatures here, while UpdateTemperature weights by mass. E.g.
 				// pp 20 plus others 40 and 60 gives 40.
-				temperature /= (float)(1 + others.Count);
+				temperature /= (float)(1 + others.Count((ProductPart x) => x != null && x != pp));
 				SetTemperatureRange(ProductPart.GetTemperatureRange(temperature));
 			}
 		}
@@ -89,6 +94,10 @@ public class GUIHoverProductThermalState : MonoBehaviour
 			float num3 = pp.Temperature * num2;
 			foreach (ProductPart other in others)
 			{
+				if (other == null || other == pp)
+				{
+					continue;
+				}
 				float mass = other.GetMass();
 				num2 += mass;
 				num3 += other.Temperature * mass;
