@@ -429,9 +429,8 @@ public class GUIMistakes : MonoBehaviour
                 }
                 else
                 {
-                    // A slot left null here makes ShowTechnicalInfo fail when it reads that slot's
-                    // fields.
-                    technicalReasons[i + filled] = null;
+                    // An empty details object lets ShowTechnicalInfo read that slot's fields.
+                    technicalReasons[i + filled] = new ComponentDetailedScore.BadTechnickDetails();
                 }
 
                 technicalProducts[i + filled] = technical[i].Id.ToString();
