@@ -234,6 +234,7 @@ public class GUINotificationsPanel : MonoBehaviour
         blockNotificationChanges = true;
         var runToPosition = new Vector3(transform.position.x, transform.position.y, 0);
         var notify = socket.notification as GUINotificationWithOrders;
+        bool replaced = false;
         // A cancellation takes the place of that recipe's overtime notice instead of pushing the
         // stack down.
         if (notify != null && notify.Type == OrderNotificationType.Cancelled)
@@ -249,12 +250,13 @@ public class GUINotificationsPanel : MonoBehaviour
                         // it fades out.
                         runToPosition.y = s.transform.position.y;
                         s.notification.Break();
+                        replaced = true;
                         break;
                     }
                 }
             }
         }
-        else
+        if (!replaced)
         {
             MoveExistingNotificationsDown(socket.HeightInWorldSpace);
         }
