@@ -191,7 +191,7 @@ public class GUIOptionsRadioInternet : MonoBehaviour
                 break;
         }
         StreamList.Remove(sender);
-        if (StreamList.Count == index)
+        if (StreamList.Count <= index)
         {
             StreamList.Add(sender);
         }
