@@ -170,6 +170,7 @@ public class GUISaveLoad : MonoBehaviour
 		}
 		spawnedElements.Clear();
 
+		selectedIndex = -1;
 		selectedFilename = string.Empty;
 		selectedFilePath = string.Empty;
 
@@ -288,9 +289,10 @@ public class GUISaveLoad : MonoBehaviour
 	public void SetNewFileNameAndDoAction(string filename)
 	{
 		selectedFilename = filename;
-		selectedFilePath = string.Empty;
-		// int.MaxValue is non-negative, so DoAction skips the name window and, with an empty path,
-		// skips the overwrite check and saves directly.
+		BasicSavegameData existing = displayedSaves.FirstOrDefault(x => string.Equals(x.name, filename, StringComparison.OrdinalIgnoreCase));
+		selectedFilePath = existing != null ? existing.path : string.Empty;
+		// int.MaxValue is non-negative, so DoAction skips the name window; a save of that name asks
+		// to be overwritten, any other name saves directly.
 		selectedIndex = int.MaxValue;
 		newNameWindow.SetActive(false);
 		DoAction();
@@ -391,10 +393,13 @@ public class GUISaveLoad : MonoBehaviour
 	{
 		// Pad shortcuts need an existing save or a typed name selected, and only work after the
 		// unlock delay.
-		if (JoyfulInput.IsJoystickControl && padControls && selectedIndex >= 0)
+		if (JoyfulInput.IsJoystickControl && padControls && selectedIndex >= 0 && !oversaveWindow.activeSelf && !deleteWindow.activeSelf)
 		{
 			if (JoyfulInput.GetButtonDown("LeftClick", InputLibraryType.JOYSTICK))
+			{
 				DoAction();
+				return;
+			}
 			if (JoyfulInput.GetButtonDown("AltClick", InputLibraryType.JOYSTICK))
 				RemoveSave();
 		}
