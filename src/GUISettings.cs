@@ -77,11 +77,12 @@ public class GUISettings : MonoBehaviour
     private void Update()
     {
         // Cancel and RightClick are polled for both input kinds here and again for the joystick
-        // below, so Hide may run twice in one frame.
+        // below; returning after Hide keeps it to one call per frame.
         if (JoyfulInput.GetButtonDown("Cancel", InputLibraryType.BOTH)
             || JoyfulInput.GetButtonDown("RightClick", InputLibraryType.BOTH))
         {
             Hide();
+            return;
         }
 
         if (JoyfulInput.GetButtonDown("ScrollDown", InputLibraryType.JOYSTICK))
@@ -184,8 +185,8 @@ public class GUISettings : MonoBehaviour
         cameraSmoothSlider.value = GetCameraSmoothValue();
 
         hintorialToggle.isOn = PlayerPrefs.GetInt("hintorialOn", 1) > 0;
-        // The default here is 0 (off), while LoadAndApplySettings defaults "contextOn" to 1, so
-        // with no saved key the toggle and the applied mode disagree.
+        // The default here is 1 (on), matching LoadAndApplySettings, so with no saved key the
+        // toggle and the applied mode agree.
         contextControlToggle.isOn = GetContextEnabled();
         invertXAxis.isOn = GetInvertAxisX();
         invertYAxis.isOn = GetInvertAxisY();
@@ -402,7 +403,7 @@ public class GUISettings : MonoBehaviour
 
     private bool GetContextEnabled()
     {
-        return PlayerPrefs.GetInt("contextOn", 0) > 0;
+        return PlayerPrefs.GetInt("contextOn", 1) > 0;
     }
 
     private bool GetInvertAxisX()
