@@ -151,8 +151,8 @@ public class GUISettingsVideo : MonoBehaviour
         reflectionsSwitcher.value = preset.ScreenSpaceReflection;
         shadowsSwitcher.value = preset.Shadows;
         particlesSwitcher.value = preset.Effects;
-        // FindIndex gives -1 when the saved resolution is not among the listed ones, and
-        // ApplyUIValues would then index textValues with -1.
+        // FindIndex gives -1 when the saved resolution is not among the listed ones; the switcher
+        // clamps it to the first listed resolution.
         resolutionSwitcher.value = Array.FindIndex(resolutionSwitcher.textValues, x => x == preset.Resolution);
         fullscreenSwitcher.value = preset.Fullscreen;
         glassQualitySwitcher.value = preset.GlassQuality;
