@@ -102,7 +102,7 @@ public class GUITrickNote : Page
 
     public override void OnDropStart()
     {
-        base.OnDropEnd();
+        base.OnDropStart();
         Singleton<KitchenInput>.Me.PlayerMovementEnabled = true;
         PickedNote = null;
         Singleton<GameManager>.Me.UnpauseTime();
