@@ -543,8 +543,10 @@ public class GUITutorial : MonoBehaviour
             }
         }
 
+        int lockedCount = currentlyShow.Count;
+
         // Everything from here on runs every frame even while hover hints are locked in, so these
-        // hints add to the hover list rather than replacing it.
+        // hints add to the hover list for this frame rather than replacing it.
         if (!ContextStrategyController.Me.IsCurrentContextMode)
         {
             if (!ScreenGUI.Me.IsActive && !CheckoutStand.Me.Tablet.GUI.LockedOn)
@@ -691,6 +693,12 @@ public class GUITutorial : MonoBehaviour
         }
 
         UpdateLabels();
+
+        // Locked hover hints are kept; the per-frame hints above are dropped so they are rebuilt next frame.
+        if (continuousObjectHovering)
+        {
+            currentlyShow.RemoveRange(lockedCount, currentlyShow.Count - lockedCount);
+        }
     }
 
     public void UpdateLabels()
