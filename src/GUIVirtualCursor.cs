@@ -20,6 +20,8 @@ public class GUIVirtualCursor : MonoBehaviour
 
 	protected Func<bool> lockCondition;
 
+	private bool showRequested;
+
 	public RectTransform Rect => rekt;
 
 	public virtual void Init(GraphicRaycaster raycaster, Func<bool> lockCondition = null)
@@ -40,7 +42,10 @@ public class GUIVirtualCursor : MonoBehaviour
 	protected virtual void Start()
 	{
 		rekt = GetComponent<RectTransform>();
-		Hide();
+		if (!showRequested)
+		{
+			Hide();
+		}
 	}
 
 	protected virtual void Update()
@@ -77,6 +82,7 @@ public class GUIVirtualCursor : MonoBehaviour
 		{
 			rekt = GetComponent<RectTransform>();
 		}
+		showRequested = true;
 		base.gameObject.SetActive(value: true);
 	}
 
