@@ -10,10 +10,15 @@ public class GameEndMedal : MonoBehaviour
     public Image glow;
     public Image highlight;
 
+    private bool shownBeforeAwake;
+
     private void Awake()
     {
-        // Starts hidden so only a reached place is ever shown.
-        Hide();
+        // Starts hidden, unless already shown, so only a reached place is ever shown.
+        if (!shownBeforeAwake)
+        {
+            Hide();
+        }
     }
 
     /// <summary>
@@ -34,6 +39,7 @@ public class GameEndMedal : MonoBehaviour
 
     public void Show()
     {
+        shownBeforeAwake = true;
         gameObject.SetActive(true);
         normal.gameObject.SetActive(true);
         glow.gameObject.SetActive(true);
