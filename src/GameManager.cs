@@ -315,9 +315,8 @@ public class GameManager : LanleTix.Singleton<GameManager>
                 // Sets the starting fame
                 if (levelStart > 0)
                 {
-                    // Both operands use the same level, so the difference is 0 and fame becomes 0
-                    // for any levelStart above 0.
-                    PlayerStats.Me.fame = Mathf.CeilToInt(((Constants.Me.GetFameLevelInfo(levelStart + 1).minFame - Constants.Me.GetFameLevelInfo(levelStart + 1).minFame) * 0.4f));
+                    // The start level's minimum plus a share of the gap to the next one.
+                    PlayerStats.Me.fame = Constants.Me.GetFameLevelInfo(levelStart).minFame + Mathf.CeilToInt(((Constants.Me.GetFameLevelInfo(levelStart + 1).minFame - Constants.Me.GetFameLevelInfo(levelStart).minFame) * 0.4f));
                 }
 
                 // Refresh all products and their properties
@@ -633,15 +632,18 @@ public class GameManager : LanleTix.Singleton<GameManager>
     /// <returns></returns>
     private IEnumerator NextDayCoroutine(Action onEnd = null)
     {
-        // The pause menu stays blocked until the final line of this coroutine.
+        // The pause menu stays blocked until this coroutine ends.
         GUIKitchen.Me.BlockPauseMenu(true);
 
 
         // Do not finish SANDBOX day
         if (SandboxManager.me.IsSandBox)
         {
-            // Returns with the pause menu still blocked, DuringNextDayCoroutine still true and
-            // onEnd never called, so later NextDay calls are ignored.
+            // Returns without calling onEnd, after releasing the pause menu, the clock and the
+            // day end flag.
+            GUIKitchen.Me.BlockPauseMenu(false);
+            TimeManager.Me.timeRunning = true;
+            DuringNextDayCoroutine = false;
             yield break;
         }
 
