@@ -94,11 +94,11 @@ public class GasOvenHeater : Tool, IHeater
             if (variation != null && variation.IsPlaying)
             {
                 variation.FadeToVolume(1f, 1f);
-                MasterAudio.StopAllSoundsOfTransform(transform);
             }
             else
             {
                 var result = MasterAudio.PlaySound3DAtTransform("OvenFan", transform);
+                variation = result != null ? result.ActingVariation : null;
             }
 
             mat.SetFloat("_EmissionToggle", 1);
