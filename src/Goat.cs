@@ -19,6 +19,7 @@ public class Goat : MonoBehaviour
 
     private Vector3 destination;
     private bool wasSet;
+    private bool isJumping;
 
     /// <summary>
     /// Restarts the 20 second alert window and forces a new destination on the next Update.
@@ -49,6 +50,11 @@ public class Goat : MonoBehaviour
     private void Start()
     {
         wasSet = false;
+    }
+
+    private void OnDisable()
+    {
+        isJumping = false;
     }
 
     void Update()
@@ -101,10 +107,11 @@ public class Goat : MonoBehaviour
             }
         }
 
-        // Runs every frame while on a link, so each frame until the link completes starts another
-        // Jump coroutine.
-        if (nav.isOnOffMeshLink)
+        // Checked every frame while on a link, but only one Jump coroutine runs until the link
+        // completes.
+        if (nav.isOnOffMeshLink && !isJumping)
         {
+            isJumping = true;
             StartCoroutine(Jump());
         }
     }
@@ -134,5 +141,6 @@ public class Goat : MonoBehaviour
         yield return new WaitForSeconds(0.2f);
         // The agent resumes normal movement only after the link is completed.
         agent.CompleteOffMeshLink();
+        isJumping = false;
     }
 }
