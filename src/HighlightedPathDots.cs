@@ -203,7 +203,7 @@ public sealed class HighlightedPathDots : HighlightedPath
             {
                 // After the last active dot the pulse hides, waits DelayAfterCompletedImpuls, then
                 // starts again from the first dot.
-                if (ghostIndex >= numberOfActiveDots)
+                if (ghostIndex >= Mathf.Min(numberOfActiveDots, dots.Count))
                 {
                     ghostIndex = 0;
                     ghostDot.SetActive(false);
