@@ -12,10 +12,14 @@ public class ImageByAspectRatioScaler : MonoBehaviour
     public FrequencyType Frequency;
     public float MinimumScalingAspect = 16.0f / 9.0f;
     public float StartScale = 1f;
-    private void Start()
+    private void Awake()
     {
         // The scale set in the scene becomes the base, so the field's value is overwritten here.
         StartScale = transform.localScale.x;
+    }
+
+    private void Start()
+    {
         StartCoroutine(Loop());        
     }
 
