@@ -140,7 +140,7 @@ public class InfiniteFluidProduct : InfiniteProduct
 			}
 			else
 			{
-				this.capGameObject.SetActive(!this.capGameObject.activeSelf);
+				this.capGameObject.SetActive(true);
 			}
 			if (this.capGameObject.activeSelf)
 			{
