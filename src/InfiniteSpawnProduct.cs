@@ -23,12 +23,13 @@ public class InfiniteSpawnProduct : InfiniteProduct
     protected override IEnumerator AddingCoroutine()
     {
         var pTemplate = AssetBundleManager.Me.LoadAsset<GameObject>(AssetBundleType.PARTS, group.id.ToString());
-        // Adds the remainder to the spawn size once, e.g. Quantity 10 and spawnQuantity 4 give 6.
-        // The field itself changes, so repeat pours keep growing it.
+        // Adds the remainder to the first part's size, e.g. Quantity 10 and spawnQuantity 4 give 6.
+        // Only a local copy changes, so repeat pours start from the configured size.
+        float partQuantity = spawnQuantity;
         float rest = Quantity % spawnQuantity;
         if (rest != 0)
         {
-            spawnQuantity += rest;
+            partQuantity += rest;
         } 
 
         while (AddingStart)
@@ -38,8 +39,10 @@ public class InfiniteSpawnProduct : InfiniteProduct
             sp.transform.position = partSpawnPoint.position;
             MovableBackup.AddBackup(sp);
             var pp = sp.GetComponent<ProductPart>();
-            pp.stats = stats.CloneToPartStats(this, spawnQuantity);
-            stats.quantity -= spawnQuantity;
+            float amount = Mathf.Min(partQuantity, stats.quantity);
+            pp.stats = stats.CloneToPartStats(this, amount);
+            stats.quantity -= amount;
+            partQuantity = spawnQuantity;
             yield return new WaitForSeconds(partsSpawnTime);
             // When stock runs out the rest is zeroed and pouring ends, so stats.quantity never
             // stays below zero.
