@@ -235,8 +235,8 @@ public class Intercom : MonoBehaviour
 			if (isSpeakerTheSame)
 			{
 				// Binds as (!Locked && expired) || isPriorityHigher, so a higher priority cuts in
-				// even while locked.
-				if (!Locked && currentCommunicateEnd <= IntercomTime || isPriorityHigher)
+				// even while locked; a running hide shows it when it ends.
+				if (!duringHiding && (!Locked && currentCommunicateEnd <= IntercomTime || isPriorityHigher))
 					StartCoroutine(ShowNextCommunicateSoft(DequeueProperCommunicate()));
 			}
 			else if (currentCommunicateEnd - IntercomTime < hidingTime)
@@ -253,7 +253,7 @@ public class Intercom : MonoBehaviour
 				StartCoroutine(HideCompletelyWithSlide(hidingTime));
 			}
 		}
-		else if (!Locked && queue.Count > 0)
+		else if (!Locked && queue.Count > 0 && !duringHiding)
 		{
 			var commToShow = DequeueProperCommunicate();
 
