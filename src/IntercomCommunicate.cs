@@ -30,7 +30,7 @@ public class IntercomCommunicate
 	/// Same pattern as SpriteRegex. The greedy first group makes each match hit the last
 	/// [sprite:path.element] tag, so the loop replaces tags from the end until none remain.
 	/// </summary>
-	private static Regex reg = new Regex(@"(.*)\[sprite:(\w+)[.](\w+)\](.*)$");
+	private static Regex reg = new Regex(@"(.*)\[sprite:(\w+)[.](\w+)\](.*)$", RegexOptions.Singleline);
 
 	public string CalculateText()
 	{
