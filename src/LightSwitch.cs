@@ -241,6 +241,8 @@ public class LightSwitch : MonoBehaviour
             {
                 yield return null;
             }
+            if (!TurnedOn)
+                break;
 
             changeTime = UnityEngine.Random.Range(0.05f, 0.17f);
             Change(c, nextOn, changeTime);
@@ -261,9 +263,10 @@ public class LightSwitch : MonoBehaviour
             }
         }
 
-        // Always restores the item to on at the end, even after an early stop; Change itself skips
-        // this if the group is destroyed.
-        Change(c, true, changeTime);
+        // Restores the item to on at the end while the switch is on, even after an early stop;
+        // Change itself skips this if the group is destroyed.
+        if (TurnedOn)
+            Change(c, true, changeTime);
     }
 
     /// <summary>
