@@ -152,6 +152,10 @@ public class DishesSetMenager : Singleton<DishesSetMenager>
 	/// <param name="IDnew">ID new.</param>
 	IEnumerator Switch(int IDnew) {
 
+		if (ActualPlate == null) {
+			yield break;
+		}
+
 		untilSwitch = true;
 
 		partsInContainer = new List<GameObject>();
