@@ -263,7 +263,7 @@ public class MixContainer : Container, IProductPartMixer
             {
                 DestroyImmediate(stainsAlbedo);
                 stainsAlbedo = new RenderTexture(1024, 1024, 16);
-                stainsCamera.targetTexture = null;
+                stainsCamera.targetTexture = stainsAlbedo;
                 stainsCamera.transform.DestroyChildrenImmidiate();
             }
         }
