@@ -86,6 +86,10 @@ public class MovableBackup : MonoBehaviour
     {
         if (to != null)
         {
+            if (parent != to)
+            {
+                Detach();
+            }
             transform.SetParent(to);
             parent = to;
 
@@ -139,7 +143,7 @@ public class MovableBackup : MonoBehaviour
     public bool CanBeAttached(Transform to)
     {
         // すでに親子関係にあるなら却下
-        if (IsAttached(to))
+        if (IsAttached(to) || to == this.transform)
         {
             return false;
         }
