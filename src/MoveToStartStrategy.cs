@@ -62,7 +62,7 @@ public class MoveToStartStrategy : BaseContextStrategy
 
             Bounds srcBounds = srcMovable.PhysicsController.CurrentMesh.bounds;
 
-            newTargetPosition = center + offset + (centerOffset ? (targetPos - center) : Vector3.zero);
+            newTargetPosition = center + offset + (centerOffset ? new Vector3(targetPos.x - center.x, 0, targetPos.z - center.z) : Vector3.zero);
 
             if (productRenderer)
             {
