@@ -71,7 +71,7 @@ public class NoGravityAnimation : MonoBehaviour
     {
         float startTime = Time.unscaledTime;
         float currentTime = startTime;
-        bg.DOFade(1, 22f * frameLength);
+        bg.DOFade(1, 22f * frameLength).SetUpdate(true);
         do
         {
             yield return null;
@@ -80,7 +80,7 @@ public class NoGravityAnimation : MonoBehaviour
         while (currentTime - startTime < 4.5f);
         // Fading out takes 14 frames from 4.5 seconds, ending at about 4.97 seconds, before Hide
         // at 6 seconds.
-        bg.DOFade(0, 14f * frameLength);
+        bg.DOFade(0, 14f * frameLength).SetUpdate(true);
     }
 
     IEnumerator ShowText()
@@ -94,14 +94,14 @@ public class NoGravityAnimation : MonoBehaviour
         }
         while (currentTime - startTime < 20f * frameLength);
         // Text starts fading in at frame 20, just before the background's 22-frame fade-in ends.
-        text.DOFade(1, 8f * frameLength);
+        text.DOFade(1, 8f * frameLength).SetUpdate(true);
         do
         {
             yield return null;
             currentTime = Time.unscaledTime;
         }
         while (currentTime - startTime < 4.5f);
-        text.DOFade(0, 14f * frameLength);
+        text.DOFade(0, 14f * frameLength).SetUpdate(true);
     }
 
     IEnumerator ShowBlink()
@@ -116,7 +116,7 @@ public class NoGravityAnimation : MonoBehaviour
         while (currentTime - startTime < 22f * frameLength);
         // Sound and shine start together at frame 22, when the background is fully visible.
         MasterAudio.PlaySound("NoGravity");
-        shine.DOFade(1, 5f * frameLength);
+        shine.DOFade(1, 5f * frameLength).SetUpdate(true);
         do
         {
             yield return null;
@@ -125,7 +125,7 @@ public class NoGravityAnimation : MonoBehaviour
         while (currentTime - startTime < 33f * frameLength);
         // The second wait is measured from the same start time, so the shine fades out at frame
         // 33, not 33 frames after it appears.
-        shine.DOFade(0, 12f * frameLength);
+        shine.DOFade(0, 12f * frameLength).SetUpdate(true);
     }
 
     IEnumerator ShowStar()
@@ -139,15 +139,15 @@ public class NoGravityAnimation : MonoBehaviour
         }
         while (currentTime - startTime < 77f * frameLength);
         // Star and blink fade in together at frame 77 and out at frame 91, both over 9 frames.
-        star.DOFade(1, 9f * frameLength);
-        blink.DOFade(1, 9f * frameLength);
+        star.DOFade(1, 9f * frameLength).SetUpdate(true);
+        blink.DOFade(1, 9f * frameLength).SetUpdate(true);
         do
         {
             yield return null;
             currentTime = Time.unscaledTime;
         }
         while (currentTime - startTime < 91f * frameLength);
-        star.DOFade(0, 9f * frameLength);
-        blink.DOFade(0, 9f * frameLength);
+        star.DOFade(0, 9f * frameLength).SetUpdate(true);
+        blink.DOFade(0, 9f * frameLength).SetUpdate(true);
     }
 }
