@@ -101,7 +101,7 @@ public class PaintData : MonoBehaviour
             var clonedGameObject = new GameObject();
             var paintData = clonedGameObject.AddComponent<PaintData>();
 
-            Vector3 requiredLocalScale = Vector3.one;
+            Vector3 requiredLocalScale = transform.localScale;
             // Multiplies all parent scales so the unparented clone matches this object's world
             // size.
             for (var parent = transform.parent; parent != null; parent = parent.transform.parent)
