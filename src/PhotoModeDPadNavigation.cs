@@ -144,6 +144,8 @@ public class PhotoModeDPadNavigation : MonoBehaviour
 			CurrentlySelected.SetHighlight(false);
 
 		next.SetHighlight(true);
+		next.previousAxisY = JoyfulInput.GetAxis("DPadY", InputLibraryType.JOYSTICK);
+		next.previousAxisX = JoyfulInput.GetAxis("DPadX", InputLibraryType.JOYSTICK);
 		CurrentlySelected = next;
 		return true;
 	}
