@@ -117,11 +117,10 @@ public class PhotoModeEffects : LanleTix.Singleton<PhotoModeEffects>
 
     public void TurnOff()
     {
-        // Restoring runs before the enabled check, so it happens even when photo mode is already
-        // off.
-        RevertCameraParameters();
+        // Restoring runs after the enabled check, so it only happens when photo mode is on.
         if (!PhotoModeEnabled)
             return;
+        RevertCameraParameters();
         PhotoModeEnabled = false;
 
         GUIKitchen.Me.PhotoMode(false);
@@ -370,22 +369,22 @@ public class PhotoModeEffects : LanleTix.Singleton<PhotoModeEffects>
         {
             height = Mathf.FloorToInt(height * (size / targetAspect));
 
-            // Bottom and left offsets use Screen sizes, not the scaled ones, so with scale not 1
-            // the crop is centred on the screen size.
-            if (height > Screen.height)
-                height = Screen.height;
+            // Bottom and left offsets use the scaled render texture sizes, so the crop is centred
+            // on the rendered image.
+            if (height > rt.height)
+                height = rt.height;
             else
-                bottom = (Screen.height - height) / 2;
+                bottom = (rt.height - height) / 2;
         }
         else if (targetAspect < size)
         {
             // Narrower target: width shrinks and is centred horizontally the same way.
             width = Mathf.FloorToInt(width * (targetAspect / size));
 
-            if (width > Screen.width)
-                width = Screen.width;
+            if (width > rt.width)
+                width = rt.width;
             else
-                left = (Screen.width - width) / 2;
+                left = (rt.width - width) / 2;
         }
 
         Texture2D tex = new Texture2D(width, height, TextureFormat.RGB24, false);
