@@ -194,8 +194,9 @@ public partial class PlayerHandSpawnPoint : SpawnPoint
     public bool shouldFollow = true;
     private void FixedUpdate()
     {
-        // These flags are cleared each physics step, so the undoMove branch below sees the cleared
-        // move flag when it is tested.
+        // These flags are cleared each physics step; the undoMove branch below tests the move flag
+        // from the previous step.
+        bool movedLastStep = move;
         move = false;
         reverse = false;
         forward = false;
@@ -222,7 +223,7 @@ public partial class PlayerHandSpawnPoint : SpawnPoint
 
         if (!LanleTix.Extensions.IsNull(spawn) && !spawn.BlockHandRotation)
         {
-            if (move && handCollision != null && handCollision.undoMove)
+            if (movedLastStep && handCollision != null && handCollision.undoMove)
             {
                 handPosition = lastPos;
                 handRotate = lastRot;
