@@ -73,13 +73,13 @@ public class PowerDestruction : MonoBehaviour
         }
         set
         {
-            // Setting exactly 1 triggers the repair and then sets every group's flag to true.
+            // Setting exactly 1 triggers the repair and then sets every group's flag to false.
             if (value == 1)
             {
                 DestructionRepair.Me.Repair(BreakableID);
                 for (int i = 0; i < groupIsDestroyed.Length; i++)
                 {
-                    groupIsDestroyed[i] = true;
+                    groupIsDestroyed[i] = false;
                 }
             }
         }
