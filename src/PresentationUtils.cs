@@ -323,8 +323,8 @@ public static class PresentationUtils
 	}
 
 	/// <summary>
-	/// Outside the margins the curve snaps to 0 or 1; in between the sine argument is offset by
-	/// marginLeft and stretched by 1 + marginLeft + marginRight.
+	/// Outside the margins the curve snaps to 0 or 1; in between t is offset by marginLeft and
+	/// divided by 1 - marginLeft - marginRight before the quarter sine is taken.
 	/// </summary>
 	public static float Sin01WithMargins(float t, float marginLeft, float marginRight)
 	{
@@ -336,8 +336,8 @@ public static class PresentationUtils
 		{
 			return 1f;
 		}
-		float num = 1f + marginLeft + marginRight;
-		return Mathf.Sin(marginLeft + t * 3.1415927f * 0.5f * num);
+		float num = 1f - marginLeft - marginRight;
+		return Mathf.Sin((t - marginLeft) / num * 3.1415927f * 0.5f);
 	}
 
 	public static float CosSquare01(float t)
