@@ -318,6 +318,7 @@ public class Product : Clickable, IInstantiable<Product>, SoundGenerator
                     {
                         Destroy(pp.NullParentWhenInHand[i].gameObject);
                     }
+                    Destroy(pp.gameObject);
                 }
             }
         }
