@@ -401,7 +401,10 @@ public class ProductPart : BlendablePart, IMovable, IOwnerable, IClickable {
             if(physicsController.CurrentHeatTrigger.damaged) {
                 // The smell of burning is added on every heated tick while the heat source is
                 // damaged, so it builds up over time.
-                stats.takenFlavours.Add(Constants.Me.SmellOfBurningID, physicsController.CurrentHeatTrigger.ownerActionDestructable.PrecipitationSmellOfBurnRatio);
+                if(!stats.takenFlavours.ContainsKey(Constants.Me.SmellOfBurningID)) {
+                    stats.takenFlavours.Add(Constants.Me.SmellOfBurningID, 0);
+                }
+                stats.takenFlavours[Constants.Me.SmellOfBurningID] += physicsController.CurrentHeatTrigger.ownerActionDestructable.PrecipitationSmellOfBurnRatio;
             }
         }
     }
