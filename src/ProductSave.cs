@@ -11,9 +11,9 @@ public class ProductSave : MovableSave
     public override MovableSave Set(IMovable movable)
     {
         base.Set(movable);
-        // A direct cast throws on a wrong type and never yields null for a non-null movable, so
-        // the null check only guards a null argument.
-        InfiniteProduct product = (InfiniteProduct)movable;
+        // A safe cast yields null for a movable that is not an InfiniteProduct, so the null check
+        // skips stats for other kinds as well as for a null argument.
+        InfiniteProduct product = movable as InfiniteProduct;
 
         if (product != null)
         {
