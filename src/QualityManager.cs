@@ -95,6 +95,7 @@ public class QualityManager : Singleton<QualityManager>
         if (firstLaunch)
         {
             LoadSettingsBasedOnHardware();
+            SetQualityTypePlayerPrefs(CurrentQualityPreset.QualityType);
         }
         else
         {
@@ -194,14 +195,14 @@ public class QualityManager : Singleton<QualityManager>
             // these values.
             CurrentQualityPreset.QualityType = data.QualityType;
 
-            if (CurrentQualityPreset.QualityType == QualityPresetType.Custom)
+            if (CurrentQualityPreset.QualityType == QualityPresetType.Custom && data != CurrentQualityPreset)
             {
                 Qualities[QualityPresetType.Custom] = data;
             }
         }
 
-        // During init nothing is written, which keeps first-launch and loaded values from being
-        // saved before the player changes anything.
+        // During init nothing is written here, which keeps loaded values from being saved before
+        // the player changes anything. On first launch LoadSettings saves only the preset type.
         if (!init)
         {
             SaveSettingsToPrefs();
@@ -211,6 +212,8 @@ public class QualityManager : Singleton<QualityManager>
     public void UpdateOverallQualitySettings(QualityPresetType qualityType, bool init = false)
     {
         // This throws KeyNotFoundException when no preset asset exists for qualityType.
+        Qualities[qualityType].Resolution = CurrentQualityPreset.Resolution;
+        Qualities[qualityType].Fullscreen = CurrentQualityPreset.Fullscreen;
         UpdateOverallQualitySettings(Qualities[qualityType], init);
     }
 
@@ -296,7 +299,7 @@ public class QualityManager : Singleton<QualityManager>
         // Custom is stored in Qualities so that switching by type can find it.
         Qualities[QualityPresetType.Custom] = newPreset;
 
-        return newPreset;
+        return CreateQualityPresetCopy(QualityPresetType.Custom);
     }
 
     private QualityPreset CreateQualityPresetBase()
