@@ -26,7 +26,7 @@ namespace RecipeDescriptions
 
         public void OnAfterDeserialize()
         {
-            
+            OnBeforeSerialize();  // Rebuild the dictionary from the deserialized list.
         }
 
         /// <summary>
