@@ -834,7 +834,7 @@ public class RecipesManager : Singleton<RecipesManager>
 			}
 			else
 			{
-				MoveDailyRecipes(toMove, 1);
+				MoveDailyRecipes(-toMove, 1);
 			}
 		}
 	}
@@ -1356,6 +1356,7 @@ public class RecipesManager : Singleton<RecipesManager>
 			for (int i = 1; i < rst.Count; i++)
 			{
 				var delay = Random.Range(fi.firstRecipeMin, fi.firstRecipeMax);
+				rst[i].time = rst[i - 1].time + delay;
 			}
 		}
 
