@@ -38,6 +38,7 @@ public class Refrigerator : ProductsStorageBase
         if (_checkingDoorBlocker != null)
             StopCoroutine(_checkingDoorBlocker);
         // Any earlier check is stopped first so only one runs after a reload.
+        _shouldCheckBlocker = true;
         _checkingDoorBlocker = StartCoroutine(CheckingDoorBlocker());
     }
 
@@ -58,7 +59,7 @@ public class Refrigerator : ProductsStorageBase
 
     private IEnumerator CheckingDoorBlocker()
     {
-        // The loop runs only while _shouldCheckBlocker is true; nothing shown sets it true.
+        // The loop runs only while _shouldCheckBlocker is true; Initialize sets it true.
         while (_shouldCheckBlocker)
         {
             yield return new WaitForFixedUpdate();
