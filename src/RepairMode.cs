@@ -259,6 +259,12 @@ public class RepairMode : Singleton<RepairMode>
 
     private int GetRepairCashValue(Repairable r)
     {
+        // Objects never repaired cost their start-state cost, as shown in the window.
+        if (r.NeverRepaired)
+        {
+            return (int)StandsStartStateManager.Me.GetCost(r);
+        }
+
         // Price grows with missing condition; at 40% condition, multipliers 1 and cost 10 per
         // percent, 60 × 10 = 600.
         return (int)((1f - r.destructibleBase.PercentageCondition) * 100 * Singleton<RepairCompanyList>.Me.SelectedToHire.PriceMultipler *
