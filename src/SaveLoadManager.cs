@@ -499,7 +499,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 
 	public T Load<T>(string fileName)
 	{
-		bool flag = this.SaveExists(fileName);
+		bool flag = this.SaveExists(this.SavePath + "/" + fileName);
 		T result;
 		if (flag)
 		{
