@@ -49,8 +49,8 @@ public class ScreenGUISandboxRecipeStarter : MonoBehaviour
     public void Show()
     {
         gameObject.SetActive(true);
+        if (ready) ContentFitterActive = true;
         SpawnRecipeButtons();
-        ContentFitterActive = true;
     }
 
     public void Hide()
@@ -88,6 +88,7 @@ public class ScreenGUISandboxRecipeStarter : MonoBehaviour
             // Same pacing as the notebook list: 12 at once, then one frame per 3.
             if (count >= 12 && count % 3 == 0) yield return null;
         }
+        ContentFitterActive = true;
     }
 
     private SandboxRecipeButton PrepareButton()
