@@ -33,6 +33,7 @@ public class ScreenGUISocial : ScreenGUIWindowBase
     /// Starts at the full 0 to 10 range so Refresh works before any filter has been applied.
     /// </summary>
     private int lastMaxStars = 10;
+    private bool lastCritics = true;
 
 
 
@@ -42,8 +43,7 @@ public class ScreenGUISocial : ScreenGUIWindowBase
     }
 
     /// <summary>
-    /// Stars run from 0 to 10; both bounds are inclusive. Refresh does not pass critics, so it
-    /// always refreshes the critic view.
+    /// Stars run from 0 to 10; both bounds are inclusive. Refresh reuses the last critics choice.
     /// </summary>
     public void ShowReviews(int minStars, int maxStars, bool critics = true)
     {
@@ -96,6 +96,7 @@ public class ScreenGUISocial : ScreenGUIWindowBase
 
         lastMinStars = minStars;
         lastMaxStars = maxStars;
+        lastCritics = critics;
 
         restaurantLogo.sprite = ScreenGUI.Me.restaurantLogo;
     }
@@ -150,7 +151,7 @@ public class ScreenGUISocial : ScreenGUIWindowBase
         // Rebuilding the rows changes the content size, so the scroll position is saved beforehand
         // and restored afterwards.
         float scrollValue = scrollbar.value;
-        ShowReviews(lastMinStars, lastMaxStars);
+        ShowReviews(lastMinStars, lastMaxStars, lastCritics);
         scrollbar.value = scrollValue;
     }
 
