@@ -79,6 +79,11 @@ public class ShelfDestruction : MonoBehaviour
 
     }
 
+    private void OnDestroy()
+    {
+        ShelfList.Remove(this);
+    }
+
     /// <summary>
     /// Seconds left during which further hits are ignored; Update counts it down.
     /// </summary>
