@@ -39,15 +39,16 @@ public class StandLockStrategy : BaseContextStrategy {
 		this._dstClickable = this.DestData.GetComponent<IClickable>();
 		this._srcMovable = this.SrcData.GetComponent<IMovable>() as KnifeBetter;
 
-		// Complete is called for unsupported targets but execution carries on below; the lock code
-		// still runs.
-		if(this._dstClickable as ProductPart == null && this._dstClickable as Stand == null) {
+		// Complete is called for unsupported targets and execution stops here; the lock code
+		// does not run.
+		if(this._dstClickable as ProductPart == null && this._dstClickable as Stand == null && this._dstClickable as MovableTool == null) {
 
 			if(callback != null) {
 				callback();
 			}
 
 			base.Strategy.Complete();
+			return this;
 		}
 
 		// Created before GetCameraPoint because flexible camera settings position this same
