@@ -146,9 +146,9 @@ public class Switch : Tool, IDisableOnDestruction, IPossibleDependOnPower {
 
     public void SwitchOff()
     {
-        // This only acts while prevoiusMode is 0, which holds right after a change from off to on.
-        // In any other state the call does nothing.
-        if( mode != 0 && prevoiusMode == 0)
+        // This only acts while the switch is on, in any on mode.
+        // When the switch is already off the call does nothing.
+        if( mode != 0 )
         {
             // Without an OnSwitchOff subscriber the mode is left unchanged.
             if( OnSwitchOff != null )
