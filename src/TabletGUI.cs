@@ -165,6 +165,7 @@ public class TabletGUI : MonoBehaviour
     {
         if (CheckoutStand.Me.currentContainer == null)
         {
+            DishAnalyzerPerkIsActive = false;
             CheckoutStand.Me.Tablet.Exit();
             CheckoutStand.Me.ExitCheckout(false);
             return;
@@ -194,6 +195,7 @@ public class TabletGUI : MonoBehaviour
         photoModePreview.gameObject.SetActive(false);
         recipeChoice.Hide();
         battery.SetActive(true);
+        DishAnalyzerPerkIsActive = false;
         CurrentMode = Mode.MainMenu;
     }
 
