@@ -62,9 +62,9 @@ namespace TelteVel.Implementations.Steam
             {
                 currentType = leaderboardType;
 
-                findLeaderboardCallResult.Set(SteamUserStats.FindLeaderboard(leaderboardType));
-
                 go = true;
+
+                findLeaderboardCallResult.Set(SteamUserStats.FindLeaderboard(leaderboardType));
                 // Spins on a CPU core until the callback, which only arrives through
                 // SteamAPI.RunCallbacks on the main thread.
                 while (go) { }
@@ -208,7 +208,7 @@ namespace TelteVel.Implementations.Steam
             {
                 if (delta)
                 {
-                    scoreDelta = score;
+                    scoreDelta += score;
 
                     downloadScoreCallResult.Set(SteamUserStats.DownloadLeaderboardEntriesForUsers(leaderboards[leaderboardType], new CSteamID[] { SteamUser.GetSteamID() }, 1));
                 }
