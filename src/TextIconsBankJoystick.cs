@@ -23,11 +23,10 @@ public class InputLibraryStringDictionary : Dictionary<InputLibrary, string>, IS
     public List<InputLibraryStringStruct> icons;
 
     /// <summary>
-    /// Rebuilds from the list only when it came back null; otherwise the dictionary keeps its prior
-    /// content.
+    /// Rebuilds the dictionary from the list when the list came back non-null.
     /// </summary>
     public void OnAfterDeserialize()
-    { if (icons == null) OnBeforeSerialize(); }
+    { if (icons != null) OnBeforeSerialize(); }
 
     /// <summary>
     /// Rebuilds the dictionary from the serialized list; on duplicate keys the first entry wins.
@@ -64,7 +63,7 @@ public class InputIconCollectionDictionary : Dictionary<string, InputLibraryStri
     List<InputIconCollection> iconsCollection;
 
     public void OnAfterDeserialize()
-    { if (iconsCollection == null) OnBeforeSerialize(); }
+    { if (iconsCollection != null) OnBeforeSerialize(); }
 
     /// <summary>
     /// Same rebuild as InputLibraryStringDictionary, keyed by ID; the first duplicate ID wins.
