@@ -562,8 +562,12 @@ public class ThermalGoodness
                             ? tg.overMultiplierGrilled * slowBurning : tg.underMultiplierGrilled);
                         break;
 
-                    // Microwave and any other type use the boiling rates here, not their own
-                    // fields.
+                    case GoodnesType.ThermalMicrowave:
+                        multipliedDelta = delta * (thresholdMet[thermalGoodnessType]
+                            ? tg.overMultiplierMicrovawe * slowBurning : tg.underMultiplierMicrovawe);
+                        break;
+
+                    // Any other type uses the boiling rates here, not its own fields.
                     default:
                         multipliedDelta = delta * (thresholdMet[thermalGoodnessType]
                             ? tg.overMultiplierBoil * slowBurning : tg.underMultiplierBoil);
