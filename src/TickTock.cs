@@ -67,8 +67,8 @@ public class TickTock : MonoBehaviour
         int max = 0;
         max = GetMaxIndex(lastIndex, list.Count, turns);
         int i = 0;
-        // An exception stops the rest of this frame's batch; the index still advances to where it
-        // stopped, so the failing item is retried next frame.
+        // An exception stops the rest of this frame's batch; the index still advances past the
+        // failing item, so the next frame resumes after it.
         try
         {
             for (i = lastIndex; i <= max; i++)
@@ -79,6 +79,7 @@ public class TickTock : MonoBehaviour
         catch (System.Exception e)
         {
             Debug.LogError("Exception caught in TickTock loop: " + e.Message);
+            i++;
         }
 
         lastIndex = i;
