@@ -17,8 +17,9 @@ public class TongsSpawnPoint : SpawnPoint
     public override void RegisterMovable(IMovable toRegister, bool copy, bool pay)
     {
         base.RegisterMovable(toRegister, copy, pay);
-        // This assumes a Fork was found in Awake. Without one, this line throws.
-        myTool.CloseJaws();
+        // Jaws are only closed when a Fork was found in Awake.
+        if (myTool != null)
+            myTool.CloseJaws();
     }
 
     protected override bool CheckMove(IMovable movable)
