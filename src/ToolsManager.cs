@@ -61,7 +61,7 @@ public class ToolsManager : Singleton<ToolsManager>
             {
                 // A new instance is taken each time because its parameters can change later. When
                 // pay is true, the tool is returned only if the cash covers its cost, and the cost
-                // is then deducted. An instance that is refused is not destroyed here.
+                // is then deducted. An instance that is refused is destroyed here.
                 Tool toClone = t.GetInstance();
                 if (!pay || (pay && PlayerStats.Me.Cash >= toClone.cost))
                 {
@@ -73,6 +73,7 @@ public class ToolsManager : Singleton<ToolsManager>
                     }
                     return toClone;
                 }
+                GameObject.Destroy(toClone.gameObject);
             }
         }
         return null;
