@@ -62,8 +62,6 @@ public class TrashSpawnPoint : SpawnPoint
                     // The container itself is dumped only when it was already empty. A full
                     // container is only emptied and stays in the hand.
                     ClearContainer(currentContainer);
-                    if (currentContainer.PhysicsController.CanBreak)
-                        Singleton<PlateCounter>.Me.ReportDestroy(currentContainer);
                 }
             }
             else
@@ -134,8 +132,12 @@ public class TrashSpawnPoint : SpawnPoint
 
         Singleton<ActionsManager>.Me.StandardActionsAreLocked = false;
 
-        if (!removedSomething)
+        if (!removedSomething && Singleton<ActionsManager>.Me.CheckMove(container, this))
+        {
             Singleton<ActionsManager>.Me.Move(container, this);
+            if (container.PhysicsController.CanBreak)
+                Singleton<PlateCounter>.Me.ReportDestroy(container);
+        }
     }
 
     void RemoveFluids(Container container, ref bool removedSomething)

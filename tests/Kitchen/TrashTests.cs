@@ -1,3 +1,4 @@
+using System.Linq;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -7,6 +8,14 @@ namespace Game.Tests.Kitchen
     public class TrashTests : GameTest
     {
         public TrashTests() => Hands.StartInKitchen();
+
+        // The other plates broken and the money spent: the plate in the hand is the last one to serve on.
+        static void LeaveOnlyThePlateAndNoMoney()
+        {
+            foreach (var plate in Object.FindObjectsOfType<Container>().Where(c => c.PhysicsController.CanBreak && c != GameStart.Plate))
+                Object.Destroy(plate.gameObject);
+            PlayerStats.Me.ForceSetCash(0f);
+        }
 
         // A plate with a tomato on it taken to the trash: the tomato goes, the plate stays in the hand.
         [Fact]
@@ -18,6 +27,7 @@ namespace Game.Tests.Kitchen
             Hands.WaitUntil(() => GameStart.Plate.parts.Contains(tomato), 5f, "the tomato to lie in the plate");
             Hands.ClickOn(GameStart.Plate, new Vector3(0.1f, 0f, 0f));
             Assert.Same(GameStart.Plate, Hands.Held);
+            LeaveOnlyThePlateAndNoMoney();
 
             Hands.ClickOn(GameStart.Trash);
             Hands.Wait(1f);
@@ -25,6 +35,7 @@ namespace Game.Tests.Kitchen
             Assert.True(tomato == null);
             Assert.Empty(GameStart.Plate.parts);
             Assert.Same(GameStart.Plate, Hands.Held);
+            Assert.True(PlateCounter.Me.IsPossibleToTakePlate());
         }
 
         // The tongs' load goes into the trash, the tongs stay in the hand.
@@ -55,7 +66,10 @@ namespace Game.Tests.Kitchen
             if (food)
                 Hands.ClickOn(GameStart.Tomatoes);
             else
+            {
+                LeaveOnlyThePlateAndNoMoney();
                 Hands.ClickOn(GameStart.Plate);
+            }
             var held = Hands.Held;
 
             Hands.ClickOn(GameStart.Trash);
@@ -63,6 +77,7 @@ namespace Game.Tests.Kitchen
 
             Assert.Equal(food, held.Equals(null));
             Assert.Equal(food ? null : held, Hands.Held);
+            Assert.True(PlateCounter.Me.IsPossibleToTakePlate());
         }
     }
 }
