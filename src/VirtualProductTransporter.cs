@@ -287,8 +287,6 @@ public class VirtualProductTransporter : MonoBehaviour {
             currentVisualParticle.transform.SetParent(null);
 		    Destroy(currentVisualParticle.gameObject, 1.5f);
         }
-    	if (dontWorkWithThis != null) {
-			RemoveParticles(false);
-		}
+    	RemoveParticles(false);
 	}
 }
