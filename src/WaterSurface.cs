@@ -280,12 +280,12 @@ public class WaterSurface : MonoBehaviour
         if (this.maxLeakInside > 0)
         {
             float quantityLeak = GetFluidLeakQuantity(this.maxLeakInside);
-            float maxInside = this.ownerContainer.FluidsMaxVolume;
+            float maxInside = this.maxLeakInsideContainer.FluidsMaxVolume;
             float quantIn = quantityLeak;
             float sum = this.maxLeakInsideContainer.FluidsQuantity;
 
-            // The transfer is capped so the receiving container is not filled past this
-            // container's max volume.
+            // The transfer is capped so the receiving container is not filled past its own
+            // max volume.
             if (sum + quantityLeak > maxInside)
             {
                 quantIn = maxInside - sum;
@@ -307,7 +307,7 @@ public class WaterSurface : MonoBehaviour
                 }
 
                 this.maxLeakInsideContainer.water.OnLeakOtherInsideFromSource(
-                    this.ownerContainer.OnFluidLeak(hDiff, leakController), quantIn, this.ownerContainer);
+                    this.ownerContainer.OnFluidLeak(quantIn, leakController), quantIn, this.ownerContainer);
             }
 
             maxLeakInside = 0;
