@@ -63,7 +63,8 @@ public class WindowController : Singleton<WindowController> {
             if (force > 10) {
                 foreach (var x in glasses.OrderBy(x => Vector3.Distance(x.transform.position, positionOfHit))
                     .Take(Mathf.Clamp(Mathf.FloorToInt(Mathf.Pow(force, 0.7f)), 2, 7))) {
-                    x.Break(collision.relativeVelocity);
+                    if (x.Broken == false)
+                        x.Break(collision.relativeVelocity);
                 }
             }
             else if (force > 5 || glass.TimesHit > 3) {
