@@ -157,8 +157,8 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 	{
 		get
 		{
-			float num = 0f;
-			float num2 = 0f;
+			float otherFluidFlavour = 0f;
+			float fryingFlavour = 0f;
 			// The mixture entry, when present, decides the goodness type from its fluid flavours;
 			// without it the heat source's own type is used, and frying when nothing heats the
 			// container.
@@ -172,18 +172,18 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 					{
 						if (productGroup.stats.fluidGoodnesType == GoodnesType.ThermalFrying)
 						{
-							num2 += takenFlavour.Value;
+							fryingFlavour += takenFlavour.Value;
 						}
 						else
 						{
-							num += takenFlavour.Value;
+							otherFluidFlavour += takenFlavour.Value;
 						}
 					}
 				}
 				// Compares frying-type fluid flavour against all other fluid flavour. If there is
-				// no other fluid (num is 0) the ratio is infinite or NaN; NaN fails "< 4", so
+				// no other fluid (otherFluidFlavour is 0) the ratio is infinite or NaN; NaN fails "< 4", so
 				// frying is returned. Example: 30 frying vs 10 other gives 3, which is boiling.
-				if (num2 / num < 4f)
+				if (fryingFlavour / otherFluidFlavour < 4f)
 				{
 					return GoodnesType.ThermalBoiling;
 				}
@@ -201,15 +201,15 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 	{
 		get
 		{
-			float num = 0f;
+			float totalQuantity = 0f;
 			foreach (ProductPartStats virtualProductPartStat in virtualProductPartStats)
 			{
 				if (virtualProductPartStat.fluid)
 				{
-					num += virtualProductPartStat.quantity;
+					totalQuantity += virtualProductPartStat.quantity;
 				}
 			}
-			return num;
+			return totalQuantity;
 		}
 	}
 
@@ -221,15 +221,15 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 	{
 		get
 		{
-			float num = 0f;
+			float totalDensity = 0f;
 			foreach (ProductPartStats virtualProductPartStat in virtualProductPartStats)
 			{
 				if (virtualProductPartStat.fluid)
 				{
-					num += virtualProductPartStat.density;
+					totalDensity += virtualProductPartStat.density;
 				}
 			}
-			return num;
+			return totalDensity;
 		}
 	}
 
@@ -442,11 +442,11 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		{
 			return;
 		}
-		for (int num = parts.Count - 1; num >= 0; num--)
+		for (int i = parts.Count - 1; i >= 0; i--)
 		{
-			if (parts[num] == null)
+			if (parts[i] == null)
 			{
-				parts.RemoveAt(num);
+				parts.RemoveAt(i);
 				Debug.LogError("Null parts in container in " + gameObject.name, gameObject);
 			}
 		}
@@ -565,28 +565,28 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		{
 			return;
 		}
-		float num = 0f;
-		float num2 = 0f;
-		Vector3 vector = new Vector3();
+		float tiltAngle = 0f;
+		float uprightness = 0f;
+		Vector3 triggersScale = new Vector3();
 		if (activeContainer is SliceContainer || this is SliceContainer)
 		{
-			num = Vector3.Angle(base.transform.up, Vector3.up);
+			tiltAngle = Vector3.Angle(base.transform.up, Vector3.up);
 			// Tilt maps to 1 upright and 0 at 90°. Slice containers flipped past 90° are measured
 			// from their other face and get a negative Y scale.
-			num2 = Mathf.InverseLerp(90f, 0f, num);
-			vector = new Vector3(1f, Mathf.Pow(1f - (1f - num2), 1f), 1f);
-			if (num > 90f)
+			uprightness = Mathf.InverseLerp(90f, 0f, tiltAngle);
+			triggersScale = new Vector3(1f, Mathf.Pow(1f - (1f - uprightness), 1f), 1f);
+			if (tiltAngle > 90f)
 			{
-				num = Vector3.Angle(-base.transform.up, Vector3.up);
-				num2 = Mathf.InverseLerp(90f, 0f, num);
-				vector = new Vector3(1f, 0f - Mathf.Pow(1f - (1f - num2), 1f), 1f);
+				tiltAngle = Vector3.Angle(-base.transform.up, Vector3.up);
+				uprightness = Mathf.InverseLerp(90f, 0f, tiltAngle);
+				triggersScale = new Vector3(1f, 0f - Mathf.Pow(1f - (1f - uprightness), 1f), 1f);
 			}
 		}
 		else
 		{
-			num = Vector3.Angle(base.transform.up, Vector3.up);
-			num2 = Mathf.InverseLerp(90f, 0f, num);
-			vector = new Vector3(1f, Mathf.Pow(1f - (1f - num2), 1f), 1f);
+			tiltAngle = Vector3.Angle(base.transform.up, Vector3.up);
+			uprightness = Mathf.InverseLerp(90f, 0f, tiltAngle);
+			triggersScale = new Vector3(1f, Mathf.Pow(1f - (1f - uprightness), 1f), 1f);
 		}
 		if (IsCheckoutPlate || TriggersParent == null || ContextStrategyController.Me.CurrentContext != null)
 		{
@@ -594,9 +594,9 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		}
 		// Below the threshold (0.35 by default) the triggers are collapsed to nothing and all
 		// contents are detached, so tipping spills them.
-		if (_scaleTresholdFluids < num2)
+		if (_scaleTresholdFluids < uprightness)
 		{
-			TriggersParent.transform.localScale = vector;
+			TriggersParent.transform.localScale = triggersScale;
 			return;
 		}
 		TriggersParent.transform.localScale = Vector3.zero;
@@ -650,7 +650,7 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 
 	private void ReportDelta(VirtualProductSphereTrigger sphere)
 	{
-		if ((bool)sphere.Owner && (bool)sphere.Owner.ownerTransporter)
+		if (sphere.Owner && sphere.Owner.ownerTransporter)
 		{
 			// The pour is reported under the product with the largest share in the sphere.
 			int productID = sphere.virtualProducts.OrderByDescending((KeyValuePair<ProductPartStats, float> x) => x.Value).First().Key.productID;
@@ -779,8 +779,7 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		}
 		foreach (KeyValuePair<ProductPartStats, float> virtualProduct in virtualProducts)
 		{
-			float num = virtualProduct.Value;
-			float pQuantity = quantity * num;
+			float pQuantity = quantity * virtualProduct.Value;
 			AddVirtualProductToContainer(virtualProduct.Key, pQuantity);
 		}
 		_ = FluidsQuantity;
@@ -817,16 +816,16 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		}
 		Color newColor = default(Color);
 		Dictionary<int, float> dictionary = new Dictionary<int, float>();
-		float num = 0f;
+		float totalColorWeight = 0f;
 		foreach (KeyValuePair<int, float> takenFlavour in mixtureProductPartStats.takenFlavours)
 		{
 			ProductStats productStatsTemplate = ProductsManager.Me.GetProductStatsTemplate(takenFlavour.Key);
 			// Each flavour's colour weight is its amount times the product's colour weight. The
 			// first entry sets the base colour and the rest are lerped in by their share of the
 			// total.
-			float num2 = takenFlavour.Value * productStatsTemplate.addColorWeight;
-			num += num2;
-			dictionary.Add(takenFlavour.Key, num2);
+			float colorWeight = takenFlavour.Value * productStatsTemplate.addColorWeight;
+			totalColorWeight += colorWeight;
+			dictionary.Add(takenFlavour.Key, colorWeight);
 		}
 		foreach (KeyValuePair<int, float> item in dictionary)
 		{
@@ -836,13 +835,13 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 				newColor = productStatsTemplate2.color;
 				continue;
 			}
-			float num3 = item.Value / num;
-			newColor.r = (1f - num3) * newColor.r + productStatsTemplate2.color.r * num3;
-			newColor.g = (1f - num3) * newColor.g + productStatsTemplate2.color.g * num3;
-			newColor.b = (1f - num3) * newColor.b + productStatsTemplate2.color.b * num3;
+			float colorShare = item.Value / totalColorWeight;
+			newColor.r = (1f - colorShare) * newColor.r + productStatsTemplate2.color.r * colorShare;
+			newColor.g = (1f - colorShare) * newColor.g + productStatsTemplate2.color.g * colorShare;
+			newColor.b = (1f - colorShare) * newColor.b + productStatsTemplate2.color.b * colorShare;
 		}
 		List<float> list = new List<float>();
-		float num4 = 0f;
+		float averageAppeal = 0f;
 		foreach (ThermalGoodness.ThermalGoodnessArea area in stats.thermalGoodness.Areas)
 		{
 			foreach (GoodnesType item2 in thermalGoodnessAppealToColor)
@@ -856,17 +855,17 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		}
 		if (list.Any())
 		{
-			num4 = list.Average();
+			averageAppeal = list.Average();
 		}
 		// The average appeal of the selected thermal goodness types, clamped to 50–100 and mapped
 		// onto 0–60, darkens the colour by that percent of V. Example: 75 maps to 30, so V drops
 		// by 30%.
-		float num5 = 50f;
-		float num6 = 100f;
-		float num7 = 0f;
-		float num8 = 60f;
-		float newA = Mathf.Clamp(num4, num5, num6);
-		float d = RemapValue(newA, num5, num6, num7, num8);
+		float minAppeal = 50f;
+		float maxAppeal = 100f;
+		float minDarkening = 0f;
+		float maxDarkening = 60f;
+		float newA = Mathf.Clamp(averageAppeal, minAppeal, maxAppeal);
+		float d = RemapValue(newA, minAppeal, maxAppeal, minDarkening, maxDarkening);
 		Color.RGBToHSV(newColor, out var H, out var S, out var V);
 		V -= d * V / 100f;
 		newColor = Color.HSVToRGB(H, S, V);
@@ -888,36 +887,35 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		// the current fluid quantity, or to 1 when the container is empty.
 		if (quantity >= 1f)
 		{
-			float num = ((FluidsQuantity > 0f) ? FluidsQuantity : 1f);
-			quantity = Mathf.Clamp(quantity, 1f, num);
+			float totalQuantity = ((FluidsQuantity > 0f) ? FluidsQuantity : 1f);
+			quantity = Mathf.Clamp(quantity, 1f, totalQuantity);
 			dictionary = new Dictionary<ProductPartStats, float>();
 			for (int i = 0; i < virtualProductPartStats.Count; i++)
 			{
 				// Each entry loses the same fraction of itself. Example: leaking 100 of 400 takes
 				// a quarter of every entry.
-				float num2 = virtualProductPartStats[i].quantity * (quantity / num);
+				float leakedQuantity = virtualProductPartStats[i].quantity * (quantity / totalQuantity);
 				if (virtualProductPartStats[i].fluid)
 				{
 					ProductPartStats productPartStats = virtualProductPartStats[i].Clone();
 					productPartStats.takenFlavours.Clear();
 					productPartStats.density = virtualProductPartStats[i].density;
-					// Flavours are scaled by num2/num, not by the entry's own fraction. Each moved
+					// Flavours are scaled by leakedQuantity/totalQuantity, not by the entry's own fraction. Each moved
 					// amount goes into the leaked clone and is taken from the source.
-					float num3 = num2 / num;
+					float flavourFraction = leakedQuantity / totalQuantity;
 					List<int> list = new List<int>(virtualProductPartStats[i].takenFlavours.Keys);
 					foreach (int item in list)
 					{
-						float num4 = virtualProductPartStats[i].takenFlavours[item];
-						float num5 = num4 * num3;
+						float movedFlavour = virtualProductPartStats[i].takenFlavours[item] * flavourFraction;
 						if (productPartStats.takenFlavours.ContainsKey(item))
 						{
-							productPartStats.takenFlavours[item] += num5;
+							productPartStats.takenFlavours[item] += movedFlavour;
 						}
 						else
 						{
-							productPartStats.takenFlavours.Add(item, num5);
+							productPartStats.takenFlavours.Add(item, movedFlavour);
 						}
-						virtualProductPartStats[i].takenFlavours[item] -= num5;
+						virtualProductPartStats[i].takenFlavours[item] -= movedFlavour;
 						if (virtualProductPartStats[i].takenFlavours[item] <= 0f)
 						{
 							virtualProductPartStats[i].takenFlavours.Remove(item);
@@ -925,13 +923,13 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 					}
 					// The fluid's share is recorded after the share of flavour is taken out, and
 					// before its own quantity is reduced further down.
-					dictionary.Add(productPartStats, virtualProductPartStats[i].quantity / num);
+					dictionary.Add(productPartStats, virtualProductPartStats[i].quantity / totalQuantity);
 				}
 				else
 				{
-					dictionary.Add(virtualProductPartStats[i], num2 / quantity);
+					dictionary.Add(virtualProductPartStats[i], leakedQuantity / quantity);
 				}
-				virtualProductPartStats[i].quantity -= num2;
+				virtualProductPartStats[i].quantity -= leakedQuantity;
 				// Entries that fall under 1 unit are dropped; i is stepped back so the next entry
 				// is not skipped.
 				if (virtualProductPartStats[i].quantity < 1f)
@@ -1489,8 +1487,8 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		{
 			return;
 		}
-		float num = (Parts.Any() ? Parts.Average((ProductPart x) => x.Temperature) : 0f);
-		if (num > tempTreshold)
+		float averageTemperature = (Parts.Any() ? Parts.Average((ProductPart x) => x.Temperature) : 0f);
+		if (averageTemperature > tempTreshold)
 		{
 			if (_steamParticles == null)
 			{
@@ -1504,7 +1502,7 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 			// Steam emission scales with how far the average part temperature is over the
 			// threshold. Example: with a threshold of 50, an average of 75 gives half the
 			// reference rate. The particle system is loaded the first time it is needed.
-			emission.rateOverTimeMultiplier = (num - tempTreshold) * _steamRateOverTimeRef / tempTreshold;
+			emission.rateOverTimeMultiplier = (averageTemperature - tempTreshold) * _steamRateOverTimeRef / tempTreshold;
 			if (_steamParticles != null)
 			{
 				_steamParticles.Play();
@@ -1539,7 +1537,7 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 					ChangeFluidsTemperature(heat * StandsManager.Me.SimTickTime);
 				}
 			}
-			else if (FluidsTemperature > Constants.Me.fluidInfos.StartingFluidsTemperature && (bool)physicsController.temperatureReduction)
+			else if (FluidsTemperature > Constants.Me.fluidInfos.StartingFluidsTemperature && physicsController.temperatureReduction)
 			{
 				// Cooling speed is picked by band: at 75 or above the 75–100 speed is used;
 				// otherwise the choice looks at the physics controller's temperature, not the
@@ -1554,61 +1552,61 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 			{
 				foreach (ProductPart part in parts)
 				{
-					float num = part.stats.flavour.Transport(StandsManager.Me.SimTickTime) * (float)part.stats.quantity;
-					float num2 = part.stats.flavour.GetTasteTick(StandsManager.Me.SimTickTime) * (float)part.stats.quantity;
+					float transportedFlavour = part.stats.flavour.Transport(StandsManager.Me.SimTickTime) * part.stats.quantity;
+					float tasteTick = part.stats.flavour.GetTasteTick(StandsManager.Me.SimTickTime) * part.stats.quantity;
 					if (flavoursMax.ContainsKey(part.stats.productID))
 					{
-						flavoursMax[part.stats.productID] += num;
+						flavoursMax[part.stats.productID] += transportedFlavour;
 					}
 					else
 					{
-						flavoursMax.Add(part.stats.productID, num);
+						flavoursMax.Add(part.stats.productID, transportedFlavour);
 					}
 					if (flavoursDeltaTick.ContainsKey(part.stats.productID))
 					{
-						flavoursDeltaTick[part.stats.productID] += num2;
+						flavoursDeltaTick[part.stats.productID] += tasteTick;
 					}
 					else
 					{
-						flavoursDeltaTick.Add(part.stats.productID, num2);
+						flavoursDeltaTick.Add(part.stats.productID, tasteTick);
 					}
 				}
 			}
 			// The temperature fraction is clamped to at most 1. It scales mixture flavour release
 			// and spice transport, so cold fluid releases less.
-			float num3 = FluidsTemperature / 100f;
-			if (num3 > 1f)
+			float temperatureFactor = FluidsTemperature / 100f;
+			if (temperatureFactor > 1f)
 			{
-				num3 = 1f;
+				temperatureFactor = 1f;
 			}
 			foreach (ProductPartStats virtualProductPartStat in virtualProductPartStats)
 			{
 				if (virtualProductPartStat.productID == Constants.Me.fluidInfos.MixtureID)
 				{
-					float num4 = virtualProductPartStat.takenFlavours.Values.Sum();
+					float totalTakenFlavour = virtualProductPartStat.takenFlavours.Values.Sum();
 					// Flavour freed this tick grows with catalyst rate, density, quantity, tick
 					// time and the temperature fraction.
-					float num5 = virtualProductPartStat.flavour.flavourToCatalystPerSecond * virtualProductPartStat.density * virtualProductPartStat.quantity * StandsManager.Me.SimTickTime;
-					num5 *= num3;
+					float freedFlavour = virtualProductPartStat.flavour.flavourToCatalystPerSecond * virtualProductPartStat.density * virtualProductPartStat.quantity * StandsManager.Me.SimTickTime;
+					freedFlavour *= temperatureFactor;
 					List<int> list = new List<int>(virtualProductPartStat.takenFlavours.Keys);
 					foreach (int item in list)
 					{
-						float num6 = virtualProductPartStat.takenFlavours[item];
-						// Each flavour gets a share of num5 in proportion to its amount, times its
+						float flavourAmount = virtualProductPartStat.takenFlavours[item];
+						// Each flavour gets a share of freedFlavour in proportion to its amount, times its
 						// own catalyst rate, capped at what is left. If the flavours sum to 0 the
 						// share is NaN.
-						float num7 = num5 * (num6 / num4) * ProductsManager.Me.GetProductStatsTemplate(item).Flavour.flavourToCatalystPerSecond;
-						if (num7 > num6)
+						float flavourShare = freedFlavour * (flavourAmount / totalTakenFlavour) * ProductsManager.Me.GetProductStatsTemplate(item).Flavour.flavourToCatalystPerSecond;
+						if (flavourShare > flavourAmount)
 						{
-							num7 = num6;
+							flavourShare = flavourAmount;
 						}
 						if (fluidsTastes.ContainsKey(item))
 						{
-							fluidsTastes[item] += num7;
+							fluidsTastes[item] += flavourShare;
 						}
 						else
 						{
-							fluidsTastes.Add(item, num7);
+							fluidsTastes.Add(item, flavourShare);
 						}
 						// Flavour leaves the mixture only while heated and with parts inside to
 						// take it; otherwise it is only counted as a taste.
@@ -1616,7 +1614,7 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 						{
 							continue;
 						}
-						virtualProductPartStat.takenFlavours[item] -= num7;
+						virtualProductPartStat.takenFlavours[item] -= flavourShare;
 						if (virtualProductPartStat.takenFlavours[item] <= 0f)
 						{
 							virtualProductPartStat.takenFlavours.Remove(item);
@@ -1629,35 +1627,35 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 					continue;
 				}
 				bool spice = ProductsManager.Me.GetProductGroup(virtualProductPartStat.productID).spice;
-				float num10;
-				float num11;
+				float transportedFlavour;
+				float tasteTick;
 				if (spice)
 				{
-					num10 = virtualProductPartStat.flavour.Transport(StandsManager.Me.SimTickTime * num3) * (float)virtualProductPartStat.quantity;
-					num11 = virtualProductPartStat.flavour.GetTasteTick(StandsManager.Me.SimTickTime * num3) * (float)virtualProductPartStat.quantity;
+					transportedFlavour = virtualProductPartStat.flavour.Transport(StandsManager.Me.SimTickTime * temperatureFactor) * virtualProductPartStat.quantity;
+					tasteTick = virtualProductPartStat.flavour.GetTasteTick(StandsManager.Me.SimTickTime * temperatureFactor) * virtualProductPartStat.quantity;
 				}
 				else
 				{
-					num10 = virtualProductPartStat.flavour.Transport(StandsManager.Me.SimTickTime) * (float)virtualProductPartStat.quantity;
-					num11 = virtualProductPartStat.flavour.GetTasteTick(StandsManager.Me.SimTickTime) * (float)virtualProductPartStat.quantity;
+					transportedFlavour = virtualProductPartStat.flavour.Transport(StandsManager.Me.SimTickTime) * virtualProductPartStat.quantity;
+					tasteTick = virtualProductPartStat.flavour.GetTasteTick(StandsManager.Me.SimTickTime) * virtualProductPartStat.quantity;
 				}
 				if (flavoursMax.ContainsKey(virtualProductPartStat.productID))
 				{
-					flavoursMax[virtualProductPartStat.productID] += num10;
+					flavoursMax[virtualProductPartStat.productID] += transportedFlavour;
 				}
 				else
 				{
-					flavoursMax.Add(virtualProductPartStat.productID, num10);
+					flavoursMax.Add(virtualProductPartStat.productID, transportedFlavour);
 				}
 				// The Clamp result is not assigned, so flavoursMax is left unchanged here.
 				Mathf.Clamp(flavoursMax[virtualProductPartStat.productID], 0f, virtualProductPartStat.quantity);
 				if (flavoursDeltaTick.ContainsKey(virtualProductPartStat.productID))
 				{
-					flavoursDeltaTick[virtualProductPartStat.productID] += num11;
+					flavoursDeltaTick[virtualProductPartStat.productID] += tasteTick;
 				}
 				else
 				{
-					flavoursDeltaTick.Add(virtualProductPartStat.productID, num11);
+					flavoursDeltaTick.Add(virtualProductPartStat.productID, tasteTick);
 				}
 				if (!spice)
 				{
@@ -1708,15 +1706,15 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 
 	public void CalculateFluidMass()
 	{
-		float num = 0f;
+		float totalMass = 0f;
 		foreach (ProductPartStats virtualProductPartStat in virtualProductPartStats)
 		{
 			if (virtualProductPartStat.fluid)
 			{
-				num += virtualProductPartStat.density * virtualProductPartStat.quantity;
+				totalMass += virtualProductPartStat.density * virtualProductPartStat.quantity;
 			}
 		}
-		fluidMass = num;
+		fluidMass = totalMass;
 	}
 
 	public void AddVirtualProductToContainer(ProductPartStats newPPS, float pQuantity)
@@ -1726,26 +1724,26 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		{
 			if (productPartStats != null)
 			{
-				float num = FluidsQuantity;
+				float oldQuantity = FluidsQuantity;
 				// Weighted blend by quantity: with 300 already in and 100 poured, the old value
 				// keeps 0.75 and the new one 0.25. FluidsQuantity is read before quantity is
 				// added, so the weights are taken from the old total.
-				productPartStats.flavour.FlavourValue = productPartStats.flavour.FlavourValue * (num / (pQuantity + num)) + newPPS.flavour.FlavourValue * (pQuantity / (pQuantity + num));
-				productPartStats.density = productPartStats.density * (num / (pQuantity + num)) + newPPS.density * (pQuantity / (pQuantity + num));
+				productPartStats.flavour.FlavourValue = productPartStats.flavour.FlavourValue * (oldQuantity / (pQuantity + oldQuantity)) + newPPS.flavour.FlavourValue * (pQuantity / (pQuantity + oldQuantity));
+				productPartStats.density = productPartStats.density * (oldQuantity / (pQuantity + oldQuantity)) + newPPS.density * (pQuantity / (pQuantity + oldQuantity));
 				productPartStats.quantity += pQuantity;
-				float num2 = newPPS.density * pQuantity;
-				float num3 = num + pQuantity;
+				float pouredMass = newPPS.density * pQuantity;
+				float newTotalQuantity = oldQuantity + pQuantity;
 				GoodnesType[] array = (GoodnesType[])Enum.GetValues(typeof(GoodnesType));
 				foreach (GoodnesType goodnesType in array)
 				{
 					float averageValue = productPartStats.thermalGoodness.GetAverageValue(goodnesType);
 					// Each goodness type's average is mixed by quantity in the same way, then
 					// written to every area, so all areas share one value per type after a pour.
-					float num4 = (averageValue * num + newPPS.thermalGoodness.GetAverageValue(goodnesType) * pQuantity) / num3;
+					float mixedValue = (averageValue * oldQuantity + newPPS.thermalGoodness.GetAverageValue(goodnesType) * pQuantity) / newTotalQuantity;
 					foreach (ThermalGoodness.ThermalGoodnessArea area in productPartStats.thermalGoodness.Areas)
 					{
-						area.SetVisualValue(num4);
-						area.SetPointValue(goodnesType, num4);
+						area.SetVisualValue(mixedValue);
+						area.SetPointValue(goodnesType, mixedValue);
 					}
 				}
 			}
@@ -1770,23 +1768,23 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 				// On the first fluid pour, each non-fluid virtual product is folded into the new
 				// mixture as a taken flavour (quantity times flavour value) and taken out of the
 				// list. It walks backwards so removal does not skip entries.
-				for (int num5 = virtualProductPartStats.Count - 1; num5 >= 0; num5--)
+				for (int i = virtualProductPartStats.Count - 1; i >= 0; i--)
 				{
-					if (!virtualProductPartStats[num5].fluid)
+					if (!virtualProductPartStats[i].fluid)
 					{
-						float num6 = virtualProductPartStats[num5].quantity * virtualProductPartStats[num5].flavour.FlavourValue;
-						if (num6 > 0f)
+						float absorbedFlavour = virtualProductPartStats[i].quantity * virtualProductPartStats[i].flavour.FlavourValue;
+						if (absorbedFlavour > 0f)
 						{
-							if (!productPartStats.takenFlavours.ContainsKey(virtualProductPartStats[num5].productID))
+							if (!productPartStats.takenFlavours.ContainsKey(virtualProductPartStats[i].productID))
 							{
-								productPartStats.takenFlavours.Add(virtualProductPartStats[num5].productID, num6);
+								productPartStats.takenFlavours.Add(virtualProductPartStats[i].productID, absorbedFlavour);
 							}
 							else
 							{
-								productPartStats.takenFlavours[virtualProductPartStats[num5].productID] += num6;
+								productPartStats.takenFlavours[virtualProductPartStats[i].productID] += absorbedFlavour;
 							}
 						}
-						virtualProductPartStats.Remove(virtualProductPartStats[num5]);
+						virtualProductPartStats.Remove(virtualProductPartStats[i]);
 					}
 				}
 				virtualProductPartStats.Add(productPartStats);
@@ -1794,19 +1792,19 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		}
 		else if (productPartStats != null)
 		{
-			float num7 = pQuantity * newPPS.flavour.FlavourValue;
-			if (num7 > 0f)
+			float addedFlavour = pQuantity * newPPS.flavour.FlavourValue;
+			if (addedFlavour > 0f)
 			{
 				if (!productPartStats.takenFlavours.ContainsKey(newPPS.productID))
 				{
 					productPartStats.takenFlavours.Add(newPPS.productID, 0f);
 				}
-				productPartStats.takenFlavours[newPPS.productID] += num7;
+				productPartStats.takenFlavours[newPPS.productID] += addedFlavour;
 				if (!flavoursMax.ContainsKey(newPPS.productID))
 				{
 					flavoursMax.Add(newPPS.productID, 0f);
 				}
-				flavoursMax[newPPS.productID] += num7;
+				flavoursMax[newPPS.productID] += addedFlavour;
 			}
 		}
 		else
@@ -1894,10 +1892,9 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		List<int> list = new List<int>(productPartStats.takenFlavours.Keys);
 		foreach (int item in list)
 		{
-			float num = productPartStats.takenFlavours[item];
 			// Every flavour drops by the share the taste amount makes of the fluid total.
-			float num2 = num * (tasteContentValue / FluidsQuantity);
-			productPartStats.takenFlavours[item] -= num2;
+			float tastedFlavour = productPartStats.takenFlavours[item] * (tasteContentValue / FluidsQuantity);
+			productPartStats.takenFlavours[item] -= tastedFlavour;
 			if (productPartStats.takenFlavours[item] <= 0f)
 			{
 				productPartStats.takenFlavours.Remove(item);
@@ -1919,11 +1916,11 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		if (IsAnyFluid)
 		{
 			ProductPartStats productPartStats = virtualProductPartStats.Find((ProductPartStats ss) => ss.productID == Constants.Me.fluidInfos.MixtureID);
-			float num = productPartStats.takenFlavours.Values.Sum();
+			float totalFlavour = productPartStats.takenFlavours.Values.Sum();
 			foreach (KeyValuePair<int, float> takenFlavour in productPartStats.takenFlavours)
 			{
-				dictionary.Add(takenFlavour.Key, takenFlavour.Value / num);
-				Debug.Log("I can taste: " + Localization.Get(ProductsManager.Me.GetProductGroup(takenFlavour.Key)) + "     proportion: " + takenFlavour.Value / num);
+				dictionary.Add(takenFlavour.Key, takenFlavour.Value / totalFlavour);
+				Debug.Log("I can taste: " + Localization.Get(ProductsManager.Me.GetProductGroup(takenFlavour.Key)) + "     proportion: " + takenFlavour.Value / totalFlavour);
 			}
 		}
 		return dictionary;
@@ -1979,45 +1976,45 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		{
 			return 0f;
 		}
-		float num = 0f;
-		float num2 = 0f;
+		float solidFlavour = 0f;
+		float fluidFlavour = 0f;
 		foreach (KeyValuePair<int, float> takenFlavour in mixtureProductPartStats.takenFlavours)
 		{
 			ProductGroup productGroup = ProductsManager.Me.GetProductGroup(takenFlavour.Key);
 			if (productGroup.fluid)
 			{
-				num2 += takenFlavour.Value;
+				fluidFlavour += takenFlavour.Value;
 			}
 			else if (!productGroup.spice)
 			{
-				num += takenFlavour.Value;
+				solidFlavour += takenFlavour.Value;
 			}
 		}
-		if (Mathf.Approximately(num + num2, 0f))
+		if (Mathf.Approximately(solidFlavour + fluidFlavour, 0f))
 		{
 			return 0f;
 		}
 		// Share of non-fluid, non-spice flavour. Example: 30 solid and 70 fluid gives 0.3.
-		return num / (num + num2);
+		return solidFlavour / (solidFlavour + fluidFlavour);
 	}
 
 	private int GetNumberOfFluids()
 	{
 		ProductPartStats mixtureProductPartStats = GetMixtureProductPartStats();
-		int num = 0;
+		int fluidCount = 0;
 		if (!HasProductPartStatsAnyTakenFlavours(mixtureProductPartStats))
 		{
-			return num;
+			return fluidCount;
 		}
 		foreach (KeyValuePair<int, float> takenFlavour in mixtureProductPartStats.takenFlavours)
 		{
 			ProductGroup productGroup = ProductsManager.Me.GetProductGroup(takenFlavour.Key);
 			if (productGroup.fluid)
 			{
-				num++;
+				fluidCount++;
 			}
 		}
-		return num;
+		return fluidCount;
 	}
 
 	private bool HasProductPartStatsAnyTakenFlavours(ProductPartStats productPartStats)
@@ -2046,12 +2043,12 @@ public class Container : WorkStand, IInstantiable<Container>, IDishOwner, IHanda
 		{
 			ProductPartStats productPartStats = virtualProductPartStats.Find((ProductPartStats ss) => ss.productID == Constants.Me.fluidInfos.MixtureID);
 			int result = -1;
-			float num = 0f;
+			float maxFlavour = 0f;
 			foreach (KeyValuePair<int, float> takenFlavour in productPartStats.takenFlavours)
 			{
-				if (takenFlavour.Value > num)
+				if (takenFlavour.Value > maxFlavour)
 				{
-					num = takenFlavour.Value;
+					maxFlavour = takenFlavour.Value;
 					result = takenFlavour.Key;
 				}
 			}
