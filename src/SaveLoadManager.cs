@@ -25,16 +25,14 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 		get
 		{
 			this.SetupBasedPathByAccessControl();
-			bool flag = this.primaryAccess;
 			string result;
-			if (flag)
+			if (this.primaryAccess)
 			{
 				result = this.primaryPath;
 			}
 			else
 			{
-				bool flag2 = this.secondaryAccess;
-				if (flag2)
+				if (this.secondaryAccess)
 				{
 					result = this.secondaryPath;
 				}
@@ -80,53 +78,50 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 
 	public int GetGlobalId()
 	{
-		int num;
+		int id;
 		do
 		{
-			num = UnityEngine.Random.Range(-2147483647, int.MaxValue);
+			id = UnityEngine.Random.Range(-2147483647, int.MaxValue);
 		}
-		while (this.globalIds.Contains(num) || num == -2147483648);
-		this.globalIds.Add(num);
-		return num;
+		while (this.globalIds.Contains(id) || id == -2147483648);
+		this.globalIds.Add(id);
+		return id;
 	}
 
 	public void Save(string fileName, string additionalPath = "")
 	{
 		this.CreateDirectoryIfNotExist(this.SavePath + additionalPath);
-		string text = fileName;
-		bool isSandBox = Singleton<SandboxManager>.me.IsSandBox;
-		if (isSandBox)
+		string saveName = fileName;
+		if (Singleton<SandboxManager>.me.IsSandBox)
 		{
-			bool flag = fileName.Length < this.sandboxSavePrefix.Length || fileName.Substring(0, this.sandboxSavePrefix.Length) != this.sandboxSavePrefix;
-			if (flag)
+			bool lacksPrefix = fileName.Length < this.sandboxSavePrefix.Length || fileName.Substring(0, this.sandboxSavePrefix.Length) != this.sandboxSavePrefix;
+			if (lacksPrefix)
 			{
-				text = this.sandboxSavePrefix + fileName;
+				saveName = this.sandboxSavePrefix + fileName;
 			}
 		}
 		else
 		{
-			bool flag2 = fileName.Length > this.sandboxSavePrefix.Length && fileName.Substring(0, this.sandboxSavePrefix.Length) == this.sandboxSavePrefix;
-			if (flag2)
+			bool hasPrefix = fileName.Length > this.sandboxSavePrefix.Length && fileName.Substring(0, this.sandboxSavePrefix.Length) == this.sandboxSavePrefix;
+			if (hasPrefix)
 			{
-				text = fileName.Substring(this.sandboxSavePrefix.Length);
+				saveName = fileName.Substring(this.sandboxSavePrefix.Length);
 			}
 		}
-		bool flag3 = fileName != text;
-		if (flag3)
+		if (fileName != saveName)
 		{
 			this.RemoveSaveFile(this.SavePath + "//" + fileName);
 		}
 		CookingSave cookingSave = this.PrepareSave();
-		bool flag4 = this.Sheet == null;
-		if (flag4)
+		if (this.Sheet == null)
 		{
 			this.LoadSheet();
 		}
-		this.Sheet.thumbnails[text] = new SaveSheet.Thumbnail(PlayerStats.Me.DayNum, PlayerStats.Me.Cash, Singleton<RecipesManager>.Me.ServeTime, PlayerStats.Me.fame, PlayerStats.Me.fameLevel);
-		this.WriteZip(this.SavePath + additionalPath + "/" + text + this.saveFileExtension, this.SaveInternal(cookingSave), cookingSave);
+		this.Sheet.thumbnails[saveName] = new SaveSheet.Thumbnail(PlayerStats.Me.DayNum, PlayerStats.Me.Cash, Singleton<RecipesManager>.Me.ServeTime, PlayerStats.Me.fame, PlayerStats.Me.fameLevel);
+		this.WriteZip(this.SavePath + additionalPath + "/" + saveName + this.saveFileExtension, this.SaveInternal(cookingSave), cookingSave);
 		this.SaveSheet();
 		Texture2D tex = PhotoModeEffects.RenderMainCameraToTexture2DWithResolution(320, 180, FpsCamera.Me.normalCamera, FpsCamera.Me.uiCamera);
-		PhotoModeEffects.SaveScreenshotToPath(tex, this.SavePath + additionalPath + "/" + text + this.screenshotExtension);
+		PhotoModeEffects.SaveScreenshotToPath(tex, this.SavePath + additionalPath + "/" + saveName + this.screenshotExtension);
 	}
 
 	public void SaveObjects(string fileName, string content)
@@ -141,18 +136,16 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 	public bool RemoveSaveFile(string path)
 	{
 		bool result = false;
-		string text = path + this.saveFileExtension;
-		bool flag = this.SaveExists(path);
-		if (flag)
+		string saveFile = path + this.saveFileExtension;
+		if (this.SaveExists(path))
 		{
-			File.Delete(text);
+			File.Delete(saveFile);
 			result = true;
 		}
-		string text2 = path + this.screenshotExtension;
-		bool flag2 = result && File.Exists(text2);
-		if (flag2)
+		string screenshotFile = path + this.screenshotExtension;
+		if (result && File.Exists(screenshotFile))
 		{
-			File.Delete(text2);
+			File.Delete(screenshotFile);
 		}
 		return result;
 	}
@@ -166,11 +159,10 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 			foreach (ISaveable saveable in cs.toSave)
 			{
 				byte[] buffer;
-				int num;
-				bool flag = saveable.BinaryData(out num, out buffer);
-				if (flag)
+				int id;
+				if (saveable.BinaryData(out id, out buffer))
 				{
-					zipFile.AddEntry(num.ToString(), buffer);
+					zipFile.AddEntry(id.ToString(), buffer);
 				}
 			}
 			zipFile.Save(fullPath);
@@ -179,16 +171,15 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 
 	public void QuickSave()
 	{
-		bool active = FirstPlayTutorial.Active;
-		if (active)
+		if (FirstPlayTutorial.Active)
 		{
 			string firstSave = this.GetFirstSave(GUILoadTutorialPhase.tutorialSavePath, true);
-			string[] array = firstSave.Split(new char[]
+			string[] nameParts = firstSave.Split(new char[]
 			{
 				'.'
 			});
-			string text = string.Join(".", array.Take(array.Length - 1).ToArray<string>());
-			string sourceFileName = text + this.ScreenshotExtension;
+			string pathWithoutExtension = string.Join(".", nameParts.Take(nameParts.Length - 1).ToArray<string>());
+			string sourceFileName = pathWithoutExtension + this.ScreenshotExtension;
 			File.Copy(firstSave, this.SavePath + "/quicksave" + this.SaveFileExtension, true);
 			File.Copy(sourceFileName, this.SavePath + "/quicksave" + this.ScreenshotExtension, true);
 		}
@@ -216,8 +207,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 		foreach (IMovable movable in InterfaceHelper.FindObjects<IMovable>(false))
 		{
 			MovableSave movableSave = movable.SaveYourself();
-			bool flag = movableSave != null;
-			if (flag)
+			if (movableSave != null)
 			{
 				cookingSave.toSave.Add(movableSave);
 			}
@@ -299,18 +289,17 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 
 	private string SaveInternal(CookingSave cs)
 	{
-		string value = JsonConvert.SerializeObject(cs, Formatting.Indented, this.settings);
-		byte[] bytes = Encoding.ASCII.GetBytes(value);
-		HMACMD5 hmacmd = new HMACMD5(Constants.Me.saveSalt);
-		cs.md5 = hmacmd.ComputeHash(bytes);
+		string json = JsonConvert.SerializeObject(cs, Formatting.Indented, this.settings);
+		byte[] bytes = Encoding.ASCII.GetBytes(json);
+		HMACMD5 hmac = new HMACMD5(Constants.Me.saveSalt);
+		cs.md5 = hmac.ComputeHash(bytes);
 		return JsonConvert.SerializeObject(cs, Formatting.Indented, this.settings);
 	}
 
 	public void SaveSheet()
 	{
 		string path = this.SavePath + "/" + this.sheetFileName;
-		bool flag = this.Sheet == null;
-		if (flag)
+		if (this.Sheet == null)
 		{
 			this.LoadSheet();
 		}
@@ -321,8 +310,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 	public SaveSheet LoadSheet()
 	{
 		string path = this.SavePath + "/" + this.sheetFileName;
-		bool flag = File.Exists(path);
-		if (flag)
+		if (File.Exists(path))
 		{
 			try
 			{
@@ -343,9 +331,8 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 	public string[] GetSaveFiles(string additionalPath = "")
 	{
 		string[] allSaves = this.GetAllSaves(additionalPath);
-		bool flag = allSaves.Length != 0;
 		string[] result;
-		if (flag)
+		if (allSaves.Length != 0)
 		{
 			result = (from x in allSaves
 			where x.Split(new char[]
@@ -370,11 +357,9 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 	public string GetFirstSave(string additionalPath = "", bool descending = false)
 	{
 		FileInfo[] allSavesAsFileInfos = this.GetAllSavesAsFileInfos(additionalPath);
-		bool flag = allSavesAsFileInfos.Length != 0;
-		if (flag)
+		if (allSavesAsFileInfos.Length != 0)
 		{
-			bool flag2 = descending;
-			if (flag2)
+			if (descending)
 			{
 				allSavesAsFileInfos = (from p in allSavesAsFileInfos
 				orderby p.CreationTime descending
@@ -388,15 +373,15 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 			}
 			for (int i = 0; i < allSavesAsFileInfos.Length; i++)
 			{
-				string[] array = allSavesAsFileInfos[i].Name.Split(new char[]
+				string[] nameParts = allSavesAsFileInfos[i].Name.Split(new char[]
 				{
 					'.'
 				});
-				bool flag3 = array.Length < 2;
-				if (!flag3)
+				bool noExtension = nameParts.Length < 2;
+				if (!noExtension)
 				{
-					bool flag4 = '.' + array[array.Length - 1] != this.SaveFileExtension;
-					if (!flag4)
+					bool wrongExtension = '.' + nameParts[nameParts.Length - 1] != this.SaveFileExtension;
+					if (!wrongExtension)
 					{
 						return allSavesAsFileInfos[i].FullName;
 					}
@@ -409,12 +394,11 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 	public Texture2D LoadSavesPic(string filePath)
 	{
 		Texture2D texture2D = new Texture2D(2, 2);
-		string text = filePath + ".jpg";
-		bool flag = File.Exists(text);
+		string picPath = filePath + ".jpg";
 		Texture2D result;
-		if (flag)
+		if (File.Exists(picPath))
 		{
-			byte[] data = File.ReadAllBytes(text);
+			byte[] data = File.ReadAllBytes(picPath);
 			texture2D.LoadImage(data);
 			result = texture2D;
 		}
@@ -432,16 +416,14 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 
 	public CookingSave Load(string filepath, bool fromResources)
 	{
-		bool flag = fromResources;
 		CookingSave result;
-		if (flag)
+		if (fromResources)
 		{
 			result = this.LoadZip(null, new MemoryStream(Resources.Load<TextAsset>(filepath).bytes));
 		}
 		else
 		{
-			bool flag2 = this.SaveExists(filepath);
-			if (flag2)
+			if (this.SaveExists(filepath))
 			{
 				result = this.LoadZip(filepath + this.saveFileExtension, null);
 			}
@@ -462,8 +444,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 			using (StreamReader streamReader = new StreamReader(memoryStream))
 			{
 				ZipFile zipFile = null;
-				bool flag = stream != null;
-				if (flag)
+				if (stream != null)
 				{
 					zipFile = ZipFile.Read(stream);
 				}
@@ -476,14 +457,13 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 				cookingSave = JsonConvert.DeserializeObject<CookingSave>(streamReader.ReadToEnd(), this.settings);
 				foreach (ZipEntry zipEntry in zipFile)
 				{
-					bool flag2 = zipEntry.FileName != "JSON";
-					if (flag2)
+					if (zipEntry.FileName != "JSON")
 					{
-						using (MemoryStream memoryStream2 = new MemoryStream())
+						using (MemoryStream entryStream = new MemoryStream())
 						{
-							zipEntry.Extract(memoryStream2);
-							memoryStream2.Position = 0L;
-							dictionary.Add(int.Parse(zipEntry.FileName), memoryStream2.ToArray());
+							zipEntry.Extract(entryStream);
+							entryStream.Position = 0L;
+							dictionary.Add(int.Parse(zipEntry.FileName), entryStream.ToArray());
 						}
 					}
 				}
@@ -499,9 +479,8 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 
 	public T Load<T>(string fileName)
 	{
-		bool flag = this.SaveExists(this.SavePath + "/" + fileName);
 		T result;
-		if (flag)
+		if (this.SaveExists(this.SavePath + "/" + fileName))
 		{
 			using (StreamReader streamReader = new StreamReader(this.SavePath + "/" + fileName + this.saveFileExtension))
 			{
@@ -517,21 +496,20 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 
 	public bool CheckMD5(CookingSave cs)
 	{
-		byte[] array = (byte[])cs.md5.Clone();
+		byte[] storedHash = (byte[])cs.md5.Clone();
 		cs.md5 = null;
-		string value = JsonConvert.SerializeObject(cs, Formatting.Indented, this.settings);
-		byte[] bytes = Encoding.ASCII.GetBytes(value);
-		HMACMD5 hmacmd = new HMACMD5(Constants.Me.saveSalt);
-		byte[] array2 = hmacmd.ComputeHash(bytes);
-		for (int i = 0; i < array2.Length; i++)
+		string json = JsonConvert.SerializeObject(cs, Formatting.Indented, this.settings);
+		byte[] bytes = Encoding.ASCII.GetBytes(json);
+		HMACMD5 hmac = new HMACMD5(Constants.Me.saveSalt);
+		byte[] computedHash = hmac.ComputeHash(bytes);
+		for (int i = 0; i < computedHash.Length; i++)
 		{
-			bool flag = array2[i] != array[i];
-			if (flag)
+			if (computedHash[i] != storedHash[i])
 			{
 				return false;
 			}
 		}
-		cs.md5 = array;
+		cs.md5 = storedHash;
 		return true;
 	}
 
@@ -539,25 +517,22 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 	{
 		List<FileInfo> list = new List<FileInfo>();
 		string path = this.primaryPath + this.saveFolder + additionalPath;
-		bool flag = this.primaryAccess && Directory.Exists(path);
-		if (flag)
+		if (this.primaryAccess && Directory.Exists(path))
 		{
 			DirectoryInfo directoryInfo = new DirectoryInfo(path);
 			list.AddRange(directoryInfo.GetFiles());
 		}
 		path = this.secondaryPath + this.saveFolder + additionalPath;
-		bool flag2 = this.secondaryAccess && Directory.Exists(path);
-		if (flag2)
+		if (this.secondaryAccess && Directory.Exists(path))
 		{
-			DirectoryInfo directoryInfo2 = new DirectoryInfo(path);
-			list.AddRange(directoryInfo2.GetFiles());
+			DirectoryInfo directoryInfo = new DirectoryInfo(path);
+			list.AddRange(directoryInfo.GetFiles());
 		}
 		path = this.applicationPath + this.saveFolder + additionalPath;
-		bool flag3 = Directory.Exists(path);
-		if (flag3)
+		if (Directory.Exists(path))
 		{
-			DirectoryInfo directoryInfo3 = new DirectoryInfo(path);
-			list.AddRange(directoryInfo3.GetFiles());
+			DirectoryInfo directoryInfo = new DirectoryInfo(path);
+			list.AddRange(directoryInfo.GetFiles());
 		}
 		return list.ToArray();
 	}
@@ -565,12 +540,12 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 	public string[] GetAllSaves(string additionalPath = "")
 	{
 		FileInfo[] allSavesAsFileInfos = this.GetAllSavesAsFileInfos(additionalPath);
-		string[] array = new string[allSavesAsFileInfos.Length];
+		string[] paths = new string[allSavesAsFileInfos.Length];
 		for (int i = 0; i < allSavesAsFileInfos.Length; i++)
 		{
-			array[i] = allSavesAsFileInfos[i].FullName;
+			paths[i] = allSavesAsFileInfos[i].FullName;
 		}
-		return array.ToArray<string>();
+		return paths.ToArray<string>();
 	}
 
 	public List<string> GetSavesFileName()
@@ -587,34 +562,30 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 	{
 		this.primaryAccess = false;
 		this.secondaryAccess = false;
-		string folderPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-		string text = folderPath + "/Vallavex-Interactive/CookingSim";
-		this.CreateDirectoryIfNotExist(text);
-		string path = text;
-		bool flag = this.HasAccessToDirectory(path);
-		if (flag)
+		string documentsPath = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+		string candidatePath = documentsPath + "/Vallavex-Interactive/CookingSim";
+		this.CreateDirectoryIfNotExist(candidatePath);
+		if (this.HasAccessToDirectory(candidatePath))
 		{
 			this.primaryAccess = true;
-			this.primaryPath = text;
+			this.primaryPath = candidatePath;
 		}
-		string folderPath2 = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-		text = folderPath2.Replace("Local", "LocalLow") + "/Vallavex Interactive/CookingSimulator";
-		this.CreateDirectoryIfNotExist(text);
-		string path2 = text;
-		bool flag2 = this.HasAccessToDirectory(path2);
-		if (flag2)
+		string localAppDataPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+		candidatePath = localAppDataPath.Replace("Local", "LocalLow") + "/Vallavex Interactive/CookingSimulator";
+		this.CreateDirectoryIfNotExist(candidatePath);
+		if (this.HasAccessToDirectory(candidatePath))
 		{
 			this.secondaryAccess = true;
-			this.secondaryPath = text;
+			this.secondaryPath = candidatePath;
 		}
 	}
 
 	public bool HasAccessToDirectory(string path)
 	{
-		string str = path + "/" + this.testSave;
+		string testFile = path + "/" + this.testSave;
 		try
 		{
-			File.Create(str).Close();
+			File.Create(testFile).Close();
 		}
 		catch (Exception ex)
 		{
@@ -622,18 +593,16 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 			Debug.LogError(ex);
 			return false;
 		}
-		bool flag = File.Exists(str);
-		if (flag)
+		if (File.Exists(testFile))
 		{
-			File.Delete(str);
+			File.Delete(testFile);
 		}
 		return true;
 	}
 
 	public void CreateDirectoryIfNotExist(string path)
 	{
-		bool flag = !Directory.Exists(path);
-		if (flag)
+		if (!Directory.Exists(path))
 		{
 			Directory.CreateDirectory(path);
 		}
@@ -641,8 +610,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 
 	public SaveSheet.Thumbnail GetThumbnail(string key)
 	{
-		bool flag = this.Sheet == null;
-		if (flag)
+		if (this.Sheet == null)
 		{
 			this.LoadSheet();
 		}
