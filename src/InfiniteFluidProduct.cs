@@ -75,9 +75,9 @@ public class InfiniteFluidProduct : InfiniteProduct
 		}
 		// The angle runs from 0, mouth straight down, to 180, upright. Sound plays below 84
 		// degrees while liquid remains.
-		float num = Vector3.Angle(base.transform.up, Vector3.down);
-		this.SHOWangle = num;
-		if (num < 84f && this.stats.quantity > 0f)
+		float angle = Vector3.Angle(base.transform.up, Vector3.down);
+		this.SHOWangle = angle;
+		if (angle < 84f && this.stats.quantity > 0f)
 		{
 			MasterAudio.PlaySound3DAtTransformAndForget("BottlePuring", base.transform, 1f, null, 0f, null);
 		}
@@ -87,9 +87,9 @@ public class InfiniteFluidProduct : InfiniteProduct
 		}
 		// At or beyond 76 degrees the flow is lowered toward the minimum and capped at a third of
 		// the maximum.
-		if (num > 76f)
+		if (angle > 76f)
 		{
-			this.virtualProductTransporter.ChangeQuantityPerSphere(Mathf.Clamp(Mathf.Lerp(this.maxQuantityPerSphere, this.minQuantityPerSphere, num / 90f) / 2f, this.minQuantityPerSphere, this.maxQuantityPerSphere / 3f));
+			this.virtualProductTransporter.ChangeQuantityPerSphere(Mathf.Clamp(Mathf.Lerp(this.maxQuantityPerSphere, this.minQuantityPerSphere, angle / 90f) / 2f, this.minQuantityPerSphere, this.maxQuantityPerSphere / 3f));
 			MasterAudio.ChangeVariationPitch("BottlePuring", true, "SFX_Bottle_Pouring", 0.7f);
 		}
 		else
@@ -97,9 +97,9 @@ public class InfiniteFluidProduct : InfiniteProduct
 			// Below 76 degrees the flow rises with the square of the distance from 90. At 50
 			// degrees this reaches the maximum; smaller angles exceed 1 before Lerp clamps them.
 			// Pitch rises with the flow.
-			float num2 = Mathf.Lerp(this.minQuantityPerSphere, this.maxQuantityPerSphere, Mathf.Pow(90f - num, 2f) / Mathf.Pow(40f, 2f));
-			MasterAudio.ChangeVariationPitch("BottlePuring", true, "SFX_Bottle_Pouring", 0.7f + num2 / 200f);
-			this.virtualProductTransporter.ChangeQuantityPerSphere(Mathf.Clamp(num2, this.minQuantityPerSphere, this.maxQuantityPerSphere));
+			float quantityPerSphere = Mathf.Lerp(this.minQuantityPerSphere, this.maxQuantityPerSphere, Mathf.Pow(90f - angle, 2f) / Mathf.Pow(40f, 2f));
+			MasterAudio.ChangeVariationPitch("BottlePuring", true, "SFX_Bottle_Pouring", 0.7f + quantityPerSphere / 200f);
+			this.virtualProductTransporter.ChangeQuantityPerSphere(Mathf.Clamp(quantityPerSphere, this.minQuantityPerSphere, this.maxQuantityPerSphere));
 		}
 	}
 

@@ -58,8 +58,7 @@ public class MovableAnimationController : MonoBehaviour
 			{
 				return false;
 			}
-			Animator[] array = animators;
-			foreach (Animator animator in array)
+			foreach (Animator animator in animators)
 			{
 				// True if any animator, not all, is in an idle state on layer 0.
 				if (animator.GetCurrentAnimatorStateInfo(0).IsName("idle0") || animator.GetCurrentAnimatorStateInfo(0).IsName("idle1"))
@@ -79,8 +78,7 @@ public class MovableAnimationController : MonoBehaviour
 			{
 				return false;
 			}
-			Animator[] array = animators;
-			foreach (Animator animator in array)
+			foreach (Animator animator in animators)
 			{
 				if (animator.GetCurrentAnimatorStateInfo(0).IsName("walk0"))
 				{
@@ -179,13 +177,12 @@ public class MovableAnimationController : MonoBehaviour
 			return false;
 		}
 		// State names are the type name plus a number, e.g. IDLE with 1 gives "idle1".
-		string item = GetAnimationName(type) + Utils.IntStrings[number];
-		if (animations[(int)type].anims.Contains(item))
+		string animName = GetAnimationName(type) + Utils.IntStrings[number];
+		if (animations[(int)type].anims.Contains(animName))
 		{
-			Animator[] array = animators;
-			foreach (Animator animator in array)
+			foreach (Animator animator in animators)
 			{
-				if (animator.GetCurrentAnimatorStateInfo(0).IsName(item))
+				if (animator.GetCurrentAnimatorStateInfo(0).IsName(animName))
 				{
 					return true;
 				}
@@ -200,10 +197,10 @@ public class MovableAnimationController : MonoBehaviour
 		{
 			return 0f;
 		}
-		string text = GetAnimationName(type) + Utils.IntStrings[number];
-		if (animations[(int)type].anims.Contains(text))
+		string animName = GetAnimationName(type) + Utils.IntStrings[number];
+		if (animations[(int)type].anims.Contains(animName))
 		{
-			return GetLength(text);
+			return GetLength(animName);
 		}
 		return 0f;
 	}
@@ -224,21 +221,20 @@ public class MovableAnimationController : MonoBehaviour
 	public float GetLength(string animName)
 	{
 		// Longest matching clip across animators; stays float.MinValue when no animator has it.
-		float num = float.MinValue;
-		Animator[] array = animators;
-		foreach (Animator animator in array)
+		float maxLength = float.MinValue;
+		foreach (Animator animator in animators)
 		{
-			float num2 = 1f;
+			float speed = 1f;
 			if (animator != null)
 			{
 				AnimationClip animationClip = FindClip(animator.runtimeAnimatorController, animName);
-				if (animationClip != null && animationClip.length / num2 > num)
+				if (animationClip != null && animationClip.length / speed > maxLength)
 				{
-					num = animationClip.length / num2;
+					maxLength = animationClip.length / speed;
 				}
 			}
 		}
-		return num;
+		return maxLength;
 	}
 
 	public bool Contains(MovableAnimationType type, int number)
@@ -247,8 +243,8 @@ public class MovableAnimationController : MonoBehaviour
 		{
 			return false;
 		}
-		string item = GetAnimationName(type) + Utils.IntStrings[number];
-		return animations[(int)type].anims.Contains(item);
+		string animName = GetAnimationName(type) + Utils.IntStrings[number];
+		return animations[(int)type].anims.Contains(animName);
 	}
 
 	public void Play(MovableAnimationType type, int number)
@@ -257,13 +253,12 @@ public class MovableAnimationController : MonoBehaviour
 		{
 			return;
 		}
-		string text = GetAnimationName(type) + Utils.IntStrings[number];
-		if (animations[(int)type].anims.Contains(text))
+		string animName = GetAnimationName(type) + Utils.IntStrings[number];
+		if (animations[(int)type].anims.Contains(animName))
 		{
-			Animator[] array = animators;
-			foreach (Animator animator in array)
+			foreach (Animator animator in animators)
 			{
-				animator.Play(text);
+				animator.Play(animName);
 			}
 		}
 	}
@@ -274,21 +269,19 @@ public class MovableAnimationController : MonoBehaviour
 		{
 			return;
 		}
-		string text = GetAnimationName(type) + Utils.IntStrings[number];
-		if (animations[(int)type].anims.Contains(text))
+		string animName = GetAnimationName(type) + Utils.IntStrings[number];
+		if (animations[(int)type].anims.Contains(animName))
 		{
-			Animator[] array = animators;
-			foreach (Animator animator in array)
+			foreach (Animator animator in animators)
 			{
-				animator.Play(text, 0, time);
+				animator.Play(animName, 0, time);
 			}
 		}
 	}
 
 	public void Pause()
 	{
-		Animator[] array = animators;
-		foreach (Animator animator in array)
+		foreach (Animator animator in animators)
 		{
 			animator.speed = 0f;
 		}
@@ -296,8 +289,7 @@ public class MovableAnimationController : MonoBehaviour
 
 	public void Resume()
 	{
-		Animator[] array = animators;
-		foreach (Animator animator in array)
+		foreach (Animator animator in animators)
 		{
 			animator.speed = 1f;
 		}
@@ -311,17 +303,16 @@ public class MovableAnimationController : MonoBehaviour
 		}
 		// Any pending temporary pick/drop controller is removed before the new fade.
 		ClearDefaultPickDrop();
-		string text = GetAnimationName(type) + Utils.IntStrings[number];
-		if (animations[(int)type].anims.Contains(text))
+		string animName = GetAnimationName(type) + Utils.IntStrings[number];
+		if (animations[(int)type].anims.Contains(animName))
 		{
-			CrossFade(text);
+			CrossFade(animName);
 		}
 	}
 
 	private void CrossFade(string animName)
 	{
-		Animator[] array = animators;
-		foreach (Animator animator in array)
+		foreach (Animator animator in animators)
 		{
 			// Animators mid-transition jump straight to the state instead of stacking another
 			// fade.
@@ -344,8 +335,7 @@ public class MovableAnimationController : MonoBehaviour
 	{
 		if (typeof(T) == typeof(bool))
 		{
-			Animator[] array = animators;
-			foreach (Animator animator in array)
+			foreach (Animator animator in animators)
 			{
 				animator.SetBool(name, (bool)value);
 			}
@@ -353,19 +343,17 @@ public class MovableAnimationController : MonoBehaviour
 		}
 		if (typeof(T) == typeof(int))
 		{
-			Animator[] array2 = animators;
-			foreach (Animator animator2 in array2)
+			foreach (Animator animator in animators)
 			{
-				animator2.SetInteger(name, (int)value);
+				animator.SetInteger(name, (int)value);
 			}
 			return;
 		}
 		if (typeof(T) == typeof(float))
 		{
-			Animator[] array3 = animators;
-			foreach (Animator animator3 in array3)
+			foreach (Animator animator in animators)
 			{
-				animator3.SetFloat(name, (float)value);
+				animator.SetFloat(name, (float)value);
 			}
 			return;
 		}
@@ -385,17 +373,16 @@ public class MovableAnimationController : MonoBehaviour
 		{
 			bool isName = false;
 			bool timeIsOver = false;
-			Animator[] array = animators;
-			foreach (Animator animator in array)
+			foreach (Animator animator in animators)
 			{
-				bool flag = animator.GetCurrentAnimatorStateInfo(0).IsName(animName);
-				bool flag2 = animator.GetNextAnimatorStateInfo(0).IsName(animName);
-				if (flag || flag2)
+				bool isCurrent = animator.GetCurrentAnimatorStateInfo(0).IsName(animName);
+				bool isNext = animator.GetNextAnimatorStateInfo(0).IsName(animName);
+				if (isCurrent || isNext)
 				{
 					isName = true;
 					// Counts as finished past 90% of the clip, in either the current or the
 					// incoming state.
-					if ((flag && animator.GetCurrentAnimatorStateInfo(0).normalizedTime > 0.9f) || (flag2 && animator.GetNextAnimatorStateInfo(0).normalizedTime > 0.9f))
+					if ((isCurrent && animator.GetCurrentAnimatorStateInfo(0).normalizedTime > 0.9f) || (isNext && animator.GetNextAnimatorStateInfo(0).normalizedTime > 0.9f))
 					{
 						timeIsOver = true;
 					}
@@ -427,31 +414,31 @@ public class MovableAnimationController : MonoBehaviour
 	public static string GetAnimationName(MovableAnimationType type)
 	{
 		// Unlisted types yield an empty name.
-		string empty = string.Empty;
+		string typeName = string.Empty;
 		switch (type)
 		{
 		case MovableAnimationType.IDLE:
-			empty = "idle";
+			typeName = "idle";
 			break;
 		case MovableAnimationType.ACTION:
-			empty = "action";
+			typeName = "action";
 			break;
 		case MovableAnimationType.RUN:
-			empty = "run";
+			typeName = "run";
 			break;
 		case MovableAnimationType.SLEEP:
-			empty = "sleep";
+			typeName = "sleep";
 			break;
 		case MovableAnimationType.WALK:
-			empty = "walk";
+			typeName = "walk";
 			break;
 		case MovableAnimationType.PICK:
-			empty = "pick";
+			typeName = "pick";
 			break;
 		case MovableAnimationType.DROP:
-			empty = "drop";
+			typeName = "drop";
 			break;
 		}
-		return empty;
+		return typeName;
 	}
 }
