@@ -108,11 +108,11 @@ public class GUIHoverProduct : MonoBehaviour
 		quantityInShopBlock.SetActive(value: false);
 		// A null product still leaves the tooltip active with price, state and spices hidden;
 		// Show(ProductPart) relies on this to reset the view before filling it.
-		if ((bool)product)
+		if (product)
 		{
 			header.tmpName.SetTextID("product_" + product.ID);
 			thermal.SetTrackedProductPart(null);
-			if ((bool)product.group)
+			if (product.group)
 			{
 				// Price and shop quantity appear only for template products, and never for
 				// infinite fluids.
@@ -155,7 +155,7 @@ public class GUIHoverProduct : MonoBehaviour
 		HoveredPart = pp;
 		HoveredProduct = null;
 		ProductGroup productGroup = LanleTix.Singleton<ProductsManager>.Me.GetProductGroup(pp.stats.productID);
-		if ((bool)productGroup)
+		if (productGroup)
 		{
 			header.SetIcon(productGroup.icon);
 			header.SetContour(!productGroup.fluid);
@@ -179,16 +179,16 @@ public class GUIHoverProduct : MonoBehaviour
 		HoveredProduct = null;
 		// Total mass counts pp once even if it also appears in others, and skips null entries.
 		// E.g. pp 2, others [pp, 3, null] gives 5.
-		float num = pp.GetMass();
+		float totalMass = pp.GetMass();
 		foreach (ProductPart other in others)
 		{
 			if (other != null && other != pp)
 			{
-				num += other.GetMass();
+				totalMass += other.GetMass();
 			}
 		}
 		ProductGroup productGroup = LanleTix.Singleton<ProductsManager>.Me.GetProductGroup(pp.stats.productID);
-		if ((bool)productGroup)
+		if (productGroup)
 		{
 			header.SetIcon(productGroup.icon);
 			header.SetContour(!productGroup.fluid);
@@ -199,7 +199,7 @@ public class GUIHoverProduct : MonoBehaviour
 		}
 		header.SetTrackedProductPart(pp, others);
 		stateBlock.SetActive(value: true);
-		quantityText.text = PresentationUtils.GetProductCountString(LanleTix.Singleton<ProductsManager>.Me.GetProductGroup(pp.stats.productID), num, "\n");
+		quantityText.text = PresentationUtils.GetProductCountString(LanleTix.Singleton<ProductsManager>.Me.GetProductGroup(pp.stats.productID), totalMass, "\n");
 		ShowSpices(pp, others);
 	}
 
@@ -208,12 +208,12 @@ public class GUIHoverProduct : MonoBehaviour
 		// Each spice entry is one virtual part of pp, shown with its group and quantity.
 		List<nx<ProductGroup, float>> list = (from x in pp.virtualProductPartStats
 			select new nx<ProductGroup, float>(LanleTix.Singleton<ProductsManager>.Me.GetProductGroup(x.productID), x.quantity)).ToList();
-		bool flag = list.Count > 0;
-		spiceBlock.SetActive(flag);
+		bool hasSpices = list.Count > 0;
+		spiceBlock.SetActive(hasSpices);
 		Transform transform = spiceList;
 		// Clear before spawning so rows from the previous hover never stay behind.
 		ClearSpices();
-		if (flag)
+		if (hasSpices)
 		{
 			spiceList.gameObject.SetActive(value: true);
 			spiceGrid.gameObject.SetActive(value: false);
@@ -237,7 +237,7 @@ public class GUIHoverProduct : MonoBehaviour
 
 	private void ShowSpices(ProductPart pp, List<ProductPart> others)
 	{
-		List<SpicePart> list = (from x in pp.virtualProductPartStats
+		List<SpicePart> spices = (from x in pp.virtualProductPartStats
 			select new SpicePart
 			{
 				spiceId = x.productID,
@@ -249,31 +249,31 @@ public class GUIHoverProduct : MonoBehaviour
 			{
 				continue;
 			}
-			List<SpicePart> list2 = (from x in other.virtualProductPartStats
+			List<SpicePart> otherSpices = (from x in other.virtualProductPartStats
 				select new SpicePart
 				{
 					spiceId = x.productID,
 					quantity = x.quantity
 				}).ToList();
-			foreach (SpicePart sp in list2)
+			foreach (SpicePart sp in otherSpices)
 			{
 				// Spices with the same id from pp and others are merged into one row by summing
 				// their quantities; new ids are appended in order of first appearance.
-				if (list.Any((SpicePart x) => x.spiceId == sp.spiceId))
+				if (spices.Any((SpicePart x) => x.spiceId == sp.spiceId))
 				{
-					list.Where((SpicePart x) => x.spiceId == sp.spiceId).FirstOrDefault().quantity += sp.quantity;
+					spices.Where((SpicePart x) => x.spiceId == sp.spiceId).FirstOrDefault().quantity += sp.quantity;
 				}
 				else
 				{
-					list.Add(sp);
+					spices.Add(sp);
 				}
 			}
 		}
-		bool flag = list.Count > 0;
-		spiceBlock.SetActive(flag);
+		bool hasSpices = spices.Count > 0;
+		spiceBlock.SetActive(hasSpices);
 		Transform transform = spiceList;
 		ClearSpices();
-		if (flag)
+		if (hasSpices)
 		{
 			spiceList.gameObject.SetActive(value: true);
 			spiceGrid.gameObject.SetActive(value: false);
@@ -281,11 +281,11 @@ public class GUIHoverProduct : MonoBehaviour
 			// hides both.
 			condenseArrow.SetActive(ExtendedSpiceView);
 			expandArrow.SetActive(!ExtendedSpiceView);
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < spices.Count; i++)
 			{
 				GUIProductIconNameQuantity gUIProductIconNameQuantity = Object.Instantiate(spiceTemplate, transform);
-				gUIProductIconNameQuantity.SetData(LanleTix.Singleton<ProductsManager>.Me.GetProductGroup(list[i].spiceId), list[i].quantity);
-				gUIProductIconNameQuantity.additionalObjects.gameObject.SetActive(!ExtendedSpiceView && i % 3 != 2 && i != list.Count - 1);
+				gUIProductIconNameQuantity.SetData(LanleTix.Singleton<ProductsManager>.Me.GetProductGroup(spices[i].spiceId), spices[i].quantity);
+				gUIProductIconNameQuantity.additionalObjects.gameObject.SetActive(!ExtendedSpiceView && i % 3 != 2 && i != spices.Count - 1);
 				spawnedSpices.Add(gUIProductIconNameQuantity);
 			}
 		}

@@ -50,7 +50,7 @@ public class GUIHoverProductHeader : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)trackedProductPart)
+		if (trackedProductPart)
 		{
 			// With others, the shown heat is the mass-weighted mean. E.g. mass 1 at heat 100 and
 			// mass 3 at heat 20 gives (100+60)/4 = 40. Zero total mass leaves the raw sum.
@@ -60,22 +60,22 @@ public class GUIHoverProductHeader : MonoBehaviour
 			}
 			else
 			{
-				float num = trackedProductPart.GetMass();
-				float num2 = trackedProductPart.GetSummarizedHeat() * num;
+				float totalMass = trackedProductPart.GetMass();
+				float weightedHeat = trackedProductPart.GetSummarizedHeat() * totalMass;
 				foreach (ProductPart item in otherTracked)
 				{
 					if (!(item == null) && item != trackedProductPart)
 					{
 						float mass = item.GetMass();
-						num += mass;
-						num2 += item.GetSummarizedHeat() * mass;
+						totalMass += mass;
+						weightedHeat += item.GetSummarizedHeat() * mass;
 					}
 				}
-				if (num > 0f)
+				if (totalMass > 0f)
 				{
-					num2 /= num;
+					weightedHeat /= totalMass;
 				}
-				SetHeat(num2);
+				SetHeat(weightedHeat);
 			}
 		}
 		Color color = burntBackground.color;
@@ -116,15 +116,15 @@ public class GUIHoverProductHeader : MonoBehaviour
 	{
 		// Heat of 0.01 or less counts as raw: the separator is shown with dark text instead of the
 		// name background with white text.
-		bool flag = heat > 0.01f;
-		separator.gameObject.SetActive(!flag);
-		nameBackground.gameObject.SetActive(flag);
-		tmpName.SetColor((!flag) ? new Color(0.2f, 0.2f, 0.2f) : Color.white);
+		bool isHeated = heat > 0.01f;
+		separator.gameObject.SetActive(!isHeated);
+		nameBackground.gameObject.SetActive(isHeated);
+		tmpName.SetColor((!isHeated) ? new Color(0.2f, 0.2f, 0.2f) : Color.white);
 		// Heat maps 0 to 100 onto the green bar and 100 to 200 onto the red bar. E.g. heat 150
 		// gives a full green bar and a half red bar.
-		float num = heat * 0.01f;
-		greenBar.fillAmount = num;
-		redBar.fillAmount = num - 1f;
+		float barFill = heat * 0.01f;
+		greenBar.fillAmount = barFill;
+		redBar.fillAmount = barFill - 1f;
 		// Above 199 the item is burnt: the overlay is fully opaque and the rim colour is left
 		// unchanged.
 		if (heat > 199f)
@@ -153,7 +153,7 @@ public class GUIHoverProductHeader : MonoBehaviour
 		}
 		// Between 180 and 199 the overlay pulses once per second; the target swings from -0.2 to
 		// 0.6, so it is clear for part of each cycle.
-		burntBackgroundAlpha = 0.2f + Mathf.Sin(Time.unscaledTime * (float)Mathf.PI * 2f) * 0.4f;
+		burntBackgroundAlpha = 0.2f + Mathf.Sin(Time.unscaledTime * Mathf.PI * 2f) * 0.4f;
 	}
 
 	private Color GetRimColor(float heat)

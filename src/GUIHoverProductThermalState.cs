@@ -33,7 +33,7 @@ public class GUIHoverProductThermalState : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)tracked)
+		if (tracked)
 		{
 			UpdateTemperature(tracked, otherTracked);
 			GoodnessesUpdate();
@@ -51,7 +51,7 @@ public class GUIHoverProductThermalState : MonoBehaviour
 	{
 		tracked = pp;
 		otherTracked = others;
-		if ((bool)tracked)
+		if (tracked)
 		{
 			if (others == null)
 			{
@@ -83,15 +83,15 @@ public class GUIHoverProductThermalState : MonoBehaviour
 
 	private void UpdateTemperature(ProductPart pp, List<ProductPart> others = null)
 	{
-		float num = 0f;
+		float temperature = 0f;
 		if (others == null)
 		{
-			num = pp.Temperature;
+			temperature = pp.Temperature;
 		}
 		else
 		{
-			float num2 = pp.GetMass();
-			float num3 = pp.Temperature * num2;
+			float totalMass = pp.GetMass();
+			float weightedTemperature = pp.Temperature * totalMass;
 			foreach (ProductPart other in others)
 			{
 				if (other == null || other == pp)
@@ -99,41 +99,41 @@ public class GUIHoverProductThermalState : MonoBehaviour
 					continue;
 				}
 				float mass = other.GetMass();
-				num2 += mass;
-				num3 += other.Temperature * mass;
+				totalMass += mass;
+				weightedTemperature += other.Temperature * mass;
 			}
-			if (num2 > 0f)
+			if (totalMass > 0f)
 			{
-				num3 /= num2;
+				weightedTemperature /= totalMass;
 			}
-			num = num3;
+			temperature = weightedTemperature;
 		}
-		int num4 = (int)ProductPart.GetTemperatureRange(num);
-		float fuzzyTemperatureRange = PresentationUtils.GetFuzzyTemperatureRange(num);
-		int num5 = Mathf.FloorToInt(fuzzyTemperatureRange);
-		int value = Mathf.CeilToInt(fuzzyTemperatureRange);
-		int num6 = Mathf.RoundToInt(fuzzyTemperatureRange);
-		int num7 = -1;
+		int currentRange = (int)ProductPart.GetTemperatureRange(temperature);
+		float fuzzyTemperatureRange = PresentationUtils.GetFuzzyTemperatureRange(temperature);
+		int lowerRange = Mathf.FloorToInt(fuzzyTemperatureRange);
+		int upperRange = Mathf.CeilToInt(fuzzyTemperatureRange);
+		int nearestRange = Mathf.RoundToInt(fuzzyTemperatureRange);
+		int targetRange = -1;
 		// Rising temperature picks the upper neighbouring range, falling picks the lower, and
 		// steady keeps the current range; if the pick matches the current range the colour eases
 		// to that range's colour.
-		num7 = ((!(pp.Temperature - lastTemperature > 0f)) ? ((!(pp.Temperature - lastTemperature < 0f)) ? num4 : num5) : value);
-		float num8 = fuzzyTemperatureRange - (float)num5;
-		float num9 = Mathf.Abs(fuzzyTemperatureRange - (float)num6) * 0.7f;
-		if (num4 == num7)
+		targetRange = ((!(pp.Temperature - lastTemperature > 0f)) ? ((!(pp.Temperature - lastTemperature < 0f)) ? currentRange : lowerRange) : upperRange);
+		float rangeFraction = fuzzyTemperatureRange - (float)lowerRange;
+		float blendSpread = Mathf.Abs(fuzzyTemperatureRange - (float)nearestRange) * 0.7f;
+		if (currentRange == targetRange)
 		{
-			productTemperatureImage.color = Color.Lerp(productTemperatureImage.color, temperatureColors[num4], 0.2f);
+			productTemperatureImage.color = Color.Lerp(productTemperatureImage.color, temperatureColors[currentRange], 0.2f);
 			return;
 		}
 		// Blends between the two ranges around the fuzzy value. Out-of-bounds ranges fall back to
 		// white.
-		if (num5 >= 0 && value < temperatureColors.Length)
+		if (lowerRange >= 0 && upperRange < temperatureColors.Length)
 		{
-			Color a = temperatureColors[num5];
-			Color b = temperatureColors[value];
-			Color a2 = Color.Lerp(a, b, num8 - num9);
-			Color b2 = Color.Lerp(a, b, num8 + num9);
-			productTemperatureImage.color = Color.Lerp(a2, b2, num8);
+			Color lowerColor = temperatureColors[lowerRange];
+			Color upperColor = temperatureColors[upperRange];
+			Color lowerBlend = Color.Lerp(lowerColor, upperColor, rangeFraction - blendSpread);
+			Color upperBlend = Color.Lerp(lowerColor, upperColor, rangeFraction + blendSpread);
+			productTemperatureImage.color = Color.Lerp(lowerBlend, upperBlend, rangeFraction);
 		}
 		else
 		{
@@ -143,16 +143,15 @@ public class GUIHoverProductThermalState : MonoBehaviour
 
 	public void SetTemperature(ProductPart pp)
 	{
-		TemperatureRange temperatureRange = pp.TemperatureRange;
-		SetTemperatureRange(temperatureRange);
+		SetTemperatureRange(pp.TemperatureRange);
 	}
 
 	public void SetTemperatureRange(TemperatureRange tr)
 	{
-		int num = (int)tr;
+		int rangeIndex = (int)tr;
 		try
 		{
-			productTemperatureImage.color = temperatureColors[num];
+			productTemperatureImage.color = temperatureColors[rangeIndex];
 		}
 		catch (IndexOutOfRangeException)
 		{
@@ -165,43 +164,43 @@ public class GUIHoverProductThermalState : MonoBehaviour
 		for (int i = 0; i < goodnessOrder.Count && i < iconsOrder.Count; i++)
 		{
 			float averageVisualValue = tracked.stats.thermalGoodness.GetAverageVisualValue(goodnessOrder[i]);
-			bool flag = averageVisualValue > 0.001f;
-			iconsOrder[i].gameObject.SetActive(flag);
-			if (flag)
+			bool isVisible = averageVisualValue > 0.001f;
+			iconsOrder[i].gameObject.SetActive(isVisible);
+			if (isVisible)
 			{
-				Color color;
-				Color color2;
+				Color startColor;
+				Color endColor;
 				// Values from 199 up also pass the next check, which overwrites these colours.
 				if (averageVisualValue >= 199f)
 				{
-					color2 = (color = goodnessColors[2]);
+					endColor = (startColor = goodnessColors[2]);
 				}
 				if (averageVisualValue >= 180f)
 				{
 					// From 180 to 200 the blend toward the burnt colour rises quadratically: at
 					// 190 the factor is 0.25.
-					float num = (averageVisualValue - 180f) / 20f;
-					num *= num;
-					float num2 = Mathf.Abs(num - Mathf.Round(num));
-					color = Color.Lerp(goodnessColors[1], goodnessColors[2], num - 0.3f * num2);
-					color2 = Color.Lerp(goodnessColors[1], goodnessColors[2], num + 0.3f * num2);
+					float burnFactor = (averageVisualValue - 180f) / 20f;
+					burnFactor *= burnFactor;
+					float roundingDistance = Mathf.Abs(burnFactor - Mathf.Round(burnFactor));
+					startColor = Color.Lerp(goodnessColors[1], goodnessColors[2], burnFactor - 0.3f * roundingDistance);
+					endColor = Color.Lerp(goodnessColors[1], goodnessColors[2], burnFactor + 0.3f * roundingDistance);
 				}
 				else if (averageVisualValue >= 100.3f)
 				{
-					color2 = (color = goodnessColors[1]);
+					endColor = (startColor = goodnessColors[1]);
 				}
 				else if (averageVisualValue > 99.7)
 				{
-					color = goodnessColors[0];
-					color2 = goodnessColors[1];
+					startColor = goodnessColors[0];
+					endColor = goodnessColors[1];
 				}
 				else
 				{
-					color2 = (color = goodnessColors[0]);
+					endColor = (startColor = goodnessColors[0]);
 				}
 				// Each icon pulses between its two colours once per second and eases toward that
 				// by 30% per frame.
-				iconsOrder[i].color = Color.Lerp(iconsOrder[i].color, Color.Lerp(color, color2, 0.5f + Mathf.Sin(Time.unscaledTime * (float)Mathf.PI * 2f) * 0.5f), 0.3f);
+				iconsOrder[i].color = Color.Lerp(iconsOrder[i].color, Color.Lerp(startColor, endColor, 0.5f + Mathf.Sin(Time.unscaledTime * Mathf.PI * 2f) * 0.5f), 0.3f);
 			}
 		}
 	}
