@@ -19,16 +19,16 @@ public static class PresentationUtils
 		Product product = o as Product;
 		if (product)
 		{
-			float num = product.group.cost;
-			PresentationUtils.ModifyProductPriceBySkills(ref num, product);
-			return num;
+			float price = product.group.cost;
+			PresentationUtils.ModifyProductPriceBySkills(ref price, product);
+			return price;
 		}
 		ProductGroup productGroup = o as ProductGroup;
 		if (productGroup)
 		{
-			float num2 = productGroup.cost;
-			PresentationUtils.ModifyProductPriceBySkills(ref num2, productGroup.spice, productGroup.fluid);
-			return num2;
+			float price = productGroup.cost;
+			PresentationUtils.ModifyProductPriceBySkills(ref price, productGroup.spice, productGroup.fluid);
+			return price;
 		}
 		// A stack is priced as the container it would create, looked up by its id on the stands
 		// manager.
@@ -52,7 +52,7 @@ public static class PresentationUtils
 		Tool tool = o as Tool;
 		if (tool)
 		{
-			return (float)tool.cost;
+			return tool.cost;
 		}
 		return -1f;
 	}
@@ -237,23 +237,23 @@ public static class PresentationUtils
 		}
 		else
 		{
-			float num = Count;
+			float grams = Count;
 			if (!spice)
 			{
-				num *= 1000f;
+				grams *= 1000f;
 			}
 			// Anything under one unit, including zero and negatives, prints as "<1".
-			if (num < 1f)
+			if (grams < 1f)
 			{
 				text = "<1" + separator + Localization.Get("quantity_g");
 			}
-			else if (num < 1000f)
+			else if (grams < 1000f)
 			{
-				text = num.ToString("F0") + separator + Localization.Get("quantity_g");
+				text = grams.ToString("F0") + separator + Localization.Get("quantity_g");
 			}
 			else
 			{
-				text = (num * 0.001f).ToString("F1") + separator + Localization.Get("quantity_kg");
+				text = (grams * 0.001f).ToString("F1") + separator + Localization.Get("quantity_kg");
 			}
 		}
 		return text;
@@ -261,11 +261,11 @@ public static class PresentationUtils
 
 	public static IEnumerator ShowGroupAfterFrames(CanvasGroup group, int frames = 1)
 	{
-		int num;
-		for (int i = 0; i < frames; i = num)
+		int nextFrame;
+		for (int i = 0; i < frames; i = nextFrame)
 		{
 			yield return null;
-			num = i + 1;
+			nextFrame = i + 1;
 		}
 		group.alpha = 1f;
 		yield break;
@@ -291,8 +291,8 @@ public static class PresentationUtils
 
 	public static float SinSquare01(float t)
 	{
-		float num = Mathf.Sin(t * 3.1415927f * 0.5f);
-		return num * num;
+		float sin = Mathf.Sin(t * 3.1415927f * 0.5f);
+		return sin * sin;
 	}
 
 	public static float SinSquare01WithMargin(float t, float margin)
@@ -302,14 +302,13 @@ public static class PresentationUtils
 
 	public static float SinSquare01WithMargins(float t, float marginLeft, float marginRight)
 	{
-		float num = PresentationUtils.Sin01WithMargins(t, marginLeft, marginRight);
-		return num * num;
+		float sin = PresentationUtils.Sin01WithMargins(t, marginLeft, marginRight);
+		return sin * sin;
 	}
 
 	public static float SinPow01WithMargins(float t, float pow = 0.6f, float marginLeft = 0f, float marginRight = 0.2f)
 	{
-		float num = PresentationUtils.Sin01WithMargins(t, marginLeft, marginRight);
-		return Mathf.Pow(num, pow);
+		return Mathf.Pow(PresentationUtils.Sin01WithMargins(t, marginLeft, marginRight), pow);
 	}
 
 	public static float Sin01(float t)
@@ -336,14 +335,14 @@ public static class PresentationUtils
 		{
 			return 1f;
 		}
-		float num = 1f - marginLeft - marginRight;
-		return Mathf.Sin((t - marginLeft) / num * 3.1415927f * 0.5f);
+		float innerWidth = 1f - marginLeft - marginRight;
+		return Mathf.Sin((t - marginLeft) / innerWidth * 3.1415927f * 0.5f);
 	}
 
 	public static float CosSquare01(float t)
 	{
-		float num = Mathf.Cos(t * 3.1415927f * 0.5f);
-		return num * num;
+		float cos = Mathf.Cos(t * 3.1415927f * 0.5f);
+		return cos * cos;
 	}
 
 	public static float Cos01(float t)
@@ -357,16 +356,16 @@ public static class PresentationUtils
 	/// </summary>
 	public static float GetFuzzyTemperatureRange(float t)
 	{
-		float num = 5f;
+		float fuzzyWidth = 5f;
 		if (t > 30f)
 		{
-			num = 12f;
+			fuzzyWidth = 12f;
 		}
-		if (t < 5f - num)
+		if (t < 5f - fuzzyWidth)
 		{
 			return 0f;
 		}
-		if (t > 50f + num)
+		if (t > 50f + fuzzyWidth)
 		{
 			return 3f;
 		}
@@ -380,12 +379,12 @@ public static class PresentationUtils
 		{
 			// Within an edge the value moves from i to i + 1 along a signed power of 0.6. For
 			// example, 5 degrees past the 22 degree edge with width 5 gives 1.5 + 0.5 = 2.
-			if (Mathf.Abs(array[i]) < num)
+			if (Mathf.Abs(array[i]) < fuzzyWidth)
 			{
-				float num2 = array[i] / num;
-				float num3 = (num2 >= 0f) ? num2 : (-num2);
-				float num4 = ((num2 >= 0f) ? 1f : -1f) * Mathf.Pow(num3, 0.6f) * 0.5f;
-				return (float)i + 0.5f + num4;
+				float normalizedOffset = array[i] / fuzzyWidth;
+				float absOffset = (normalizedOffset >= 0f) ? normalizedOffset : (-normalizedOffset);
+				float curvedOffset = ((normalizedOffset >= 0f) ? 1f : -1f) * Mathf.Pow(absOffset, 0.6f) * 0.5f;
+				return (float)i + 0.5f + curvedOffset;
 			}
 		}
 		// Away from every edge the band is the whole-number range from the product part rules.
