@@ -120,7 +120,7 @@ public class TVUIRecipeInfo : MonoBehaviour
 		PrepareIngredientsInfo(r);
 		(name as AutoLocalizedText).StringID = "recipe_" + Recipe.ID;
 		(name as AutoLocalizedText).Reload(string.Empty);
-		if ((bool)Recipe.image)
+		if (Recipe.image)
 		{
 			dishPicture.enabled = true;
 			dishPicture.sprite = Recipe.image;
@@ -155,9 +155,9 @@ public class TVUIRecipeInfo : MonoBehaviour
 				{
 					spawnedLevelIcons.Add(UnityEngine.Object.Instantiate((i > r.UpgradeTier) ? greyLevelIcon : goldLevelIcon, levelsGrid));
 				}
-				foreach (GameObject spawnedLevelIcon2 in spawnedLevelIcons)
+				foreach (GameObject levelIcon in spawnedLevelIcons)
 				{
-					spawnedLevelIcon2.transform.localScale *= 2f;
+					levelIcon.transform.localScale *= 2f;
 				}
 			}
 			else
@@ -213,7 +213,7 @@ public class TVUIRecipeInfo : MonoBehaviour
 	/// </summary>
 	public void Update()
 	{
-		if ((bool)des && des.Broken)
+		if (des && des.Broken)
 		{
 			return;
 		}
@@ -231,21 +231,21 @@ public class TVUIRecipeInfo : MonoBehaviour
 		{
 			timer.text = text;
 			// Share of time left: estimated 60, elapsed 45 gives 0.25, the yellow band.
-			float num = (Recipe.estimatedTime - Recipe.currentTime) / Recipe.estimatedTime;
-			SetProgress(num);
-			int num2 = (int)Recipe.RemainingTime;
+			float progress = (Recipe.estimatedTime - Recipe.currentTime) / Recipe.estimatedTime;
+			SetProgress(progress);
+			int remainingSeconds = (int)Recipe.RemainingTime;
 			// Ribbon swaps at most once per whole second of remaining time.
-			if (num2 != lastTime)
+			if (remainingSeconds != lastTime)
 			{
-				UpdateRibbon(num);
-				lastTime = num2;
+				UpdateRibbon(progress);
+				lastTime = remainingSeconds;
 			}
 		}
 	}
 
 	public void Back()
 	{
-		if ((bool)TV)
+		if (TV)
 		{
 			TV.ShowGrid();
 		}
@@ -299,60 +299,60 @@ public class TVUIRecipeInfo : MonoBehaviour
 	/// </summary>
 	public void PrepareIngredientsInfo(Recipe r)
 	{
-		List<int> list = new List<int>();
+		List<int> productIds = new List<int>();
 		foreach (DishComponent dishComponent in r.dishComponents)
 		{
 			foreach (DishComponentQualityRequirements qualityRequirement in dishComponent.qualityRequirements)
 			{
-				list.Add(qualityRequirement.productID);
+				productIds.Add(qualityRequirement.productID);
 				foreach (DishComponentTasteDescription tasteRequirement in qualityRequirement.tasteRequirements)
 				{
-					list.Add(tasteRequirement.productID);
+					productIds.Add(tasteRequirement.productID);
 				}
-				list.AddRange(qualityRequirement.possibleWantedTastes);
+				productIds.AddRange(qualityRequirement.possibleWantedTastes);
 			}
 		}
-		List<int> list2 = new List<int>();
-		for (int i = 0; i < list.Count; i++)
+		List<int> uniqueIds = new List<int>();
+		for (int i = 0; i < productIds.Count; i++)
 		{
 			// Product 103 is never listed; duplicates are dropped before sorting by ID.
-			if (!list2.Contains(list[i]) && list[i] != 103)
+			if (!uniqueIds.Contains(productIds[i]) && productIds[i] != 103)
 			{
-				list2.Add(list[i]);
+				uniqueIds.Add(productIds[i]);
 			}
 		}
-		list2.Sort();
-		List<ProductGroup> list3 = new List<ProductGroup>();
-		List<ProductGroup> list4 = new List<ProductGroup>();
-		List<ProductGroup> list5 = new List<ProductGroup>();
-		List<ProductGroup> list6 = new List<ProductGroup>();
-		for (int j = 0; j < list2.Count; j++)
+		uniqueIds.Sort();
+		List<ProductGroup> productGroups = new List<ProductGroup>();
+		List<ProductGroup> ingredients = new List<ProductGroup>();
+		List<ProductGroup> fluids = new List<ProductGroup>();
+		List<ProductGroup> spices = new List<ProductGroup>();
+		for (int j = 0; j < uniqueIds.Count; j++)
 		{
-			list3.Add(LanleTix.Singleton<ProductsManager>.Me.GetProductGroup(list2[j]));
+			productGroups.Add(LanleTix.Singleton<ProductsManager>.Me.GetProductGroup(uniqueIds[j]));
 		}
 		// Spice takes precedence over fluid; everything else counts as a plain ingredient.
-		for (int k = 0; k < list3.Count; k++)
+		for (int k = 0; k < productGroups.Count; k++)
 		{
-			if (list3[k].spice)
+			if (productGroups[k].spice)
 			{
-				list6.Add(list3[k]);
+				spices.Add(productGroups[k]);
 			}
-			else if (list3[k].fluid)
+			else if (productGroups[k].fluid)
 			{
-				list5.Add(list3[k]);
+				fluids.Add(productGroups[k]);
 			}
 			else
 			{
-				list4.Add(list3[k]);
+				ingredients.Add(productGroups[k]);
 			}
 		}
-		list3.Clear();
+		productGroups.Clear();
 		// Group order here sets display order: ingredients, then fluids, then spices.
 		ingredientsInfo.FillIngredients(new List<List<ProductGroup>>
 		{
-			list4,
-			list5,
-			list6
+			ingredients,
+			fluids,
+			spices
 		});
 	}
 
@@ -362,27 +362,27 @@ public class TVUIRecipeInfo : MonoBehaviour
 	/// </summary>
 	private void UpdateRibbon(float value)
 	{
-		int num = 0;
+		int ribbonType = 0;
 		if (value > 0.5f)
 		{
-			num = 3;
+			ribbonType = 3;
 		}
 		else if (value > 0.2f)
 		{
-			num = 2;
+			ribbonType = 2;
 		}
 		else if (value > 0f)
 		{
-			num = 1;
+			ribbonType = 1;
 		}
 		else
 		{
-			num = 0;
+			ribbonType = 0;
 		}
 		// Sprite is assigned only when the band changes.
-		if (num != lastRibbonType)
+		if (ribbonType != lastRibbonType)
 		{
-			switch (num)
+			switch (ribbonType)
 			{
 			case 3:
 				timerBackground.sprite = spritesToUse[0];
@@ -397,7 +397,7 @@ public class TVUIRecipeInfo : MonoBehaviour
 				timerBackground.sprite = spritesToUse[3];
 				break;
 			}
-			lastRibbonType = num;
+			lastRibbonType = ribbonType;
 		}
 	}
 

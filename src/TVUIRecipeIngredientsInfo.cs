@@ -60,12 +60,12 @@ public class TVUIRecipeIngredientsInfo : MonoBehaviour
 	/// </summary>
 	public void FillIngredients(List<List<ProductGroup>> productGroups)
 	{
-		int num = 0;
+		int ingredientCount = 0;
 		foreach (List<ProductGroup> productGroup in productGroups)
 		{
-			num += productGroup.Count;
+			ingredientCount += productGroup.Count;
 		}
-		while (ingredients.Count < num)
+		while (ingredients.Count < ingredientCount)
 		{
 			SpawnAdditionalIngredient();
 		}
@@ -82,8 +82,8 @@ public class TVUIRecipeIngredientsInfo : MonoBehaviour
 			separator.gameObject.SetActive(value: false);
 			separator.transform.SetSiblingIndex(ingredientsParent.childCount - 1);
 		}
-		int num2 = 0;
-		int num3 = 0;
+		int ingredientIndex = 0;
+		int placedSeparators = 0;
 		for (int i = 0; i < productGroups.Count; i++)
 		{
 			// Separator i-1 goes before group i only if that group has items; its sibling index
@@ -91,14 +91,14 @@ public class TVUIRecipeIngredientsInfo : MonoBehaviour
 			if (i != 0 && productGroups[i].Count > 0)
 			{
 				separators[i - 1].gameObject.SetActive(value: true);
-				separators[i - 1].transform.SetSiblingIndex(num2 + num3);
-				num3++;
+				separators[i - 1].transform.SetSiblingIndex(ingredientIndex + placedSeparators);
+				placedSeparators++;
 			}
 			for (int j = 0; j < productGroups[i].Count; j++)
 			{
-				ingredients[num2].gameObject.SetActive(value: true);
-				ingredients[num2].FillData(productGroups[i][j].icon, Localization.Get("product_" + productGroups[i][j].id));
-				num2++;
+				ingredients[ingredientIndex].gameObject.SetActive(value: true);
+				ingredients[ingredientIndex].FillData(productGroups[i][j].icon, Localization.Get("product_" + productGroups[i][j].id));
+				ingredientIndex++;
 			}
 		}
 		UpdateUI();
