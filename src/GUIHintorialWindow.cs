@@ -108,7 +108,7 @@ public class GUIHintorialWindow : GUIGenericWindow, IFrameCountingWindow
 	public bool PutAt(GameObject go)
 	{
 		RectTransform component = go.GetComponent<RectTransform>();
-		if ((bool)component)
+		if (component)
 		{
 			PutAt(component);
 			return true;
@@ -124,7 +124,7 @@ public class GUIHintorialWindow : GUIGenericWindow, IFrameCountingWindow
 	public bool PutAt(Transform t)
 	{
 		RectTransform component = t.GetComponent<RectTransform>();
-		if ((bool)component)
+		if (component)
 		{
 			PutAt(component);
 			return true;

@@ -112,7 +112,7 @@ public class GUITutorialLabel : MonoBehaviour
 	{
 		// Skips the reload when the id is unchanged; the first call always reloads because the id
 		// starts as a placeholder.
-		if ((bool)labelText && text != textID)
+		if (labelText && text != textID)
 		{
 			textID = text;
 			(labelText as AutoLocalizedText).StringID = text;
@@ -124,19 +124,19 @@ public class GUITutorialLabel : MonoBehaviour
 	{
 		SetText(text);
 		Show();
-		if ((bool)keyboardHighlight)
+		if (keyboardHighlight)
 		{
 			keyboardHighlight.SetActive(highlighted);
 		}
-		if ((bool)xbox360Highlight)
+		if (xbox360Highlight)
 		{
 			xbox360Highlight.SetActive(highlighted);
 		}
-		if ((bool)xboxHighlight)
+		if (xboxHighlight)
 		{
 			xboxHighlight.SetActive(highlighted);
 		}
-		if ((bool)psHighlight)
+		if (psHighlight)
 		{
 			psHighlight.SetActive(highlighted);
 		}
@@ -170,13 +170,13 @@ public class GUITutorialLabel : MonoBehaviour
 				}
 			};
 		}
-		if (_joyDictionary.TryGetValue(type, out var value) && value != null)
+		if (_joyDictionary.TryGetValue(type, out var icon) && icon != null)
 		{
-			return value;
+			return icon;
 		}
-		if (_joyDictionary.TryGetValue(InputLibrary.XONE, out value) && value != null)
+		if (_joyDictionary.TryGetValue(InputLibrary.XONE, out icon) && icon != null)
 		{
-			return value;
+			return icon;
 		}
 		foreach (KeyValuePair<InputLibrary, GameObject> item in _joyDictionary)
 		{
