@@ -524,7 +524,7 @@ public class CSTFCProductPartsWithSpicesInContainer : CSTFCProductPartsInContain
 		foreach (ProductPart pp in parts)
 		{
 			bool spicesAllright = true;
-			jf<int, float>[] spices = pp.virtualProductPartStats.Select(x => new jf<int, float>(x.productID, x.quantity)).ToArray();
+			IdQuantityPair<int, float>[] spices = pp.virtualProductPartStats.Select(x => new IdQuantityPair<int, float>(x.productID, x.quantity)).ToArray();
 			// A part with no spice stats fails, even when spiceIds is empty.
 			if (spices.Length == 0)
 			{
@@ -1044,11 +1044,11 @@ public class CSTSBlockNotebookDecorations : MonoBehaviour, ICookSchoolTaskSetupE
 	/// </summary>
 	public void Apply()
 	{
-		foreach (ScreenGUIButtonOfDecorationChoice resid in FindObjectsOfType<ScreenGUIButtonOfDecorationChoice>())
+		foreach (ScreenGUIButtonOfDecorationChoice decorationButton in FindObjectsOfType<ScreenGUIButtonOfDecorationChoice>())
 		{
 			// Inverted toggle: only listed decorations stay interactable, and the on field is not
 			// read.
-			resid.SetInteractable(exceptIds.Contains(resid.Decoration.ID));
+			decorationButton.SetInteractable(exceptIds.Contains(decorationButton.Decoration.ID));
 		}
 	}
 }

@@ -1,12 +1,12 @@
 /// <summary>
 /// Pair of a product id and a quantity, built inside a LINQ query of the cook school checks.
 /// </summary>
-public sealed class jf<TID, TQuantity>
+public sealed class IdQuantityPair<TID, TQuantity>
 {
     public TID id { get; private set; }
     public TQuantity quantity { get; private set; }
 
-    public jf(TID id, TQuantity quantity)
+    public IdQuantityPair(TID id, TQuantity quantity)
     {
         this.id = id;
         this.quantity = quantity;
