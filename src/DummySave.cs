@@ -6,8 +6,8 @@ public class DummySave : MovableSave
     {
         // Recreated as a DUMMY asset. Velocity, temperature and id are then applied by
         // MovableSave.AfterLoad.
-        IMovable armsh = LanleTix.Singleton<ToolsManager>.Me.CreateAsset(assetId, position, rotation, AssetBundleType.DUMMY);
+        IMovable movable = LanleTix.Singleton<ToolsManager>.Me.CreateAsset(assetId, position, rotation, AssetBundleType.DUMMY);
 
-        return armsh;
+        return movable;
     }
 }

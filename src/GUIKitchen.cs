@@ -121,7 +121,7 @@ public class GUIKitchen : MonoBehaviour
 	private void Start()
 	{
 		worldSpaceVirtualCursor.gameObject.SetActive(false);
-		StartCoroutine(TimelyChecking2());
+		StartCoroutine(PollHintorial());
 		hintorial.Init();
         if (PhotoModeEffects.Me == null)
             Instantiate(photoModeEffectsPrefab);
@@ -233,7 +233,7 @@ public class GUIKitchen : MonoBehaviour
 	/// Polls the hint window four times a second in real time; stops for good once the hint window
 	/// is destroyed.
 	/// </summary>
-	IEnumerator TimelyChecking2()
+	IEnumerator PollHintorial()
 	{
 		while (true)
 		{

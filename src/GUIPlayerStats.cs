@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class GUIPlayerStats : MonoBehaviour {
 
-    #region Yikes
+    #region Serialized fields
 
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CS0649", Justification = "Assigned using unity inspector")]
     [SerializeField]

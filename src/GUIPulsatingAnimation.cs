@@ -19,12 +19,12 @@ public class GUIPulsatingAnimation : MonoBehaviour {
     void Update () {
 		if(target) {
             timePassed += Time.deltaTime;
-            Color blubb = target.color;
+            Color color = target.color;
             // Squaring the sine keeps alpha between 0 and 1 and gives a smooth peak at each half
             // period.
-            blubb.a = Mathf.Sin(timePassed * Mathf.PI / cycleTime);
-            blubb.a *= blubb.a;
-            target.color = blubb;
+            color.a = Mathf.Sin(timePassed * Mathf.PI / cycleTime);
+            color.a *= color.a;
+            target.color = color;
 
             // Pulls the timer back by a whole number of periods, which keeps the float small
             // without a jump in alpha.

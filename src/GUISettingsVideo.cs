@@ -62,7 +62,7 @@ public class GUISettingsVideo : MonoBehaviour
         anisoSwitcher,shadowsSwitcher, particlesSwitcher, resolutionSwitcher , fullscreenSwitcher, glassQualitySwitcher, defaultMonitorSwitchers };
 
         }
-        QualityPreset prests = QualityManager.CurrentQualityPreset;
+        QualityPreset preset = QualityManager.CurrentQualityPreset;
 
         foreach (var s in customSettings)
         {
@@ -77,9 +77,9 @@ public class GUISettingsVideo : MonoBehaviour
 
         // Cast of the preset type to the switcher index, so enum order and switcher order must
         // match.
-        videoSettingsTypeSwitcher.value = (int)prests.QualityType;
+        videoSettingsTypeSwitcher.value = (int)preset.QualityType;
 
-        SetUIValuesFromPreset(prests);
+        SetUIValuesFromPreset(preset);
     }
 	
 	void Update()

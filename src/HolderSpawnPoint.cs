@@ -84,17 +84,17 @@ public class HolderSpawnPoint : SpawnPoint
 			// mesh; its size and centre are copied to a child object and the temporary one is
 			// destroyed immediately.
 			var collider = makeColliderToThis.gameObject.AddComponent<BoxCollider>();
-			GameObject collobj = new GameObject();
-			collobj.transform.SetParent(makeColliderToThis.transform, false);
-			var colltowi = collobj.AddComponent<BoxCollider>();
-			colltowi.size = collider.size;
-			colltowi.center = collider.center;
+			GameObject colliderObject = new GameObject();
+			colliderObject.transform.SetParent(makeColliderToThis.transform, false);
+			var holderCollider = colliderObject.AddComponent<BoxCollider>();
+			holderCollider.size = collider.size;
+			holderCollider.center = collider.center;
 			// Moved under the holder after sizing so the collider belongs to the holder, not the
 			// item.
-			collobj.transform.SetParent(holder.transform);
+			colliderObject.transform.SetParent(holder.transform);
 			DestroyImmediate(collider);
-			collobj.layer = LayerMask.NameToLayer("Clickable");
-			collobj.name = "HolderCollider_" + movable.gameObject.name;
+			colliderObject.layer = LayerMask.NameToLayer("Clickable");
+			colliderObject.name = "HolderCollider_" + movable.gameObject.name;
 		}
 
 		if (takeThisCollider != null)

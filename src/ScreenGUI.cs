@@ -116,20 +116,20 @@ public class ScreenGUI : MonoBehaviour, ISimpleHideable
     /// <summary>
     /// Делает только одну вкладку активной
     /// </summary>
-    public void ShowOneWindow(ScreenGUIWindowBase ish)
+    public void ShowOneWindow(ScreenGUIWindowBase windowToShow)
     {
         foreach (var window in allWindows)
         {
             if (window != null)
             {
                 // A null argument hides every active window.
-                if (ish == null && window.IsActive)
+                if (windowToShow == null && window.IsActive)
                 {
                     window.Hide();
                 }
                 else
                 {
-                    if (window == ish)
+                    if (window == windowToShow)
                     {
                         window.Show();
                     }

@@ -86,10 +86,10 @@ public class ToolsManager : Singleton<ToolsManager>
         {
             // The prefab is instantiated without any cost check. The result is null if the prefab
             // has no IMovable.
-            GameObject goiji = GameObject.Instantiate<GameObject>(kitchenPrefab);
-            goiji.transform.position = position;
-            goiji.transform.rotation = rotation;
-            return goiji.GetComponent<IMovable>();
+            GameObject instance = GameObject.Instantiate<GameObject>(kitchenPrefab);
+            instance.transform.position = position;
+            instance.transform.rotation = rotation;
+            return instance.GetComponent<IMovable>();
         }
         return null;
     }

@@ -162,7 +162,7 @@ public class VirtualProductSphere : MonoBehaviour
 	{
 		// Counting is deferred to the end of the frame so a Quantity set right after instantiation
 		// is included.
-		StartCoroutine(huehue());
+		StartCoroutine(CountCreatedSpheresAtFrameEnd());
 	}
 	
 	[ContextMenu("FreeSphere")]
@@ -204,7 +204,7 @@ public class VirtualProductSphere : MonoBehaviour
 		}
 	}
 
-	IEnumerator huehue()
+	IEnumerator CountCreatedSpheresAtFrameEnd()
 	{
 		yield return new WaitForEndOfFrame();
 		ownerTransporter.spheresCreated +=  quantity;
