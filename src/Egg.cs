@@ -164,12 +164,12 @@ public class Egg : ProductPart
 		{
 		case EggType.Fried:
 		{
-			Product product2 = Singleton<ProductsManager>.Me.CreateProduct(160, sp, base.transform.position);
+			Product product2 = Singleton<ProductsManager>.Me.CreateProduct(FriedEggID, sp, base.transform.position);
 			break;
 		}
 		case EggType.Peeled:
 		{
-			Product product = Singleton<ProductsManager>.Me.CreateProduct(162, sp, base.transform.position);
+			Product product = Singleton<ProductsManager>.Me.CreateProduct(BoiledEggID, sp, base.transform.position);
 			break;
 		}
 		}
@@ -187,10 +187,10 @@ public class Egg : ProductPart
 		switch (eggType)
 		{
 		case EggType.Fried:
-			spawnPointThatSpawnsProductPart.idToCreate = 160;
+			spawnPointThatSpawnsProductPart.idToCreate = FriedEggID;
 			break;
 		case EggType.Peeled:
-			spawnPointThatSpawnsProductPart.idToCreate = 162;
+			spawnPointThatSpawnsProductPart.idToCreate = BoiledEggID;
 			break;
 		}
 		if (spawnPointThatSpawnsProductPart.idToCreate == 0)
@@ -227,7 +227,7 @@ public class Egg : ProductPart
 		GameObject obj = new GameObject();
 		SpawnPointThatSpawnsProductPart obj2 = obj.AddComponent<SpawnPointThatSpawnsProductPart>();
 		obj.transform.position = base.transform.position;
-		obj2.idToCreate = (topShell ? 163 : 164);
+		obj2.idToCreate = (topShell ? TopShellID : BotShellID);
 	}
 
 	/// <summary>

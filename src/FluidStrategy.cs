@@ -159,7 +159,7 @@ public class FluidStrategy : BaseContextStrategy
         base.OnComplete();
         // Assumes a ControlCircleStrategy was found in the execution list; otherwise _strategy is
         // null here.
-        _strategy.Strategy.Input = 1;
+        _strategy.Strategy.Input = (int)InputType.LBM;
     }
     //Если контекст закончился, нужно сбросить твины и обновить состояние
     private void ResetTweens()

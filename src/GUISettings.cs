@@ -384,9 +384,9 @@ public class GUISettings : MonoBehaviour
         JoyfulInput.DetectMode = newJoystickType == JoystickType.GAMEPAD
             ? DetectInputLibrary.XInput_Only
             : DetectInputLibrary.Both;
-        // Value 0 keeps the current library; any other value is cast straight to InputLibrary, so
+        // AUTO keeps the current library; any other value is cast straight to InputLibrary, so
         // JoystickType and InputLibrary must share numbering.
-        JoyfulInput.Library = value == 0 ? JoyfulInput.Library : (InputLibrary) value;
+        JoyfulInput.Library = newJoystickType == JoystickType.AUTO ? JoyfulInput.Library : (InputLibrary) value;
 
         // The input system is told about the change one frame later, after the new mode and
         // library have been set.
@@ -434,7 +434,7 @@ public class GUISettings : MonoBehaviour
         JoyfulInput.DetectMode = newJoystickType == JoystickType.GAMEPAD
             ? DetectInputLibrary.XInput_Only
             : DetectInputLibrary.Both;
-        JoyfulInput.Library = value == 0 ? JoyfulInput.Library : (InputLibrary) value;
+        JoyfulInput.Library = newJoystickType == JoystickType.AUTO ? JoyfulInput.Library : (InputLibrary) value;
 
         LanleTix.Singleton<CoroutineManager>.Me.StartWaitForNextFrame(
             () => { LanleTix.Singleton<KitchenInput>.Me.OnJoystickChange(JoyfulInput.Library); }

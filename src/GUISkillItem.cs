@@ -230,9 +230,9 @@ public class GUISkillItem : MonoBehaviour, ISelectHandler
         {
             goUnlockFame.SetActive(false);
 
-            // Level 3 is treated as the maximum and hides the cost; the number of upgrade marks is
+            // MaxUpgradeLvL is treated as the maximum and hides the cost; the number of upgrade marks is
             // not checked here.
-            if (Skill.UpgradeLevel == 3)
+            if (Skill.UpgradeLevel == SkillSystem.MaxUpgradeLvL)
             {
                 goSkillCost.SetActive(false);
             }

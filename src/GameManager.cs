@@ -157,8 +157,8 @@ public class GameManager : LanleTix.Singleton<GameManager>
         KitchenSceneSetter.Me.SetLoadScreen(true, true);
 
 
-        // Cash is set before the scene loads, so anything reading it during the load sees 750.
-        PlayerStats.Me.ForceSetCash(750);
+        // Cash is set before the scene loads, so anything reading it during the load sees StartCash.
+        PlayerStats.Me.ForceSetCash(PlayerStats.StartCash);
 
         // Delegate to load the kitchen scene and -then- show it
         StartCoroutine(LoadKitchenScene(() =>

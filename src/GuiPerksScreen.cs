@@ -155,8 +155,8 @@ public class GuiPerksScreen : GUIGenericWindow
         else
         {
             Singleton<SkillSystem>.Me.SkipChoosePerk();
-            // 7777 is what gets saved when the skill-points option is taken instead of a perk.
-            Singleton<SkillSystem>.Me.SaveBoughtPerkID(7777);
+            // SkillpointsPerkID is what gets saved when the skill-points option is taken instead of a perk.
+            Singleton<SkillSystem>.Me.SaveBoughtPerkID(SkillSystem.SkillpointsPerkID);
         }
 
         Singleton<SkillSystem>.Me.CanUnlockPerk = false;

@@ -291,7 +291,7 @@ public static class PresentationUtils
 
 	public static float SinSquare01(float t)
 	{
-		float sin = Mathf.Sin(t * 3.1415927f * 0.5f);
+		float sin = Mathf.Sin(t * Mathf.PI * 0.5f);
 		return sin * sin;
 	}
 
@@ -313,7 +313,7 @@ public static class PresentationUtils
 
 	public static float Sin01(float t)
 	{
-		return Mathf.Sin(t * 3.1415927f * 0.5f);
+		return Mathf.Sin(t * Mathf.PI * 0.5f);
 	}
 
 	public static float Sin01WithMargin(float t, float margin)
@@ -336,18 +336,18 @@ public static class PresentationUtils
 			return 1f;
 		}
 		float innerWidth = 1f - marginLeft - marginRight;
-		return Mathf.Sin((t - marginLeft) / innerWidth * 3.1415927f * 0.5f);
+		return Mathf.Sin((t - marginLeft) / innerWidth * Mathf.PI * 0.5f);
 	}
 
 	public static float CosSquare01(float t)
 	{
-		float cos = Mathf.Cos(t * 3.1415927f * 0.5f);
+		float cos = Mathf.Cos(t * Mathf.PI * 0.5f);
 		return cos * cos;
 	}
 
 	public static float Cos01(float t)
 	{
-		return Mathf.Cos(t * 3.1415927f * 0.5f);
+		return Mathf.Cos(t * Mathf.PI * 0.5f);
 	}
 
 	/// <summary>

@@ -219,10 +219,10 @@ public class QualityManager : Singleton<QualityManager>
 
     private QualityPreset LoadSettingsFromPrefs()
     {
-        // A missing key defaults to 3. Any negative stored value, such as the -1 written by
-        // ResetPrefsValues, is read as 4.
-        int value = GetQualityTypePlayerPrefs(3);
-        var qualityType = (QualityPresetType)(value < 0 ? 4 : value);
+        // A missing key defaults to High. Any negative stored value, such as the -1 written by
+        // ResetPrefsValues, is read as Custom.
+        int value = GetQualityTypePlayerPrefs((int)QualityPresetType.High);
+        var qualityType = value < 0 ? QualityPresetType.Custom : (QualityPresetType)value;
 
         if (qualityType == QualityPresetType.Custom)
         {
@@ -306,10 +306,10 @@ public class QualityManager : Singleton<QualityManager>
     {
         QualityPreset preset = new QualityPreset();
 
-        int value = GetQualityTypePlayerPrefs(3);
+        int value = GetQualityTypePlayerPrefs((int)QualityPresetType.High);
         // This type is overwritten by both callers. It only matters when a base preset is used as
         // it is returned.
-        preset.QualityType = (QualityPresetType)(value < 0 ? 4 : value);
+        preset.QualityType = value < 0 ? QualityPresetType.Custom : (QualityPresetType)value;
 
         preset.Resolution = GetPlayerPrefs(QualityType.Resolution, GetDefaultResolution());
         preset.Fullscreen = GetPlayerPrefs(QualityType.Fullscreen, 1);

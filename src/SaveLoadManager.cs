@@ -83,7 +83,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 		{
 			id = UnityEngine.Random.Range(-2147483647, int.MaxValue);
 		}
-		while (this.globalIds.Contains(id) || id == -2147483648);
+		while (this.globalIds.Contains(id) || id == int.MinValue);
 		this.globalIds.Add(id);
 		return id;
 	}

@@ -64,8 +64,8 @@ public class ScreenGUIBalansPanel : MonoBehaviour
     {
         List<PlayerStats.DayHistory> taken = TakeLastDays(days);
         Dictionary<int, float> XYPoints = new Dictionary<int, float>();
-        // Day 0 is a fixed starting point of 750.
-        XYPoints[0] = 750f;
+        // Day 0 is a fixed starting point of StartCash.
+        XYPoints[0] = PlayerStats.StartCash;
         foreach (var item in taken)
         {
             int day = item.dayNum + 1;

@@ -85,8 +85,8 @@ public class ScreenGUIPerks : ScreenGUIWindowBase
         for (int i = 0; i < bought.Count; i++)
         {
             var spawned = Instantiate(prefabPerk, content);
-            // An ID of 7777 spawns an item without perk data.
-            if (bought[i] != 7777)
+            // An ID of SkillpointsPerkID spawns an item without perk data.
+            if (bought[i] != SkillSystem.SkillpointsPerkID)
             {
                 spawned.SetData(SkillSystem.GetPerk(bought[i]));
             }
