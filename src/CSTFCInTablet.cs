@@ -435,7 +435,7 @@ public class CSTFCProductPartsWithSpices : CSQuestCondition
 		{
 			// Quantities are rounded before comparing. Example: 1.6 rounds to 2 and so meets a
 			// minimum of 2.
-			List<jd<int, float>> parts = pro.virtualProductPartStats.Select(x => new jd<int, float>(x.productID, Mathf.Round(x.quantity))).ToList();
+			List<ProductIdQuantityPair<int, float>> parts = pro.virtualProductPartStats.Select(x => new ProductIdQuantityPair<int, float>(x.productID, Mathf.Round(x.quantity))).ToList();
 			for (int i = 0; i < spiceIds.Count; i++)
 				if (parts.Any(x => x.productID == spiceIds[i] && x.quantity >= spiceQuantities[i]))
 				{

@@ -206,8 +206,8 @@ public class GUIHoverProduct : MonoBehaviour
 	private void ShowSpices(ProductPart pp)
 	{
 		// Each spice entry is one virtual part of pp, shown with its group and quantity.
-		List<nx<ProductGroup, float>> list = (from x in pp.virtualProductPartStats
-			select new nx<ProductGroup, float>(LanleTix.Singleton<ProductsManager>.Me.GetProductGroup(x.productID), x.quantity)).ToList();
+		List<ProductGroupQuantityPair<ProductGroup, float>> list = (from x in pp.virtualProductPartStats
+			select new ProductGroupQuantityPair<ProductGroup, float>(LanleTix.Singleton<ProductsManager>.Me.GetProductGroup(x.productID), x.quantity)).ToList();
 		bool hasSpices = list.Count > 0;
 		spiceBlock.SetActive(hasSpices);
 		Transform transform = spiceList;
