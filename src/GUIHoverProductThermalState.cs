@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -61,6 +60,7 @@ public class GUIHoverProductThermalState : MonoBehaviour
 			else
 			{
 				float temperature = pp.Temperature;
+				int count = 1;
 				foreach (ProductPart other in others)
 				{
 					if (other == null || other == pp)
@@ -68,10 +68,11 @@ public class GUIHoverProductThermalState : MonoBehaviour
 						continue;
 					}
 					temperature += other.Temperature;
+					count++;
 				}
 				// Plain mean of temperatures here, while UpdateTemperature weights by mass. E.g.
 				// pp 20 plus others 40 and 60 gives 40.
-				temperature /= (float)(1 + others.Count((ProductPart x) => x != null && x != pp));
+				temperature /= count;
 				SetTemperatureRange(ProductPart.GetTemperatureRange(temperature));
 			}
 		}
