@@ -68,6 +68,11 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
 
     public List<string> GetAllAssetNames(AssetBundleType bundleType)
     {
+        if (_assetBundleHelper != null && _assetBundleHelper.active)
+        {
+            return _assetBundleHelper.GetAllAssetsNames(bundleType);
+        }
+
         return bundles[bundleType].GetAllAssetNames().ToList();
     }
 

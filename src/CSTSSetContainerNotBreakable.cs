@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 public class CSTSSetContainerNotBreakable : MonoBehaviour, ICookSchoolTaskSetupElement
@@ -6,7 +7,7 @@ public class CSTSSetContainerNotBreakable : MonoBehaviour, ICookSchoolTaskSetupE
 
     public void Apply()
     {
-        var containers = FindObjectsOfType<Container>();
+        var containers = FindObjectsOfType<Container>().Where(x => x.id == containerId);
 
         foreach (var container in containers)
         {

@@ -164,9 +164,8 @@ public class ContainsTrigger : MonoBehaviour
             bool isMovableCanBeAttached = movableBackup.CanBeAttached(transform.parent) && !(movablePhysics.Movable is Container) && movableBackup.parent == null;
             var currentContainerForMovable = movablePhysics.ContainsTriggerContainer != null && movablePhysics.ContainsTriggerContainer.ContainsTrigger == this;
 
-            // && binds tighter than ||, so IgnoreIsBelow alone lets the movable through, even when
-            // it sits below the container.
-            if ((isMovableCanBeAttached || currentContainerForMovable) && !isBelow || IgnoreIsBelow)
+            // IgnoreIsBelow lets the movable through even when it sits below the container.
+            if ((isMovableCanBeAttached || currentContainerForMovable) && (!isBelow || IgnoreIsBelow))
             {
                 if (isMovableCanBeAttached && !currentContainerForMovable)
                 {

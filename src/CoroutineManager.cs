@@ -17,27 +17,32 @@ public class CoroutineManager : LanleTix.Singleton<CoroutineManager>
         public Action action;
         public float baseTime;
         /// <summary>
-        /// leftTime is never decremented, so a resumed wait runs for the full baseTime again.
+        /// What is left of the wait since startTime, when it last started or resumed; a pause
+        /// takes the time passed off it, so a resumed wait runs only for the rest.
         /// </summary>
         public float leftTime;
+        public float startTime;
         public bool paused;
 
-        public DelayedAction(Action action, float time)
+        public DelayedAction(Action action, float time, float now)
         {
             this.action = action;
             this.baseTime = time;
             this.leftTime = time;
+            this.startTime = now;
             this.paused = false;
         }
 
-        public void Pause()
+        public void Pause(float now)
         {
             paused = true;
+            leftTime -= now - startTime;
         }
 
-        public void Unpause()
+        public void Unpause(float now)
         {
             paused = false;
+            startTime = now;
         }
     }
 
@@ -80,7 +85,7 @@ public class CoroutineManager : LanleTix.Singleton<CoroutineManager>
     #region WAIT_FOR_SECONDS
     public Coroutine StartWaitForSeconds(Action action, float timeInSeconds)
     {
-        gametimeActions.Add(new DelayedAction(action, timeInSeconds));
+        gametimeActions.Add(new DelayedAction(action, timeInSeconds, Time.time));
         // The struct passed in is a copy. Removal later relies on value equality with the stored
         // list entry.
         Coroutine coroutine = StartCoroutine(WaitForSecondsCoroutine(gametimeActions[gametimeActions.Count -1]));
@@ -130,6 +135,7 @@ public class CoroutineManager : LanleTix.Singleton<CoroutineManager>
         {
             if (!gametimeActions[i].paused)
             {
+                gametimeActions[i] = new DelayedAction(gametimeActions[i].action, gametimeActions[i].baseTime, Time.time);
                 gametimeCoroutines[i] = StartCoroutine(WaitForSecondsCoroutine(gametimeActions[i]));
             }
         }
@@ -144,7 +150,7 @@ public class CoroutineManager : LanleTix.Singleton<CoroutineManager>
             if (!gametimeActions[i].paused)
             {
                 DelayedAction delayedAction = gametimeActions[i];
-                delayedAction.Pause();
+                delayedAction.Pause(Time.time);
                 gametimeActions[i] = delayedAction;
                 StopCoroutine(gametimeCoroutines[i]);
             }
@@ -158,9 +164,8 @@ public class CoroutineManager : LanleTix.Singleton<CoroutineManager>
             if (gametimeActions[i].paused)
             {
                 DelayedAction delayedAction = gametimeActions[i];
-                delayedAction.Unpause();
+                delayedAction.Unpause(Time.time);
                 gametimeActions[i] = delayedAction;
-                // startFromLeftTime is true here, but leftTime still equals baseTime.
                 gametimeCoroutines[i] = StartCoroutine(WaitForSecondsCoroutine(gametimeActions[i], true));
             }
         }
@@ -180,7 +185,7 @@ public class CoroutineManager : LanleTix.Singleton<CoroutineManager>
     #region WAIT_FOR_SECONDS_REALTIME
     public Coroutine StartWaitForSecondsRealtime(Action action, float timeInSeconds)
     {
-        realtimeActions.Add(new DelayedAction(action, timeInSeconds));
+        realtimeActions.Add(new DelayedAction(action, timeInSeconds, Time.realtimeSinceStartup));
         Coroutine coroutine = StartCoroutine(WaitForSecondsRealtimeCoroutine(realtimeActions[realtimeActions.Count - 1]));
         realtimeCoroutines.Add(coroutine);
 
@@ -222,6 +227,7 @@ public class CoroutineManager : LanleTix.Singleton<CoroutineManager>
         {
             if (!realtimeActions[i].paused)
             {
+                realtimeActions[i] = new DelayedAction(realtimeActions[i].action, realtimeActions[i].baseTime, Time.realtimeSinceStartup);
                 realtimeCoroutines[i] = StartCoroutine(WaitForSecondsRealtimeCoroutine(realtimeActions[i]));
             }
         }
@@ -234,7 +240,7 @@ public class CoroutineManager : LanleTix.Singleton<CoroutineManager>
             if (!realtimeActions[i].paused)
             {
                 DelayedAction delayedAction = realtimeActions[i];
-                delayedAction.Pause();
+                delayedAction.Pause(Time.realtimeSinceStartup);
                 realtimeActions[i] = delayedAction;
                 StopCoroutine(realtimeCoroutines[i]);
             }
@@ -248,7 +254,7 @@ public class CoroutineManager : LanleTix.Singleton<CoroutineManager>
             if (realtimeActions[i].paused)
             {
                 DelayedAction delayedAction = realtimeActions[i];
-                delayedAction.Unpause();
+                delayedAction.Unpause(Time.realtimeSinceStartup);
                 realtimeActions[i] = delayedAction;
                 realtimeCoroutines[i] = StartCoroutine(WaitForSecondsRealtimeCoroutine(realtimeActions[i], true));
             }

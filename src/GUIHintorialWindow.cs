@@ -179,7 +179,7 @@ public class GUIHintorialWindow : GUIGenericWindow, IFrameCountingWindow
 	public void TrialUpdate()
 	{
 		// Opens the oldest queued hint when no hint is open. Hints that arrive while one is open
-		// stay queued and are opened by CloseWindow. A hint blocked by another window or photo
+		// stay queued and are opened once it hides. A hint blocked by another window or photo
 		// mode waits until the next call.
 		if (queue.Count > 0 && !IsActive && !GUIGenericWindow.AnyWindowActive && (!Singleton<PhotoModeEffects>.Me || !Singleton<PhotoModeEffects>.Me.PhotoModeEnabled))
 		{
@@ -210,12 +210,12 @@ public class GUIHintorialWindow : GUIGenericWindow, IFrameCountingWindow
 	}
 
 	/// <summary>
-	/// Closing with hints still queued opens the next hint right away and keeps time paused; time
-	/// resumes only after the last one closes.
+	/// Once the window is hidden (a close during the fade-in is refused, a fade-out ends first), a
+	/// queued hint opens next and time stays paused; time resumes only after the last one closes.
 	/// </summary>
-	public override void CloseWindow()
+	public override void HideWindow()
 	{
-		base.CloseWindow();
+		base.HideWindow();
 		if (queue.Count > 0)
 		{
 			OpenWindow(queue.Dequeue());

@@ -112,8 +112,8 @@ public class GUIPlayerStats : MonoBehaviour {
             renewFame = true;
         }
 
-        if (PlayerStats.Me.cookingPoints != expPoints) {
-            expPoints = PlayerStats.Me.cookingPoints;
+        if (PlayerStats.Me.experience != expPoints) {
+            expPoints = PlayerStats.Me.experience;
             renewExp = true;
         }
 
@@ -128,6 +128,16 @@ public class GUIPlayerStats : MonoBehaviour {
             int max = nextInfo != null ? nextInfo.minFame : min;
 
             fameBar.Fill(min, max, famePoints);
+        }
+
+        if (renewExp) {
+            // The bar spans from this level's minimum experience to the next level's minimum.
+            ExperienceLevel = PlayerStats.Me.expLevel;
+            int min = Constants.Me.GetExperienceForLevel(ExperienceLevel);
+            // At the top level, max equals min, and the range bar then shows full.
+            int max = PlayerStats.Me.IsAtMaxLevel ? min : Constants.Me.GetExperienceForLevel(ExperienceLevel + 1);
+
+            expBar.Fill(min, max, expPoints);
         }
     }
 }

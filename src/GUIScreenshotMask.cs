@@ -24,14 +24,14 @@ public class GUIScreenshotMask : MonoBehaviour
     {
         AcquireImage();
 
-        // The texture is only reallocated and read when the screen size changed, so a repeated
-        // call with the same resolution reuses the old snapshot.
+        // The texture is only reallocated when the screen size changed; the screen is read on
+        // every call.
         if (texture == null || texture.width != Screen.width || texture.height != Screen.height)
         {
             texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, true);
-            texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
-            texture.Apply();
         }
+        texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+        texture.Apply();
 
         image.texture = texture;
 

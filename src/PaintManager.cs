@@ -205,7 +205,7 @@ public class PaintManager : Singleton<PaintManager>
             b.Data = brushData;
         // Lifetime plus one second leaves the last particles time to finish before the system is
         // destroyed.
-        Destroy(p, p.main.startLifetimeMultiplier + 1);
+        Destroy(p.gameObject, p.main.startLifetimeMultiplier + 1);
     }
 
     public void Paint(RaycastHit hit, BrushData brush, Vector3 origin, Vector3 direction,

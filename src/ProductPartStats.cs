@@ -82,11 +82,6 @@ public class ProductPartStats
         {
             return -1f;
         }
-        if (rqr.tasteRequirements.Count == 0)
-        {
-            TasteLog += "Without taste requirements: Total product score: MAX \n";
-            return 1f;
-        }
         // Any toxic taste present scores 0 before any other check.
         for (int i = 0; i < Constants.Me.dishCompInfos.toxicTastesIds.Count; i++)
         {
@@ -94,6 +89,11 @@ public class ProductPartStats
             {
                 return 0;
             }
+        }
+        if (rqr.tasteRequirements.Count == 0)
+        {
+            TasteLog += "Without taste requirements: Total product score: MAX \n";
+            return 1f;
         }
 
         // Adds each required taste at 0 so a missing required taste is scored as "too low". This

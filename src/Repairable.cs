@@ -177,6 +177,16 @@ public class Repairable : Clickable
         public void AfterLoad()
         {
             var toRepair = UnityEngine.Object.FindObjectsOfType<Repairable>().FirstOrDefault((d) => d.destructibleBase.ID == Id);
+            if (toRepair != null && toRepair.guiRepairMarker == null)
+            {
+                EGUIRepairMarker eGUIRepairMarker = Resources.FindObjectsOfTypeAll<EGUIRepairMarker>().Where((d) => d.ID == toRepair.destructibleBase.ID).FirstOrDefault();
+                if (eGUIRepairMarker != null)
+                {
+                    toRepair.guiRepairMarker = eGUIRepairMarker;
+                    toRepair.guiRepairMarker.SetRepairable(toRepair);
+                }
+            }
+
             if (toRepair != null)
             {
                 if (isRepairing)
@@ -185,16 +195,6 @@ public class Repairable : Clickable
                     // A company missing from the list leaves the object unrepaired after load.
                     if (findedCompany != null)
                         toRepair.StartRepair(findedCompany);
-                }
-            }
-
-            if (toRepair != null && toRepair.guiRepairMarker == null)
-            {
-                EGUIRepairMarker eGUIRepairMarker = Resources.FindObjectsOfTypeAll<EGUIRepairMarker>().Where((d) => d.ID == toRepair.destructibleBase.ID).FirstOrDefault();
-                if (eGUIRepairMarker != null)
-                {
-                    toRepair.guiRepairMarker = eGUIRepairMarker;
-                    toRepair.guiRepairMarker.SetRepairable(toRepair);
                 }
             }
         }

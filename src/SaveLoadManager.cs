@@ -644,6 +644,7 @@ public class SaveLoadManager : Singleton<SaveLoadManager>
 	private JsonSerializerSettings settings = new JsonSerializerSettings
 	{
 		TypeNameHandling = TypeNameHandling.Auto,
+		SerializationBinder = new LanleTix.Utils.GameTypesBinder(),
 		NullValueHandling = NullValueHandling.Ignore,
 		ReferenceLoopHandling = ReferenceLoopHandling.Ignore
 	};

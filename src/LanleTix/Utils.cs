@@ -82,8 +82,24 @@ namespace LanleTix {
 
         static readonly JsonSerializerSettings ByteSettings = new JsonSerializerSettings {
             TypeNameHandling = TypeNameHandling.Auto,
+            SerializationBinder = new GameTypesBinder(),
             ContractResolver = new FieldsContractResolver()
         };
+
+        /// <summary>
+        /// Lets save data name only the game's own types (of this assembly, not generic); any other
+        /// type named in a file is refused before it is created.
+        /// </summary>
+        public class GameTypesBinder : DefaultSerializationBinder {
+            public override Type BindToType(string assemblyName, string typeName) {
+                Type type = assemblyName == typeof(Utils).Assembly.GetName().Name ? base.BindToType(assemblyName, typeName) : null;
+                if (type == null || type.IsGenericType) {
+                    throw new JsonSerializationException("Save data names a type that is not the game's: " + typeName + ", " + assemblyName);
+                }
+
+                return type;
+            }
+        }
 
         /// <summary>
         /// Serialises an object's fields instead of its public members.

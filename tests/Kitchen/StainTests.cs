@@ -80,6 +80,9 @@ namespace Game.Tests.Kitchen
 
             Assert.Contains(wall, PaintManager.Me.PaintData);
             Assert.InRange(Stained(), 20, 200);
+            // The splash's particles are gone once they have run out.
+            Hands.Wait(2f);
+            Assert.DoesNotContain(Object.FindObjectsOfType<Brush>(), b => b.name.StartsWith("StainParticles"));
         }
 
         // An egg bought into the hand and thrown at the wall bursts there: its white splashes on the tiles. The stand-in's

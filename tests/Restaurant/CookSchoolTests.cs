@@ -86,6 +86,21 @@ namespace Game.Tests
             Assert.Equal(passes, condition.Check());
         }
 
+        // A lesson's setup element makes the kitchen's containers of its id unbreakable, and only those.
+        [Fact]
+        public void ASetupElementMakesOnlyTheContainersOfItsIdUnbreakable()
+        {
+            Hands.StartInKitchen();
+            var breakable = Object.FindObjectsOfType<Container>().Where(c => c.PhysicsController.CanBreak).ToArray();
+            int id = breakable.First().id;
+            var element = new GameObject("Setup").AddComponent<CSTSSetContainerNotBreakable>();
+            element.containerId = id;
+
+            element.Apply();
+            Assert.Contains(breakable, c => c.id != id);
+            Assert.All(breakable, c => Assert.Equal(c.id != id, c.PhysicsController.CanBreak));
+        }
+
         // A task ends when all its conditions pass at once, and stays ended.
         [Fact]
         public void ATaskEndsOnlyWhenAllItsConditionsPassAndStaysEnded()

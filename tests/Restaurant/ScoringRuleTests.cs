@@ -74,6 +74,16 @@ namespace Game.Tests
             Assert.InRange(steak.TasteGoodness(dish.dishComponents[0].qualityRequirements[0], out _), min, max);
         }
 
+        // A toxic taste (soap) scores a part's taste 0, also where its component asks for no particular taste.
+        [Fact]
+        public void SoapOnTheSlicedTomatoScoresItsTasteZero()
+        {
+            var dish = Checkout.Dish(1, 100);
+            var tomato = dish.dishComponents[0].currentOwners[0].stats;
+            tomato.takenFlavours[999] = 1f;
+            Assert.Equal(0f, tomato.TasteGoodness(dish.dishComponents[0].qualityRequirements[0], out _));
+        }
+
         // An egg shell (5 g) nobody ordered, on a tomato (one component, 120 g) and on a steak with tomato (two
         // components, 250 g of them thermal): it counts once against the quantity the dish asks for.
         [Theory]

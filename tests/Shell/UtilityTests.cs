@@ -65,5 +65,24 @@ namespace Game.Tests
                 GameStart.Step(0.25f);
             Assert.Equal(1, calls);
         }
+
+        // A wait paused partway keeps what was left of it: resumed, it runs only for the rest.
+        [Fact]
+        public void APausedWaitRunsOnlyForWhatWasLeftOfIt()
+        {
+            int calls = 0;
+            CoroutineManager.Me.StartWaitForSeconds(() => calls++, 2f);
+            for (int i = 0; i < 4; i++)
+                GameStart.Step(0.25f);
+            CoroutineManager.Me.PauseWFSCoroutines();
+            for (int i = 0; i < 12; i++)
+                GameStart.Step(0.25f);
+            Assert.Equal(0, calls);
+
+            CoroutineManager.Me.UnpauseWFSCoroutines();
+            for (int i = 0; i < 5; i++)
+                GameStart.Step(0.25f);
+            Assert.Equal(1, calls);
+        }
     }
 }
